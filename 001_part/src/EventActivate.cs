@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class EventActivate : EventBase
+{
+	public GameObject[] activate_objects;
+
+	public override void OnRunEvent()
+	{
+		// Does nothing while disabled. Null entries are skipped.
+		if (!base.enabled)
+		{
+			return;
+		}
+		int num = activate_objects.Length;
+		for (int i = 0; i < num; i++)
+		{
+			if ((bool)activate_objects[i])
+			{
+				activate_objects[i].SetActive(true);
+			}
+		}
+	}
+}
