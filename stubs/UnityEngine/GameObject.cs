@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.GameObject (see README, stubs/UnityEngine).
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		public Transform transform;
+
+		public GameObject(string name)
+		{
+			this.name = name;
+			transform = new Transform { gameObject = this };
+		}
+	}
+}
