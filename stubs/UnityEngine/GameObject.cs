@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.GameObject (see README, stubs/UnityEngine).
 namespace UnityEngine
 {
-	public sealed class GameObject : Object
+	public sealed partial class GameObject : Object
 	{
 		public Transform transform;
 

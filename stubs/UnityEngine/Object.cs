@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Object: the base of every engine object (see README, stubs/UnityEngine).
 namespace UnityEngine
 {
-	public class Object
+	public partial class Object
 	{
 		public string name;
 

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Transform (see README, stubs/UnityEngine).
 namespace UnityEngine
 {
-	public class Transform : Component
+	public partial class Transform : Component
 	{
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Vector3, computed for real (see README, stubs/UnityEngine).
 namespace UnityEngine
 {
-	public struct Vector3
+	public partial struct Vector3
 	{
 		public float x, y, z;
 
