@@ -5,6 +5,8 @@ namespace UnityEngine
 	{
 		public GameObject gameObject;
 		public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
+
+		public T GetComponent<T>() where T : Component { return gameObject == null ? null : gameObject.GetComponent<T>(); }
 	}
 
 	public partial class Behaviour : Component
