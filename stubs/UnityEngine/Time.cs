@@ -1,10 +1,46 @@
-// Stand-in for UnityEngine.Time: a simulated clock that the frame loop advances (see README, stubs/UnityEngine).
+// Stand-in for UnityEngine.Time: a simulated clock that EngineLoop advances by its frame step
+// (see README, stubs/UnityEngine).
 namespace UnityEngine
 {
 	public static partial class Time
 	{
-		public static float time;
-		public static float deltaTime;
-		public static float realtimeSinceStartup;
+		static float s_timeScale = 1f;
+
+		public static float time { get; internal set; }
+		public static float deltaTime { get; internal set; }
+		public static float unscaledTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
+		public static float timeSinceLevelLoad { get; internal set; }
+		public static float fixedTime { get; internal set; }
+		public static int frameCount { get; internal set; }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float maximumDeltaTime { get; set; } = 1f / 3f;
+		public static float smoothDeltaTime { get { return deltaTime; } }
+		public static float timeScale
+		{
+			get { return s_timeScale; }
+			set { if (value >= 0f) s_timeScale = value; else Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100."); }
+		}
+
+		internal static void Reset()
+		{
+			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = fixedTime = 0f;
+			frameCount = 0;
+			fixedDeltaTime = 0.02f;
+			maximumDeltaTime = 1f / 3f;
+			s_timeScale = 1f;
+		}
+
+		internal static void Advance(float step)
+		{
+			frameCount++;
+			unscaledDeltaTime = step;
+			unscaledTime += step;
+			realtimeSinceStartup += step;
+			deltaTime = step * s_timeScale;
+			time += deltaTime;
+			timeSinceLevelLoad += deltaTime;
+		}
 	}
 }

@@ -1,7 +1,200 @@
-// Stand-in for UnityEngine.Transform (see README, stubs/UnityEngine).
+// Stand-in for UnityEngine.Transform: the hierarchy and local/world position, rotation and scale,
+// computed for real (see README, stubs/UnityEngine).
+using System.Collections;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
-	public partial class Transform : Component
+	public enum Space
 	{
+		World = 0,
+		Self = 1
+	}
+
+	public partial class Transform : Component, IEnumerable
+	{
+		internal Transform m_parent;
+		internal readonly List<Transform> m_children = new List<Transform>();
+		internal Vector3 m_localPosition;
+		internal Quaternion m_localRotation = Quaternion.identity;
+		internal Vector3 m_localScale = Vector3.one;
+
+		internal Transform() { }
+
+		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
+		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
+		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
+		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
+
+		public Vector3 position
+		{
+			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
+			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
+			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
+
+		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+
+		public Matrix4x4 localToWorldMatrix
+		{
+			get
+			{
+				Matrix4x4 m = Matrix4x4.TRS(m_localPosition, m_localRotation, m_localScale);
+				return m_parent == null ? m : m_parent.localToWorldMatrix * m;
+			}
+		}
+		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+		public Transform parent
+		{
+			get { return m_parent; }
+			set { SetParent(value, true); }
+		}
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (ReferenceEquals(p, null) || p.m_destroyed)
+				p = null;
+			if (p == m_parent)
+				return;
+			for (Transform t = p; t != null; t = t.m_parent)
+				if (t == this)
+					return;
+			bool before = gameObject.activeInHierarchy;
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			if (m_parent != null)
+				m_parent.m_children.Remove(this);
+			m_parent = p;
+			if (p != null)
+				p.m_children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			if (before != gameObject.activeInHierarchy)
+				EngineLoop.PropagateActive(gameObject, !before);
+		}
+
+		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
+		public int childCount { get { return m_children.Count; } }
+		public Transform GetChild(int index) { return m_children[index]; }
+		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
+		public void DetachChildren()
+		{
+			foreach (Transform c in m_children.ToArray())
+				c.parent = null;
+		}
+		public bool IsChildOf(Transform p)
+		{
+			for (Transform t = this; t != null; t = t.m_parent)
+				if (t == p)
+					return true;
+			return false;
+		}
+		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
+
+		// A child by name, or a path of names separated by '/'.
+		public Transform Find(string name)
+		{
+			Transform t = this;
+			foreach (string part in name.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform c in t.m_children)
+					if (c.name == part)
+					{
+						next = c;
+						break;
+					}
+				if (next == null)
+					return null;
+				t = next;
+			}
+			return t;
+		}
+		public Transform FindChild(string name) { return Find(name); }
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 r = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
+			return m_parent == null ? r : m_parent.TransformPoint(r);
+		}
+		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			if (m_parent != null)
+				p = m_parent.InverseTransformPoint(p);
+			Vector3 v = Quaternion.Inverse(m_localRotation) * (p - m_localPosition);
+			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
+		}
+		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
+		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
+
+		public void Translate(Vector3 translation, Space relativeTo)
+		{
+			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+		}
+		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+		public void Translate(Vector3 translation, Transform relativeTo)
+		{
+			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
+		}
+
+		public void Rotate(Vector3 eulerAngles, Space relativeTo)
+		{
+			Quaternion q = Quaternion.Euler(eulerAngles);
+			if (relativeTo == Space.Self)
+				m_localRotation = m_localRotation * q;
+			else
+				rotation = q * rotation;
+		}
+		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
+		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
+		{
+			if (relativeTo == Space.Self)
+				m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
+			else
+				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+		}
+		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
+		}
+
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			Vector3 d = worldPosition - position;
+			if (d.sqrMagnitude > 0f)
+				rotation = Quaternion.LookRotation(d, worldUp);
+		}
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+		public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
+		public void LookAt(Transform target) { LookAt(target, Vector3.up); }
 	}
 }

@@ -1,0 +1,84 @@
+// Stand-in for UnityEngine.Application: levels come from levelTable, which the Player and the tests fill;
+// Quit and OpenURL are recorded (see README, stubs/UnityEngine).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
+		WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11,
+		LinuxPlayer = 13, WP8Player = 20
+	}
+
+	public enum NetworkReachability
+	{
+		NotReachable = 0,
+		ReachableViaCarrierDataNetwork = 1,
+		ReachableViaLocalAreaNetwork = 2
+	}
+
+	public static partial class Application
+	{
+		// The build's levels: index = build index; create makes the level's objects.
+		public static readonly List<(string name, Action create)> levelTable = new List<(string name, Action create)>();
+
+		internal static int s_loadedLevel = -1;
+		internal static bool s_quitRequested;
+
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isLoadingLevel { get { return EngineLoop.s_pendingLevel >= 0; } }
+		public static bool runInBackground { get; set; }
+		public static string persistentDataPath { get; set; } = System.IO.Path.GetTempPath();
+
+		// What the game asked for: the quit request and the last address opened.
+		public static bool quitRequested { get { return s_quitRequested; } }
+		public static string openedURL { get; private set; }
+
+		public static int loadedLevel { get { return s_loadedLevel; } }
+		public static string loadedLevelName { get { return s_loadedLevel >= 0 && s_loadedLevel < levelTable.Count ? levelTable[s_loadedLevel].name : ""; } }
+		public static int levelCount { get { return levelTable.Count; } }
+
+		internal static void Reset()
+		{
+			s_loadedLevel = -1;
+			s_quitRequested = false;
+			openedURL = null;
+			platform = RuntimePlatform.LinuxPlayer;
+			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			targetFrameRate = -1;
+			runInBackground = false;
+		}
+
+		// Within a frame the level changes at its end; outside a frame (the Player's start, a test) at once.
+		public static void LoadLevel(int index)
+		{
+			if (index < 0 || index >= levelTable.Count)
+			{
+				Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
+			if (EngineLoop.s_inFrame)
+				EngineLoop.s_pendingLevel = index;
+			else
+				EngineLoop.LoadLevelNow(index);
+		}
+
+		public static void LoadLevel(string name)
+		{
+			int index = levelTable.FindIndex(l => l.name == name);
+			if (index < 0)
+				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+			else
+				LoadLevel(index);
+		}
+
+		public static void Quit() { s_quitRequested = true; }
+		public static void OpenURL(string url) { openedURL = url; }
+	}
+}

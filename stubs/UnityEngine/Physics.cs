@@ -1,0 +1,313 @@
+// Stand-ins for UnityEngine.Physics, the colliders, RaycastHit, Rigidbody, ConstantForce and Collision:
+// queries are answered from the active colliders' world bounds and the layer mask; nothing is simulated
+// (see README, stubs/UnityEngine).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5
+	}
+
+	public enum RigidbodyInterpolation
+	{
+		None = 0, Interpolate = 1, Extrapolate = 2
+	}
+
+	public partial struct RaycastHit
+	{
+		public Vector3 point;
+		public Vector3 normal;
+		public float distance;
+		public Collider collider;
+
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+	}
+
+	public partial struct ContactPoint
+	{
+		public Vector3 point;
+		public Vector3 normal;
+		public Collider thisCollider;
+		public Collider otherCollider;
+	}
+
+	public partial class Collision
+	{
+		public Vector3 relativeVelocity;
+		public Collider collider;
+		public ContactPoint[] contacts = new ContactPoint[0];
+
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+	}
+
+	public partial class Collider : Component
+	{
+		internal static readonly List<Collider> s_all = new List<Collider>();
+
+		public bool enabled = true;
+		public bool isTrigger;
+
+		public Collider() { s_all.Add(this); }
+
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+				{
+					Rigidbody r = t.gameObject.GetComponent<Rigidbody>();
+					if (r != null)
+						return r;
+				}
+				return null;
+			}
+		}
+
+		// The collider's box in its own space, before the transform.
+		internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.one); }
+
+		public Bounds bounds
+		{
+			get
+			{
+				Bounds lb = LocalBox();
+				Transform t = transform;
+				Vector3 s = t.lossyScale, h = Vector3.Scale(lb.extents, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+				Quaternion q = t.rotation;
+				Vector3 ax = q * Vector3.right, ay = q * Vector3.up, az = q * Vector3.forward;
+				Vector3 e = new Vector3(Math.Abs(ax.x) * h.x + Math.Abs(ay.x) * h.y + Math.Abs(az.x) * h.z,
+					Math.Abs(ax.y) * h.x + Math.Abs(ay.y) * h.y + Math.Abs(az.y) * h.z,
+					Math.Abs(ax.z) * h.x + Math.Abs(ay.z) * h.y + Math.Abs(az.z) * h.z);
+				return new Bounds(t.TransformPoint(lb.center), e * 2f);
+			}
+		}
+
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			return Physics.Hit(this, ray, distance, out hitInfo);
+		}
+	}
+
+	public partial class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+
+		internal override Bounds LocalBox() { return new Bounds(center, size); }
+	}
+
+	public partial class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+
+		internal override Bounds LocalBox() { return new Bounds(center, Vector3.one * (radius * 2f)); }
+	}
+
+	public partial class CapsuleCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		public float height = 2f;
+		public int direction = 1;
+
+		internal override Bounds LocalBox()
+		{
+			Vector3 size = Vector3.one * (radius * 2f);
+			size[direction] = Math.Max(height, radius * 2f);
+			return new Bounds(center, size);
+		}
+	}
+
+	public partial class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public Vector3 angularVelocity;
+		public float mass = 1f;
+		public float drag;
+		public float angularDrag = 0.05f;
+		public bool useGravity = true;
+		public bool isKinematic;
+		public bool detectCollisions = true;
+		public RigidbodyInterpolation interpolation;
+
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+		// Only the instantaneous modes change a value; continuous force needs a simulation there is none of.
+		static Vector3 Change(Vector3 v, Vector3 amount, ForceMode mode, float mass)
+		{
+			if (mode == ForceMode.VelocityChange)
+				return v + amount;
+			if (mode == ForceMode.Impulse && mass > 0f)
+				return v + amount / mass;
+			return v;
+		}
+		public void AddForce(Vector3 force, ForceMode mode) { velocity = Change(velocity, force, mode, mass); }
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
+		public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }
+		public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity = Change(angularVelocity, torque, mode, mass); }
+		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
+		public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+		{
+			Vector3 d = position - explosionPosition;
+			if (explosionRadius > 0f && d.magnitude > explosionRadius)
+				return;
+			float falloff = explosionRadius > 0f ? 1f - d.magnitude / explosionRadius : 1f;
+			AddForce(d.normalized * (explosionForce * falloff), mode);
+		}
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
+		{
+			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
+		}
+		public void MovePosition(Vector3 p) { position = p; }
+		public void MoveRotation(Quaternion q) { rotation = q; }
+		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
+		public void WakeUp() { }
+		public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
+	}
+
+	public partial class ConstantForce : Behaviour
+	{
+		public Vector3 force;
+		public Vector3 relativeForce;
+		public Vector3 torque;
+		public Vector3 relativeTorque;
+	}
+
+	public static partial class Physics
+	{
+		public const int IgnoreRaycastLayer = 4;
+		public const int DefaultRaycastLayers = -5;
+		public const int AllLayers = -1;
+
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+
+		// The colliders that take part: enabled, on an active object, on a layer of the mask.
+		static IEnumerable<Collider> Active(int layerMask)
+		{
+			Collider.s_all.RemoveAll(c => c.m_destroyed || ReferenceEquals(c.m_gameObject, null) || c.m_gameObject.m_destroyed);
+			foreach (Collider c in Collider.s_all.ToArray())
+				if (c.enabled && c.m_gameObject.activeInHierarchy && (layerMask & (1 << c.m_gameObject.layer)) != 0)
+					yield return c;
+		}
+
+		internal static bool Hit(Collider c, Ray ray, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Bounds b = c.bounds;
+			float d;
+			if (!b.IntersectRay(ray, out d) || d > maxDistance)
+				return false;
+			hit.point = ray.GetPoint(d);
+			hit.distance = d;
+			hit.collider = c;
+			Vector3 local = hit.point - b.center, e = b.extents;
+			int axis = 0;
+			float best = -1f;
+			for (int i = 0; i < 3; i++)
+			{
+				float f = e[i] > 0f ? Math.Abs(local[i]) / e[i] : 0f;
+				if (f > best)
+				{
+					best = f;
+					axis = i;
+				}
+			}
+			Vector3 n = Vector3.zero;
+			n[axis] = local[axis] >= 0f ? 1f : -1f;
+			hit.normal = d == 0f ? -ray.direction : n;
+			return true;
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Collider c in Active(layerMask))
+			{
+				RaycastHit h;
+				if (Hit(c, ray, distance, out h))
+					hits.Add(h);
+			}
+			return hits.ToArray();
+		}
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
+		{
+			return RaycastAll(new Ray(origin, direction), distance, layerMask);
+		}
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(new Ray(origin, direction), distance, DefaultRaycastLayers); }
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			bool any = false;
+			foreach (RaycastHit h in RaycastAll(ray, distance, layerMask))
+				if (!any || h.distance < hitInfo.distance)
+				{
+					hitInfo = h;
+					any = true;
+				}
+			return any;
+		}
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
+		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, Mathf.Infinity, DefaultRaycastLayers); }
+
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+		{
+			List<Collider> found = new List<Collider>();
+			foreach (Collider c in Active(layerMask))
+				if (c.bounds.SqrDistance(position) <= radius * radius)
+					found.Add(c);
+			return found.ToArray();
+		}
+		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
+
+		public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return OverlapSphere(position, radius, layerMask).Length > 0; }
+		public static bool CheckSphere(Vector3 position, float radius) { return CheckSphere(position, radius, DefaultRaycastLayers); }
+
+		// A sphere swept along the ray: the ray against each box grown by the radius.
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			bool any = false;
+			foreach (Collider c in Active(layerMask))
+			{
+				Bounds b = c.bounds;
+				b.Expand(radius * 2f);
+				float d;
+				if (b.IntersectRay(ray, out d) && d <= distance && (!any || d < hitInfo.distance))
+				{
+					any = true;
+					hitInfo = new RaycastHit { point = c.bounds.ClosestPoint(ray.GetPoint(d)), normal = -ray.direction, distance = d, collider = c };
+				}
+			}
+			return any;
+		}
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return SphereCast(new Ray(origin, direction), radius, out hitInfo, distance, layerMask);
+		}
+	}
+}

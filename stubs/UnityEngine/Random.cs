@@ -1,0 +1,49 @@
+// Stand-in for UnityEngine.Random: seeded, Range as Unity defines it (int: max excluded; float:
+// max included) (see README, stubs/UnityEngine).
+namespace UnityEngine
+{
+	public static partial class Random
+	{
+		static int s_seed;
+		static System.Random s_rng = new System.Random(0);
+
+		public static int seed { get { return s_seed; } set { s_seed = value; s_rng = new System.Random(value); } }
+
+		public static float value { get { return (float)s_rng.NextDouble(); } }
+
+		public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
+		public static float Range(float min, float max) { return min + (max - min) * (float)(s_rng.Next(0, 1 << 24) / (double)((1 << 24) - 1)); }
+
+		public static Vector3 insideUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
+		public static Vector3 onUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				do v = insideUnitSphere; while (v.sqrMagnitude < 1e-6f);
+				return v.normalized;
+			}
+		}
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				Vector2 v;
+				do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
+		public static Quaternion rotation
+		{
+			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
+		}
+	}
+}
