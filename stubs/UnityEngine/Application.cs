@@ -32,9 +32,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isLoadingLevel { get { return EngineLoop.s_pendingLevel >= 0; } }
-		public static bool runInBackground { get; set; }
-		public static string persistentDataPath { get; set; } = System.IO.Path.GetTempPath();
 
 		// What the game asked for: the quit request and the last address opened.
 		public static bool quitRequested { get { return s_quitRequested; } }
@@ -52,7 +49,6 @@ namespace UnityEngine
 			platform = RuntimePlatform.LinuxPlayer;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			targetFrameRate = -1;
-			runInBackground = false;
 		}
 
 		// Within a frame the level changes at its end; outside a frame (the Player's start, a test) at once.

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 		public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; } }
 
 		public float this[int row, int col]
@@ -44,10 +43,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-		public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-		public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
@@ -63,18 +58,9 @@ namespace UnityEngine
 				a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w, a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
 		}
 
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			Vector4 r = this * new Vector4(v.x, v.y, v.z, 1f);
-			return new Vector3(r.x, r.y, r.z) / r.w;
-		}
 		public Vector3 MultiplyPoint3x4(Vector3 v)
 		{
 			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
-		}
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		public Matrix4x4 transpose
@@ -104,7 +90,7 @@ namespace UnityEngine
 				{
 					int p = c;
 					for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-					if (Math.Abs(a[p, c]) < 1e-12) return zero;
+					if (Math.Abs(a[p, c]) < 1e-12) return new Matrix4x4();
 					for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[p, j]; a[p, j] = t; }
 					double d = a[c, c];
 					for (int j = 0; j < 8; j++) a[c, j] /= d;
@@ -123,7 +109,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 Scale(Vector3 s) { return new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1f }; }
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
@@ -150,14 +135,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad / 2f);
-			return new Matrix4x4
-			{
-				m00 = f / aspect, m11 = f, m22 = (zFar + zNear) / (zNear - zFar), m23 = 2f * zFar * zNear / (zNear - zFar), m32 = -1f
-			};
-		}
 	}
 
 	public partial struct Bounds
@@ -173,20 +150,17 @@ namespace UnityEngine
 		public Vector3 max { get { return m_center + m_extents; } set { SetMinMax(min, value); } }
 
 		public void SetMinMax(Vector3 mn, Vector3 mx) { m_extents = (mx - mn) * 0.5f; m_center = mn + m_extents; }
-		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public void Expand(float amount) { m_extents += new Vector3(amount, amount, amount) * 0.5f; }
 
 		public bool Contains(Vector3 p)
 		{
 			Vector3 a = min, b = max;
 			return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z;
 		}
-		public bool Intersects(Bounds o)
+		public Vector3 ClosestPoint(Vector3 p)
 		{
-			return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
+			Vector3 a = min, b = max;
+			return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z));
 		}
-		public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
 		public float SqrDistance(Vector3 p) { return (ClosestPoint(p) - p).sqrMagnitude; }
 
 		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
@@ -243,9 +217,6 @@ namespace UnityEngine
 		public float distance { get { return m_distance; } set { m_distance = value; } }
 
 		public void SetNormalAndPosition(Vector3 n, Vector3 p) { this = new Plane(n, p); }
-		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(m_normal, p) + m_distance; }
-		public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
-		public bool SameSide(Vector3 a, Vector3 b) { return GetSide(a) == GetSide(b); }
 
 		// Distance along the ray to the plane; false when parallel or behind (enter then negative).
 		public bool Raycast(Ray ray, out float enter)
@@ -276,23 +247,12 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.m_Mask; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
 
-		public static string LayerToName(int layer) { string n; return s_names.TryGetValue(layer, out n) ? n : ""; }
 		public static int NameToLayer(string name)
 		{
 			foreach (var kv in s_names)
 				if (kv.Value == name)
 					return kv.Key;
 			return -1;
-		}
-		public static int GetMask(params string[] names)
-		{
-			int m = 0;
-			foreach (string n in names)
-			{
-				int l = NameToLayer(n);
-				if (l != -1) m |= 1 << l;
-			}
-			return m;
 		}
 	}
 }

@@ -29,9 +29,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -39,7 +36,6 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition;
 		public static Vector3 acceleration;
-		public static bool multiTouchEnabled = true;
 
 		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysPrev = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
@@ -49,7 +45,6 @@ namespace UnityEngine
 		{
 			mousePosition = Vector3.zero;
 			acceleration = Vector3.zero;
-			multiTouchEnabled = true;
 			s_keys.Clear();
 			s_keysPrev.Clear();
 			s_axes.Clear();
@@ -77,14 +72,10 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key) && !s_keysPrev.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !s_keys.Contains(key) && s_keysPrev.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyByName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyByName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyByName(name)); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return s_keys.Count > 0; } }
-		public static bool anyKeyDown { get { foreach (KeyCode k in s_keys) if (!s_keysPrev.Contains(k)) return true; return false; } }
 
 		// Unity's key names: "a", "1", "space", "return", "escape", "up", "left shift", "joystick button 0"...
 		static KeyCode KeyByName(string name)
@@ -115,8 +106,7 @@ namespace UnityEngine
 			throw new ArgumentException("Input Key named: " + name + " is unknown");
 		}
 
-		public static float GetAxis(string axisName) { float v; return s_axes.TryGetValue(axisName, out v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+		public static float GetAxisRaw(string axisName) { float v; return s_axes.TryGetValue(axisName, out v) ? v : 0f; }
 		public static string[] GetJoystickNames() { return new string[0]; }
 
 		public static int touchCount { get { return s_touches.Length; } }

@@ -27,19 +27,9 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
-	public partial struct ContactPoint
-	{
-		public Vector3 point;
-		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
-	}
-
 	public partial class Collision
 	{
-		public Vector3 relativeVelocity;
 		public Collider collider;
-		public ContactPoint[] contacts = new ContactPoint[0];
 
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
@@ -51,7 +41,6 @@ namespace UnityEngine
 		internal static readonly List<Collider> s_all = new List<Collider>();
 
 		public bool enabled = true;
-		public bool isTrigger;
 
 		public Collider() { s_all.Add(this); }
 
@@ -88,10 +77,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Physics.Hit(this, ray, distance, out hitInfo);
-		}
 	}
 
 	public partial class BoxCollider : Collider
@@ -130,15 +115,10 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public bool detectCollisions = true;
 		public RigidbodyInterpolation interpolation;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		// Only the instantaneous modes change a value; continuous force needs a simulation there is none of.
 		static Vector3 Change(Vector3 v, Vector3 amount, ForceMode mode, float mass)
@@ -150,16 +130,11 @@ namespace UnityEngine
 			return v;
 		}
 		public void AddForce(Vector3 force, ForceMode mode) { velocity = Change(velocity, force, mode, mass); }
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
-		public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }
-		public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity = Change(angularVelocity, torque, mode, mass); }
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
-		public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
+		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { angularVelocity = Change(angularVelocity, transform.TransformDirection(torque), mode, mass); }
+		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
 		{
-			Vector3 d = position - explosionPosition;
+			Vector3 d = transform.position - explosionPosition;
 			if (explosionRadius > 0f && d.magnitude > explosionRadius)
 				return;
 			float falloff = explosionRadius > 0f ? 1f - d.magnitude / explosionRadius : 1f;
@@ -169,28 +144,15 @@ namespace UnityEngine
 		{
 			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
 		}
-		public void MovePosition(Vector3 p) { position = p; }
-		public void MoveRotation(Quaternion q) { rotation = q; }
-		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
-		public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
 	}
 
 	public partial class ConstantForce : Behaviour
 	{
-		public Vector3 force;
-		public Vector3 relativeForce;
-		public Vector3 torque;
 		public Vector3 relativeTorque;
 	}
 
 	public static partial class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		// The colliders that take part: enabled, on an active object, on a layer of the mask.
 		static IEnumerable<Collider> Active(int layerMask)
@@ -229,8 +191,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
+			Ray ray = new Ray(origin, direction);
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Collider c in Active(layerMask))
 			{
@@ -240,19 +203,13 @@ namespace UnityEngine
 			}
 			return hits.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			return RaycastAll(new Ray(origin, direction), distance, layerMask);
-		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(new Ray(origin, direction), distance, DefaultRaycastLayers); }
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		// The nearest hit.
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			bool any = false;
-			foreach (RaycastHit h in RaycastAll(ray, distance, layerMask))
+			foreach (RaycastHit h in RaycastAll(origin, direction, distance, layerMask))
 				if (!any || h.distance < hitInfo.distance)
 				{
 					hitInfo = h;
@@ -260,19 +217,6 @@ namespace UnityEngine
 				}
 			return any;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, Mathf.Infinity, DefaultRaycastLayers); }
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
@@ -282,32 +226,8 @@ namespace UnityEngine
 					found.Add(c);
 			return found.ToArray();
 		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
 
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return OverlapSphere(position, radius, layerMask).Length > 0; }
-		public static bool CheckSphere(Vector3 position, float radius) { return CheckSphere(position, radius, DefaultRaycastLayers); }
 
 		// A sphere swept along the ray: the ray against each box grown by the radius.
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			hitInfo = new RaycastHit();
-			bool any = false;
-			foreach (Collider c in Active(layerMask))
-			{
-				Bounds b = c.bounds;
-				b.Expand(radius * 2f);
-				float d;
-				if (b.IntersectRay(ray, out d) && d <= distance && (!any || d < hitInfo.distance))
-				{
-					any = true;
-					hitInfo = new RaycastHit { point = c.bounds.ClosestPoint(ray.GetPoint(d)), normal = -ray.direction, distance = d, collider = c };
-				}
-			}
-			return any;
-		}
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			return SphereCast(new Ray(origin, direction), radius, out hitInfo, distance, layerMask);
-		}
 	}
 }

@@ -6,16 +6,12 @@ namespace UnityEngine
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 		public static bool showCursor { get; set; } = true;
-		public static float dpi { get; set; }
-		public static int sleepTimeout { get; set; }
 
 		internal static void Reset()
 		{
 			width = 1280;
 			height = 720;
 			showCursor = true;
-			dpi = 0f;
-			sleepTimeout = 0;
 		}
 	}
 }

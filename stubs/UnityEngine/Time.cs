@@ -8,15 +8,12 @@ namespace UnityEngine
 
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float timeScale
 		{
 			get { return s_timeScale; }
@@ -25,10 +22,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = fixedTime = 0f;
+			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = fixedTime = 0f;
 			frameCount = 0;
 			fixedDeltaTime = 0.02f;
-			maximumDeltaTime = 1f / 3f;
 			s_timeScale = 1f;
 		}
 
@@ -36,7 +32,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = step;
-			unscaledTime += step;
 			realtimeSinceStartup += step;
 			deltaTime = step * s_timeScale;
 			time += deltaTime;

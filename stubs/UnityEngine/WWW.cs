@@ -59,15 +59,11 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return m_task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_error : null; } }
 		public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
 		public int size { get { return bytes.Length; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Dictionary<string, string> responseHeaders { get { return isDone ? m_headers : new Dictionary<string, string>(); } }
 
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 
 		public void Dispose() { }
 	}
@@ -124,6 +120,5 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_done; } }
 		public int time { get { return m_time; } }
-		public void DestroyPing() { m_ping.Dispose(); }
 	}
 }
