@@ -8,6 +8,9 @@
 //                                 (once), WaitForEndOfFrame coroutines, the destruction due, a level load asked for.
 //   EngineLoop.RunFrames(n)       n frames; stops early after a frame in which Application.Quit was called.
 //   EngineLoop.frameStep          seconds of one frame (default 1/30).
+//   EngineLoop.CreatePrefab(name) a prefab asset: a root outside the scene that takes no messages, is found by no
+//                                 Find, outlives level loads and is active in each Instantiate copy; children
+//                                 parented to it (before their components are added) are part of it.
 //   EngineLoop.SetApplicationPause(paused)   OnApplicationPause(paused) to every active behaviour.
 //   Application.levelTable        (name, Action that creates the level's objects); index = build index.
 //   Input.SetKey / SetMouseButton / SetTouches / SetAxis, Input.mousePosition / acceleration, Screen.width / height.
@@ -124,6 +127,13 @@ namespace UnityEngine
 				SendAll("OnApplicationQuit", null, false);
 				PlayerPrefs.Save();
 			}
+		}
+
+		public static GameObject CreatePrefab(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.m_asset = true;
+			return go;
 		}
 
 		public static void SetApplicationPause(bool paused) { SendAll("OnApplicationPause", paused, true); }
@@ -622,7 +632,7 @@ namespace UnityEngine
 		internal static void LoadLevelNow(int index)
 		{
 			foreach (GameObject go in s_objects.ToArray())
-				if (!go.m_destroyed && ReferenceEquals(go.transform.m_parent, null) && !go.m_dontDestroyOnLoad)
+				if (!go.m_destroyed && ReferenceEquals(go.transform.m_parent, null) && !go.m_dontDestroyOnLoad && !go.m_asset)
 					DestroyGameObject(go);
 			s_pendingDestroy.RemoveAll(p => p.Key.m_destroyed);
 			Application.s_loadedLevel = index;

@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal readonly List<Component> m_components = new List<Component>();
 		internal bool m_activeSelf = true;
 		internal bool m_dontDestroyOnLoad;
+		internal bool m_asset;
 		Transform m_transform;
 
 		public int layer;
@@ -39,7 +40,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!m_activeSelf || m_destroyed) return false;
+				if (!m_activeSelf || m_destroyed || m_asset) return false;
 				Transform p = m_transform.parent;
 				return p == null || p.gameObject.activeInHierarchy;
 			}
