@@ -51,7 +51,8 @@ namespace UnityEngine
 			targetFrameRate = -1;
 		}
 
-		// Within a frame the level changes at its end; outside a frame (the Player's start, a test) at once.
+		// Within a frame (or a level load) the level changes at the frame's end; outside a frame (the Player's
+		// start, a test) at once.
 		public static void LoadLevel(int index)
 		{
 			if (index < 0 || index >= levelTable.Count)
@@ -59,7 +60,7 @@ namespace UnityEngine
 				Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
-			if (EngineLoop.s_inFrame)
+			if (EngineLoop.s_inFrame || EngineLoop.s_loading)
 				EngineLoop.s_pendingLevel = index;
 			else
 				EngineLoop.LoadLevelNow(index);

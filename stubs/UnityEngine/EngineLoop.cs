@@ -35,7 +35,7 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		internal static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		internal static List<KeyValuePair<Object, float>> s_pendingDestroy = new List<KeyValuePair<Object, float>>();
-		internal static bool s_inFrame;
+		internal static bool s_inFrame, s_loading;
 		internal static int s_pendingLevel = -1;
 		static List<Component> s_deferred;
 		static bool s_quitSent;
@@ -64,7 +64,7 @@ namespace UnityEngine
 			s_invokes.Clear();
 			s_pendingDestroy.Clear();
 			s_deferred = null;
-			s_inFrame = false;
+			s_inFrame = s_loading = false;
 			s_pendingLevel = -1;
 			s_quitSent = false;
 			frameStep = 1f / 30f;
@@ -637,17 +637,25 @@ namespace UnityEngine
 			s_pendingDestroy.RemoveAll(p => p.Key.m_destroyed);
 			Application.s_loadedLevel = index;
 			Time.timeSinceLevelLoad = 0f;
-			bool started = BeginDefer();
+			s_loading = true;
 			try
 			{
-				Application.levelTable[index].create?.Invoke();
+				bool started = BeginDefer();
+				try
+				{
+					Application.levelTable[index].create?.Invoke();
+				}
+				catch (Exception ex)
+				{
+					Debug.LogException(ex);
+				}
+				EndDefer(started);
+				SendAll("OnLevelWasLoaded", index, true);
 			}
-			catch (Exception ex)
+			finally
 			{
-				Debug.LogException(ex);
+				s_loading = false;
 			}
-			EndDefer(started);
-			SendAll("OnLevelWasLoaded", index, true);
 		}
 
 		// ---- Instantiate ----
