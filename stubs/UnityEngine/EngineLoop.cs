@@ -756,8 +756,10 @@ namespace UnityEngine
 				return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 				return SerializableType(t.GetGenericArguments()[0]);
-			return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t)
-				&& t.Namespace != null ? !t.Namespace.StartsWith("System") && t.Assembly != typeof(object).Assembly : t.IsSerializable;
+			// A [Serializable] class of the game's own, not the runtime's.
+			if (!t.IsClass || t.IsAbstract || !t.IsSerializable || typeof(Delegate).IsAssignableFrom(t))
+				return false;
+			return t.Assembly != typeof(object).Assembly && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
