@@ -1,0 +1,59 @@
+// Stand-ins for NGUI's tweens: UITweener runs its factor from 0 to 1 (PlayForward) or back
+// (PlayReverse) over duration seconds of real time, one step a frame; TweenAlpha puts the value
+// between from and to on the alpha of its object's widget; UIPlayTween.Play plays the tweens of its
+// target (its own object when none is set).
+using UnityEngine;
+
+public partial class UITweener : MonoBehaviour
+{
+	public float duration = 1f;
+	public float tweenFactor;
+	private float m_direction = 1f;
+
+	public void PlayForward() { Play(true); }
+	public void PlayReverse() { Play(false); }
+
+	public void Play(bool forward)
+	{
+		m_direction = forward ? 1f : -1f;
+		enabled = true;
+	}
+
+	protected virtual void Update()
+	{
+		float step = duration > 0f ? RealTime.deltaTime / duration : 1f;
+		tweenFactor = Mathf.Clamp01(tweenFactor + step * m_direction);
+		OnUpdate(tweenFactor);
+		if (tweenFactor == (m_direction > 0f ? 1f : 0f))
+			enabled = false;
+	}
+
+	protected virtual void OnUpdate(float factor) { }
+}
+
+public partial class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+	private float m_value = 1f;
+
+	public float value
+	{
+		get { UIWidget w = GetComponent<UIWidget>(); return w ? w.alpha : m_value; }
+		set { m_value = value; UIWidget w = GetComponent<UIWidget>(); if (w) w.alpha = value; }
+	}
+
+	protected override void OnUpdate(float factor) { value = Mathf.Lerp(from, to, factor); }
+}
+
+public partial class UIPlayTween : MonoBehaviour
+{
+	public GameObject tweenTarget;
+
+	public void Play(bool forward)
+	{
+		GameObject target = tweenTarget ? tweenTarget : gameObject;
+		foreach (UITweener tween in target.GetComponents<UITweener>())
+			tween.Play(forward);
+	}
+}
