@@ -36,9 +36,12 @@ public partial class UIToggle : MonoBehaviour
 		if (m_value == state)
 			return;
 		if (state && group != 0)
+		{
+			s_list.RemoveAll(t => !t);
 			foreach (UIToggle other in s_list.ToArray())
 				if (other != this && other.group == group)
 					other.Set(false);
+		}
 		m_value = state;
 		EventDelegate.Execute(onChange);
 	}
