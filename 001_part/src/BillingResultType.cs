@@ -1,0 +1,6 @@
+public enum BillingResultType
+{
+	BRT_FAILED,
+	BRT_SUCCESS,
+	BRT_CANCELLED
+}

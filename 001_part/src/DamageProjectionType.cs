@@ -1,0 +1,6 @@
+public enum DamageProjectionType
+{
+	DPT_NONE,
+	DPT_DAMAGE,
+	DPT_GRAPHICS
+}

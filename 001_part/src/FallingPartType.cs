@@ -1,0 +1,8 @@
+public enum FallingPartType
+{
+	FPT_NORMAL,
+	FPT_SMALL,
+	FPT_ROOT,
+	FPT_TURRET,
+	FPT_CRASH_DETACH
+}

@@ -1,0 +1,9 @@
+public enum GameFinishedReason
+{
+	GFR_NONE,
+	GFR_EXIT,
+	GFR_GAME_OVER,
+	GFR_ARCADE_VICTORY,
+	GFR_TUTORIAL,
+	GFR_DEMO_END
+}

@@ -1,0 +1,6 @@
+public enum MainMenuLoadingType
+{
+	MMLT_NORMAL,
+	MMLT_TAP_THEN_LOAD,
+	MMLT_DONT_DESTROY_LOAD_THEN_TAP
+}

@@ -1,0 +1,5 @@
+public enum RedeemCodeResultType
+{
+	RCRT_FAILED,
+	RCRT_SUCCESS
+}

@@ -1,0 +1,4 @@
+public enum ShootDirectionType
+{
+	WEAPON_DEFINED
+}

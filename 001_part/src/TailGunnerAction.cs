@@ -1,0 +1,5 @@
+public enum TailGunnerAction
+{
+	TG_START,
+	TG_STOP
+}

@@ -1,0 +1,4 @@
+public enum TextID
+{
+	TEXT_NONE
+}

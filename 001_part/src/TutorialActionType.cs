@@ -1,0 +1,7 @@
+public enum TutorialActionType
+{
+	TA_NONE,
+	TA_INIT_TUTORIAL,
+	TA_ACTIVATE_OBJECT,
+	TA_ACTIVATE_FULL_GAME
+}

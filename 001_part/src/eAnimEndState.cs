@@ -1,0 +1,4 @@
+public enum eAnimEndState
+{
+	AES_DEFAULT
+}

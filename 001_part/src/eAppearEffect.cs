@@ -1,0 +1,4 @@
+public enum eAppearEffect
+{
+	AE_NONE
+}

@@ -1,0 +1,22 @@
+// BonusManager.SpawnBonus tests ranges: plain coins rise from 10 to 200, ground coins fall from
+// 200 to 10.
+public enum eBonusType
+{
+	BONUS_NONE,
+	BONUS_COIN,
+	BONUS_COIN_10,
+	BONUS_COIN_50,
+	BONUS_COIN_100,
+	BONUS_COIN_200,
+	BONUS_GROUND_COIN_200,
+	BONUS_GROUND_COIN_100,
+	BONUS_GROUND_COIN_50,
+	BONUS_GROUND_COIN_10,
+	BONUS_HEALTH,
+	BONUS_WEAPON,
+	BONUS_LIFE,
+	BONUS_POINTS,
+	BONUS_RANDOM,
+	BONUS_BOSS_5,
+	BONUS_BOSS_10
+}

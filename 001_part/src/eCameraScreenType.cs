@@ -1,0 +1,6 @@
+public enum eCameraScreenType
+{
+	CST_Portrait,
+	CST_WideMobile,
+	CST_WideMac
+}

@@ -1,0 +1,6 @@
+public enum eCrashAnimType
+{
+	CAT_U_TURN,
+	CAT_LEFT,
+	CAT_RIGHT
+}

@@ -1,0 +1,4 @@
+public enum eDecalType
+{
+	DECAL_NORMAL
+}

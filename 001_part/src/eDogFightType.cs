@@ -1,0 +1,7 @@
+public enum eDogFightType
+{
+	DFT_NONE,
+	DFT_AIRPLANE,
+	DFT_KAMIKADZE,
+	DFT_HINDENBURG
+}

@@ -1,0 +1,4 @@
+public enum eExplosionSetType
+{
+	EXPLOSION_SET_NONE
+}

@@ -1,0 +1,6 @@
+public enum eFallFrequencyType
+{
+	FFT_AUTO,
+	FFT_ALWAYS,
+	FFT_NEVER
+}

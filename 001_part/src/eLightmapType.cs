@@ -1,0 +1,6 @@
+public enum eLightmapType
+{
+	LT_STANDART_UNITY,
+	LT_COMBINED_UNITY,
+	LT_DUAL_DEBUG_UNITY
+}

@@ -1,0 +1,4 @@
+public enum eShopMenu
+{
+	SM_MAIN
+}

@@ -1,0 +1,6 @@
+public enum eTextAlign
+{
+	TA_LEFT,
+	TA_CENTER,
+	TA_RIGHT
+}
