@@ -195,12 +195,12 @@ public class BonusManager : MonoBehaviour {
 	/// Only BOSS_10 bypasses the coin budget.
 	/// </summary>
 	public virtual IEnumerator SpawnMultiBonus(eBonusType bonus_type, Vector3 spawn_pos) {
-		if( globals.s_game_mode == eGamemode.CLASSIC_GM ) {
+		if( globals.s_game_mode == (int)eGameMode.GM_ARCADE ) {
 			SpawnBonus(eBonusType.BONUS_COIN_200, spawn_pos, false, bonus_type == eBonusType.BONUS_BOSS_10);
 		}
 		
 		int bonus_cnt = ((bonus_type == eBonusType.BONUS_BOSS_5) ? 
-			((globals.s_game_mode != eGamemode.CLASSIC_GM) ? 
+			((globals.s_game_mode != (int)eGameMode.GM_ARCADE) ? 
 				2 : 
 				4) : 
 			7);

@@ -165,6 +165,9 @@ public class EventBase: MonoBehaviour
 {
 	public virtual void Main () {}
 
+	// Each event does its work here when a Trigger or EventRun sends "OnRunEvent".
+	public virtual void OnRunEvent() {}
+
 }
 public class EventCameraAnimation : MonoBehaviour
 {

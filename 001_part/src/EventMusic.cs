@@ -30,7 +30,7 @@ public class EventMusic : MonoBehaviour
 			return;
 		// Skipped when this source is already the current music, so running the event again
 		// doesn't restart the track.
-		if (music && music != gui_settings.GetMusic())
+		if (music && music != GuiSettings.GetMusic())
 			StartCoroutine_Auto(MusicCrossfade());
 	}
 
@@ -61,9 +61,9 @@ public class EventMusic : MonoBehaviour
 		{
 			if (Time.timeScale != 0)
 			{
-				new_volume = Mathf.Lerp(0, gui_settings.GetMusicVolume(), fade_timer / crossfade_time);
-				gui_settings.s_instance.SetMusicVolume(new_volume);
-				new_volume = Mathf.Lerp(gui_settings.GetMusicVolume(), 0, fade_timer / crossfade_time);
+				new_volume = Mathf.Lerp(0, GuiSettings.GetMusicVolume(), fade_timer / crossfade_time);
+				GuiSettings.s_instance.SetMusicVolume(new_volume);
+				new_volume = Mathf.Lerp(GuiSettings.GetMusicVolume(), 0, fade_timer / crossfade_time);
 				music.volume = new_volume * m_orig_music_volume;
 				// Dividing by timeScale runs the fade in unscaled time. The timeScale check above
 				// avoids dividing by zero while paused.
@@ -72,10 +72,10 @@ public class EventMusic : MonoBehaviour
 			yield return null;
 		}
 		// Only after the fade does this source replace the old track as current music.
-		gui_settings.GetMusic().Pause();
-		gui_settings.SetMusic(music);
-		gui_settings.SetOriginalMusicVolume(m_orig_music_volume);
-		gui_settings.s_instance.SetMusicVolume(gui_settings.GetMusicVolume());
+		GuiSettings.GetMusic().Pause();
+		GuiSettings.SetMusic(music);
+		GuiSettings.SetOriginalMusicVolume(m_orig_music_volume);
+		GuiSettings.s_instance.SetMusicVolume(GuiSettings.GetMusicVolume());
 	}
 
 	public virtual void Main()

@@ -19,7 +19,7 @@ public class EventMusicFade : MonoBehaviour
 	{
 		if (!enabled)
 			return;
-		if (gui_settings.GetMusic())
+		if (GuiSettings.GetMusic())
 			StartCoroutine_Auto(MusicFadeCR());
 	}
 
@@ -30,12 +30,12 @@ public class EventMusicFade : MonoBehaviour
 		while (player_controller.s_paused)
 		{
 			if (fade_type == MusicFadeType.FadeIn)
-				gui_settings.s_instance.SetMusicVolume(0);
+				GuiSettings.s_instance.SetMusicVolume(0);
 			yield return null;
 		}
 		if (fade_type == MusicFadeType.FadeIn && !(fade_in_silence_time <= 0))
 		{
-			gui_settings.s_instance.SetMusicVolume(0);
+			GuiSettings.s_instance.SetMusicVolume(0);
 			yield return new WaitForSeconds(fade_in_silence_time);
 		}
 		float timer = fade_time;
@@ -48,13 +48,13 @@ public class EventMusicFade : MonoBehaviour
 				float fade_value = timer / fade_time;
 				if (fade_type == MusicFadeType.FadeIn)
 					fade_value = 1f - fade_value;
-				gui_settings.s_instance.SetMusicVolume(Mathf.Lerp(0, gui_settings.GetMusicVolume(), fade_value));
+				GuiSettings.s_instance.SetMusicVolume(Mathf.Lerp(0, GuiSettings.GetMusicVolume(), fade_value));
 				timer -= Time.deltaTime / Time.timeScale;
 			}
 			yield return null;
 		}
 		// The loop can stop short of its end value, so the final volume is set exactly here.
-		gui_settings.s_instance.SetMusicVolume(fade_type != MusicFadeType.FadeIn ? 0 : gui_settings.GetMusicVolume());
+		GuiSettings.s_instance.SetMusicVolume(fade_type != MusicFadeType.FadeIn ? 0 : GuiSettings.GetMusicVolume());
 	}
 
 	public virtual void Main()

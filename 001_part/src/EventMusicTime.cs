@@ -11,6 +11,6 @@ public class EventMusicTime : EventBase
 		if (!enabled)
 			return;
 		// Seeks the current track on every run while enabled.
-		gui_settings.SetMusicTime(music_time);
+		GuiSettings.SetMusicTime(music_time);
 	}
 }

@@ -165,6 +165,54 @@ public class PlayerSpecialWeapon : MonoBehaviour
 		yield return null;
 	}
 
+	// Timed activation, second attack, lightning and shield runs: the weapons that have them
+	// override these.
+	public virtual IEnumerator ActivateWeaponTimed()
+	{
+		yield break;
+	}
+
+	public virtual IEnumerator Attack2()
+	{
+		yield break;
+	}
+
+	public virtual IEnumerator ActivateLightning()
+	{
+		yield break;
+	}
+
+	public virtual IEnumerator ActivateShield()
+	{
+		yield break;
+	}
+
+	// Side plane control, which PlayerPlaneModel passes to its first side_planes entry; only
+	// PlayerSpecialWeaponSidePlanes acts on it.
+	public virtual void  CollectUgradesFromSideWeapon(PlayerSpecialWeapon _side_weapon)
+	{
+	}
+
+	public virtual void  ActivateSideWeapon1(bool _activate)
+	{
+	}
+
+	public virtual void  ActivateSideWeapon2(bool _activate)
+	{
+	}
+
+	public virtual void  DeactivateSideWeapons()
+	{
+	}
+
+	public virtual void  UpdateSidePlanesPos(Vector3 _side_plane_left_pos, Vector3 _side_plane_right_pos)
+	{
+	}
+
+	public virtual void  SetSidePlanesAnimatedTransform(Transform _animated_transform, bool _left_side)
+	{
+	}
+
 	public virtual bool HasAttack2()
 	{
 		return false;

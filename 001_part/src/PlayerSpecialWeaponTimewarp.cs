@@ -61,29 +61,29 @@ public class PlayerSpecialWeaponTimewarp : PlayerSpecialWeapon
         {
             if (Time.timeScale != 0)
             {
-                new_volume = Mathf.Lerp(0, gui_settings.GetMusicVolume(), fade_time);
-                gui_settings.s_instance.SetMusicVolume(new_volume);
+                new_volume = Mathf.Lerp(0, GuiSettings.GetMusicVolume(), fade_time);
+                GuiSettings.s_instance.SetMusicVolume(new_volume);
                 fade_time -= Time.deltaTime / Time.timeScale;
             }
             yield return null;
         }
 
-        gui_settings.GetMusic().Pause();
+        GuiSettings.GetMusic().Pause();
         yield return new WaitForSeconds(1f);
-        gui_settings.GetMusic().Play();
+        GuiSettings.GetMusic().Play();
 
         fade_time = 0.5f;
         while (fade_time > 0)
         {
             if (Time.timeScale != 0)
             {
-                new_volume = Mathf.Lerp(0, gui_settings.GetMusicVolume(), 2 * (0.5f - fade_time));
-                gui_settings.s_instance.SetMusicVolume(new_volume);
+                new_volume = Mathf.Lerp(0, GuiSettings.GetMusicVolume(), 2 * (0.5f - fade_time));
+                GuiSettings.s_instance.SetMusicVolume(new_volume);
                 fade_time -= Time.deltaTime / Time.timeScale;
             }
             yield return null;
         }
 
-        gui_settings.s_instance.SetMusicVolume(gui_settings.GetMusicVolume());
+        GuiSettings.s_instance.SetMusicVolume(GuiSettings.GetMusicVolume());
     }
 }

@@ -218,8 +218,8 @@ public class ai_controller_spline : MonoBehaviour
     public virtual void OnSpawn()
     {
 		alive = true;
-		// The index is kept for RemoveFromEnemyList. Layer 10 selects the underwater categories.
-		enemy_list_ix = globals.s_instance.AddEnemy(this.gameObject, (m_enemy_info &&  m_enemy_info.IsAirplane()) ? (gameObject.layer == 10 ? eActiveEnemyType.AIRPLANE_UNDERWATER : eActiveEnemyType.AIRPLANE_ABOVEWATER) : (gameObject.layer == 10 ? eActiveEnemyType.GROUND_UNDERWATER : eActiveEnemyType.GROUND_ABOVEWATER) );
+		// The index is kept for RemoveFromEnemyList. Layer 10 selects the player-side categories.
+		enemy_list_ix = globals.s_instance.AddEnemy(this.gameObject, (m_enemy_info &&  m_enemy_info.IsAirplane()) ? (gameObject.layer == 10 ? eActiveEnemyType.AET_PLAYER_AIR : eActiveEnemyType.AET_ENEMY_AIR) : (gameObject.layer == 10 ? eActiveEnemyType.AET_PLAYER_GROUND : eActiveEnemyType.AET_ENEMY_GROUND) );
 		
 		if( fall_always)
 			m_fall_frequency_type = eFallFrequencyType.FFT_ALWAYS;
@@ -257,7 +257,7 @@ public class ai_controller_spline : MonoBehaviour
 		m_formation_lerp_frame_delta = Vector3.zero;
 
 		// updated from gui_settings
-		if(shadow && gui_settings.s_graphic_quality == 0)
+		if(shadow && GuiSettings.s_graphic_quality == 0)
 			shadow.gameObject.active = false;
 		// lights_list, on_destroy_deactivate_list, falling_parts and airscrew_list are read
 		// without null checks, so each must be at least an empty array.
@@ -1034,7 +1034,7 @@ public class ai_controller_spline : MonoBehaviour
 		RemoveFromEnemyList();
 
 		// enable flames
-		if(particle_flames && gui_settings.s_graphic_quality > 0)
+		if(particle_flames && GuiSettings.s_graphic_quality > 0)
 			particle_flames.SetActive(true);
 		
 		if(m_enemy_info && m_enemy_info.m_child_destroyable && crash_animation_set && !m_playing_killed_animation )

@@ -223,7 +223,7 @@ using System.Collections;
 			{
 				return ;
 			}
-			if((globals.s_game_mode == GameMode.ARCADE) && arcade)
+			if((globals.s_game_mode == (int)eGameMode.GM_ARCADE) && arcade)
 			{
 				// skip attacks not meant for survival, and planes or airships
 				if((!survival) || (((bool)(UnityEngine.Object)m_enemy_info) && ((m_enemy_info.IsAirplane()) || (m_enemy_info.GetEnemyType() == eEnemyType.AIRSHIP))))
@@ -235,7 +235,7 @@ using System.Collections;
 			// In arcade mode, an attack flagged arcade still spawns only if it is flagged survival
 			// and is neither an airplane nor an airship. In survival mode, attacks without the
 			// arcade flag are skipped.
-			if((globals.s_game_mode == GameMode.SURVIVAL) && (!arcade))
+			if((globals.s_game_mode == (int)eGameMode.GM_SURVIVE) && (!arcade))
 			{
 				return ;
 			}
@@ -395,7 +395,7 @@ using System.Collections;
 				// attacker spawned at 0 gets both weapons.
 				if((m_shoots_cnt > 0) && (m_switch_weapon_ix == 0))
 				{
-					if((globals.s_game_mode == GameMode.ARCADE) && (attacker_count > 1))
+					if((globals.s_game_mode == (int)eGameMode.GM_ARCADE) && (attacker_count > 1))
 					{
 						// In arcade mode with several attackers, the first shot comes after at
 						// least one second plus 0.5 s per earlier attacker. With shoot_delay 0.2,

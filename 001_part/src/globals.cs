@@ -251,7 +251,7 @@ public class globals : MonoBehaviour
 		{
 			if (((bool)Achievements.s_event_playing))
 			{
-				if ((Missions.s_mission_id == MissionId.BERLIN_2 && Missions.s_mission_part == 1 && s_difficulty == (int)eDifficulty.D_EASY || Missions.s_mission_id == MissionId.SURVIVAL_JAPAN_1))
+				if ((Missions.s_mission_id == MissionId.BERLIN_2 && Missions.s_mission_part == 1 && s_difficulty == (int)eDifficulty.EASY || Missions.s_mission_id == MissionId.SURVIVAL_JAPAN_1))
 				{
 					Analytics.SetMissionInfo("Event_" + Achievements.s_event_playing.GetIdentifier());
 				}

@@ -108,7 +108,7 @@ public class gui_loading_main_menu : MonoBehaviour
 			float music_vol = GuiSettings.IsMusicEnabled() ? 1.0f : 0.0f;
 			PlayerPrefs.SetFloat("music_volume", music_vol);
 			PlayerPrefs.SetFloat("sound_volume", music_vol);
-			gui_settings.s_music_volume = music_vol;
+			GuiSettings.s_music_volume = music_vol;
 		}
 		
 		Missions.s_played_tutorial = PlayerPrefs.GetInt("s_played_tutorial", 0) == 1;

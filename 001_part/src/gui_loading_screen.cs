@@ -49,7 +49,7 @@ public class gui_loading_screen : MonoBehaviour {
 				DontDestroyOnLoad( music_go );
 				// The settings volume is applied once here; the fade-in ramps towards this scaled
 				// value.
-				m_music_volume = s_music_go.audio.volume * gui_settings.s_music_volume;
+				m_music_volume = s_music_go.audio.volume * GuiSettings.s_music_volume;
 				// The volume is unaffected by AudioListener volume changes.
 				s_music_go.audio.ignoreListenerVolume = true;
 				s_music_go.audio.volume = m_music_volume;

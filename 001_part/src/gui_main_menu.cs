@@ -658,3 +658,14 @@ public class GuiPlaneSelection : MonoBehaviour
 		UpdatePlaneModel();
 	}
 }
+
+// The main menu's shared state, read by the mission and the older result screens.
+public class gui_main_menu
+{
+	// Set once the main menu has started (GuiMainMenu.Start, gui_loading_main_menu).
+	public static bool s_initialized;
+	public static bool s_game_over;
+	public static int s_mission_unlocked_ix;
+	// Indexed by the difficulty modulo 3 (globals.GetDifficultyText).
+	public static string[] s_difficulty_texts = new string[] { "Easy", "Medium", "Hard" };
+}

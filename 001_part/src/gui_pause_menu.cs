@@ -11,7 +11,7 @@ public class gui_pause_menu: MonoBehaviour {
 		public int level_length = 6500;
 		public AudioSource pause_sound;
 		
-		private gui_settings m_gui_settings;
+		private GuiSettings m_gui_settings;
 		private float m_debug_pos = 0.0f;
 		private int m_state = 0;
 		private float m_fade_in_start_time = 0;
@@ -34,7 +34,7 @@ public class gui_pause_menu: MonoBehaviour {
 			
 			m_menu_type = ePauseMenuType.PAUSE_MENU_MAIN;
 			
-			m_gui_settings = GetComponent(typeof(gui_settings)) as gui_settings;
+			m_gui_settings = GetComponent(typeof(GuiSettings)) as GuiSettings;
 			
 			// Ignoring listener volume keeps the pause sound at its own volume however the
 			// listener volume is set.
@@ -83,8 +83,8 @@ public class gui_pause_menu: MonoBehaviour {
 			}
 			else {
 				// No selection screen: start the level music and hide the overlay straight away.
-				if (gui_settings.GetMusic())
-					gui_settings.GetMusic().Play();
+				if (GuiSettings.GetMusic())
+					GuiSettings.GetMusic().Play();
 				gameObject.active = false;
 			}
 			

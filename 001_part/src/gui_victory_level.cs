@@ -210,7 +210,7 @@ public class gui_victory_level : MonoBehaviour
 			GUIMy.BoxColored(PlatformUtils.GuiRect(0f, 135f, 320f, 20f), color_kill_percentage);
 			globals.EmbosedText(PlatformUtils.GuiRect(0f, 5f, 320f, 40f), "Mission Completed", new Color(0.2f, 0.1f, 0.05f, 1f), true);
 			globals.EmbosedTextSmall(PlatformUtils.GuiRect(0f, 30f, 320f, 30f), globals.GetMissionName(), new Color(0f, 0f, 0f, 1f), false);
-			globals.EmbosedTextSmall(PlatformUtils.GuiRect(0f, 50f, 320f, 30f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(globals.s_game_mode == eGameMode.GM_ENDLESS ? "Survival" : "Arcade", " - "), globals.GetDifficultyText()), new Color(0.2f, 0.1f, 0.05f, 1f), false);
+			globals.EmbosedTextSmall(PlatformUtils.GuiRect(0f, 50f, 320f, 30f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(globals.s_game_mode == (int)eGameMode.GM_SURVIVE ? "Survival" : "Arcade", " - "), globals.GetDifficultyText()), new Color(0.2f, 0.1f, 0.05f, 1f), false);
 			globals.ShadowTextSmall(PlatformUtils.GuiRect(0f, 90f, (float)m_score_1_col_x, 30f), !globals.s_endless_score_visible ? "Total Score:" : "Score:", new Color(2f, 2f, 2f, 1f), eTextAlign.TA_RIGHT);
 			globals.ShadowTextSmall(PlatformUtils.GuiRect(0f, 110f, (float)m_score_1_col_x, 30f), "Mission Score:", new Color(2f, 2f, 2f, 1f), eTextAlign.TA_RIGHT);
 			globals.ShadowTextSmall(PlatformUtils.GuiRect(-10f, 130f, (float)m_score_1_col_x + 10f, 30f), "Kill Percentage:", new Color(2f, 2f, 2f, 1f), eTextAlign.TA_RIGHT);
