@@ -13,7 +13,6 @@ using VelvoNia.Helpers;
 using VelvoNia.Objects;
 using VelvoNia.Wrappers;
 using VelvoNia.UIParts;
-using VelvoNia.Bonus;
 
 namespace VelvoNia
 {

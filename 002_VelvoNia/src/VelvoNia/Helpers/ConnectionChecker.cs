@@ -14,7 +14,8 @@ namespace VelvoNia.Helpers
 
         private const float checkPeriod = 15;
         private const float maxResponseTime = 5;
-        private static List<string> pingAddresses = new List<string>(){ "202.108.22.220", "203.133.1.8" };
+        // The setting PING_ADDRESSES (environment, comma-separated) replaces the fixed hosts.
+        private static List<string> pingAddresses = System.Environment.GetEnvironmentVariable("PING_ADDRESSES") != null ? new List<string>(System.Environment.GetEnvironmentVariable("PING_ADDRESSES").Split(',')) : new List<string>(){ "202.108.22.220", "203.133.1.8" };
 
         private ConnectionChecker()
         {

@@ -199,7 +199,7 @@ namespace VelvoNia.Objects
 				// keeps the last item.
 				itemsValuesToJsonList [item.Key] = item.Values;
 			}
-			var json = MinoZo.jsonEncode (itemsValuesToJsonList);
+			var json = LanvoraJSON.jsonEncode (itemsValuesToJsonList);
 			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString (GameDataVersion, json);
 		}
 		
@@ -211,7 +211,7 @@ namespace VelvoNia.Objects
 				Items = new List<GameDataItem> ();
 				return false;
 			}
-			var dict = (Dictionary<string, object>)MinoZo.jsonDecode (json.ToString ());
+			var dict = (Dictionary<string, object>)LanvoraJSON.jsonDecode (json.ToString ());
 			var resultList = new List<GameDataItem> ();
 			foreach (var key in dict.Keys) {
 				var item = new GameDataItem ();
@@ -230,7 +230,7 @@ namespace VelvoNia.Objects
 			// Upserts by Key: a row with this Key is updated, otherwise a new row is inserted.
 			var query = Parse.ParseObject.GetQuery (tableName).WhereEqualTo ("Key", item.Key);
 			ParseDBAdapter.GetDBObject (query, result => {
-				var jsonValues = MinoZo.jsonEncode (item.Values);
+				var jsonValues = LanvoraJSON.jsonEncode (item.Values);
 				if (result == null) {
 					DBObject newDbObject = new DBObject ();
 					newDbObject.Add ("Key", item.Key);
@@ -259,7 +259,7 @@ namespace VelvoNia.Objects
 				foreach (var dbObject in dbObjects) {
 					var item = new GameDataItem ();
 					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)MinoZo.jsonDecode (dbObject ["Value"].ToString ());
+					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
 					missions.Add (item);
 				}
 				result.AddRange(missions);
@@ -275,7 +275,7 @@ namespace VelvoNia.Objects
 				foreach (var dbObject in dbObjects) {
 					var item = new GameDataItem ();
 					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)MinoZo.jsonDecode (dbObject ["Value"].ToString ());
+					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
 					resList.Add (item);
 				}
 				result.AddRange(resList);
@@ -291,7 +291,7 @@ namespace VelvoNia.Objects
 				foreach (var dbObject in dbObjects) {
 					var item = new GameDataItem ();
 					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)MinoZo.jsonDecode (dbObject ["Value"].ToString ());
+					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
 					resList.Add (item);
 				}
 				result.AddRange(resList);
@@ -307,7 +307,7 @@ namespace VelvoNia.Objects
 				foreach (var dbObject in dbObjects) {
 					var item = new GameDataItem ();
 					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)MinoZo.jsonDecode (dbObject ["Value"].ToString ());
+					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
 					resList.Add (item);
 				}
 				result.AddRange(resList);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using VelvoNia.Helpers;
 using VelvoNia.Objects;
-using VelvoNia.DTO;
 
 namespace VelvoNia.UIParts
 {

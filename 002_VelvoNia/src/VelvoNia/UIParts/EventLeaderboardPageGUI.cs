@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using VelvoNia.Helpers;
 using VelvoNia.Objects;
 using CodeStage.AntiCheat.ObscuredTypes;
-using VelvoNia.DTO;
 
 namespace VelvoNia.UIParts
 {
