@@ -1,0 +1,233 @@
+// Stand-in for UnityEngine's drawing surface (Renderer and its kinds, Material, MaterialPropertyBlock,
+// Shader, Texture, Texture2D, RenderTexture, Mesh, MeshFilter, Light, Projector): each holds the
+// values set on it and draws nothing (see README, stubs/UnityEngine).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public partial class Renderer : Component
+	{
+		public bool enabled = true;
+		Material m_shared;
+		bool m_instanced;
+		internal MaterialPropertyBlock m_block;
+
+		// Reading material gives this renderer its own copy of the shared material, as in Unity.
+		public Material material
+		{
+			get
+			{
+				if (!m_instanced && m_shared != null)
+				{
+					m_shared = new Material(m_shared);
+					m_instanced = true;
+				}
+				return m_shared;
+			}
+			set { m_shared = value; m_instanced = true; }
+		}
+
+		public Material sharedMaterial
+		{
+			get { return m_shared; }
+			set { m_shared = value; m_instanced = false; }
+		}
+
+		// No mesh is drawn: the bounds are the point where the renderer stands.
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { m_block = properties; }
+	}
+
+	public partial class MeshRenderer : Renderer { }
+	public partial class SkinnedMeshRenderer : Renderer { }
+
+	public partial class LineRenderer : Renderer
+	{
+		public bool useWorldSpace = true;
+		internal Vector3[] m_positions = new Vector3[0];
+
+		public void SetVertexCount(int count) { System.Array.Resize(ref m_positions, count); }
+		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
+	}
+
+	public partial class TrailRenderer : Renderer
+	{
+		public float time = 5f;
+	}
+
+	public partial class MeshFilter : Component
+	{
+		public Mesh sharedMesh;
+	}
+
+	public sealed partial class Mesh : Object
+	{
+		Vector3[] m_vertices = new Vector3[0];
+
+		// The arrays are copied in and out, as Unity's are.
+		public Vector3[] vertices
+		{
+			get { return (Vector3[])m_vertices.Clone(); }
+			set { m_vertices = (Vector3[])value.Clone(); }
+		}
+
+		// No triangles are held, so there are no normals to work out.
+		public void RecalculateNormals() { }
+	}
+
+	public partial class Material : Object
+	{
+		public Shader shader;
+		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
+		readonly HashSet<string> m_keywords = new HashSet<string>();
+
+		Material() { }
+
+		public Material(Material source)
+		{
+			name = source.name;
+			shader = source.shader;
+			m_props = new Dictionary<string, object>(source.m_props);
+			m_keywords = new HashSet<string>(source.m_keywords);
+		}
+
+		public Material(Shader shader) { this.shader = shader; }
+
+		T Get<T>(string name, T fallback) { object v; return m_props.TryGetValue(name, out v) ? (T)v : fallback; }
+
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return Get("_MainTex_ST", new Vector2(1f, 1f)); } set { m_props["_MainTex_ST"] = value; } }
+
+		public void SetColor(string propertyName, Color color) { m_props[propertyName] = color; }
+		public Color GetColor(string propertyName) { return Get(propertyName, new Color(1f, 1f, 1f, 1f)); }
+		public void SetVector(string propertyName, Vector4 vector) { m_props[propertyName] = vector; }
+		public void SetFloat(string propertyName, float value) { m_props[propertyName] = value; }
+		public void SetTexture(string propertyName, Texture texture) { m_props[propertyName] = texture; }
+		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
+
+		public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
+		public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
+	}
+
+	public sealed partial class MaterialPropertyBlock
+	{
+		internal readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
+
+		public void Clear() { m_props.Clear(); }
+		public void AddColor(string name, Color value) { m_props[name] = value; }
+		public void AddVector(string name, Vector4 value) { m_props[name] = value; }
+		public void AddFloat(string name, float value) { m_props[name] = value; }
+	}
+
+	public sealed partial class Shader : Object
+	{
+		static readonly Dictionary<string, object> s_globals = new Dictionary<string, object>();
+		static readonly HashSet<string> s_keywords = new HashSet<string>();
+		static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
+
+		public static int globalMaximumLOD = int.MaxValue;
+		public int maximumLOD = int.MaxValue;
+
+		// Every shader name is known: the shaders are art, so Find answers one shader object a name.
+		public static Shader Find(string name)
+		{
+			Shader s;
+			if (!s_shaders.TryGetValue(name, out s))
+				s_shaders[name] = s = new Shader { name = name };
+			return s;
+		}
+
+		public static void SetGlobalColor(string propertyName, Color color) { s_globals[propertyName] = color; }
+		public static void SetGlobalVector(string propertyName, Vector4 vec) { s_globals[propertyName] = vec; }
+		public static void SetGlobalFloat(string propertyName, float value) { s_globals[propertyName] = value; }
+		public static void SetGlobalTexture(string propertyName, Texture tex) { s_globals[propertyName] = tex; }
+		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { s_globals[propertyName] = mat; }
+
+		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
+		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
+		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
+	}
+
+	public partial class Texture : Object
+	{
+		public FilterMode filterMode = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode;
+		internal int m_width, m_height;
+
+		public virtual int width { get { return m_width; } set { m_width = value; } }
+		public virtual int height { get { return m_height; } set { m_height = value; } }
+	}
+
+	public sealed partial class Texture2D : Texture
+	{
+		public TextureFormat format;
+
+		Texture2D() { }
+
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			m_width = width;
+			m_height = height;
+			this.format = format;
+		}
+
+		// Reads the size from a PNG or JPEG header; the pixels are not kept.
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null || data.Length < 24)
+				return false;
+			if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+			{
+				m_width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+				m_height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+				return true;
+			}
+			if (data[0] == 0xFF && data[1] == 0xD8)
+			{
+				for (int i = 2; i + 9 < data.Length;)
+				{
+					if (data[i] != 0xFF) return false;
+					int marker = data[i + 1];
+					int len = (data[i + 2] << 8) | data[i + 3];
+					if (marker >= 0xC0 && marker <= 0xC3)
+					{
+						m_height = (data[i + 5] << 8) | data[i + 6];
+						m_width = (data[i + 7] << 8) | data[i + 8];
+						return true;
+					}
+					i += 2 + len;
+				}
+			}
+			return false;
+		}
+	}
+
+	public sealed partial class RenderTexture : Texture
+	{
+		public int depth;
+		public bool isPowerOfTwo;
+		public static RenderTexture active;
+
+		RenderTexture() { }
+
+		public RenderTexture(int width, int height, int depth)
+		{
+			m_width = width;
+			m_height = height;
+			this.depth = depth;
+		}
+	}
+
+	public sealed partial class Light : Behaviour { }
+
+	public sealed partial class Projector : Behaviour
+	{
+		public Material material;
+	}
+
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+}
