@@ -182,7 +182,7 @@ public class Missions : MonoBehaviour
     public static void LoadMission(MissionId _mission_id, int _mission_part, eDifficulty _difficulty, eGameMode _game_mode)
     {
         // The plane choice is stored before the airplane GUI is deactivated.
-        ObscuredPrefs.SetInt("last_selected_plane", player_controller.s_plane_model_ix);
+        PlayerPrefs.SetInt("last_selected_plane", player_controller.s_plane_model_ix);
         gui_airplane.Deactivate();
         globals.s_game_mode = (int)_game_mode;
         s_mission_part = _mission_part;

@@ -215,6 +215,7 @@ public class PlayerInventory : MonoBehaviour
 		LoadEnergy();
 		LoadMaxEnergy();
 		LoadXP();
+		LoadCoins();
 		LoadGems();
 		LoadEventPoints();
 		UpdateScoreMP();

@@ -153,7 +153,7 @@ public class player_controller : MonoBehaviour
 
 		GuiHud.UpdateGui();
 		if (s_fps_visible && Time.unscaledDeltaTime > 0)
-			GuiHud.SetDebugText("FPS " + Mathf.RoundToInt(1.0f / Time.unscaledDeltaTime));
+			GuiHud.SetDebugText("FPS " + Mathf.FloorToInt(1.0f / Time.unscaledDeltaTime + 0.5f));
 	}
 
 	// Moves the plane by the chosen controls inside the screen band and places it after the camera.
@@ -192,7 +192,8 @@ public class player_controller : MonoBehaviour
 				// The touched point of the screen is where the plane heads for.
 				Vector3 target = new Vector3((touch_pos.x / Mathf.Max(1, Screen.width) * 2.0f - 1.0f) * camera_out_death_zone, 0,
 					m_start_rel_pos.z + (touch_pos.y / Mathf.Max(1, Screen.height) * 2.0f - 1.0f) * move_range_z);
-				m_rel_pos = Vector3.MoveTowards(m_rel_pos, target, m_max_speed * dt);
+				Vector3 to_target = target - m_rel_pos;
+				m_rel_pos += to_target.magnitude > m_max_speed * dt ? to_target.normalized * m_max_speed * dt : to_target;
 			}
 			break;
 		case eControllsType.UT_RELATIVE_TOUCH:
@@ -393,7 +394,7 @@ public class player_controller : MonoBehaviour
 
 	public virtual void OnAddScore(int _score)
 	{
-		int score = Mathf.RoundToInt(_score * PlayerInventory.GetScoreMP());
+		int score = Mathf.FloorToInt(_score * PlayerInventory.GetScoreMP() + 0.5f);
 		globals.s_player_score = globals.s_player_score + score;
 		globals.s_mission_score = globals.s_mission_score + score;
 		GuiHud.UpdateGui();
@@ -474,7 +475,7 @@ public class player_controller : MonoBehaviour
 		if (!plane_model || !plane_model.shadow)
 			return;
 		RaycastHit hit;
-		bool on_ground = Physics.Raycast(s_player_pos, Vector3.down, out hit, 1000.0f, (1 << (int)eLayer.El_Ground) | (1 << (int)eLayer.El_Terrain_Model));
+		bool on_ground = Physics.Raycast(s_player_pos, -Vector3.up, out hit, 1000.0f, (1 << (int)eLayer.El_Ground) | (1 << (int)eLayer.El_Terrain_Model));
 		plane_model.shadow.gameObject.SetActive(on_ground);
 		if (on_ground)
 			plane_model.shadow.position = hit.point;
