@@ -259,7 +259,7 @@ public class globals : MonoBehaviour
 			else
 			{
 				eDifficulty difficulty = (eDifficulty)s_difficulty;
-				Analytics.SetMissionInfo((Missions.GetMissionPartIx(Missions.s_mission_id, Missions.s_mission_part, difficulty) + 1) + "_" + Missions.s_mission_id + "_" + Missions.s_mission_part + "_" + difficulty);
+				Analytics.SetMissionInfo((Missions.GetMissionPartIx(Missions.s_mission_id, Missions.s_mission_part, (int)difficulty) + 1) + "_" + Missions.s_mission_id + "_" + Missions.s_mission_part + "_" + difficulty);
 			}
 		}
 	}
