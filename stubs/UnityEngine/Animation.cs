@@ -13,14 +13,30 @@ namespace UnityEngine
 	{
 		public AnimationClip clip;
 		public WrapMode wrapMode;
-		public bool playAutomatically = true;
+		// The clips and their names are what Instantiate copies; the states are this component's own.
+		AnimationClip[] m_clips = new AnimationClip[0];
+		string[] m_names = new string[0];
 		readonly List<AnimationState> m_states = new List<AnimationState>();
+
+		List<AnimationState> States
+		{
+			get
+			{
+				if (m_states.Count != m_names.Length)
+				{
+					m_states.Clear();
+					for (int i = 0; i < m_names.Length; i++)
+						m_states.Add(new AnimationState(this, m_clips[i], m_names[i]));
+				}
+				return m_states;
+			}
+		}
 
 		public AnimationState this[string name]
 		{
 			get
 			{
-				foreach (AnimationState s in m_states)
+				foreach (AnimationState s in States)
 					if (s.name == name)
 						return s;
 				return null;
@@ -31,25 +47,46 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (AnimationState s in m_states)
+				foreach (AnimationState s in States)
 					if (s.enabled)
 						return true;
 				return false;
 			}
 		}
 
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-
-		public int GetClipCount() { return m_states.Count; }
+		public int GetClipCount() { return States.Count; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			RemoveClip(newName);
+			Resize(m_names.Length + 1);
+			m_clips[m_clips.Length - 1] = clip;
+			m_names[m_names.Length - 1] = newName;
 			m_states.Add(new AnimationState(this, clip, newName));
 		}
 
-		public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { m_states.RemoveAll(s => s.clip == clip); }
+		public void RemoveClip(string clipName) { Remove(s => s.name == clipName); }
+		public void RemoveClip(AnimationClip clip) { Remove(s => s.clip == clip); }
+
+		void Remove(System.Predicate<AnimationState> match)
+		{
+			List<AnimationState> states = States;
+			for (int i = states.Count - 1; i >= 0; i--)
+			{
+				if (!match(states[i]))
+					continue;
+				states.RemoveAt(i);
+				System.Array.Copy(m_clips, i + 1, m_clips, i, m_clips.Length - i - 1);
+				System.Array.Copy(m_names, i + 1, m_names, i, m_names.Length - i - 1);
+				Resize(m_names.Length - 1);
+			}
+		}
+
+		void Resize(int n)
+		{
+			System.Array.Resize(ref m_clips, n);
+			System.Array.Resize(ref m_names, n);
+		}
 
 		// Plays the default clip; other states stop. A state that already plays goes on from where it is.
 		public bool Play()
@@ -57,11 +94,14 @@ namespace UnityEngine
 			if (clip == null)
 				return false;
 			AnimationState state = null;
-			foreach (AnimationState s in m_states)
+			foreach (AnimationState s in States)
 				if (s.clip == clip)
 					state = s;
 			if (state == null)
-				m_states.Add(state = new AnimationState(this, clip, clip.name));
+			{
+				AddClip(clip, clip.name);
+				state = this[clip.name];
+			}
 			return Play(state);
 		}
 
@@ -73,7 +113,7 @@ namespace UnityEngine
 
 		bool Play(AnimationState state)
 		{
-			foreach (AnimationState s in m_states)
+			foreach (AnimationState s in States)
 				if (s != state && s.enabled)
 					s.Stop();
 			state.weight = 1f;
@@ -84,20 +124,18 @@ namespace UnityEngine
 		// Stops every state and rewinds it to the start.
 		public void Stop()
 		{
-			foreach (AnimationState s in m_states)
+			foreach (AnimationState s in States)
 				s.Stop();
 		}
-
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Stop(); }
 
 		// Samples the states at their current time; nothing is posed here.
 		public void Sample()
 		{
-			foreach (AnimationState s in m_states)
+			foreach (AnimationState s in States)
 				s.Advance();
 		}
 
-		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states).GetEnumerator(); }
+		public IEnumerator GetEnumerator() { return new List<AnimationState>(States).GetEnumerator(); }
 	}
 
 	public sealed partial class AnimationState

@@ -52,6 +52,9 @@ namespace UnityEngine
 	public sealed partial class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
+
+		// A clean engine (EngineLoop.Reset): full volume.
+		internal static void Reset() { volume = 1f; }
 	}
 
 	public sealed partial class AudioClip : Object

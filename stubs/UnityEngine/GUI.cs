@@ -33,10 +33,33 @@ namespace UnityEngine
 		static readonly Stack<Rect> s_clips = new Stack<Rect>();
 		static readonly Stack<Vector2> s_origins = new Stack<Vector2>();
 
+		static GUISkin s_default_skin;
+
 		public static GUISkin skin
 		{
-			get { return s_skin ?? (s_skin = new GUISkin()); }
+			get { return s_skin ?? (s_skin = s_default_skin ?? (s_default_skin = new GUISkin())); }
 			set { s_skin = value; }
+		}
+
+		// Each OnGUI call starts, as in Unity, with the default skin, white colors, the identity matrix,
+		// GUI enabled and no scroll view open (EngineLoop calls this before each OnGUI).
+		internal static void BeginOnGUI()
+		{
+			s_skin = null;
+			color = contentColor = backgroundColor = new Color(1f, 1f, 1f, 1f);
+			matrix = Matrix4x4.identity;
+			enabled = true;
+			s_clips.Clear();
+			s_origins.Clear();
+		}
+
+		// A clean engine (EngineLoop.Reset): no click taken yet, a new default skin.
+		internal static void Reset()
+		{
+			BeginOnGUI();
+			depth = 0;
+			s_used_frame = -1;
+			s_default_skin = null;
 		}
 
 		// The point of this frame's click in the space that the controls' rects are in, if one is

@@ -18,7 +18,7 @@ namespace UnityEngine
 	public partial class ParticleEmitter : Component
 	{
 		public bool enabled = true;
-		public bool emit = true;
+		bool m_emit = true;
 		public float minSize = 0.1f, maxSize = 0.1f;
 		public float minEnergy = 3f, maxEnergy = 3f;
 		public float minEmission = 50f, maxEmission = 50f;
@@ -27,6 +27,12 @@ namespace UnityEngine
 		readonly List<Particle> m_particles = new List<Particle>();
 		float m_last_time = -1f;
 		float m_emit_debt;
+
+		public bool emit
+		{
+			get { return m_emit; }
+			set { Step(); m_emit = value; }
+		}
 
 		public Particle[] particles
 		{
@@ -58,13 +64,12 @@ namespace UnityEngine
 			}
 		}
 
-		// Brings the particles up to the clock: the time since the last look is simulated at once.
+		// Brings the particles up to the clock: the time since the last look (one frame at the first
+		// look) is simulated at once.
 		void Step()
 		{
 			float now = Time.time;
-			if (m_last_time < 0f || now < m_last_time)
-				m_last_time = now;
-			float dt = now - m_last_time;
+			float dt = m_last_time < 0f || now < m_last_time ? Time.deltaTime : now - m_last_time;
 			m_last_time = now;
 			if (dt > 0f)
 				Advance(dt);
@@ -82,9 +87,10 @@ namespace UnityEngine
 				else
 					m_particles[i] = p;
 			}
-			if (emit && enabled && gameObject.activeInHierarchy)
+			// Only what was emitted within a particle's lifetime is still alive.
+			if (m_emit && enabled && gameObject.activeInHierarchy)
 			{
-				m_emit_debt += Random.Range(minEmission, maxEmission) * dt;
+				m_emit_debt += Random.Range(minEmission, maxEmission) * Mathf.Min(dt, maxEnergy);
 				int n = (int)m_emit_debt;
 				m_emit_debt -= n;
 				Add(n);

@@ -8,29 +8,30 @@ namespace UnityEngine
 	public partial class Renderer : Component
 	{
 		public bool enabled = true;
-		Material m_shared;
-		bool m_instanced;
+		Material m_material;
 		internal MaterialPropertyBlock m_block;
 
-		// Reading material gives this renderer its own copy of the shared material, as in Unity.
+		// Reading material gives this renderer its own copy of the shared material, once, as in Unity.
 		public Material material
 		{
 			get
 			{
-				if (!m_instanced && m_shared != null)
-				{
-					m_shared = new Material(m_shared);
-					m_instanced = true;
-				}
-				return m_shared;
+				if (m_material != null && m_material.m_owner != this)
+					m_material = new Material(m_material) { m_owner = this };
+				return m_material;
 			}
-			set { m_shared = value; m_instanced = true; }
+			set
+			{
+				m_material = value;
+				if (value != null)
+					value.m_owner = this;
+			}
 		}
 
 		public Material sharedMaterial
 		{
-			get { return m_shared; }
-			set { m_shared = value; m_instanced = false; }
+			get { return m_material; }
+			set { m_material = value; }
 		}
 
 		// No mesh is drawn: the bounds are the point where the renderer stands.
@@ -79,6 +80,8 @@ namespace UnityEngine
 	public partial class Material : Object
 	{
 		public Shader shader;
+		// The renderer whose own copy this is (see Renderer.material).
+		internal Renderer m_owner;
 		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
 		readonly HashSet<string> m_keywords = new HashSet<string>();
 
@@ -148,6 +151,14 @@ namespace UnityEngine
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
 		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
+
+		// A clean engine (EngineLoop.Reset): no globals, no keywords, no LOD limit.
+		internal static void Reset()
+		{
+			s_globals.Clear();
+			s_keywords.Clear();
+			globalMaximumLOD = int.MaxValue;
+		}
 	}
 
 	public partial class Texture : Object

@@ -16,6 +16,14 @@ namespace UnityEngine
 		{
 			s_level = Mathf.Clamp(index, 0, names.Length - 1);
 		}
+
+		// A clean engine (EngineLoop.Reset): the default level, full textures, all LODs.
+		internal static void Reset()
+		{
+			s_level = 3;
+			masterTextureLimit = 0;
+			maximumLODLevel = 0;
+		}
 	}
 
 	public sealed partial class Gizmos
