@@ -88,21 +88,14 @@ namespace UnityEngine
 			System.Array.Resize(ref m_names, n);
 		}
 
-		// Plays the default clip; other states stop. A state that already plays goes on from where it is.
+		// Plays the default clip's state (the clip must have been added); other states stop. A state
+		// that already plays goes on from where it is.
 		public bool Play()
 		{
-			if (clip == null)
-				return false;
-			AnimationState state = null;
 			foreach (AnimationState s in States)
-				if (s.clip == clip)
-					state = s;
-			if (state == null)
-			{
-				AddClip(clip, clip.name);
-				state = this[clip.name];
-			}
-			return Play(state);
+				if (clip != null && s.clip == clip)
+					return Play(s);
+			return false;
 		}
 
 		public bool Play(string animation)
