@@ -72,6 +72,10 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.Reset();
 			Application.Reset();
+			GUI.Reset();
+			Shader.Reset();
+			QualitySettings.Reset();
+			AudioListener.Reset();
 			Random.seed = 0;
 			PlayerPrefs.Bind(prefsPath);
 		}
@@ -204,7 +208,11 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (mb.m_live && mb.m_started)
+				{
+					if (message == "OnGUI")
+						GUI.BeginOnGUI();
 					CallMessage(mb, message, null, false);
+				}
 		}
 
 		static void SendAll(string message, object value, bool hasValue)
