@@ -72,6 +72,10 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.Reset();
 			Application.Reset();
+			GUI.Reset();
+			Shader.Reset();
+			QualitySettings.Reset();
+			AudioListener.Reset();
 			Random.seed = 0;
 			PlayerPrefs.Bind(prefsPath);
 		}
@@ -204,7 +208,11 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (mb.m_live && mb.m_started)
+				{
+					if (message == "OnGUI")
+						GUI.BeginOnGUI();
 					CallMessage(mb, message, null, false);
+				}
 		}
 
 		static void SendAll(string message, object value, bool hasValue)
@@ -756,8 +764,10 @@ namespace UnityEngine
 				return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 				return SerializableType(t.GetGenericArguments()[0]);
-			return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t)
-				&& t.Namespace != null ? !t.Namespace.StartsWith("System") && t.Assembly != typeof(object).Assembly : t.IsSerializable;
+			// A [Serializable] class of the game's own, not the runtime's.
+			if (!t.IsClass || t.IsAbstract || !t.IsSerializable || typeof(Delegate).IsAssignableFrom(t))
+				return false;
+			return t.Assembly != typeof(object).Assembly && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
