@@ -63,6 +63,7 @@ public class FallingPart : MonoBehaviour
         m_constant_force = (ConstantForce)gameObject.GetComponent(typeof(ConstantForce));
         m_rigidbody = rigidbody;
         m_destroyable_root = _destroyable_root;
+        m_explosion_set = _explosion_set;
 
         for (int i = 0; i < falling_parts.Length; i++)
             falling_parts[i].Init(_destroyable_root, _explosion_set);

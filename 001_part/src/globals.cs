@@ -249,6 +249,7 @@ public class globals : MonoBehaviour
 		}
 		else
 		{
+			Stats.ResetLevelStats();
 			if (((bool)Achievements.s_event_playing))
 			{
 				if ((Missions.s_mission_id == MissionId.BERLIN_2 && Missions.s_mission_part == 1 && s_difficulty == (int)eDifficulty.EASY || Missions.s_mission_id == MissionId.SURVIVAL_JAPAN_1))
