@@ -32,9 +32,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isLoadingLevel { get { return EngineLoop.s_pendingLevel >= 0; } }
-		public static bool runInBackground { get; set; }
-		public static string persistentDataPath { get; set; } = System.IO.Path.GetTempPath();
 
 		// What the game asked for: the quit request and the last address opened.
 		public static bool quitRequested { get { return s_quitRequested; } }
@@ -52,10 +49,10 @@ namespace UnityEngine
 			platform = RuntimePlatform.LinuxPlayer;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			targetFrameRate = -1;
-			runInBackground = false;
 		}
 
-		// Within a frame the level changes at its end; outside a frame (the Player's start, a test) at once.
+		// Within a frame (or a level load) the level changes at the frame's end; outside a frame (the Player's
+		// start, a test) at once.
 		public static void LoadLevel(int index)
 		{
 			if (index < 0 || index >= levelTable.Count)
@@ -63,7 +60,7 @@ namespace UnityEngine
 				Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
-			if (EngineLoop.s_inFrame)
+			if (EngineLoop.s_inFrame || EngineLoop.s_loading)
 				EngineLoop.s_pendingLevel = index;
 			else
 				EngineLoop.LoadLevelNow(index);
