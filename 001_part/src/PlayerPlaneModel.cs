@@ -53,6 +53,9 @@ public class PlayerPlaneModel : MonoBehaviour
             wing_trail_right.gameObject.active = false;
         }
         player_controller.s_instance.SetMaxSpeed(max_speed);
+        // The saved slots (the shop's equipment) are flown, as the inventory's upgrades are.
+        if (PlayerInventory.s_instance && gui_main_menu.s_initialized && !globals.s_tutorial)
+            LoadState();
         InitWeapons();
     }
 
