@@ -98,6 +98,8 @@ public class player_controller : MonoBehaviour
 		PlatformUtils.InitTouch();
 		InputMy.ClearState();
 		iCadeBinding.setActive(s_controlls_type == (int)eControllsType.UT_JOYTOUCH);
+		if (WorldClipper.s_instance)
+			WorldClipper.s_instance.OnPlayerInitialized();
 
 		m_gui_pause_menu = (gui_pause_menu)FindObjectOfType(typeof(gui_pause_menu));
 		if (m_gui_pause_menu)
