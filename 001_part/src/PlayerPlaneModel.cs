@@ -53,12 +53,18 @@ public class PlayerPlaneModel : MonoBehaviour
             wing_trail_right.gameObject.active = false;
         }
         player_controller.s_instance.SetMaxSpeed(max_speed);
+        // The saved slots (the shop's equipment) are flown, as the inventory's upgrades are.
+        if (PlayerInventory.s_instance && gui_main_menu.s_initialized && !globals.s_tutorial)
+            LoadState();
         InitWeapons();
     }
 
     public virtual void SaveState()
     {
-
+        SaveStateWeapons(weapons_main, eWeaponSlotType.WST_MAIN);
+        SaveStateWeapons(weapons_active, eWeaponSlotType.WST_ACTIVE);
+        SaveStateWeapons(weapons_pasive, eWeaponSlotType.WST_PASIVE);
+        SaveStateWeapons(side_planes, eWeaponSlotType.WST_SIDE_PLANES);
     }
 
     private void SaveStateWeapons(PlayerSpecialWeapon[] _special_weapons, eWeaponSlotType _slot_type)
@@ -84,7 +90,17 @@ public class PlayerPlaneModel : MonoBehaviour
 
     public virtual void LoadState()
     {
+        // A slot type with nothing saved keeps the plane's own weapons; the flat list is rebuilt.
+        LoadStateWeapons(eWeaponSlotType.WST_MAIN);
+        if (m_ret_val_weapons_array != null) weapons_main = m_ret_val_weapons_array;
+        LoadStateWeapons(eWeaponSlotType.WST_ACTIVE);
+        if (m_ret_val_weapons_array != null) weapons_active = m_ret_val_weapons_array;
+        LoadStateWeapons(eWeaponSlotType.WST_PASIVE);
+        if (m_ret_val_weapons_array != null) weapons_pasive = m_ret_val_weapons_array;
+        LoadStateWeapons(eWeaponSlotType.WST_SIDE_PLANES);
+        if (m_ret_val_weapons_array != null) side_planes = System.Array.ConvertAll(m_ret_val_weapons_array, _w => _w as PlayerSpecialWeaponSidePlanes);
         m_ret_val_weapons_array = null;
+        m_weapons = null;
     }
 
     private void LoadStateWeapons(eWeaponSlotType _slot_type)
