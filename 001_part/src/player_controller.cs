@@ -79,6 +79,8 @@ public class player_controller : MonoBehaviour
 		s_player_hit_radius_sq = hit_radius * hit_radius;
 		m_start_rot = transform.rotation;
 		UpdatePlayerPos(transform.position);
+		// Found while every object of the level is still active (the pause menu hides itself in Start).
+		m_gui_pause_menu = (gui_pause_menu)FindObjectOfType(typeof(gui_pause_menu));
 	}
 
 	public virtual void Start()
@@ -101,14 +103,10 @@ public class player_controller : MonoBehaviour
 		if (WorldClipper.s_instance)
 			WorldClipper.s_instance.OnPlayerInitialized();
 
-		m_gui_pause_menu = (gui_pause_menu)FindObjectOfType(typeof(gui_pause_menu));
 		if (m_gui_pause_menu)
-		{
 			m_gui_pause_menu.SetTailGunnerController(TailGunnerController.s_instance);
-			m_gui_pause_menu.SetVehicleController((VehicleController7)FindObjectOfType(typeof(VehicleController7)));
-		}
 		// The plane selection shown at the level start holds the world until it is tapped away.
-		if (gui_main_menu.s_initialized || globals.s_debug_show_plane_select_always)
+		if (m_gui_pause_menu && (gui_main_menu.s_initialized || globals.s_debug_show_plane_select_always))
 		{
 			s_time_scale = 1.0f;
 			s_paused = true;
