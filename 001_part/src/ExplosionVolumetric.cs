@@ -60,7 +60,7 @@ public class ExplosionVolumetric : MonoBehaviour
 	public virtual IEnumerator DoExplosionVolumetricWithDecal(Vector3 _pos, GameObject _other, Vector3 _move_dir)
 	{
 		RaycastHit hit;
-		Vector3 dir = _move_dir.sqrMagnitude > 0.0001f ? _move_dir.normalized : Vector3.down;
+		Vector3 dir = _move_dir.sqrMagnitude > 0.0001f ? _move_dir.normalized : -Vector3.up;
 		if (_other && Physics.Raycast(_pos - dir * radius, dir, out hit, radius * 2f, 1 << (_other.layer & 31)))
 			DecalSet.DecalCast(hit, damage);
 		yield return StartCoroutine(DoExplosionVolumetric(_pos, _other));
