@@ -12,6 +12,7 @@ public class CombatTests
 	// with its gun and bomb, the ground, and attacks whose pools hold the enemies.
 	sealed class Mission
 	{
+		public globals globals;
 		public player_controller player;
 		public PlayerSpecialWeaponCannon cannon;
 		public bullet gun_bullet;
@@ -25,6 +26,7 @@ public class CombatTests
 		public Vector3 pos;
 		public bool plane;
 		public float health = 3f;
+		public Action<attack_spline, GameObject> setup;	// the attack and the enemy's body
 	}
 
 	static GameObject Child(GameObject parent, string name, Vector3 local_pos)
@@ -47,7 +49,7 @@ public class CombatTests
 		return b;
 	}
 
-	static Mission LoadMission(params Attack[] attacks)
+	static Mission LoadMission(Action<Mission> setup, params Attack[] attacks)
 	{
 		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "combat_" + Guid.NewGuid().ToString("N") + ".prefs"));
 		Screen.width = 480;
@@ -67,7 +69,7 @@ public class CombatTests
 		Application.levelTable.Clear();
 		Application.levelTable.Add(("mission_1", () =>
 		{
-			Add<globals>(new GameObject("globals"));
+			m.globals = Add<globals>(new GameObject("globals"));
 			GameObject clipper = new GameObject("world_clipper") { tag = "Cell" };
 			clipper.transform.position = new Vector3(0, 0, -50);
 			WorldClipper wc = Add<WorldClipper>(clipper);
@@ -145,7 +147,9 @@ public class CombatTests
 				m.attacks[i].fall_frequency = eFallFrequencyType.FFT_NEVER;
 				// In arcade mode an attack marked arcade brings no planes (attack_spline.OnTriggerEnterMy).
 				m.attacks[i].arcade = !attacks[i].plane;
+				attacks[i].setup?.Invoke(m.attacks[i], body);
 			}
+			setup?.Invoke(m);
 		}));
 		Application.LoadLevel(0);
 		return m;
@@ -157,7 +161,7 @@ public class CombatTests
 	[Fact]
 	public void GunBulletsDestroyAnEnemyOnceCountedAndPooled()
 	{
-		Mission m = LoadMission(new Attack { pos = new Vector3(0, 100, 90), plane = true, health = 3f });
+		Mission m = LoadMission(null, new Attack { pos = new Vector3(0, 100, 90), plane = true, health = 3f });
 		EngineLoop.RunFrames(3);
 		EnemyInfo spawned = null;
 		foreach (EnemyInfo e in UnityEngine.Object.FindObjectsOfType<EnemyInfo>())
@@ -172,4 +176,160 @@ public class CombatTests
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<EnemyInfo>());
 		Assert.Equal(0, EnemyManager.GetInstance().GetActiveEnemyCnt());
 	}
+
+	// Job 17: the bomb (Space) falls ahead of the plane and its blast destroys the ground enemy it
+	// lands on, counted as a bomb kill, while an enemy beyond its radius stays.
+	[Fact]
+	public void BombBlastDestroysWhatIsInItsRadius()
+	{
+		Mission m = LoadMission(null, new Attack { pos = new Vector3(0, 5, 150) }, new Attack { pos = new Vector3(0, 5, 270) });
+		EngineLoop.RunFrames(3);
+		Assert.True(m.enemies[0].gameObject.activeSelf && m.enemies[1].gameObject.activeSelf);
+
+		Input.SetKey(KeyCode.Space, true);
+		EngineLoop.RunFrame();
+		Input.SetKey(KeyCode.Space, false);
+		EngineLoop.RunFrames(60);
+		Assert.Equal(1, Stats.GetLevelStats().bombs_count);
+		Assert.False(m.enemies[0].gameObject.activeSelf);
+		Assert.True(m.enemies[1].gameObject.activeSelf);
+		Assert.Equal(1, Stats.GetLevelStats().GetWeaponKills(eSpecialWeaponType.SW_BOMB));
+	}
+
+	// Damage rules: none is taken in the attack's undestroyable time nor while invulnerable (a
+	// hidden turret); health runs out at zero, and an enemy is destroyed, scored and counted once.
+	[Fact]
+	public void DamageIsIgnoredWhileUndestroyableOrInvulnerableAndKillsOnce()
+	{
+		Mission m = LoadMission(null, new Attack { pos = new Vector3(0, 5, 150), health = 5f, setup = (a, body) => a.undestroyable_time = 1f });
+		EngineLoop.RunFrames(3);
+		GameObject body = m.enemies[0].child_obj;
+		body.SendMessage("OnDamage", 10f);
+		EngineLoop.RunFrames(35);
+		Assert.True(body.activeInHierarchy);
+
+		body.SendMessage("OnSetInvulnerable");
+		body.SendMessage("OnDamage", 10f);
+		body.SendMessage("OnSetVulnerable");
+		body.SendMessage("OnDamage", 4f);
+		EngineLoop.RunFrames(3);
+		Assert.True(body.activeInHierarchy);
+
+		body.SendMessage("OnDamage", 1f);
+		body.SendMessage("OnDamage", 1f);
+		EngineLoop.RunFrames(3);
+		Assert.False(body.activeInHierarchy);
+		Assert.Equal(10, (int)globals.s_player_score);
+		Assert.Equal(1, (int)Stats.GetLevelStats().stats_killed[(int)eEnemyType.NONE]);
+	}
+
+	// Every plane_fall_down_freq-th plane that may fall falls burning instead of exploding at once.
+	[Fact]
+	public void EveryFewthPlaneFallsInsteadOfExploding()
+	{
+		Action<attack_spline, GameObject> may_fall = (a, body) => a.fall_frequency = eFallFrequencyType.FFT_AUTO;
+		Mission m = LoadMission(mm => mm.globals.plane_fall_down_freq = 2,
+			new Attack { pos = new Vector3(-30, 100, 90), plane = true, setup = may_fall },
+			new Attack { pos = new Vector3(30, 100, 90), plane = true, setup = may_fall });
+		EngineLoop.RunFrames(3);
+		m.enemies[0].child_obj.SendMessage("OnDamage", 100f);
+		m.enemies[1].child_obj.SendMessage("OnDamage", 100f);
+		EngineLoop.RunFrames(30);
+		Assert.False(m.enemies[0].gameObject.activeSelf);
+		Assert.True(m.enemies[1].gameObject.activeSelf);
+		Assert.True(m.enemies[1].child_obj.transform.position.y < 95f);
+		Assert.Equal(2, (int)Stats.GetLevelStats().stats_killed[(int)eEnemyType.NONE]);
+	}
+
+	// Pooling: a gun flies no more bullets than its pool holds; spent bullets leave the shared list
+	// and the same copies fly again.
+	[Fact]
+	public void BulletPoolFliesItsOwnCopiesAgain()
+	{
+		Mission m = LoadMission(mm => { mm.gun_levels[0].bullets_cnt = 2; mm.gun_levels[0].fire_interval = 0.05f; });
+		EngineLoop.RunFrames(10);
+		Assert.Equal(2, BulletsManager.GetActiveBulletsCnt());
+
+		m.cannon.DeactivateWeapon();
+		EngineLoop.RunFrames(30);
+		Assert.Equal(0, BulletsManager.GetActiveBulletsCnt());
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf);
+
+		m.cannon.ActivateWeapon();
+		EngineLoop.RunFrames(10);
+		Assert.Equal(2, BulletsManager.GetActiveBulletsCnt());
+		Assert.Equal(2, Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf).Length);
+	}
+
+	// An upgrade switches the gun to its next level, which fires faster.
+	[Fact]
+	public void GunUpgradeRaisesFirePower()
+	{
+		Mission m = LoadMission(null);
+		EngineLoop.RunFrames(30);
+		int before = BulletsManager.GetActiveBulletsCnt();
+		m.player.GetActivePlaneModel().UpgradeWeapon(eBonusType.BONUS_WEAPON);
+		EngineLoop.RunFrames(30);
+		Assert.Equal(1, m.cannon.upgrade);
+		Assert.False(m.gun_levels[0].shooting);
+		Assert.True(BulletsManager.GetActiveBulletsCnt() > before);
+	}
+
+	// An enemy gun keeps the attack's delay before its first shot and stops after its time.
+	[Fact]
+	public void EnemyGunKeepsTheAttacksDelayAndTime()
+	{
+		Func<int> flying = () => Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.name.StartsWith("enemy_bullet")).Length;
+		Mission m = LoadMission(null, new Attack { pos = new Vector3(0, 5, 150), setup = (a, body) =>
+		{
+			GameObject gun_go = Child(body, "gun", Vector3.zero);
+			weapons gun = Add<weapons>(gun_go);
+			gun.bullet_prefab = BulletPrefab("enemy_bullet", 400f, 1f, 1 << PLAYER_LAYER);
+			body.GetComponent<ai_controller_spline>().weapons_list = new[] { new WeaponListInfo { weapon = gun } };
+			a.shoots_cnt = 1;
+			a.shoot_firerate = 0.25f;
+			a.shoot_delay = 1f;
+			a.shoot_time = 1f;
+		} });
+		EngineLoop.RunFrames(25);
+		Assert.Equal(0, flying());
+		EngineLoop.RunFrames(20);
+		Assert.True(flying() > 0);
+		EngineLoop.RunFrames(60);
+		Assert.Equal(0, flying());
+	}
+
+	// Stats: the kill percentage of the mission's spawned enemies; the mission's kills are added to
+	// the saved totals once, and the next mission counts afresh.
+	[Fact]
+	public void KillStatsPerMissionAndSavedOnce()
+	{
+		Mission m = LoadMission(null, new Attack { pos = new Vector3(0, 5, 150) }, new Attack { pos = new Vector3(0, 5, 270) });
+		EngineLoop.RunFrames(3);
+		m.enemies[0].child_obj.SendMessage("OnDamage", 100f);
+		EngineLoop.RunFrames(3);
+		Assert.Equal(50, Stats.GetLevelStats().GetKillPercentage());
+
+		Stats.SaveGlobalStats();
+		Stats.SaveGlobalStats();
+		Assert.Equal(1, (int)Stats.GetGlobalStats().stats_killed[(int)eEnemyType.NONE]);
+		Application.LoadLevel(0);
+		Assert.Equal(0, Stats.GetLevelStats().GetKillPercentage());
+		Assert.Equal(1, (int)Stats.GetGlobalStats().stats_killed[(int)eEnemyType.NONE]);
+	}
+
+	// A bomb cannot be dropped again until it has reloaded.
+	[Fact]
+	public void BombWaitsForItsReload()
+	{
+		LoadMission(null);
+		EngineLoop.RunFrames(3);
+		for (int i = 0; i < 40; i++)
+		{
+			Input.SetKey(KeyCode.Space, i % 2 == 0);
+			EngineLoop.RunFrame();
+		}
+		Assert.Equal(2, Stats.GetLevelStats().bombs_count);
+	}
 }
+
