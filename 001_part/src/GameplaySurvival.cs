@@ -133,7 +133,9 @@ public class GameplaySurvival : MonoBehaviour
 			attack.SetAttackerCount(attack.attacker_count + globals.s_diff_enemy_cnt_add);
 			m_wave_timer += attack.GetTotalAttackTime();
 			m_current_attack = attack;
-			attack.OnTriggerEnterMy();
+			// Not through OnTriggerEnterMy: that keeps planes of the level's own attacks out of
+			// survival, and planes are what these waves bring.
+			attack.StartCoroutine(attack.SpawnAll());
 		}
 		if (_info.trigger)
 			_info.trigger.RunEvents();

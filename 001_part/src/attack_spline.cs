@@ -223,7 +223,7 @@ using System.Collections;
 			{
 				return ;
 			}
-			if((globals.s_game_mode == (int)eGameMode.GM_ARCADE) && arcade)
+			if((globals.s_game_mode == (int)eGameMode.GM_SURVIVE) && arcade)
 			{
 				// skip attacks not meant for survival, and planes or airships
 				if((!survival) || (((bool)(UnityEngine.Object)m_enemy_info) && ((m_enemy_info.IsAirplane()) || (m_enemy_info.GetEnemyType() == eEnemyType.AIRSHIP))))
@@ -232,10 +232,10 @@ using System.Collections;
 				}
 			}
 			
-			// In arcade mode, an attack flagged arcade still spawns only if it is flagged survival
-			// and is neither an airplane nor an airship. In survival mode, attacks without the
-			// arcade flag are skipped.
-			if((globals.s_game_mode == (int)eGameMode.GM_SURVIVE) && (!arcade))
+			// In survival mode, an attack flagged arcade still spawns only if it is flagged survival
+			// and is neither an airplane nor an airship (GameplaySurvival sends those). In arcade
+			// mode, attacks without the arcade flag are skipped.
+			if((globals.s_game_mode == (int)eGameMode.GM_ARCADE) && (!arcade))
 			{
 				return ;
 			}
