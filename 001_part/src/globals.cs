@@ -249,6 +249,7 @@ public class globals : MonoBehaviour
 		}
 		else
 		{
+			Stats.ResetLevelStats();
 			if (((bool)Achievements.s_event_playing))
 			{
 				if ((Missions.s_mission_id == MissionId.BERLIN_2 && Missions.s_mission_part == 1 && s_difficulty == (int)eDifficulty.EASY || Missions.s_mission_id == MissionId.SURVIVAL_JAPAN_1))
@@ -259,7 +260,7 @@ public class globals : MonoBehaviour
 			else
 			{
 				eDifficulty difficulty = (eDifficulty)s_difficulty;
-				Analytics.SetMissionInfo((Missions.GetMissionPartIx(Missions.s_mission_id, Missions.s_mission_part, difficulty) + 1) + "_" + Missions.s_mission_id + "_" + Missions.s_mission_part + "_" + difficulty);
+				Analytics.SetMissionInfo((Missions.GetMissionPartIx(Missions.s_mission_id, Missions.s_mission_part, (int)difficulty) + 1) + "_" + Missions.s_mission_id + "_" + Missions.s_mission_part + "_" + difficulty);
 			}
 		}
 	}
