@@ -237,7 +237,7 @@ public class SplineControllerEx : MonoBehaviour
 			FollowSpline(dt);
 		else if (m_follow_camera && !m_destroyed)
 			FollowCameraUpdate(dt);
-		else if (m_running && !m_wait_end && (!animation || !animation.IsPlaying("anim_1")))
+		else if (m_running && !m_wait_end && !IsClipPlaying())
 			FinishRun();	// a clip started without an end wait (a camera clip) ends with the clip
 
 		// While alive the speed is measured; a falling wreck's speed is set by its controller.
@@ -304,6 +304,11 @@ public class SplineControllerEx : MonoBehaviour
 		}
 		Transform root = m_enemy_info ? m_enemy_info.m_root_transform : m_transform.root;
 		root.position = camera_movement.s_camera_pos + offset + fc.GetAttackOffset();
+	}
+
+	private bool IsClipPlaying() {
+		AnimationState anim_state = animation ? animation["anim_1"] : null;
+		return anim_state && anim_state.enabled;
 	}
 
 	private bool IsOutOfView() {
