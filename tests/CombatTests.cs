@@ -145,8 +145,6 @@ public class CombatTests
 				m.attacks[i].spline_pos_trans = Child(attack_go, "pos", Vector3.zero).transform;
 				m.attacks[i].spline_pos_trans.position = attacks[i].pos;
 				m.attacks[i].fall_frequency = eFallFrequencyType.FFT_NEVER;
-				// In arcade mode an attack marked arcade brings no planes (attack_spline.OnTriggerEnterMy).
-				m.attacks[i].arcade = !attacks[i].plane;
 				attacks[i].setup?.Invoke(m.attacks[i], body);
 			}
 			setup?.Invoke(m);
