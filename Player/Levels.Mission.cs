@@ -1,0 +1,285 @@
+using UnityEngine;
+using VelvoNia;
+
+// A mission level (index i*2+5, mission i of Missions.s_mission_info_list): globals, the quality
+// and render settings, the world clipper (tag "Cell"), the main camera with camera_movement, the
+// player's plane, the enemy weapon sets ("1_weapons"), the level's triggers on layer 19 (a message
+// and music event, one attack wave of fighters from a pooled enemy, a bonus drop and the victory
+// at the end), the bonus manager, the HUD with its pause, revive and full-game pages, the pause
+// menu (gui_pause_menu with the in-game GuiSettings) and the older result screens. The tutorial
+// mission (BERLIN_4) holds its tutorial events; the survival mission holds GameplaySurvival.
+public static partial class Levels
+{
+	public const int TriggerLayer = 19;
+	public const float LevelLength = 600f;
+
+	static void Mission(int missionIx)
+	{
+		MissionId id = Missions.s_mission_info_list[missionIx].mission_id;
+		Go("globals").AddComponent<globals>();
+		MissionQuality();
+		GameObject cell = Go("WorldClipper");
+		cell.tag = "Cell";
+		WorldClipper clipper = cell.AddComponent<WorldClipper>();
+		clipper.renderer_list_check_in = new MyRendererInfo[0];
+		clipper.renderer_list_check_out = new MyRendererInfo[0];
+		MissionCamera();
+		Player(new Vector3(0f, 20f, 20f));
+		Music("Music");
+		WeaponSets();
+
+		GameObject level = Go("Level");
+		Trigger start = LevelTrigger(level, "Trigger_Start", 10f);
+		EventMessage message = start.gameObject.AddComponent<EventMessage>();
+		message.message_string = "OnMissionStarted";
+		message.send_to_object = start.gameObject;
+		start.gameObject.AddComponent<EventMusic>();
+		Wave(level, "Attack_Fighters", 100f, FighterPrefab(), 3);
+		Trigger bonusTrigger = LevelTrigger(level, "Trigger_Bonus", 300f);
+		bonusTrigger.gameObject.AddComponent<EventShowText>();
+		Trigger end = LevelTrigger(level, "Trigger_Victory", LevelLength - 50f);
+		EventMissionVictory victory = end.gameObject.AddComponent<EventMissionVictory>();
+		victory.bonus_delay = 1f;
+		victory.victory_delay = 3f;
+		victory.bonus_transform = end.transform;
+
+		BonusManager bonuses = Go("BonusManager").AddComponent<BonusManager>();
+		bonuses.transform.position = new Vector3(0f, 0f, LevelLength);
+		bonuses.easy_difficulty = bonuses.medium_difficulty = bonuses.hard_difficulty = new BonusManagerInfo();
+
+		if (id == MissionId.BERLIN_4)
+			TutorialEvents(level);
+		if (id == MissionId.SURVIVAL_JAPAN_1)
+			Survival(level);
+
+		Hud();
+		PauseMenu();
+		Go("GameOverOld").AddComponent<gui_game_over>();
+		Go("VictoryOld").AddComponent<gui_victory>();
+	}
+
+	static void MissionQuality()
+	{
+		RenderSettingsMy render = Go("RenderSettings").AddComponent<RenderSettingsMy>();
+		render.clouds_texture = Tex("clouds");
+		render.fog_texture = Tex("fog");
+		QualityManager quality = Go("QualityManager").AddComponent<QualityManager>();
+		quality.quality_list = new QualityInfo[]
+		{
+			new QualityInfo { platform_type = QualityPlatform.PC_Mac, disable_objects = new GameObject[0] }
+		};
+	}
+
+	static void MissionCamera()
+	{
+		GameObject cam = Go("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AudioListener>();
+		cam.AddComponent<SplineControllerEx>();
+		camera_movement movement = cam.AddComponent<camera_movement>();
+		movement.speed = 30f;
+		movement.camera_normal = new CameraInfo { pos = new Vector3(0f, 160f, -100f), rotation_x = 55f, fov = 35f, clip_near = 1f, clip_far = 1000f };
+		movement.camera_widescreen = new CameraInfo { pos = new Vector3(0f, 150f, -120f), rotation_x = 50f, fov = 35f, clip_near = 1f, clip_far = 1000f };
+		movement.camera_mac = new CameraInfo { use_default = true };
+		cam.transform.position = movement.camera_normal.pos;
+
+		GameObject airplane = Go("AirplaneCamera");
+		gui_airplane preview = airplane.AddComponent<gui_airplane>();
+		preview.airplane_camera = airplane.AddComponent<Camera>();
+		preview.airplane_camera.enabled = false;
+	}
+
+	// The enemies' weapon sets: a gun each for planes, big planes and tanks.
+	static void WeaponSets()
+	{
+		GameObject root = Go("1_weapons");
+		WeaponSetList sets = root.AddComponent<WeaponSetList>();
+		bullet shot = BulletPrefab("enemy_bullet", 60f, 5f);
+		sets.weapon_set_default = WeaponSetOf(root, "WeaponSetDefault", shot);
+		sets.weapon_set_big_plane = WeaponSetOf(root, "WeaponSetBigPlane", shot);
+		sets.weapon_set_tank = WeaponSetOf(root, "WeaponSetTank", shot);
+	}
+
+	static WeaponSet WeaponSetOf(GameObject root, string name, bullet shot)
+	{
+		WeaponSet set = Child<WeaponSet>(root, name);
+		set.weapons_list = new WeaponListInfo[]
+		{
+			new WeaponListInfo { weapon = Gun(set.gameObject, name + "_Gun", shot, 1f), weapon_type = EnemyWeaponType.EWT_DEFAULT }
+		};
+		return set;
+	}
+
+	static Trigger LevelTrigger(GameObject level, string name, float z)
+	{
+		Trigger trigger = Child<Trigger>(level, name);
+		trigger.gameObject.layer = TriggerLayer;
+		trigger.transform.position = new Vector3(0f, 0f, z);
+		trigger.survival = true;
+		return trigger;
+	}
+
+	// An enemy asset: the pooled root (EnemyInfo) and the fighter under it, which flies the attack's
+	// clip, shoots and takes damage.
+	static SplineControllerEx FighterPrefab()
+	{
+		GameObject root = Prefab("Enemy_Fighter");
+		GameObject plane = Go("Fighter", root);
+		plane.AddComponent<Animation>();
+		plane.AddComponent<MeshRenderer>();
+		plane.AddComponent<BoxCollider>();
+		SplineControllerEx controller = plane.AddComponent<SplineControllerEx>();
+		ai_controller_spline ai = plane.AddComponent<ai_controller_spline>();
+		ai.shadow = Go("Fighter_Shadow", root).transform;
+		ai.turret_list = new turret_controller[0];
+		ai.weapons_list = new WeaponListInfo[]
+		{
+			new WeaponListInfo { weapon = Gun(plane, "Fighter_Gun", BulletPrefab("fighter_bullet", 60f, 5f), 1.5f), weapon_type = EnemyWeaponType.EWT_DEFAULT }
+		};
+		ai.falling_parts = new FallingPart[0];
+		ai.airscrew_list = new Transform[0];
+		ai.pin_list = new Transform[0];
+		ai.on_destroy_deactivate_list = new GameObject[0];
+		destroyable health = plane.AddComponent<destroyable>();
+		health.health = 3f;
+		health.is_plane = true;
+		EnemyInfo info = root.AddComponent<EnemyInfo>();
+		info.enemy_cnt = 4;
+		info.child_obj = plane;
+		return controller;
+	}
+
+	static attack_spline Wave(GameObject level, string name, float z, SplineControllerEx attacker, int count)
+	{
+		attack_spline attack = Child<attack_spline>(level, name);
+		attack.gameObject.layer = TriggerLayer;
+		attack.transform.position = new Vector3(0f, 20f, z);
+		Go(name + "_Start", attack.gameObject).transform.localPosition = new Vector3(-40f, 0f, 60f);
+		attack.attacker = attacker;
+		attack.attackers_list = new SplineControllerEx[0];
+		attack.attacker_count = count;
+		attack.spawn_delay = 0.5f;
+		attack.anim_clip = Clip(name, 6f);
+		attack.pos_shift = new Vector3(20f, 0f, 0f);
+		attack.shoots_cnt = count;
+		attack.shoot_delay = 1f;
+		attack.childs_attacks = new attack_spline[0];
+		attack.bonus_type = eBonusType.BONUS_COIN_10;
+		return attack;
+	}
+
+	// The tutorial mission's steps: it starts the tutorial and shows a hint on the way.
+	static void TutorialEvents(GameObject level)
+	{
+		GameObject root = Go("Tutorial", level);
+		GameObject hint = Go("TutorialHint", root, false);
+		Trigger init = LevelTrigger(level, "Trigger_TutorialInit", 5f);
+		EventTutorial initEvent = init.gameObject.AddComponent<EventTutorial>();
+		initEvent.tutorial_action = TutorialActionType.TA_INIT_TUTORIAL;
+		initEvent.tutorial_root = root;
+		Trigger show = LevelTrigger(level, "Trigger_TutorialHint", 60f);
+		EventTutorial showEvent = show.gameObject.AddComponent<EventTutorial>();
+		showEvent.tutorial_action = TutorialActionType.TA_ACTIVATE_OBJECT;
+		showEvent.activate_object = hint;
+		showEvent.tutorial_root = root;
+	}
+
+	static void Survival(GameObject level)
+	{
+		GameplaySurvival survival = Go("GameplaySurvival").AddComponent<GameplaySurvival>();
+		Trigger wave = Child<Trigger>(level, "Trigger_SurvivalWave");
+		wave.trigger_message = TriggerMessage.TM_OnRunTrigger;
+		wave.trigger_count = -1;
+		wave.survival = true;
+		survival.attack_list = new SurvivalAttackInfo[] { new SurvivalAttackInfo { trigger = wave } };
+	}
+
+	static void Hud()
+	{
+		GameObject root = UiRoot("UI Root (Hud)");
+		GuiHud hud = Go("Hud", root).AddComponent<GuiHud>();
+		GameObject go = hud.gameObject;
+		hud.score_label = Child<UILabel>(go, "HudScore");
+		hud.coins_label = Child<UILabel>(go, "HudCoins");
+		hud.lifes_label = Child<UILabel>(go, "HudLifes");
+		hud.debug_label = Child<UILabel>(go, "HudDebug");
+		hud.score_mp_label = Child<UILabel>(Go("HudScoreMp", go), "HudScoreMpLabel");
+		hud.achievement_label = Child<UILabel>(Go("HudAchievement", go, false), "HudAchievementLabel");
+		GameObject tutorial = Go("HudTutorial", go, false);
+		tutorial.AddComponent<TweenAlpha>();
+		hud.tutorial_label = Child<UILabel>(tutorial, "HudTutorialLabel");
+		hud.event_progress = Child<UILabel>(Go("HudEventProgress", go, false), "HudEventProgressLabel");
+		hud.health_progress = Child<UISlider>(go, "HudHealth");
+		for (int i = 0; i < 5; i++)
+		{
+			GuiHudWeaponSlot slot = Child<GuiHudWeaponSlot>(go, "HudWeapon_" + i);
+			slot.slot_ix = i;
+			slot.weapon_sprite = Child<UISprite>(slot.gameObject, "HudWeapon_" + i + "_Sprite");
+			slot.upgrade_label = Child<UILabel>(slot.gameObject, "HudWeapon_" + i + "_Upgrade");
+			slot.button_glow = Go("HudWeapon_" + i + "_Glow", slot.gameObject, false);
+			slot.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(slot, "OnWeaponClick"));
+		}
+		GuiHudWeaponSlot mainSlot = Child<GuiHudWeaponSlot>(go, "HudWeapon_Main");
+		mainSlot.slot_ix = 666;
+		mainSlot.weapon_sprite = Child<UISprite>(mainSlot.gameObject, "HudWeapon_Main_Sprite");
+		mainSlot.upgrade_label = Child<UILabel>(mainSlot.gameObject, "HudWeapon_Main_Upgrade");
+		mainSlot.button_glow = Go("HudWeapon_Main_Glow", mainSlot.gameObject, false);
+		mainSlot.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(mainSlot, "OnWeaponClick"));
+
+		hud.super_weapon_ammo = Go("BuyAmmo", go, false);
+		hud.super_weapon_ammo_sprite = Child<UISprite>(hud.super_weapon_ammo, "BuyAmmoSprite");
+		Button(hud.super_weapon_ammo, "BuyAmmoYes", hud, "OnBuyWeaponAmmoConfirmed");
+		Button(hud.super_weapon_ammo, "BuyAmmoNo", hud, "OnBuyWeaponAmmoCanceled");
+		hud.buy_coins_dialog = Go("BuyCoins", go, false);
+		hud.buy_gems_dialog = Go("BuyGems", go, false);
+		Button(hud.buy_gems_dialog, "BuyGemsBack", hud, "OnBuyCoinsBack");
+		hud.tap_to_start_label = Go("TapToStartLabel", go);
+		hud.tap_to_start_fade = Go("TapToStartFade", go);
+
+		GameObject revive = Go("Revive", go, false);
+		GuiRevive gui_revive = hud.gui_revive = revive.AddComponent<GuiRevive>();
+		gui_revive.countdown_progress = Child<UISlider>(revive, "ReviveCountdown");
+		gui_revive.revive_label = Child<UILabel>(revive, "ReviveLabel");
+		Button(revive, "ReviveYes", gui_revive, "OnReviveClick");
+		Button(revive, "ReviveNo", gui_revive, "OnReviveCancel");
+
+		GameObject pause = Go("PausePage", go, false);
+		GuiPauseMenu gui_pause = hud.gui_pause_menu = pause.AddComponent<GuiPauseMenu>();
+		gui_pause.use_ngui = true;
+		gui_pause.buy_button = Button(pause, "PauseBuy", gui_pause, "OnBuyClick");
+		Button(go, "Pause", gui_pause, "OnPauseClick");
+		Button(pause, "PauseResume", gui_pause, "OnResumeClick");
+		Button(pause, "PauseExit", gui_pause, "OnExitToMainMenu");
+		GuiSettings settings = Go("PauseSettings", pause).AddComponent<GuiSettings>();
+		settings.in_game = true;
+		SettingsArt(settings);
+
+		GameObject full = Go("ActivateFullGame", go);
+		GuiActivateFullGame activate = hud.gui_activate_full_game = full.AddComponent<GuiActivateFullGame>();
+		activate.first_confirm_dialog = Go("ActivateConfirm", full, false);
+		activate.second_confirm_dialog = Go("ActivateConfirm2", full, false);
+		activate.post_activation_info = Go("ActivateDone", full, false);
+		Button(activate.first_confirm_dialog, "ActivateBuy", activate, "OnActivateFullGame");
+		Button(activate.first_confirm_dialog, "ActivateBack", activate, "OnBackClick");
+		Button(activate.second_confirm_dialog, "ActivateExit", activate, "OnExitToMenu");
+
+		GameObject dialog = Go("HudBillingDialog", go, false);
+		GuiBillingDialog billing = hud.gui_billing_dialog = dialog.AddComponent<GuiBillingDialog>();
+		billing.buy_button = Button(dialog, "HudBillingBuy", billing, "OnBuyClick").gameObject;
+		billing.cancel_button = Button(dialog, "HudBillingCancel", billing, "OnCancelClick").gameObject;
+	}
+
+	// The older IMGUI pause menu, which also shows the plane selection and tap to start at the level
+	// start; the settings it draws come from the GuiSettings beside it.
+	static void PauseMenu()
+	{
+		GameObject go = Go("gui_pause_menu");
+		gui_pause_menu pause = go.AddComponent<gui_pause_menu>();
+		pause.level_length = (int)LevelLength;
+		pause.pause_sound = go.AddComponent<AudioSource>();
+		GuiSettings settings = go.AddComponent<GuiSettings>();
+		settings.in_game = true;
+		SettingsArt(settings);
+	}
+}
