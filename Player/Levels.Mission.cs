@@ -10,7 +10,7 @@ using VelvoNia;
 // mission (BERLIN_4) holds its tutorial events; the survival mission holds GameplaySurvival.
 public static partial class Levels
 {
-	public const int TriggerLayer = 19;
+	public const int TriggerLayer = 19, EnemyLayer = 9, PlayerLayer = 10;
 	public const float LevelLength = 600f;
 
 	static void Mission(int missionIx)
@@ -27,6 +27,7 @@ public static partial class Levels
 		Player(new Vector3(0f, 20f, 20f));
 		Music("Music");
 		WeaponSets();
+		ExplosionSet explosions = Effects();
 
 		GameObject level = Go("Level");
 		Trigger start = LevelTrigger(level, "Trigger_Start", 10f);
@@ -34,7 +35,8 @@ public static partial class Levels
 		message.message_string = "OnMissionStarted";
 		message.send_to_object = start.gameObject;
 		start.gameObject.AddComponent<EventMusic>();
-		Wave(level, "Attack_Fighters", 100f, FighterPrefab(), 3);
+		SplineControllerEx fighter = FighterPrefab(explosions);
+		Wave(level, "Attack_Fighters", 100f, fighter, 3);
 		Trigger bonusTrigger = LevelTrigger(level, "Trigger_Bonus", 300f);
 		bonusTrigger.gameObject.AddComponent<EventShowText>();
 		Trigger end = LevelTrigger(level, "Trigger_Victory", LevelLength - 50f);
@@ -43,6 +45,7 @@ public static partial class Levels
 		victory.victory_delay = 3f;
 		victory.bonus_transform = end.transform;
 
+		Go("BonusParticler").AddComponent<BonusParticler>();
 		BonusManager bonuses = Go("BonusManager").AddComponent<BonusManager>();
 		bonuses.transform.position = new Vector3(0f, 0f, LevelLength);
 		bonuses.easy_difficulty = bonuses.medium_difficulty = bonuses.hard_difficulty = new BonusManagerInfo();
@@ -50,7 +53,7 @@ public static partial class Levels
 		if (id == MissionId.BERLIN_4)
 			TutorialEvents(level);
 		if (id == MissionId.SURVIVAL_JAPAN_1)
-			Survival(level);
+			Survival(level, fighter);
 
 		Hud();
 		PauseMenu();
@@ -95,7 +98,7 @@ public static partial class Levels
 	{
 		GameObject root = Go("1_weapons");
 		WeaponSetList sets = root.AddComponent<WeaponSetList>();
-		bullet shot = BulletPrefab("enemy_bullet", 60f, 5f);
+		bullet shot = BulletPrefab("enemy_bullet", 60f, 5f, false);
 		sets.weapon_set_default = WeaponSetOf(root, "WeaponSetDefault", shot);
 		sets.weapon_set_big_plane = WeaponSetOf(root, "WeaponSetBigPlane", shot);
 		sets.weapon_set_tank = WeaponSetOf(root, "WeaponSetTank", shot);
@@ -111,6 +114,35 @@ public static partial class Levels
 		return set;
 	}
 
+	// The level's explosions (an explosion asset for the air, the ground and the water), the
+	// shared effects of falling wrecks, the wind zones explosions stir and the hit decals.
+	static ExplosionSet Effects()
+	{
+		GameObject list = Go("ExplosionSetList");
+		ExplosionSetList sets = list.AddComponent<ExplosionSetList>();
+		ExplosionSet set = Child<ExplosionSet>(list, "ExplosionSet");
+		set.explosion_air = ExplosionPrefab("explosion_air");
+		set.explosion_ground = ExplosionPrefab("explosion_ground");
+		set.explosion_water = ExplosionPrefab("explosion_water");
+		sets.explosion_sets = new ExplosionSet[] { set };
+		sets.falling_part_particle = Go("FallingPartSmoke", list, false);
+		sets.falling_plane_particle = Go("FallingPlaneSmoke", list, false);
+		sets.falling_sound_plane = Go("FallingSound", list).AddComponent<AudioSource>();
+		WindZonesManager wind = Go("WindZonesManager").AddComponent<WindZonesManager>();
+		wind.tree_explosion_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(1f, 0f));
+		DecalSet decals = Go("DecalSet").AddComponent<DecalSet>();
+		decals.decals = new DecalInfo[0];
+		return set;
+	}
+
+	static explosion ExplosionPrefab(string name)
+	{
+		GameObject go = Prefab(name);
+		explosion blast = go.AddComponent<explosion>();
+		blast.sound_1 = go.AddComponent<AudioSource>();
+		return blast;
+	}
+
 	static Trigger LevelTrigger(GameObject level, string name, float z)
 	{
 		Trigger trigger = Child<Trigger>(level, name);
@@ -122,20 +154,23 @@ public static partial class Levels
 
 	// An enemy asset: the pooled root (EnemyInfo) and the fighter under it, which flies the attack's
 	// clip, shoots and takes damage.
-	static SplineControllerEx FighterPrefab()
+	static SplineControllerEx FighterPrefab(ExplosionSet explosions)
 	{
 		GameObject root = Prefab("Enemy_Fighter");
 		GameObject plane = Go("Fighter", root);
+		plane.layer = EnemyLayer;
 		plane.AddComponent<Animation>();
 		plane.AddComponent<MeshRenderer>();
-		plane.AddComponent<BoxCollider>();
+		plane.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 20f);
 		SplineControllerEx controller = plane.AddComponent<SplineControllerEx>();
 		ai_controller_spline ai = plane.AddComponent<ai_controller_spline>();
 		ai.shadow = Go("Fighter_Shadow", root).transform;
+		ai.explosion_set = explosions;
+		ai.sound_explosion = plane.AddComponent<AudioSource>();
 		ai.turret_list = new turret_controller[0];
 		ai.weapons_list = new WeaponListInfo[]
 		{
-			new WeaponListInfo { weapon = Gun(plane, "Fighter_Gun", BulletPrefab("fighter_bullet", 60f, 5f), 1.5f), weapon_type = EnemyWeaponType.EWT_DEFAULT }
+			new WeaponListInfo { weapon = Gun(plane, "Fighter_Gun", BulletPrefab("fighter_bullet", 60f, 5f, false), 1.5f), weapon_type = EnemyWeaponType.EWT_DEFAULT }
 		};
 		ai.falling_parts = new FallingPart[0];
 		ai.airscrew_list = new Transform[0];
@@ -155,13 +190,13 @@ public static partial class Levels
 		attack_spline attack = Child<attack_spline>(level, name);
 		attack.gameObject.layer = TriggerLayer;
 		attack.transform.position = new Vector3(0f, 20f, z);
-		Go(name + "_Start", attack.gameObject).transform.localPosition = new Vector3(-40f, 0f, 60f);
+		Go(name + "_Start", attack.gameObject).transform.localPosition = new Vector3(-10f, 0f, 200f);
 		attack.attacker = attacker;
 		attack.attackers_list = new SplineControllerEx[0];
 		attack.attacker_count = count;
 		attack.spawn_delay = 0.5f;
 		attack.anim_clip = Clip(name, 6f);
-		attack.pos_shift = new Vector3(20f, 0f, 0f);
+		attack.pos_shift = new Vector3(10f, 0f, 0f);
 		attack.shoots_cnt = count;
 		attack.shoot_delay = 1f;
 		attack.childs_attacks = new attack_spline[0];
@@ -185,14 +220,26 @@ public static partial class Levels
 		showEvent.tutorial_root = root;
 	}
 
-	static void Survival(GameObject level)
+	// Survival sends its waves from attack templates that no trigger fires: the fighters, then
+	// the fighters with the next wave chained to them.
+	static void Survival(GameObject level, SplineControllerEx fighter)
 	{
 		GameplaySurvival survival = Go("GameplaySurvival").AddComponent<GameplaySurvival>();
-		Trigger wave = Child<Trigger>(level, "Trigger_SurvivalWave");
-		wave.trigger_message = TriggerMessage.TM_OnRunTrigger;
-		wave.trigger_count = -1;
-		wave.survival = true;
-		survival.attack_list = new SurvivalAttackInfo[] { new SurvivalAttackInfo { trigger = wave } };
+		survival.start_delay = 2f;
+		attack_spline first = Wave(level, "Survival_Fighters", 0f, fighter, 3);
+		attack_spline second = Wave(level, "Survival_Fighters_2", 0f, fighter, 2);
+		foreach (attack_spline template in new[] { first, second })
+		{
+			template.gameObject.layer = 0;
+			template.transform.parent = survival.transform;
+			template.transform.localPosition = new Vector3(0f, 20f, 80f);
+			template.survival_next_attack_delay = 2f;
+		}
+		survival.attack_list = new SurvivalAttackInfo[]
+		{
+			new SurvivalAttackInfo { attack_template = first, next_attack_delay = 2f, use_next_attack = true },
+			new SurvivalAttackInfo { attack_template = second, next_attack_delay = 2f }
+		};
 	}
 
 	static void Hud()

@@ -6,10 +6,14 @@ using UnityEngine;
 public static partial class Levels
 {
 	// A bullet asset: the player's shots or an enemy's.
-	static bullet BulletPrefab(string name, float speed, float damage)
+	// The player's bullets are on the player's side (layer 10) and hit enemies (layer 9); an enemy's
+	// hit the player.
+	static bullet BulletPrefab(string name, float speed, float damage, bool player = true)
 	{
 		GameObject go = Prefab(name);
+		go.layer = player ? PlayerLayer : EnemyLayer;
 		bullet b = go.AddComponent<bullet>();
+		b.layer_mask = player ? 1 << EnemyLayer : 1 << PlayerLayer;
 		b.speed = speed;
 		b.damage = damage;
 		b.hit_radius = 2f;
@@ -70,6 +74,7 @@ public static partial class Levels
 	{
 		GameObject root = Go("Player");
 		root.tag = "Player";
+		root.layer = PlayerLayer;
 		root.transform.position = position;
 		bullet shot = BulletPrefab("player_bullet", 150f, 1f);
 		bullet bomb = BulletPrefab("player_bomb", 40f, 20f);

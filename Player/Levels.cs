@@ -106,7 +106,11 @@ public static partial class Levels
 		if (!active)
 			go.SetActive(false);
 		if (parent != null)
+		{
 			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+			go.transform.localRotation = Quaternion.identity;
+		}
 		return go;
 	}
 
