@@ -3,11 +3,12 @@ using VelvoNia;
 
 // A mission level (index i*2+5, mission i of Missions.s_mission_info_list): globals, the quality
 // and render settings, the world clipper (tag "Cell"), the main camera with camera_movement, the
-// player's plane, the enemy weapon sets ("1_weapons"), the level's triggers on layer 19 (a message
-// and music event, one attack wave of fighters from a pooled enemy, a bonus drop and the victory
-// at the end), the bonus manager, the HUD with its pause, revive and full-game pages, the pause
-// menu (gui_pause_menu with the in-game GuiSettings) and the older result screens. The tutorial
-// mission (BERLIN_4) holds its tutorial events; the survival mission holds GameplaySurvival.
+// player's plane, the enemy weapon sets ("1_weapons"), the explosions, the level's triggers on
+// layer 19 (a message, a music change and an activation at the start, one attack wave of pooled
+// fighters, a camera speed change with a screen fade, a text event, and the victory at the end),
+// the bonus manager, the HUD with its pause, revive and full-game pages, the pause menu
+// (gui_pause_menu with the in-game GuiSettings) and the older result screens. The tutorial mission
+// (BERLIN_4) holds its tutorial events; the survival mission holds GameplaySurvival.
 public static partial class Levels
 {
 	public const int TriggerLayer = 19, EnemyLayer = 9, PlayerLayer = 10;
@@ -34,7 +35,13 @@ public static partial class Levels
 		EventMessage message = start.gameObject.AddComponent<EventMessage>();
 		message.message_string = "OnMissionStarted";
 		message.send_to_object = start.gameObject;
-		start.gameObject.AddComponent<EventMusic>();
+		start.gameObject.AddComponent<EventMusic>().music = Music("LevelMusic");
+		GameObject marker = Go("Marker", level, false);
+		start.gameObject.AddComponent<EventActivate>().activate_objects = new GameObject[] { marker };
+		Trigger speed = LevelTrigger(level, "Trigger_Speed", 200f);
+		speed.gameObject.AddComponent<EventCameraSpeed>().camera_speed = 40f;
+		EventScreenFade fade = speed.gameObject.AddComponent<EventScreenFade>();
+		fade.fade_out_len = fade.fade_in_len = 0.5f;
 		SplineControllerEx fighter = FighterPrefab(explosions);
 		Wave(level, "Attack_Fighters", 100f, fighter, 3);
 		Trigger bonusTrigger = LevelTrigger(level, "Trigger_Bonus", 300f);
