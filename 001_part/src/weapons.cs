@@ -56,6 +56,14 @@ public class weapons : MonoBehaviour
 		shooting = _enable;
 	}
 
+	/// <summary>
+	/// Its carrier was destroyed (destroyable tells the whole object): a wreck does not shoot.
+	/// </summary>
+	public virtual void OnDestroyMy()
+	{
+		EnableShooting(false);
+	}
+
 	public virtual void OnEnableShooting()
 	{
 		EnableShooting(true);
