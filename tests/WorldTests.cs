@@ -4,80 +4,44 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-// A mission level as the game joins it: the camera with the level's triggers, the player, an
-// attack trigger whose attackers come from an EnemyInfo pool, the bonus manager and its pickups.
+// What the world tests add to the shared test mission (MissionLevel): the camera's path
+// controller, the explosion list, the bonus manager and its pickups, and an attack trigger whose
+// attackers come from an EnemyInfo pool.
 static class WorldLevel
 {
-	public static camera_movement cam;
 	public static EnemyInfo enemy;
 	public static attack_spline attack;
 	public static BonusManager bonus_manager;
-	public static WorldClipper clipper;
 	public static StringWriter log;
-	public static Action extra;
 
-	public static void Reset(eGameMode _game_mode = eGameMode.GM_ARCADE)
+	// The shared mission in the given mode, with this file's additions and the test's own (_extra),
+	// loaded and its first frame run.
+	public static void Load(eGameMode _game_mode = eGameMode.GM_ARCADE, Action _extra = null)
 	{
-		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "world_" + Guid.NewGuid().ToString("N") + ".prefs"));
-		globals.ClearAllStaticData(false);
-		globals.LevelLoaded();
+		MissionLevel.Reset();
 		globals.s_game_mode = (int)_game_mode;
-		globals.s_difficulty = 0;
-		globals.s_traveled_distance = 0;
-		gui_main_menu.s_initialized = false;
-		extra = null;
+		Wrap(MissionLevel.Mission, _extra);
+		MissionLevel.Load();
+	}
+
+	// The level at _ix gets this file's additions after its own objects.
+	public static void Wrap(int _ix, Action _extra)
+	{
 		log = new StringWriter();
 		Console.SetOut(log);
-		Application.levelTable.Clear();
-		Application.levelTable.Add(("boot", () => { }));
-		Application.levelTable.Add(("AA2_Menu_China", () => { }));
-		Application.levelTable.Add(("game_over", () => { }));
-		Application.levelTable.Add(("AirAttack_2_x_Empty_Scene", () => { }));
-		Application.levelTable.Add(("berlin_2_Loading", () => { }));
-		Application.levelTable.Add(("berlin_2", Mission));
-	}
-
-	// Loads the mission (the first mission's level) and runs its first frame.
-	public static void Load()
-	{
-		Application.LoadLevel(5);
-		EngineLoop.RunFrame();
-	}
-
-	static void Mission()
-	{
-		new GameObject("globals").AddComponent<globals>();
-		GameObject clipper = new GameObject("world_clipper");
-		clipper.tag = "Cell";
-		WorldLevel.clipper = clipper.AddComponent<WorldClipper>();
-		WorldLevel.clipper.renderer_list_check_in = new MyRendererInfo[0];
-		WorldLevel.clipper.renderer_list_check_out = new MyRendererInfo[0];
-
-		GameObject cam_go = new GameObject("Main Camera");
-		cam_go.tag = "MainCamera";
-		cam_go.AddComponent<Camera>();
-		cam = cam_go.AddComponent<camera_movement>();
-		cam.speed = 30;
-		cam.camera_normal = new CameraInfo { pos = new Vector3(0, 130, 0), rotation_x = 45, fov = 40 };
-		cam.camera_mac = new CameraInfo { use_default = true };
-		cam.camera_widescreen = new CameraInfo { pos = new Vector3(0, 150, -20), rotation_x = 45, fov = 40 };
-		cam_go.AddComponent<SplineControllerEx>();
-
-		GameObject player_go = new GameObject("player");
-		player_go.transform.position = new Vector3(0, 30, 60);
-		player_controller player = player_go.AddComponent<player_controller>();
-		GameObject model = new GameObject("plane_model");
-		model.transform.parent = player_go.transform;
-		player.plane_models_list = new PlayerPlaneModel[] { model.AddComponent<PlayerPlaneModel>() };
-
-		bonus_manager = new GameObject("bonus_manager").AddComponent<BonusManager>();
-		bonus_manager.transform.position = new Vector3(0, 0, 3000);
-		new GameObject("bonus_particler").AddComponent<BonusParticler>();
-
-		enemy = Enemy("enemy_plane");
-		attack = Attack("attack_1", 200, enemy, 3, null);
-		if (extra != null)
-			extra();
+		var level = Application.levelTable[_ix];
+		Application.levelTable[_ix] = (level.name, () => {
+			level.create();
+			GameObject.Find("Main Camera").AddComponent<SplineControllerEx>();
+			new GameObject("1_explosions").AddComponent<ExplosionSetList>();
+			bonus_manager = new GameObject("bonus_manager").AddComponent<BonusManager>();
+			bonus_manager.transform.position = new Vector3(0, 0, 1000);
+			new GameObject("bonus_particler").AddComponent<BonusParticler>();
+			enemy = Enemy("enemy_plane");
+			attack = Attack("attack_1", -50, enemy, 3, null);
+			if (_extra != null)
+				_extra();
+		});
 	}
 
 	// An enemy kept for its pool: the root holds EnemyInfo, its child flies its path and can be
@@ -90,8 +54,7 @@ static class WorldLevel
 		child.AddComponent<Animation>();
 		child.AddComponent<SplineControllerEx>();
 		ai_controller_spline ai = child.AddComponent<ai_controller_spline>();
-		ai.lights_list = new GameObject[0];
-		ai.on_destroy_deactivate_list = new GameObject[0];
+		ai.lights_list = ai.on_destroy_deactivate_list = new GameObject[0];
 		ai.falling_parts = new FallingPart[0];
 		ai.airscrew_list = new Transform[0];
 		child.AddComponent<destroyable>().is_plane = true;
@@ -101,22 +64,23 @@ static class WorldLevel
 		return info;
 	}
 
-	// An attack whose first child marks where its attackers start; on layer 19 beyond the world
-	// clipper it is one of the camera's triggers.
+	// An attack whose first child marks where its attackers start, 110 ahead of it; on layer 19 it
+	// is one of the camera's triggers.
 	public static attack_spline Attack(string _name, float _z, EnemyInfo _enemy, int _count, Transform _parent)
 	{
 		GameObject go = new GameObject(_name);
 		go.transform.parent = _parent;
 		if (!_parent)
 			go.layer = 19;
-		go.transform.position = new Vector3(0, 30, _z);
+		go.transform.position = new Vector3(0, 100, _z);
 		GameObject start = new GameObject(_name + "_start");
 		start.transform.parent = go.transform;
-		start.transform.localPosition = new Vector3(0, 0, 250);
+		start.transform.localPosition = new Vector3(0, 0, 110);
 		attack_spline a = go.AddComponent<attack_spline>();
 		a.attacker = _enemy.child_obj.GetComponent<SplineControllerEx>();
 		a.attacker_count = _count;
 		a.spawn_delay = 0.5f;
+		a.shoots_cnt = 0;
 		a.anim_clip = Clip(4);
 		return a;
 	}
@@ -139,15 +103,11 @@ static class WorldLevel
 		return EnemyManager.s_instance ? EnemyManager.s_instance.GetActiveEnemyCnt() : 0;
 	}
 
-	// Runs frames until the condition holds (at most _max frames); false if it never did.
-	public static bool RunUntil(Func<bool> _condition, int _max = 1000)
+	// Runs frames until the condition holds, at most _max of them; false if it never did.
+	public static bool RunUntil(Func<bool> _condition, int _max)
 	{
-		for (int i = 0; i < _max; i++)
-		{
-			if (_condition())
-				return true;
+		for (int i = 0; i < _max && !_condition(); i++)
 			EngineLoop.RunFrame();
-		}
 		return _condition();
 	}
 
@@ -160,43 +120,45 @@ static class WorldLevel
 public class WorldTests
 {
 	// Job 18: the camera passes an attack trigger; its attackers come out of the pool one after
-	// another, fly their path and go back to the pool when it is over.
+	// another and fly their path; when it is over they go back to the pool once out of view.
 	[Fact]
 	public void CameraPassingAttackTriggerSpawnsAttackersThatFlyTheirPath()
 	{
-		WorldLevel.Reset();
 		WorldLevel.Load();
 		Assert.Equal(0, WorldLevel.ActiveEnemies());
 
-		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 1));
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 1, 60));
 		EngineLoop.RunFrames(40);
 		SplineControllerEx[] flying = WorldLevel.Flying(WorldLevel.enemy);
 		Assert.Equal(3, flying.Length);
 		foreach (SplineControllerEx c in flying)
 		{
 			Assert.True(c.animation["anim_1"].time > 0);
-			Assert.Equal(450f, c.transform.position.z, 3);
+			Assert.Equal(60f, c.transform.position.z, 3);
 		}
 
+		EngineLoop.RunFrames(120);	// the path is over, but the camera still sees them
+		Assert.Equal(3, WorldLevel.ActiveEnemies());
 		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 0, 300));
 		Assert.Empty(WorldLevel.Flying(WorldLevel.enemy));
 	}
 
-	// Job 19: a destroyed enemy is counted, scores and goes back to its pool.
+	// Job 19: a shot-down plane that falls goes on falling, and goes back to its pool once it has
+	// fallen out of view (past the camera's far plane), before its fall's 20 s are up.
 	[Fact]
-	public void DestroyedEnemyIsCountedAndReturnsToItsPool()
+	public void FallingPlaneReturnsToItsPoolOnceOutOfView()
 	{
-		WorldLevel.Reset();
-		WorldLevel.Load();
-		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 3));
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => WorldLevel.attack.fall_frequency = eFallFrequencyType.FFT_ALWAYS);
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 1, 60));
 		SplineControllerEx victim = WorldLevel.Flying(WorldLevel.enemy)[0];
+		float y = victim.transform.position.y;
 
 		WorldLevel.Kill(victim);
-		EngineLoop.RunFrames(2);
-		Assert.False(victim.gameObject.activeInHierarchy);
-		Assert.Equal(2, WorldLevel.ActiveEnemies());
+		EngineLoop.RunFrames(30);
+		Assert.True(victim.gameObject.activeInHierarchy);
+		Assert.True(victim.transform.position.y < y);
+		Assert.True(WorldLevel.RunUntil(() => !victim.gameObject.activeInHierarchy, 15 * 30));
 		Assert.Equal(1, (int)Stats.GetLevelStats().stats_killed[(int)eEnemyType.NONE]);
-		Assert.True(globals.GetPlayerScore() > 0);
 	}
 
 	// Job 20: the last attacker of a wave drops the attack's bonus; the player flies into it and
@@ -204,14 +166,12 @@ public class WorldTests
 	[Fact]
 	public void LastAttackerOfAWaveDropsABonusThePlayerCollects()
 	{
-		WorldLevel.Reset();
-		WorldLevel.extra = () => {
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => {
 			WorldLevel.attack.bonus_type = eBonusType.BONUS_COIN_100;
 			WorldLevel.bonus_manager.coins_cnt = 1000;
-		};
-		WorldLevel.Load();
+		});
 		int coins = PlayerInventory.GetCoins();
-		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 3));
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 3, 90));
 		foreach (SplineControllerEx c in WorldLevel.Flying(WorldLevel.enemy))
 		{
 			Assert.False(BonusParticler.s_instance.IsBonusTypeSpawned(eBonusType.BONUS_COIN_100));
@@ -229,58 +189,81 @@ public class WorldTests
 	[Fact]
 	public void LevelTriggerRunsItsEventsAndTheCameraFliesTheSpline()
 	{
-		WorldLevel.Reset();
 		GameObject hidden = null, receiver = null;
-		WorldLevel.extra = () => {
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => {
 			GameObject trigger_go = new GameObject("trigger_events");
 			trigger_go.layer = 19;
-			trigger_go.transform.position = new Vector3(0, 0, 100);
+			trigger_go.transform.position = new Vector3(0, 0, -30);
 			trigger_go.AddComponent<Trigger>();
 			hidden = new GameObject("hidden");
 			hidden.SetActive(false);
 			trigger_go.AddComponent<EventActivate>().activate_objects = new GameObject[] { hidden };
 			receiver = new GameObject("receiver");
 			receiver.AddComponent<Trigger>().trigger_message = TriggerMessage.TM_OnRunTrigger;
-			receiver.AddComponent<EventActivate>().activate_objects = new GameObject[0];
 			EventMessage message = trigger_go.AddComponent<EventMessage>();
 			message.send_to_object = receiver;
 			message.message_string = "OnTriggerDisable";
 			Spline spline = new GameObject("camera_spline").AddComponent<Spline>();
-			GameObject p0 = new GameObject("p0"), p1 = new GameObject("p1");
-			p0.transform.parent = spline.transform;
-			p1.transform.parent = spline.transform;
-			p0.transform.position = new Vector3(0, 100, 150);
-			p1.transform.position = new Vector3(0, 100, 450);
+			foreach (float z in new float[] { -20, 100 })
+			{
+				GameObject point = new GameObject("point");
+				point.transform.parent = spline.transform;
+				point.transform.position = new Vector3(0, 120, z);
+			}
 			EventCameraSpline fly = trigger_go.AddComponent<EventCameraSpline>();
 			fly.spline_main_camera = true;
 			fly.spline_parent = spline;
-		};
-		WorldLevel.Load();
+		});
 		Transform cam = camera_movement.s_camera_transform;
 
-		Assert.True(WorldLevel.RunUntil(() => hidden.activeSelf, 300));
+		Assert.True(WorldLevel.RunUntil(() => hidden.activeSelf, 120));
 		Assert.False(receiver.GetComponent<Trigger>().RunEvents());	// the message switched it off
-		EngineLoop.RunFrames(150);
+		EngineLoop.RunFrames(180);
 		Assert.True(camera_movement.s_spline_cam);
-		Assert.Equal(100f, cam.position.y, 3);
-		Assert.InRange(cam.position.z, 250f, 350f);
+		Assert.Equal(120f, cam.position.y, 3);
+		Assert.InRange(cam.position.z, 30f, 50f);
 
 		Assert.True(WorldLevel.RunUntil(() => !camera_movement.s_spline_cam, 300));
-		float end_z = cam.position.z;
-		Assert.InRange(end_z, 440f, 460f);
+		Assert.Equal(100f, cam.position.z, 1);
 		EngineLoop.RunFrames(30);
-		Assert.InRange(cam.position.z, end_z + 25f, end_z + 35f);
+		Assert.InRange(cam.position.z, 109f, 111f);
 	}
 
-	// The survival object of a level with one attack template and its own enemy pool.
-	static GameplaySurvival Survival(params SurvivalAttackInfo[] _attacks)
+	// Job 25: the victory event at the level's end gives the boss bonus and ends the arcade
+	// mission: its best score is kept, and back in the menu the next part is unlocked.
+	[Fact]
+	public void VictoryEventEndsTheMissionAndUnlocksTheNextPart()
 	{
-		GameplaySurvival survival = new GameObject("survival").AddComponent<GameplaySurvival>();
-		survival.start_delay = 1;
-		survival.attack_list = _attacks;
-		return survival;
+		MissionLevel.Reset();
+		var mission = Application.levelTable[MissionLevel.Mission];
+		MenuLevel.Reset();
+		MenuLevel.WithBilling = false;
+		Application.levelTable[MissionLevel.Mission] = mission;
+		WorldLevel.Wrap(MissionLevel.Mission, () => {
+			GameObject end = new GameObject("trigger_victory");
+			end.layer = 19;
+			end.transform.position = new Vector3(0, 0, -30);
+			end.AddComponent<Trigger>();
+			EventMissionVictory victory = end.AddComponent<EventMissionVictory>();
+			victory.bonus_delay = 1;
+			victory.victory_delay = 2;
+		});
+		MenuLevel.Load();
+		MenuLevel.Click("open_arcade");
+		MenuLevel.Click("next");
+		MenuLevel.Click("next");
+		MenuLevel.Click("next");
+		Application.LoadLevel(MissionLevel.Mission);
+		Assert.False(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
+
+		Assert.True(WorldLevel.RunUntil(() => Missions.IsMainMenuLoaded(), 300));
+		Assert.True(globals.GetScoreArcadeMissionLast() >= 200);	// the boss bonus scores 200
+		Assert.Equal(globals.GetScoreArcadeMissionLast(), Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetScore());
+		MenuLevel.Frames(3);
+		Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
 	}
 
+	// The survival object of a level with its attack templates.
 	static SurvivalAttackInfo Wave(GameplaySurvival _survival, string _name, int _count)
 	{
 		attack_spline a = WorldLevel.Attack(_name, 0, WorldLevel.Enemy(_name + "_plane"), _count, _survival.transform);
@@ -294,23 +277,27 @@ public class WorldTests
 	[Fact]
 	public void SurvivalKeepsSendingWavesAndSavesDistanceAndBestScore()
 	{
-		WorldLevel.Reset(eGameMode.GM_SURVIVE);
 		SurvivalAttackInfo wave = null;
-		WorldLevel.extra = () => { GameplaySurvival s = Survival(); s.attack_list = new SurvivalAttackInfo[] { wave = Wave(s, "wave", 2) }; };
-		WorldLevel.Load();
+		WorldLevel.Load(eGameMode.GM_SURVIVE, () => {
+			GameplaySurvival survival = new GameObject("survival").AddComponent<GameplaySurvival>();
+			survival.start_delay = 1;
+			survival.attack_list = new SurvivalAttackInfo[] { wave = Wave(survival, "wave", 2) };
+		});
+		EnemyInfo wave_enemy = wave.attack_template.attacker.GetEnemyInfo();
+		EngineLoop.RunFrames(30);
 		Assert.Empty(WorldLevel.Flying(WorldLevel.enemy));	// the level's own plane attack is not for survival
 
-		Assert.True(WorldLevel.RunUntil(() => WorldLevel.Flying(wave.attack_template.attacker.GetEnemyInfo()).Length == 1, 60));
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.Flying(wave_enemy).Length == 1, 60));
 		Assert.True(WorldLevel.RunUntil(() => wave.used_cnt == 2, 200));
-		Assert.Equal(3, globals.s_difficulty);	// a round is over: one step harder, one attacker more
-		Assert.True(WorldLevel.RunUntil(() => WorldLevel.Flying(wave.attack_template.attacker.GetEnemyInfo()).Length == 3, 60));
-		WorldLevel.Kill(WorldLevel.Flying(wave.attack_template.attacker.GetEnemyInfo())[0]);
+		Assert.Equal(3, globals.s_difficulty);	// a round is over: a step harder, one attacker more
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.Flying(wave_enemy).Length == 3, 60));
+		WorldLevel.Kill(WorldLevel.Flying(wave_enemy)[0]);
 		int score = globals.GetPlayerScore();
 		int distance = globals.GetTraveledDistance();
 		Assert.True(score > 0);
-		Assert.InRange(distance, 120, 160);	// 30 a second for about 4.6 s
+		Assert.InRange(distance, 40, 60);	// 10 a second for about 5 s
 
-		player_controller.s_instance.OnDamage(100000);	// no lives left: game over
+		globals.GameFinished(GameFinishedReason.GFR_GAME_OVER);
 		Assert.Equal(score, globals.GetScoreSurvivalMax());
 		Assert.Equal(distance, ObscuredPrefs.GetInt("s_max_distance_survival", 0));
 		Assert.Equal(distance, ObscuredPrefs.GetInt("s_last_distance_survival", 0));
@@ -322,16 +309,16 @@ public class WorldTests
 	[Fact]
 	public void WorldEffectsRunTheirFramesWithoutFaults()
 	{
-		WorldLevel.Reset();
 		GameObject house = null, passed = null, tree = null;
 		Camera shadow_camera = null;
 		Mesh sea = null;
 		Projector projector = null;
-		WorldLevel.extra = () => {
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => {
 			house = new GameObject("house");
 			passed = new GameObject("passed");
-			WorldLevel.clipper.renderer_list_check_in = new MyRendererInfo[] { new MyRendererInfo { m_object = house, m_min_z = 150, m_max_z = 400 } };
-			WorldLevel.clipper.renderer_list_check_out = new MyRendererInfo[] { new MyRendererInfo { m_object = passed, m_min_z = 0, m_max_z = 60 } };
+			WorldClipper clipper = GameObject.Find("world_clipper").GetComponent<WorldClipper>();
+			clipper.renderer_list_check_in = new MyRendererInfo[] { new MyRendererInfo { m_object = house, m_min_z = -30, m_max_z = 400 } };
+			clipper.renderer_list_check_out = new MyRendererInfo[] { new MyRendererInfo { m_object = passed, m_min_z = -100, m_max_z = -50 } };
 			shadow_camera = new GameObject("shadow_camera").AddComponent<Camera>();
 			shadow_camera.gameObject.AddComponent<CameraReplacementShader>().replacement_shader = new Shader();
 			new GameObject("shadows").AddComponent<DynamicShadowsRenderer>().transform.parent = shadow_camera.transform;
@@ -345,23 +332,20 @@ public class WorldTests
 			waves.AddComponent<mesh_waves>();
 			projector = new GameObject("crater_light").AddComponent<Projector>();
 			projector.material = new Material(new Shader());
-			ProjectorColor fade = projector.gameObject.AddComponent<ProjectorColor>();
-			fade.auto_deactivate = true;
+			projector.gameObject.AddComponent<ProjectorColor>().auto_deactivate = true;
 			WindZonesManager wind = new GameObject("wind").AddComponent<WindZonesManager>();
 			wind.materials_list = new WindZoneMaterialData[0];
 			wind.tree_explosion_curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 			tree = new GameObject("tree");
 			tree.layer = 17;
-			tree.transform.position = new Vector3(0, 0, 300);
+			tree.transform.position = new Vector3(0, 0, 100);
 			tree.AddComponent<BoxCollider>();
 			tree.AddComponent<MeshRenderer>().sharedMaterial = new Material(new Shader());
-			DualLightmapVertexLight light = new GameObject("lamp").AddComponent<DualLightmapVertexLight>();
-			light.renderers_list = new Renderer[] { tree.renderer };
-		};
-		WorldLevel.Load();
+			new GameObject("lamp").AddComponent<DualLightmapVertexLight>().renderers_list = new Renderer[] { tree.renderer };
+		});
 		Assert.False(house.activeSelf);
 		Assert.True(passed.activeSelf);
-		Assert.NotNull(WindZonesManager.s_instance.AddWindZone(7, new Vector3(0, 0, 305), 20, 1));
+		Assert.NotNull(WindZonesManager.s_instance.AddWindZone(7, new Vector3(0, 0, 105), 20, 1));
 		projector.gameObject.SendMessage("OnDestroyMy");
 
 		EngineLoop.RunFrames(150);

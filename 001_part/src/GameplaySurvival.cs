@@ -139,10 +139,12 @@ public class GameplaySurvival : MonoBehaviour
 		}
 		if (_info.trigger)
 			_info.trigger.RunEvents();
-		while (m_wave_timer > 0) {
-			m_wave_timer -= Time.deltaTime;
+		// A wave lasts a frame at least, so a list of waves with no time of their own cannot hold
+		// the game in one frame.
+		do {
 			yield return null;
-		}
+			m_wave_timer -= Time.deltaTime;
+		} while (m_wave_timer > 0);
 		m_current_attack = null;
 	}
 

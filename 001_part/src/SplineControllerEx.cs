@@ -316,6 +316,6 @@ public class SplineControllerEx : MonoBehaviour
 		if (!cam)
 			return true;
 		Vector3 vp = cam.WorldToViewportPoint(m_transform.position);
-		return vp.z <= 0 || vp.x < -0.2f || vp.x > 1.2f || vp.y < -0.2f || vp.y > 1.2f;
+		return vp.z <= 0 || vp.z > cam.farClipPlane || vp.x < -0.2f || vp.x > 1.2f || vp.y < -0.2f || vp.y > 1.2f;
 	}
 }
