@@ -20,6 +20,7 @@ static class WorldLevel
 	{
 		MissionLevel.Reset();
 		globals.s_game_mode = (int)_game_mode;
+		globals.ClearScoreAndDistance();	// as the menu does when it starts a mission
 		Wrap(MissionLevel.Mission, _extra);
 		MissionLevel.Load();
 	}
@@ -284,6 +285,7 @@ public class WorldTests
 			survival.attack_list = new SurvivalAttackInfo[] { wave = Wave(survival, "wave", 2) };
 		});
 		EnemyInfo wave_enemy = wave.attack_template.attacker.GetEnemyInfo();
+		float start_z = camera_movement.s_camera_pos.z;
 		EngineLoop.RunFrames(30);
 		Assert.Empty(WorldLevel.Flying(WorldLevel.enemy));	// the level's own plane attack is not for survival
 
@@ -295,7 +297,7 @@ public class WorldTests
 		int score = globals.GetPlayerScore();
 		int distance = globals.GetTraveledDistance();
 		Assert.True(score > 0);
-		Assert.InRange(distance, 40, 60);	// 10 a second for about 5 s
+		Assert.InRange(distance, (int)(camera_movement.s_camera_pos.z - start_z) - 1, (int)(camera_movement.s_camera_pos.z - start_z) + 1);
 
 		globals.GameFinished(GameFinishedReason.GFR_GAME_OVER);
 		Assert.Equal(score, globals.GetScoreSurvivalMax());
@@ -357,5 +359,169 @@ public class WorldTests
 		Assert.False(projector.gameObject.activeSelf);
 		Assert.True(projector.material.color.r < 0.1f);	// faded from white towards black
 		Assert.DoesNotMatch(@"at (WorldClipper|WindZonesManager|ObjectWindZoneData|DualLightmapVertexLight|DynamicShadowsRenderer|CameraReplacementShader|uv_clouds|mesh_waves|ProjectorColor)\.", WorldLevel.log.ToString());
+	}
+
+	// An attack's clip holds still for its start delay, slows to its pause speed at its pause time,
+	// stays there for the sustain, and runs on at its own speed.
+	[Fact]
+	public void AttackClipWaitsItsDelayAndPausesOnItsWay()
+	{
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => {
+			attack_spline a = WorldLevel.attack;
+			a.attacker_count = 1;
+			a.anim_clip = WorldLevel.Clip(6);
+			a.anim_start_delay = 1;
+			a.anim_pause_time = 2;
+			a.anim_pause_sustain = 1;
+			a.anim_pause_blend_time = 0.5f;
+			a.anim_pause_speed = 0;
+		});
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 1, 60));
+		AnimationState clip = WorldLevel.Flying(WorldLevel.enemy)[0].animation["anim_1"];
+		EngineLoop.RunFrames(27);	// 0.9 s
+		Assert.Equal(0f, clip.time);
+		EngineLoop.RunFrames(33);	// 2 s
+		Assert.InRange(clip.time, 0.9f, 1.1f);
+		EngineLoop.RunFrames(60);	// 4 s: paused
+		Assert.Equal(0f, clip.speed);
+		float paused_at = clip.time;
+		Assert.InRange(paused_at, 2.1f, 2.4f);
+		EngineLoop.RunFrames(15);
+		Assert.Equal(paused_at, clip.time);
+		EngineLoop.RunFrames(30);	// 5.5 s: on again
+		Assert.Equal(1f, clip.speed);
+	}
+
+	// An attacker following the camera comes in from its start distance to its follow distance,
+	// waits its start delay first, stays its time there, leaves, and goes back to its pool.
+	[Fact]
+	public void FollowCameraAttackerComesInStaysAndLeaves()
+	{
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => {
+			FollowCamera fc = WorldLevel.attack.gameObject.AddComponent<FollowCamera>();
+			fc.follow_camera_start_dist = 200;
+			fc.follow_camera_dist = 100;
+			fc.follow_camera_end_dist = 200;
+			fc.follow_camera_stay_time = 2;
+			fc.follow_lerp_time = 1;
+			WorldLevel.attack.attacker_count = 1;
+			WorldLevel.attack.anim_start_delay = 0.5f;
+			WorldLevel.attack.transform.GetChild(0).localPosition = new Vector3(0, -30, 0);
+		});
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 1, 60));
+		Transform root = WorldLevel.Flying(WorldLevel.enemy)[0].transform.root;
+		Func<float> ahead = () => root.position.z - camera_movement.s_camera_pos.z;
+		EngineLoop.RunFrames(12);
+		Assert.Equal(200f, ahead(), 1);	// still waiting
+		EngineLoop.RunFrames(45);	// 1.9 s
+		Assert.Equal(100f, ahead(), 1);
+		Assert.Equal(camera_movement.s_camera_pos.y - 30, root.position.y, 1);
+		EngineLoop.RunFrames(45);	// 3.4 s: staying
+		Assert.Equal(100f, ahead(), 1);
+		Assert.Equal(1, WorldLevel.ActiveEnemies());
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 0, 45));
+		Assert.True(ahead() > 150);
+	}
+
+	// When one attacker of a destroyable path is destroyed, the others learn it after the
+	// attack's destroyable time (OnPathDestroy), which here destroys them too.
+	[Fact]
+	public void DestroyedPathReachesTheOtherAttackersAfterItsTime()
+	{
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => {
+			WorldLevel.attack.destroyable_path = true;
+			WorldLevel.attack.destroyable_time = 1;
+			WorldLevel.enemy.child_obj.AddComponent<destroyed_counter>().destroyed_count = 1;
+		});
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 3, 90));
+		WorldLevel.Kill(WorldLevel.Flying(WorldLevel.enemy)[0]);
+		EngineLoop.RunFrames(15);
+		Assert.Equal(2, WorldLevel.ActiveEnemies());
+		EngineLoop.RunFrames(30);
+		Assert.Equal(0, WorldLevel.ActiveEnemies());
+	}
+
+	// Survival plays a chain (use_next_attack) through, holds an attack back until its
+	// survival_delay_cnt waves have passed, and otherwise takes the chain start used least.
+	[Fact]
+	public void SurvivalPlaysChainsAndHoldsDelayedAttacksBack()
+	{
+		GameplaySurvival survival = null;
+		WorldLevel.Load(eGameMode.GM_SURVIVE, () => {
+			survival = new GameObject("survival").AddComponent<GameplaySurvival>();
+			survival.start_delay = 0;
+			survival.attack_list = new SurvivalAttackInfo[] { Wave(survival, "a", 1), Wave(survival, "b", 1), Wave(survival, "c", 1) };
+			survival.attack_list[0].use_next_attack = true;
+			survival.attack_list[2].attack_template.survival_delay_cnt = 3;
+		});
+		string order = "";
+		int[] used = new int[3];
+		for (int frame = 0; frame < 30 * 30 && order.Length < 6; frame++)
+		{
+			for (int i = 0; i < 3; i++)
+				if (survival.attack_list[i].used_cnt != used[i])
+				{
+					used[i] = survival.attack_list[i].used_cnt;
+					order += "abc"[i];
+				}
+			EngineLoop.RunFrame();
+		}
+		Assert.Equal("ababcc", order);
+	}
+
+	// At the level's end survival keeps its score, distance and difficulty as a checkpoint and
+	// plays the level again from it.
+	[Fact]
+	public void SurvivalLevelEndPlaysTheLevelAgainFromItsCheckpoint()
+	{
+		WorldLevel.Load(eGameMode.GM_SURVIVE, () => {
+			new GameObject("survival").AddComponent<GameplaySurvival>();
+			GameObject end = new GameObject("trigger_victory");
+			end.layer = 19;
+			end.transform.position = new Vector3(0, 0, -30);
+			end.AddComponent<Trigger>().survival = true;
+			end.AddComponent<EventMissionVictory>();
+		});
+		player_controller.s_instance.OnAddScore(300);
+		int score = globals.GetPlayerScore();
+		globals.IncreaseDifficulty();
+		Assert.True(WorldLevel.RunUntil(() => Application.loadedLevel == 4, 120));	// the loading screen
+		int distance = globals.GetTraveledDistance();
+		Assert.InRange(distance, 25, 35);
+		Assert.Equal(Application.loadedLevel + 1, globals.LoadCheckpointLevelIndex(eGameMode.GM_SURVIVE));
+
+		Application.LoadLevel(MissionLevel.Mission);	// the loading screen goes on to the level
+		EngineLoop.RunFrames(2);
+		Assert.Equal(score, globals.GetPlayerScore());
+		Assert.Equal(3, globals.s_difficulty);
+		Assert.InRange(globals.GetTraveledDistance(), distance - 3, distance);	// as at the level's end
+		Assert.False(globals.s_load_check_point);
+	}
+
+	// The pickups' rules: health is refilled, a weapon bonus raises the main gun a step and no
+	// further than its top, a life adds one up to the most a player may have, points score, and
+	// an attack with no bonus drops nothing.
+	[Fact]
+	public void PickUpRules()
+	{
+		WorldLevel.Load();
+		player_controller player = player_controller.s_instance;
+		player.health = 20;
+		bonus.PickUp(eBonusType.BONUS_HEALTH);
+		Assert.Equal(100f, player.health);
+		for (int i = 0; i < 3; i++)
+			bonus.PickUp(eBonusType.BONUS_WEAPON);
+		Assert.Equal(player.GetMaxWeaponUpgrade(), player.weapon_upgrade);
+		for (int i = 0; i < player_controller.s_max_lifes_cnt + 1; i++)
+			bonus.PickUp(eBonusType.BONUS_LIFE);
+		Assert.Equal(player_controller.s_max_lifes_cnt, player.lifes_cnt.ToInt());
+		bonus.PickUp(eBonusType.BONUS_POINTS);
+		int score = globals.GetPlayerScore();
+		Assert.Equal(Mathf.FloorToInt(bonus.POINTS_VALUE * PlayerInventory.GetScoreMP() + 0.5f), score);
+
+		bonus.SpawnBonus(eBonusType.BONUS_NONE, player_controller.s_player_pos);
+		EngineLoop.RunFrames(2);
+		Assert.Equal(score, globals.GetPlayerScore());
+		Assert.False(BonusParticler.s_instance.IsBonusTypeSpawned(eBonusType.BONUS_POINTS));
 	}
 }

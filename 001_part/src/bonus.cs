@@ -27,7 +27,8 @@ public class bonus
 
 	/// <summary>
 	/// Coins go to the mission's coins (saved with the inventory), health is refilled, a weapon
-	/// bonus raises the main weapon by one step, a life adds a life, points add score.
+	/// bonus raises the plane's weapons that take it by a step, a life adds a life (up to the
+	/// most a player may have), points add score.
 	/// </summary>
 	public static void PickUp(eBonusType _bonus_type) {
 		player_controller player = player_controller.s_instance;
@@ -37,7 +38,6 @@ public class bonus
 		else if (_bonus_type == eBonusType.BONUS_HEALTH)
 			player.health = 100;
 		else if (_bonus_type == eBonusType.BONUS_WEAPON) {
-			player.weapon_upgrade = Mathf.Min(player.weapon_upgrade + 1, player.GetMaxWeaponUpgrade());
 			player.GetActivePlaneModel().UpgradeWeapon(_bonus_type);
 			player.OnWeaponUpgrade();
 		}
