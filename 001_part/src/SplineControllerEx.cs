@@ -5,8 +5,9 @@ using System.Collections;
 /// Moves its object along a path: a Spline given to StartSplineEx (the camera's fly-throughs), the
 /// attack clip that attack_spline plays under the name "anim_1" (StartAnimation, WaitForAnimEnd),
 /// or a place in front of the moving camera (SetFollowCamera). A run begins with OnSplineStart and
-/// ends with OnSplineFinished, both sent to this object. An enemy whose path is over is handed back
-/// to its pool once it is out of the camera's view. Pooled enemies are updated through
+/// ends with OnSplineFinished, both sent to this object. An enemy whose path is over (or that is
+/// destroyed) is handed back to its pool once it is out of the camera's view: the default end
+/// state (AES_DEFAULT), the only one there is. Pooled enemies are updated through
 /// EnemyInfo.UpdateInternal; anything else (the camera) updates itself in LateUpdate.
 /// </summary>
 [System.Serializable]
@@ -246,7 +247,7 @@ public class SplineControllerEx : MonoBehaviour
 			m_speed_vector = (pos - m_prev_pos) / dt;
 		m_prev_pos = pos;
 
-		if (m_enemy_info && (m_anim_ended || m_destroyed) && IsOutOfView())
+		if (m_enemy_info && m_anim_end_state == eAnimEndState.AES_DEFAULT && (m_anim_ended || m_destroyed) && IsOutOfView())
 			m_enemy_info.DeactivateEnemy();
 	}
 
