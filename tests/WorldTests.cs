@@ -524,4 +524,34 @@ public class WorldTests
 		Assert.Equal(score, globals.GetPlayerScore());
 		Assert.False(BonusParticler.s_instance.IsBonusTypeSpawned(eBonusType.BONUS_POINTS));
 	}
+
+	// A plane shot down at speed (its own, measured as it follows the camera) plays the crash clip
+	// of its set for how it meets what is ahead (nothing near: a U-turn), faster the faster it was.
+	[Fact]
+	public void PlaneShotDownAtSpeedPlaysItsCrashClip()
+	{
+		AnimationClip u_turn = WorldLevel.Clip(3);
+		WorldLevel.Load(eGameMode.GM_ARCADE, () => {
+			FollowCamera fc = WorldLevel.attack.gameObject.AddComponent<FollowCamera>();
+			fc.follow_camera_start_dist = fc.follow_camera_dist = 100;
+			fc.follow_camera_stay_time = 10;
+			WorldLevel.attack.attacker_count = 1;
+			CrashAnimationSet set = WorldLevel.enemy.child_obj.AddComponent<CrashAnimationSet>();
+			set.crash_animation_list = new CrashAnimationInfo[] {
+				new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_LEFT, crash_animation = WorldLevel.Clip(5), speed_ratio = 1 },
+				new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_U_TURN, crash_animation = u_turn, speed_ratio = 0.05f } };
+			WorldLevel.enemy.child_obj.GetComponent<ai_controller_spline>().crash_animation_set = set;
+		});
+		camera_movement.s_speed = 40;
+		Assert.True(WorldLevel.RunUntil(() => WorldLevel.ActiveEnemies() == 1, 60));
+		SplineControllerEx plane = WorldLevel.Flying(WorldLevel.enemy)[0];
+		EngineLoop.RunFrames(10);
+		Assert.Equal(40f, plane.GetSpeedVector().magnitude, 1);
+
+		WorldLevel.Kill(plane);
+		EngineLoop.RunFrame();
+		AnimationState killed = plane.animation["killed"];
+		Assert.Same(u_turn, killed.clip);
+		Assert.Equal(2f, killed.speed, 2);
+	}
 }
