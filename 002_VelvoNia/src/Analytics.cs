@@ -17,6 +17,9 @@ public class Analytics : MonoBehaviour
 
     private const string s_talking_data_ID = "YOUR_TALKINGDATA_APP_ID";
 
+    // The setting ANALYTICS_COLLECT_URL (environment) replaces the fixed collect address.
+    private static readonly string s_collect_url = System.Environment.GetEnvironmentVariable("ANALYTICS_COLLECT_URL") ?? "http://www.google-analytics.com/collect";
+
     private static Analytics s_instance = null;						// singleton
     private static TDGAAccount s_tdga_account = null;				// talkingdata account
 
@@ -299,7 +302,7 @@ public class Analytics : MonoBehaviour
         // Parameters are added without URL escaping, so values containing '&', '=' or spaces
         // change the query.
         string www_request =
-            "http://www.google-analytics.com/collect" +
+            s_collect_url +
             "?payload_data" +
             "&v=1" +
             "&tid=" + s_tracking_ID +
@@ -325,7 +328,7 @@ public class Analytics : MonoBehaviour
     private IEnumerator PostScreenCR(string _screen_name)
     {
         string www_request =
-            "http://www.google-analytics.com/collect" +
+            s_collect_url +
             "?payload_data" +
             "&v=1" +
             "&tid=" + s_tracking_ID +
@@ -351,7 +354,7 @@ public class Analytics : MonoBehaviour
         string variantLabel = experiment_name + "_Variant_" + variant;
 
         var url =
-            "http://www.google-analytics.com/collect" +
+            s_collect_url +
             "?payload_data" +
             "&v=1" +
             "&tid=" + s_tracking_ID +
@@ -382,7 +385,7 @@ public class Analytics : MonoBehaviour
 		string totalTimeLable = "__Player_Total_Time";
 		
 		var url =
-			"http://www.google-analytics.com/collect" +
+			s_collect_url +
 				"?payload_data" +
 				"&v=1" +
 				"&tid=" + s_tracking_ID +
@@ -411,7 +414,7 @@ public class Analytics : MonoBehaviour
 		string moneySpentLabel = "__Money_Spent";
 		
 		var url =
-			"http://www.google-analytics.com/collect" +
+			s_collect_url +
 				"?payload_data" +
 				"&v=1" +
 				"&tid=" + s_tracking_ID +
