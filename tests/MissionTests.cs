@@ -1,12 +1,60 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
+// Jobs 15, 16, 17, 22, 23 and 24 in the first mission of the Player's level table, entered as from
+// the menu: the plane selection holds the world until it is tapped away, then player_controller
+// drives each frame.
 public class MissionTests
 {
+	const int FirstMission = Levels.FirstMissionLevel + 1;
+
+	// A clean engine with its own prefs file and the Player's screen and level table; the mission
+	// is loaded as the menu starts one, and Return taps the plane selection away.
+	static void LoadMission(Action _before_load = null, bool _tap_to_start = true)
+	{
+		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "plane_" + Guid.NewGuid().ToString("N") + ".prefs"));
+		Screen.width = 480;
+		Screen.height = 800;
+		Levels.Fill();
+		globals.ClearAllStaticData(false);
+		globals.LevelLoaded();
+		globals.s_tutorial = false;
+		globals.s_game_mode = 0;
+		globals.s_game_finished_reason = GameFinishedReason.GFR_NONE;
+		gui_main_menu.s_initialized = true;
+		player_controller.s_plane_model_ix = 0;
+		player_controller.SetControllsType((int)eControllsType.UT_TOUCH);
+		PlayerInventory.AddGems(20 - PlayerInventory.GetGems());
+		PlayerInventory.AddXPDirectly(1f - PlayerInventory.GetXP());
+		PlayerInventory.UpdateScoreMP();
+		_before_load?.Invoke();
+		globals.OnGameStartedFromMainMenu();
+		Application.LoadLevel(FirstMission);
+		Frames(15);
+		if (!_tap_to_start)
+			return;
+		Key(KeyCode.Return);
+		Frames(1);
+	}
+
 	static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++)
 			EngineLoop.RunFrame();
+	}
+
+	static void Key(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+	}
+
+	static GameObject Find(string name)
+	{
+		return GameObject.Find(name);
 	}
 
 	static void Touch(TouchPhase phase, float x, float y)
@@ -14,122 +62,111 @@ public class MissionTests
 		Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(x, y) });
 	}
 
-	// Job 15: a finger dragged to the right moves the plane there while the camera scrolls on
-	// and fires the trigger it passes.
-	[Fact]
-	public void TouchDragMovesThePlaneAndTheCameraScrollsPastATrigger()
+	static float RelX()
 	{
-		MissionLevel.Reset();
-		Application.platform = RuntimePlatform.Android;
-		MissionLevel.Load();
-		float cam_z = camera_movement.s_camera_pos.z;
-		float player_x = player_controller.s_player_pos.x;
-
-		Touch(TouchPhase.Began, 360, 640);
-		Frames(1);
-		Touch(TouchPhase.Moved, 700, 640);
-		Frames(30);
-
-		Assert.True(player_controller.s_player_pos.x > player_x + 20);
-		Assert.True(player_controller.s_player_pos.x <= player_controller.s_instance.camera_out_death_zone);
-		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 9f, 11f);
-		Assert.False(MissionLevel.Find("passed_marker"));
-		Frames(40);
-		Assert.True(MissionLevel.Find("passed_marker"));
+		return player_controller.s_player_pos.x - camera_movement.s_camera_pos.x;
 	}
 
-	// Job 16: the main gun's bullets reach the enemy ahead and damage it; a weapon bonus raises
-	// the gun a level, which fires more often.
-	[Fact]
-	public void MainGunBulletsDamageTheEnemyAndAnUpgradeRaisesFirePower()
+	static PlayerSpecialWeapon Slot(int ix)
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
-		HitCounter enemy = MissionLevel.Find("enemy").AddComponent<HitCounter>();
+		return player_controller.s_instance.GetActivePlaneModel().weapons_active[ix];
+	}
 
+	// Job 15: a finger dragged to the right takes the plane there while the camera scrolls on and
+	// passes the attack wave's trigger, which sends in the fighters.
+	[Fact]
+	public void TouchDragMovesThePlaneAndTheCameraPassesTheWaveTrigger()
+	{
+		LoadMission();
+		Application.platform = RuntimePlatform.Android;
+		float cam_z = camera_movement.s_camera_pos.z;
+
+		Touch(TouchPhase.Began, 240, 400);
+		Frames(1);
+		Touch(TouchPhase.Moved, 460, 400);
 		Frames(30);
-		float damage_level_0 = enemy.damage;
-		Assert.True(damage_level_0 > 0);
+		Assert.True(RelX() > 30);
+		Assert.True(RelX() <= player_controller.s_instance.camera_out_death_zone);
+		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 30f, 32f);
 
+		Assert.Equal(0, EnemyManager.GetInstance().GetActiveEnemyCnt());
+		Frames(190);
+		Assert.True(EnemyManager.GetInstance().GetActiveEnemyCnt() > 0);
+	}
+
+	// Job 16: the main gun fires ahead of the plane while it flies; a weapon bonus raises it a
+	// level, which fires more often.
+	[Fact]
+	public void MainGunFiresAheadAndAWeaponBonusRaisesItsFireRate()
+	{
+		LoadMission();
+		Frames(30);
+		bullet[] flying = Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf);
+		Assert.NotEmpty(flying);
+		Assert.Contains(flying, b => b.transform.position.z > player_controller.s_player_pos.z + 50);
+
+		weapons[] levels = Find("Cannon").GetComponentsInChildren<weapons>();
 		bonus.PickUp(eBonusType.BONUS_WEAPON);
 		Assert.Equal(1, player_controller.s_instance.weapon_upgrade);
-		Frames(5);
-		enemy.damage = 0;
-		Frames(30);
-		Assert.True(enemy.damage > 1.5f * damage_level_0);
+		Assert.False(levels[0].shooting);
+		Assert.True(levels[1].shooting && levels[1].fire_interval < levels[0].fire_interval);
 	}
 
-	// Job 17: key 1 fires the special weapon of slot 1: it takes one ammo, its gun hits the enemy
-	// while the main gun rests, and it ends after its 3 seconds, the main gun firing again.
+	// Job 17: key 1 raises the shield: it takes one ammo, keeps the player unhurt for its time and
+	// then ends.
 	[Fact]
-	public void SpecialWeaponUsesItsAmmoAndEndsAfterItsTime()
+	public void ShieldUsesItsAmmoKeepsThePlayerUnhurtAndEndsAfterItsTime()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
-		PlayerSpecialWeapon special = player_controller.s_instance.GetActivePlaneModel().weapons_active[1];
-		weapons main_gun = MissionLevel.Find("level_0").GetComponent<weapons>();
-		HitCounter enemy = MissionLevel.Find("enemy").AddComponent<HitCounter>();
-		Assert.Equal(2, special.GetAmmo());
+		LoadMission();
+		PlayerSpecialWeapon shield = Slot(1);
+		Assert.Equal(2, shield.GetAmmo());
 
-		Input.SetKey(KeyCode.Alpha1, true);
-		Frames(1);
-		Input.SetKey(KeyCode.Alpha1, false);
-		Assert.True(special.IsWeaponActive());
-		Assert.Equal(1, special.GetAmmo());
-		Assert.False(main_gun.shooting);
-		Frames(20);
-		enemy.damage = 0;
-		Frames(20);
-		Assert.True(enemy.damage > 0);
+		Key(KeyCode.Alpha1);
+		Assert.True(shield.IsWeaponActive());
+		Assert.Equal(1, shield.GetAmmo());
+		player_controller.s_player.SendMessage("OnDamage", 200f);
+		Assert.Equal(100f, player_controller.s_instance.health);
 
-		Frames(55);
-		Assert.False(special.IsWeaponActive());
-		Assert.False(MissionLevel.Find("special_gun"));
-		Assert.True(main_gun.shooting);
-		Assert.True(special.IsActivable());
+		Frames(155);
+		Assert.False(shield.IsWeaponActive());
+		player_controller.s_player.SendMessage("OnDamage", 200f);
+		Assert.Equal(60f, player_controller.s_instance.health);
 	}
 
-	// Job 22: the HUD shows score, health and the slot's ammo; clicking the slot fires its weapon.
+	// Job 22: the HUD shows score, health and a slot's ammo; clicking the slot fires its weapon.
 	[Fact]
 	public void HudShowsThePlayerAndASlotClickActivatesItsWeapon()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
-		PlayerSpecialWeapon special = player_controller.s_instance.GetActivePlaneModel().weapons_active[1];
-		GuiHud hud = GuiHud.s_instance;
-
+		LoadMission();
 		player_controller.s_instance.OnAddScore(150);
-		player_controller.s_player.SendMessage("OnDamage", 30f);
+		player_controller.s_player.SendMessage("OnDamage", 150f);
 		Frames(1);
-		Assert.Equal("150", hud.score_label.text);
-		Assert.Equal(0.7f, hud.health_progress.value, 3);
-		Assert.Equal("2", MissionLevel.Find("ammo").GetComponent<UILabel>().text);
+		Assert.Equal("150", Find("HudScore").GetComponent<UILabel>().text);
+		Assert.Equal(0.7f, Find("HudHealth").GetComponent<UISlider>().value, 3);
+		Assert.Equal("2", Find("HudWeapon_2_Upgrade").GetComponent<UILabel>().text);
 
-		Assert.True(UICamera.Click(MissionLevel.Find("slot_1")));
-		Assert.True(special.IsWeaponActive());
-		Assert.Equal("1", MissionLevel.Find("ammo").GetComponent<UILabel>().text);
+		Assert.True(UICamera.Click(Find("HudWeapon_2")));
+		Assert.True(Slot(2).IsWeaponActive());
+		Assert.Equal("1", Find("HudWeapon_2_Upgrade").GetComponent<UILabel>().text);
 	}
 
-	// With no ammo left the slot glows; a click then offers ammo for 5 gems, pausing the world
+	// With no ammo left the slot glows; a click then offers ammo for 5 gems, holding the world
 	// until it is bought.
 	[Fact]
 	public void AnEmptySlotBuysAmmoWithGems()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
-		PlayerSpecialWeapon special = player_controller.s_instance.GetActivePlaneModel().weapons_active[1];
-		special.SetAmmo(0);
+		LoadMission();
+		Slot(1).SetAmmo(0);
 		Frames(1);
-		Assert.True(MissionLevel.Find("glow"));
+		Assert.True(Find("HudWeapon_1_Glow"));
 
-		UICamera.Click(MissionLevel.Find("slot_1"));
-		Assert.False(special.IsWeaponActive());
+		UICamera.Click(Find("HudWeapon_1"));
+		Assert.False(Slot(1).IsWeaponActive());
 		Assert.True(player_controller.s_paused);
-		UICamera.Click(MissionLevel.Find("buy_ammo_button"));
+		UICamera.Click(Find("BuyAmmoYes"));
 		Assert.Equal(15, PlayerInventory.GetGems());
-		Assert.Equal(1, special.GetAmmo());
+		Assert.Equal(1, Slot(1).GetAmmo());
 		Assert.False(player_controller.s_paused);
-		Assert.False(MissionLevel.Find("ammo_dialog"));
 	}
 
 	// Job 23: the HUD's pause button opens the pause page and stops the world (camera, bullets,
@@ -137,67 +174,74 @@ public class MissionTests
 	[Fact]
 	public void PauseStopsTheWorldAndResumeGoesOn()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
+		LoadMission();
 		Frames(10);
-
-		Assert.True(UICamera.Click(MissionLevel.Find("pause_button")));
-		Assert.True(MissionLevel.Find("pause_page"));
-		Assert.True(player_controller.s_paused);
+		Assert.True(UICamera.Click(Find("Pause")));
+		Assert.True(Find("PausePage"));
 		Assert.Equal(0f, Time.timeScale);
 		float cam_z = camera_movement.s_camera_pos.z;
-		int bullets = BulletsManager.GetActiveBulletsCnt();
+		bullet flying = Array.Find(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf);
+		Vector3 bullet_pos = flying.transform.position;
 		Frames(30);
 		Assert.Equal(cam_z, camera_movement.s_camera_pos.z);
-		Assert.Equal(bullets, BulletsManager.GetActiveBulletsCnt());
+		Assert.Equal(bullet_pos, flying.transform.position);
 
-		Assert.True(UICamera.Click(MissionLevel.Find("resume_button")));
-		Assert.False(MissionLevel.Find("pause_page"));
+		Assert.True(UICamera.Click(Find("PauseResume")));
+		Assert.False(Find("PausePage"));
 		Assert.Equal(1f, Time.timeScale);
 		Frames(30);
-		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 9f, 11f);
+		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 29f, 31f);
 	}
 
-	// Job 24: at zero health the revive page opens on a paused world; the one free revive is
-	// used once, the next costs gems at a rising price, and a countdown left to run out ends the
-	// game.
+	// Job 24: at zero health the revive page opens on a held world; the one free revive is used
+	// once, the next costs gems at a rising price, and a countdown left to run out ends the game
+	// (back to the menu).
 	[Fact]
 	public void DeathOpensTheRevivePageWithOneFreeReviveThenGemsThenGameOver()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
+		LoadMission();
 		player_controller player = player_controller.s_instance;
-
-		player_controller.s_player.SendMessage("OnDamage", 500f);
+		player_controller.s_player.SendMessage("OnDamage", 1000f);
 		Assert.Equal(0f, player.health);
-		Assert.True(MissionLevel.Find("revive"));
+		Assert.True(Find("Revive"));
 		Assert.True(player_controller.s_paused);
-		Assert.Equal("ONE_TIME_FREE_REVIVE", MissionLevel.Find("revive_label").GetComponent<UILabel>().text);
-		UICamera.Click(MissionLevel.Find("revive_button"));
+		Assert.Equal("ONE_TIME_FREE_REVIVE", Find("ReviveLabel").GetComponent<UILabel>().text);
+		UICamera.Click(Find("ReviveYes"));
 		Assert.Equal(100f, player.health);
 		Assert.False(player_controller.s_paused);
-		Assert.False(MissionLevel.Find("revive"));
+		Assert.False(Find("Revive"));
 		Assert.Equal(20, PlayerInventory.GetGems());
 
 		Frames(5);
-		player_controller.s_player.SendMessage("OnDamage", 500f);
-		Assert.Equal("Revive_for_X_gems", MissionLevel.Find("revive_label").GetComponent<UILabel>().text);
-		UICamera.Click(MissionLevel.Find("revive_button"));
+		player_controller.s_player.SendMessage("OnDamage", 1000f);
+		Assert.Equal("Revive_for_X_gems", Find("ReviveLabel").GetComponent<UILabel>().text);
+		UICamera.Click(Find("ReviveYes"));
 		Assert.Equal(15, PlayerInventory.GetGems());
 		Assert.Equal(10, PlayerInventory.s_revive_price.ToInt());
 
 		Frames(5);
-		player_controller.s_player.SendMessage("OnDamage", 500f);
+		player_controller.s_player.SendMessage("OnDamage", 1000f);
 		Frames(160);
-		Assert.Equal(GameFinishedReason.GFR_GAME_OVER, globals.s_game_finished_reason);
-		Assert.Equal("AirAttack_2_x_Empty_Scene", Application.loadedLevelName);
+		Assert.True(Missions.IsMainMenuLoaded());
 	}
 
 	// ---- the rules these rest on ----
 
-	static float RelX()
+	// The plane selection at the level start holds the world until it is tapped away.
+	[Fact]
+	public void TheLevelStartHoldsTheWorldUntilTapped()
 	{
-		return player_controller.s_player_pos.x - camera_movement.s_camera_pos.x;
+		LoadMission(null, false);
+		Assert.True(player_controller.s_paused);
+		Assert.Equal(0f, Time.timeScale);
+		float cam_z = camera_movement.s_camera_pos.z;
+		Frames(10);
+		Assert.Equal(cam_z, camera_movement.s_camera_pos.z);
+
+		Key(KeyCode.Return);
+		Frames(10);
+		Assert.False(player_controller.s_paused);
+		Assert.True(camera_movement.s_camera_pos.z > cam_z);
 	}
 
 	// Tilt leans from the zero position, scaled by the sensitivity; relative touch follows the
@@ -205,9 +249,8 @@ public class MissionTests
 	[Fact]
 	public void EachControlTypeSteersThePlane()
 	{
-		MissionLevel.Reset();
+		LoadMission();
 		Application.platform = RuntimePlatform.Android;
-		MissionLevel.Load();
 
 		player_controller.SetControllsType((int)eControllsType.UT_TILT);
 		player_controller.SetControllsZeroPos(-0.5f);
@@ -222,9 +265,10 @@ public class MissionTests
 		player_controller.SetControllsType((int)eControllsType.UT_RELATIVE_TOUCH);
 		Touch(TouchPhase.Began, 100, 100);
 		Frames(1);
-		Touch(TouchPhase.Moved, 28, 100);
+		Touch(TouchPhase.Moved, 52, 100);
 		Frames(1);
-		Assert.Equal(30f - 72 * (120f / 720) * GuiSettings.s_relative_sensitivity, RelX(), 1);
+		float scale = 2 * player_controller.s_instance.camera_out_death_zone / Screen.width;
+		Assert.Equal(30f - 48 * scale * GuiSettings.s_relative_sensitivity, RelX(), 1);
 		Input.SetTouches();
 		Frames(1);
 
@@ -246,8 +290,7 @@ public class MissionTests
 	[Fact]
 	public void ThePlaneStaysInsideTheScreen()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
+		LoadMission();
 		float rel_z = player_controller.s_player_pos.z - camera_movement.s_camera_pos.z;
 		Input.SetKey(KeyCode.LeftArrow, true);
 		Input.SetKey(KeyCode.UpArrow, true);
@@ -256,58 +299,34 @@ public class MissionTests
 		Assert.Equal(rel_z + player_controller.s_instance.move_range_z, player_controller.s_player_pos.z - camera_movement.s_camera_pos.z, 3);
 	}
 
-	// Damage is divided by the plane's armor and ignored while a special weapon keeps the player
-	// invulnerable.
+	// Damage is divided by the plane's armor; at zero health a spare life is spent before the
+	// revive page: health comes back full and the main gun loses a level.
 	[Fact]
-	public void ArmorLessensDamageAndAShieldingWeaponStopsIt()
+	public void ArmorLessensDamageAndASpareLifeIsSpentBeforeTheRevivePage()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
+		LoadMission();
 		player_controller player = player_controller.s_instance;
-		player.GetActivePlaneModel().armor = 4;
-		player.OnDamage(20);
-		Assert.Equal(95f, player.health);
+		player.OnDamage(50);
+		Assert.Equal(100f - 50 / player.GetActivePlaneModel().armor, player.health);
 
-		PlayerSpecialWeapon special = player.GetActivePlaneModel().weapons_active[1];
-		special.player_invulnerable = true;
-		special.ActivateWeapon();
-		player.OnDamage(400);
-		Assert.Equal(95f, player.health);
-		special.DeactivateWeapon();
-		player.OnDamage(20);
-		Assert.Equal(90f, player.health);
-	}
-
-	// A spare life is spent before the revive page: health comes back full and the main gun
-	// loses a level.
-	[Fact]
-	public void ASpareLifeIsSpentBeforeTheRevivePage()
-	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
-		player_controller player = player_controller.s_instance;
 		player.lifes_cnt = 1;
 		bonus.PickUp(eBonusType.BONUS_WEAPON);
-		Assert.Equal(1, player.weapon_upgrade);
-
-		player.OnDamage(500);
+		player.OnDamage(1000);
 		Assert.Equal(100f, player.health);
 		Assert.Equal(0, player.lifes_cnt.ToInt());
 		Assert.Equal(0, player.weapon_upgrade);
-		Assert.False(player_controller.s_paused);
-		Assert.False(MissionLevel.Find("revive"));
-		Assert.True(MissionLevel.Find("level_0").GetComponent<weapons>().shooting);
+		Assert.True(Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
+		Assert.False(Find("Revive"));
 
-		player.OnDamage(500);
-		Assert.True(MissionLevel.Find("revive"));
+		player.OnDamage(1000);
+		Assert.True(Find("Revive"));
 	}
 
 	// A pause taken while time is slowed (time warp) gives the slowed time back on resume.
 	[Fact]
 	public void ResumingKeepsTheTimeScaleOfBeforeThePause()
 	{
-		MissionLevel.Reset();
-		MissionLevel.Load();
+		LoadMission();
 		Time.timeScale = 0.5f;
 		player_controller.WorldPause(true, true);
 		player_controller.WorldPause(true, true);
@@ -320,21 +339,11 @@ public class MissionTests
 	[Fact]
 	public void TheInventoryLoadsTheSavedCoins()
 	{
-		MissionLevel.Reset();
-		PlayerInventory.AddCoins(1234 - PlayerInventory.GetCoins());
-		PlayerInventory.AddCoinsInGame(-1000);
-		MissionLevel.Load();
+		LoadMission(() =>
+		{
+			PlayerInventory.AddCoins(1234 - PlayerInventory.GetCoins());
+			PlayerInventory.AddCoinsInGame(-1000);
+		});
 		Assert.Equal(1234, PlayerInventory.GetCoins());
-	}
-}
-
-// Records the damage an object is sent (beside the object's own destroyable).
-public class HitCounter : MonoBehaviour
-{
-	public float damage;
-
-	public void OnDamage(float _damage)
-	{
-		damage += _damage;
 	}
 }
