@@ -57,6 +57,14 @@ public class MissionTests
 		return GameObject.Find(name);
 	}
 
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
 	static void Touch(TouchPhase phase, float x, float y)
 	{
 		Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(x, y) });
@@ -320,6 +328,84 @@ public class MissionTests
 
 		player.OnDamage(1000);
 		Assert.True(Find("Revive"));
+	}
+
+	// A plane the level animates (attack_spline.OnAnimatePlayer) follows its attacker without
+	// guns; once the attacker is gone it blends back to its place and fires again.
+	[Fact]
+	public void AnAnimatedPlaneFollowsItsAttackerThenFliesOnWithItsGuns()
+	{
+		LoadMission();
+		GameObject attacker = new GameObject("attacker");
+		attacker.transform.position = new Vector3(80, 60, 0);
+		PlayerPlaneModel model = player_controller.s_instance.GetActivePlaneModel();
+		model.DeactivateAllWeapons();
+		player_controller.s_instance.SetAnimatedTransform(attacker.transform);
+		Frames(5);
+		Assert.Equal(attacker.transform.position, player_controller.s_player_pos);
+
+		attacker.SetActive(false);
+		Frames(40);
+		Assert.Equal(20f, player_controller.s_player_pos.y, 3);
+		Assert.InRange(RelX(), -1f, 1f);
+		Assert.True(Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
+	}
+
+	// The wingmen fly 13 units either side of the plane; the left one's gun fires with the main
+	// gun as a side weapon, which leaves the player's weapon flags alone.
+	[Fact]
+	public void SidePlanesFlyBesideThePlaneAndTheLeftOneFires()
+	{
+		LoadMission();
+		GameObject root = Child(player_controller.s_player, "SidePlanes");
+		root.SetActive(false);
+		GameObject left = Child(root, "SidePlaneLeft"), cannon_go = Child(left, "SideCannon"), gun_go = Child(cannon_go, "SideGun");
+		weapons side_gun = gun_go.AddComponent<weapons>();
+		side_gun.bullet_prefab = Find("Cannon").GetComponentsInChildren<weapons>()[0].bullet_prefab;
+		gun_go.AddComponent<PlayerWeaponUpgradeInfo>();
+		PlayerSpecialWeaponCannon cannon = cannon_go.AddComponent<PlayerSpecialWeaponCannon>();
+		cannon.weapon_type = eSpecialWeaponType.SW_SUPER_CANNON;
+		PlayerSpecialWeaponSidePlanes side_planes = root.AddComponent<PlayerSpecialWeaponSidePlanes>();
+		side_planes.side_plane_left = left.AddComponent<SidePlane>();
+		side_planes.side_plane_left.weapon_1 = cannon;
+		side_planes.side_plane_right = Child(root, "SidePlaneRight").AddComponent<SidePlane>();
+		side_planes.special_weapon_gos = side_planes.attack_2_weapon_gos = new GameObject[0];
+		side_planes.upgrade = 0;
+		root.SetActive(true);
+		PlayerPlaneModel model = player_controller.s_instance.GetActivePlaneModel();
+		model.side_planes = new[] { side_planes };
+		long flags = PlayerSpecialWeapon.s_special_weapons_flags;
+
+		model.ActivateSidePlanes(true);
+		model.ActivateMainWeapon();
+		Frames(60);
+		Vector3 side = new Vector3(13, 0, 0);
+		Assert.True((side_planes.side_plane_left.transform.position - (player_controller.s_player_pos - side)).magnitude < 1.5f);
+		Assert.True((side_planes.side_plane_right.transform.position - (player_controller.s_player_pos + side)).magnitude < 1.5f);
+		Assert.True(side_gun.shooting);
+		Assert.Equal(flags | side_planes.m_weapon_flag, PlayerSpecialWeapon.s_special_weapons_flags);
+	}
+
+	// The tail gunner takes over from the main gun while it is on, and hands it back.
+	[Fact]
+	public void TheTailGunnerTakesOverFromTheMainGun()
+	{
+		LoadMission();
+		TailGunnerController tail = new GameObject("TailGunner").AddComponent<TailGunnerController>();
+		Assert.False(tail.gameObject.activeSelf);
+		weapons main_gun = Find("Cannon").GetComponentsInChildren<weapons>()[0];
+
+		player_controller.s_instance.StartCoroutine(tail.TailGunnerActivate(true, false));
+		Assert.True(tail.gameObject.activeSelf);
+		Assert.False(main_gun.shooting);
+		Assert.Equal(TailGunnerController.GAMEPLAY_TYPE, globals.s_gameplay_type);
+		Frames(2);
+		Assert.Equal(player_controller.s_player_pos, tail.transform.position);
+
+		player_controller.s_instance.StartCoroutine(tail.TailGunnerActivate(false, false));
+		Assert.False(tail.gameObject.activeSelf);
+		Assert.True(main_gun.shooting);
+		Assert.Equal(0, globals.s_gameplay_type);
 	}
 
 	// A pause taken while time is slowed (time warp) gives the slowed time back on resume.

@@ -139,7 +139,7 @@ public class player_controller : MonoBehaviour
 		UpdatePlayerMovement();
 
 		PlayerPlaneModel plane_model = GetActivePlaneModel();
-		if (!m_animated_transform)
+		if ((object)m_animated_transform == null)
 		{
 			plane_model.HandleInput();
 			if (PlatformUtils.GetTouchDoubleTap() || PlatformUtils.GetTouchSecondTap() || Input.GetKeyDown(KeyCode.Space) || iCadeBinding.IsDownButtonA())
@@ -162,9 +162,9 @@ public class player_controller : MonoBehaviour
 		float dt = Time.deltaTime;
 		Vector3 prev_rel_pos = m_rel_pos;
 
-		if (m_animated_transform)
+		if ((object)m_animated_transform != null)
 		{
-			if (m_animated_transform.gameObject.activeInHierarchy)
+			if (m_animated_transform && m_animated_transform.gameObject.activeInHierarchy)
 			{
 				s_player_transform.position = m_animated_transform.position;
 				s_player_transform.rotation = m_animated_transform.rotation;
@@ -496,7 +496,7 @@ public class player_controller : MonoBehaviour
 
 	/// <summary>
 	/// The plane follows the given transform (an animated attacker) until its object goes
-	/// inactive, then blends back to its place.
+	/// inactive or is destroyed, then blends back to its place.
 	/// </summary>
 	public virtual void SetAnimatedTransform(Transform _animated_transform)
 	{
