@@ -35,6 +35,8 @@ public static class MissionLevel
 		player_controller.s_plane_model_ix = 0;
 		player_controller.SetControllsType((int)eControllsType.UT_TOUCH);
 		PlayerInventory.AddGems(20 - PlayerInventory.GetGems());
+		PlayerInventory.AddXPDirectly(1f - PlayerInventory.GetXP());
+		PlayerInventory.UpdateScoreMP();
 		globals.OnGameStartedFromMainMenu();
 	}
 
