@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 
 // A mission level's objects in their plainest working form, with the game's own scripts, for the
-// mission tests (the Player's level table does not hold a mission level yet): globals, the world
+// tests that set up their own mission (MissionTests load the Player's): globals, the world
 // clipper and the camera with one trigger, the player with its inventory, one plane model, a main
 // gun of two upgrade levels and a special weapon using ammo, one enemy, and the HUD with a weapon
 // slot, the revive page and the pause page. Level 5 is the first mission's slot (4 + 2i + 1).
@@ -35,6 +35,8 @@ public static class MissionLevel
 		player_controller.s_plane_model_ix = 0;
 		player_controller.SetControllsType((int)eControllsType.UT_TOUCH);
 		PlayerInventory.AddGems(20 - PlayerInventory.GetGems());
+		PlayerInventory.AddXPDirectly(1f - PlayerInventory.GetXP());
+		PlayerInventory.UpdateScoreMP();
 		globals.OnGameStartedFromMainMenu();
 	}
 
