@@ -36,8 +36,8 @@ public static partial class Levels
 		menu.mission_select_locked_icon = Tex("mission_locked");
 		menu.mission_select_play_sound = gui.AddComponent<UIPlaySound>();
 
-		MenuButton(gui, "Next", eGuiMenuPageType.GMP_SPECIAL_NEXT);
-		Child<UILabel>(GameObject.Find("Next"), "NextLabel").gameObject.AddComponent<UILocalize>().key = "NEXT";
+		GameObject next = MenuButton(gui, "Next", eGuiMenuPageType.GMP_SPECIAL_NEXT);
+		Child<UILabel>(next, "NextLabel").gameObject.AddComponent<UILocalize>().key = "NEXT";
 		MenuButton(gui, "Back", eGuiMenuPageType.GMP_SPECIAL_BACK);
 		foreach (GuiPlayerInfoType type in Enum.GetValues(typeof(GuiPlayerInfoType)))
 		{
