@@ -19,9 +19,9 @@ public static partial class Levels
 	public static void Fill()
 	{
 		Application.levelTable.Clear();
-		Add("AirAttack_2_Loading", Boot);
+		Add("Loading", Boot);
 		Add("AA2_Menu_China", Menu);
-		Add("AirAttack_2_Game_Over", GameOver);
+		Add("Game_Over", GameOver);
 		Add("AirAttack_2_x_Empty_Scene", Empty);
 		for (int i = 0; i < Missions.s_mission_info_list.Length; i++)
 		{
@@ -30,7 +30,7 @@ public static partial class Levels
 			Add(info.scene_filename + "_Loading", () => LoadingScreen(ix));
 			Add(info.scene_filename, () => Mission(ix));
 		}
-		Add("AirAttack_2_Victory_Finished_Game", FinishedGame);
+		Add("Victory_Finished_Game", FinishedGame);
 	}
 
 	static void Add(string name, Action build)

@@ -224,8 +224,14 @@ namespace UnityEngine
 
 		static void RunStarts()
 		{
+			// As in Unity, a behaviour whose object was destroyed before its Start (a duplicate that
+			// destroys itself in Awake) gets no Start.
+			HashSet<Object> dying = new HashSet<Object>();
+			foreach (KeyValuePair<Object, float> p in s_pendingDestroy)
+				if (p.Value <= Time.time)
+					dying.Add(p.Key);
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-				if (mb.m_live && !mb.m_started)
+				if (mb.m_live && !mb.m_started && !dying.Contains(mb) && !dying.Contains(mb.m_gameObject))
 				{
 					mb.m_started = true;
 					CallMessage(mb, "Start", null, false);
