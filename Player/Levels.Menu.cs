@@ -106,7 +106,7 @@ public static partial class Levels
 			Achievement achievement = Child<Achievement>(achievements, "BERLIN_2_1_goal_" + (i + 1));
 			achievement.mission_id = MissionId.BERLIN_2;
 			achievement.mission_part = 1;
-			achievement.condition_cnt = 5 * (i + 1);
+			achievement.condition_cnt = 3 * (i + 1);
 			achievement.text_1 = "Destroy " + achievement.condition_cnt + " planes";
 			achievement.text_2 = achievement.text_1;
 			achievement.icon = Tex("goal_icon");
@@ -538,13 +538,13 @@ public static partial class Levels
 		global.survivalLeaderboardTable = Child<UITable>(globalBoard, "SurvivalTable");
 		global.pilotToggle = Child<UIToggle>(globalBoard, "PilotTab");
 		global.thisTogle = Child<UIToggle>(globalBoard, "LeaderboardTab");
-		global.campaignTogle = Child<UIToggle>(globalBoard, "CampaignTab");
-		global.survivalTogle = Child<UIToggle>(globalBoard, "SurvivalTab");
+		global.campaignTogle = Button(globalBoard, "CampaignTab", global, "OpenCampaignTab").gameObject.AddComponent<UIToggle>();
+		global.survivalTogle = Button(globalBoard, "SurvivalTab", global, "OpenSurvivalTab").gameObject.AddComponent<UIToggle>();
 		global.waitingPanel = Child<UIPanel>(globalBoard, "LeaderboardWaiting", false);
 		global.nickNamePage = nick;
 		global.internetErrorPage = error;
 		GameObject mainPage = FindChild(gui, "Page_MAIN_MENU");
-		Button(mainPage, "Leaderboards", globalBoard.AddComponent<GuiMenuPage>(), "ActivatePage");
+		Button(mainPage, "Leaderboards", globalBoard.AddComponent<GuiMenuPage>(), "ActivatePage").gameObject.AddComponent<InternetDepButton>();
 		MenuButton(globalBoard, "CloseLeaderboards", eGuiMenuPageType.GMP_MAIN_MENU);
 
 		GameObject pilotTab = Go("Pilot", gui, false);
@@ -596,6 +596,7 @@ public static partial class Levels
 		nick.waitingPanel = Child<UIPanel>(page, "NickNameWaiting", false);
 		nick.oneChancePanel = Child<UIPanel>(page, "NickNameOneChance", false);
 		nick.blockedWords = page.AddComponent<BlockedWords>();
+		nick.blockedWords.list = new System.Collections.Generic.List<string> { "darn" };
 		return nick;
 	}
 

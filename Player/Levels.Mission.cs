@@ -22,9 +22,8 @@ public static partial class Levels
 		GameObject cell = Go("WorldClipper");
 		cell.tag = "Cell";
 		WorldClipper clipper = cell.AddComponent<WorldClipper>();
-		clipper.renderer_list_check_in = new MyRendererInfo[0];
-		clipper.renderer_list_check_out = new MyRendererInfo[0];
 		MissionCamera();
+		WorldEffects(clipper);
 		Player(new Vector3(0f, 20f, 20f));
 		Music("Music");
 		WeaponSets();
@@ -98,6 +97,32 @@ public static partial class Levels
 		gui_airplane preview = airplane.AddComponent<gui_airplane>();
 		preview.airplane_camera = airplane.AddComponent<Camera>();
 		preview.airplane_camera.enabled = false;
+	}
+
+	// The world's effects: a house the clipper shows as the camera comes to it and a wreck it hides
+	// once passed, the shadow camera with its renderer, the clouds, the sea's waves, a tree that the
+	// wind zones bend and a lightmap light shines on, and a crater light that fades out.
+	static void WorldEffects(WorldClipper clipper)
+	{
+		clipper.renderer_list_check_in = new MyRendererInfo[] { new MyRendererInfo { m_object = Go("House", null, false), m_min_z = 0f, m_max_z = 100f } };
+		clipper.renderer_list_check_out = new MyRendererInfo[] { new MyRendererInfo { m_object = Go("Wreck"), m_min_z = -150f, m_max_z = -50f } };
+		Camera shadows = Go("ShadowCamera").AddComponent<Camera>();
+		shadows.gameObject.AddComponent<CameraReplacementShader>().replacement_shader = new Shader();
+		Go("DynamicShadows", shadows.gameObject).AddComponent<DynamicShadowsRenderer>();
+		uv_clouds clouds = Go("Clouds").AddComponent<uv_clouds>();
+		clouds.camera_cloud = shadows;
+		GameObject sea = Go("Sea");
+		sea.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[] { Vector3.zero, Vector3.right, Vector3.forward } };
+		sea.AddComponent<mesh_waves>();
+		GameObject tree = Go("Tree");
+		tree.layer = 17;
+		tree.transform.position = new Vector3(0f, 0f, 150f);
+		tree.AddComponent<BoxCollider>();
+		tree.AddComponent<MeshRenderer>().sharedMaterial = new Material(new Shader());
+		Go("Lamp").AddComponent<DualLightmapVertexLight>().renderers_list = new Renderer[] { tree.renderer };
+		Projector crater = Go("CraterLight").AddComponent<Projector>();
+		crater.material = new Material(new Shader());
+		crater.gameObject.AddComponent<ProjectorColor>().auto_deactivate = true;
 	}
 
 	// The enemies' weapon sets: a gun each for planes, big planes and tanks.

@@ -79,7 +79,7 @@ public static partial class Levels
 		bullet shot = BulletPrefab("player_bullet", 150f, 1f);
 		bullet bomb = BulletPrefab("player_bomb", 40f, 20f);
 
-		GameObject weaponsRoot = Go("Weapons", root);
+		GameObject weaponsRoot = Go("PlayerWeapons", root);
 		PlayerSpecialWeaponCannon cannon = Child<PlayerSpecialWeaponCannon>(weaponsRoot, "Cannon");
 		cannon.weapon_type = eSpecialWeaponType.SW_CANNON_CORSAIR;
 		cannon.slot_type = eWeaponSlotType.WST_MAIN;

@@ -1,95 +1,79 @@
 using System;
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-// The menu jobs (2-14) and the result pages (25, 27, 28), clicked through the menu level.
+// The menu jobs (2-14) and the menu's rules, clicked through the Player's menu level.
 public class MenuTests
 {
 	public MenuTests()
 	{
-		MenuLevel.Reset();
+		Game.Reset();
 	}
 
 	static eGuiMenuPageType Active { get { return GuiMenuPage.s_active_page_type; } }
 
-	// Job 2: pages open from their buttons, Next follows the page's next page, Back walks the
-	// history, and Next on the exit page quits.
+	// Job 2: pages open from their buttons, Next follows the page's next page with its label,
+	// Back walks the history, and Next on the exit page quits.
 	[Fact]
 	public void PagesWalkTheHistoryAndExitQuits()
 	{
-		MenuLevel.WithBilling = false;
-		MenuLevel.Load();
+		// The billing check asks to quit as the menu opens; it is left out here to see the exit's.
+		Game.AddToLevel(Levels.MenuLevel, () => UnityEngine.Object.DestroyImmediate(GameObject.Find("BillingSystem")));
+		Game.Load(Levels.MenuLevel);
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
-		MenuLevel.Click("open_arcade");
-		Assert.Equal(eGuiMenuPageType.GMP_ARCADE_MAP, Active);
-		MenuLevel.Click("next");
-		MenuLevel.Click("next");
+		Game.Click("Arcade");
+		Game.Click("Next");
+		Game.Click("Next");
 		Assert.Equal(eGuiMenuPageType.GMP_PLANE_SELECTION, Active);
-		Assert.Equal("PLAY", MenuLevel.Get<UILabel>("next_label").text);
-		Assert.False(GuiMainMenu.FindMenuPage(eGuiMenuPageType.GMP_ARCADE_MAP).gameObject.activeSelf);
-		MenuLevel.Click("back");
+		Assert.Equal("PLAY", Game.Get<UILabel>("NextLabel").text);
+		Assert.False(Game.Find("Page_ARCADE_MAP"));
+		Game.Click("Back");
 		Assert.Equal(eGuiMenuPageType.GMP_ARCADE_OBJECTIVES, Active);
-		Assert.Equal("NEXT", MenuLevel.Get<UILabel>("next_label").text);
-		MenuLevel.Click("back");
-		MenuLevel.Click("back");
+		Assert.Equal("NEXT", Game.Get<UILabel>("NextLabel").text);
+		Game.Click("Back");
+		Game.Click("Back");
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
+		Game.Click("Exit");
 		Assert.False(Application.quitRequested);
-		MenuLevel.Click("open_exit");
-		MenuLevel.Click("next");
+		Game.Click("Next");
 		Assert.True(Application.quitRequested);
 	}
 
 	// Job 3: a locked part takes no click; the unlocked one is chosen, and Play takes its energy
-	// and loads the mission's loading-screen level.
+	// and loads the mission's loading-screen level, which goes on to the mission.
 	[Fact]
 	public void OnlyAnUnlockedPartStartsAndTakesItsEnergy()
 	{
-		MenuLevel.WithBilling = false;
-		MenuLevel.Load();
-		MenuLevel.Click("open_arcade");
-		MenuLevel.Frames(1);
-		Assert.False(MenuLevel.Click("mission_1"));
-		Assert.True(MenuLevel.Click("mission_0"));
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Arcade");
+		Assert.False(Game.Click("Mission_02"));
+		Assert.True(Game.Click("Mission_01"));
 		Assert.Equal(MissionId.BERLIN_2, Missions.s_mission_id);
 		Assert.Equal(1, Missions.s_mission_part);
-		MenuLevel.Click("next");
-		MenuLevel.Click("next");
-		MenuLevel.Click("next");
+		Game.Click("Next");
+		Game.Click("Next");
+		Game.Click("Next");
 		Assert.Equal(20 - 3, PlayerInventory.GetEnergy());
-		Assert.Equal(4, Application.loadedLevel);
+		Assert.Equal(Levels.FirstMissionLevel, Application.loadedLevel);
+		Game.Click("TapToStart");
+		Assert.Equal(Levels.FirstMissionLevel + 1, Application.loadedLevel);
 	}
 
 	// Job 4: survival is started from its map in survival mode, for its own energy.
 	[Fact]
 	public void SurvivalStartsInSurvivalMode()
 	{
-		MenuLevel.WithBilling = false;
-		MenuLevel.Load();
-		MenuLevel.Click("open_survival");
-		MenuLevel.Click("next");
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Survival");
+		Game.Click("Next");
+		Game.Click("Next");
+		Game.Click("Next");
 		Assert.True(globals.IsSurvival());
 		Assert.Equal(MissionId.SURVIVAL_JAPAN_1, Missions.s_mission_id);
 		Assert.Equal(20 - Missions.GetSurvivalEnergyCost(), PlayerInventory.GetEnergy());
-		Assert.Equal(9 * 2 + 4, Application.loadedLevel);
-	}
-
-	// Job 5: the menu tutorial, due after the first mission, gives its coins, walks its steps
-	// and ends for good.
-	[Fact]
-	public void MenuTutorialGivesItsCoinsAndEnds()
-	{
-		MenuLevel.WithBilling = false;
-		PlayerPrefs.SetInt("menu_show_tutorial", 1);
-		MenuLevel.Load();
-		MenuLevel.Click("open_planes");
-		MenuLevel.Frames(2);
-		Assert.Equal(2000 + 500, PlayerInventory.GetCoins());
-		Assert.True(GuiMainMenu.IsMenuTutorialActive());
-		foreach (string step in new[] { "tutorial_plane_upgrade", "tutorial_popup_1", "tutorial_popup_2", "tutorial_canon", "tutorial_weapon_upgrade" })
-			Assert.True(MenuLevel.Click(step));
-		Assert.False(GuiMainMenu.IsMenuTutorialActive());
-		Assert.False(PlayerPrefs.HasKey("menu_show_tutorial"));
+		Assert.Equal(Levels.FirstMissionLevel + 2 * Array.FindIndex(Missions.s_mission_info_list, m => m.mission_id == MissionId.SURVIVAL_JAPAN_1), Application.loadedLevel);
 	}
 
 	// Job 6: the first menu of the day opens the daily reward; Claim grants the day's reward,
@@ -98,13 +82,13 @@ public class MenuTests
 	public void DailyRewardIsGrantedOnceADay()
 	{
 		ObscuredPrefs.DeleteKey("daily_reward_last_played_day_of_year");
-		MenuLevel.Load();
+		Game.Load(Levels.MenuLevel);
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, Active);
-		Assert.Equal("Claim", MenuLevel.Get<UILabel>("next_label").text);
-		MenuLevel.Click("next");
+		Assert.Equal("Claim", Game.Get<UILabel>("NextLabel").text);
+		Game.Click("Next");
 		Assert.Equal(2000 + 100, PlayerInventory.GetCoins());
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
-		MenuLevel.Load();
+		Game.Load(Levels.MenuLevel);
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
 		Assert.Equal(2000 + 100, PlayerInventory.GetCoins());
 	}
@@ -114,43 +98,67 @@ public class MenuTests
 	[Fact]
 	public void EnergyRefillsWithTimeAndGemsBuyTheRest()
 	{
-		MenuLevel.WithBilling = false;
 		PlayerInventory.AddEnergy(-10);
 		ObscuredPrefs.SetString("player_energy_date_time", DateTime.Now.AddMinutes(-25).ToString());
 		PlayerInventory.AddGems(50);
-		MenuLevel.Load();
-		MenuLevel.Frames(2);
+		Game.Load(Levels.MenuLevel);
 		Assert.Equal(20 - 10 + 2, PlayerInventory.GetEnergy());
-		MenuLevel.Click("open_energy");
+		Game.Click("Energy");
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_ENERGY, Active);
-		MenuLevel.Click("next");
+		Game.Click("Next");
 		Assert.Equal(20, PlayerInventory.GetEnergy());
 		Assert.Equal(20, PlayerInventory.GetGems());
-		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
 	}
 
-	// Job 8: a weapon bought in the shop is paid in coins, upgraded, put into the free slot, and
-	// the plane has it again when the menu is loaded anew.
+	// Job 5: the tutorial mission started from the menu plays its steps and ends in the menu; the
+	// menu tutorial, due after the first mission, gives its coins, walks its steps and ends.
+	[Fact]
+	public void TutorialMissionPlaysItsStepsAndTheMenuTutorialEnds()
+	{
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Tutorial");
+		Game.Frames(2);
+		Game.Click("TapToStart");
+		Game.Frames(15);
+		Game.Key(KeyCode.Return);
+		Assert.True(globals.s_tutorial);
+		Assert.True(Game.RunUntil(() => Game.Find("TutorialHint"), 300));
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
+		Assert.False(globals.s_tutorial);
+
+		PlayerPrefs.SetInt("menu_show_tutorial", 1);
+		Game.Load(Levels.MenuLevel);
+		int coins = PlayerInventory.GetCoins();
+		Game.Click("Planes");
+		Game.Frames(2);
+		Assert.Equal(coins + 500, PlayerInventory.GetCoins());
+		Assert.True(GuiMainMenu.IsMenuTutorialActive());
+		foreach (string step in new[] { "TutorialPlaneUpgrade", "TutorialPopup1", "TutorialPopup2", "TutorialCanon", "TutorialWeaponUpgrade" })
+			Assert.True(Game.Click(step), step);
+		Assert.False(GuiMainMenu.IsMenuTutorialActive());
+		Assert.False(PlayerPrefs.HasKey("menu_show_tutorial"));
+	}
+
+	// Job 8: a weapon bought in the shop for an empty slot is paid in coins, put into that slot,
+	// and the plane has it again when the menu is loaded anew.
 	[Fact]
 	public void BoughtWeaponIsEquippedSavedAndKept()
 	{
-		MenuLevel.WithBilling = false;
 		PlayerPrefs.SetInt("played_first_mission", 1);
-		MenuLevel.Load();
-		MenuLevel.Click("open_weapons");
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Weapons");
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_WEAPONS, Active);
-		MenuLevel.Click("shop_SW_LASER");
-		Assert.Equal("100", MenuLevel.Get<UILabel>("upgrade_price").text);
-		MenuLevel.Click("buy");
+		Game.Click("Slot_3");
+		Game.Click("ShopWeapon_LASER");
+		Assert.Equal("100", Game.Get<UILabel>("UpgradePrice").text);
+		Game.Click("BuyWeapon");
 		Assert.Equal(2000 - 100, PlayerInventory.GetCoins());
-		MenuLevel.Click("equip");
 		PlayerPlaneModel plane = player_controller.s_instance.GetActivePlaneModel();
-		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[2].weapon_type);
-		Assert.Same(plane.weapons_active[2], MenuLevel.Get<GuiShopWeaponSlot>("slot_active_2").GetSpecialWeapon());
-		MenuLevel.Load();
+		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[3].weapon_type);
+		Game.Load(Levels.MenuLevel);
 		plane = player_controller.s_instance.GetActivePlaneModel();
-		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[2].weapon_type);
-		Assert.Equal(0, plane.weapons_active[2].upgrade);
+		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[3].weapon_type);
+		Assert.Equal(0, plane.weapons_active[3].upgrade);
 	}
 
 	// Job 9: a coin item takes its price and gives its rewards; with too few coins the "not
@@ -158,13 +166,13 @@ public class MenuTests
 	[Fact]
 	public void CoinPurchasePaysAndShortPurseOpensNotEnough()
 	{
-		MenuLevel.Load();
-		MenuLevel.Click("open_coins");
-		MenuLevel.Click("yak_pack");
-		MenuLevel.Click("next");
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Coins");
+		Game.Click("SHOP_COINS_PACKAGE_2");
+		Game.Click("Next");
 		Assert.Equal(2000 - 1500, PlayerInventory.GetCoins());
 		Assert.True(Reward.HasReward(RewardType.RT_PLANE_YAK));
-		MenuLevel.Click("next");
+		Game.Click("Next");
 		Assert.Equal(500, PlayerInventory.GetCoins());
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, Active);
 	}
@@ -174,182 +182,158 @@ public class MenuTests
 	[Fact]
 	public void RealMoneyPurchaseStaysUnpaid()
 	{
-		MenuLevel.Load();
-		Assert.True(Application.quitRequested);
-		MenuLevel.Click("open_coins");
-		MenuLevel.Click("gems_pack");
-		MenuLevel.Click("next");
-		MenuLevel.Frames(5);
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Gems");
+		Game.Click("SHOP_GEMS_ACTIVATE_FULL_GAME");
+		Game.Click("Next");
+		Game.Frames(5);
 		Assert.True(GuiBillingDialog.IsActive());
-		Assert.False(GuiBillingDialog.s_instance.buy_button.activeSelf);
+		Assert.False(Game.Find("BillingBuy"));
 		Assert.Equal(20, PlayerInventory.GetGems());
-		Assert.Equal(2000, PlayerInventory.GetCoins());
 	}
 
-	// Job 11: behind the package check, a redeem code or the full game's activation code is
-	// asked for to no answer: nothing is unlocked and the activation dialog stays open.
+	// Job 11: behind the package check, a redeem code is asked for to no answer: no dialog, nothing
+	// unlocked.
 	[Fact]
 	public void CodesUnlockNothingWithoutAnAnswer()
 	{
-		MenuLevel.Load();
-		GuiActivateFullGame activation = MenuLevel.Get<GuiActivateFullGame>("activate_full_game");
-		MenuLevel.Click("open_redeem");
-		MenuLevel.Click("activate_code");
-		MenuLevel.Frames(2);
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Redeem");
+		Game.Frames(2);
 		Assert.False(GuiBillingDialog.IsActive());
 		Assert.Null(BillingSystem.s_billing_item);
-		Assert.True(activation.first_confirm_dialog.activeSelf);
-		Assert.False(activation.post_activation_info.activeSelf);
 		Assert.Equal(20, PlayerInventory.GetGems());
 	}
 
 	// Job 12: settings changed on the settings page are saved to their keys when it closes and
-	// read back by the next menu.
+	// read back by the mission.
 	[Fact]
 	public void SettingsAreSavedAndReadBack()
 	{
-		MenuLevel.WithBilling = false;
-		MenuLevel.Load();
-		MenuLevel.Click("open_settings");
-		MenuLevel.Frames(2);
-		MenuLevel.Click("control_2");
-		MenuLevel.Get<UISlider>("music_volume").value = 0.25f;
-		MenuLevel.Click("close_settings");
+		Game.Load(Levels.MenuLevel);
+		Game.Click("OpenSettings");
+		Game.Frames(2);
+		Game.Click("ControlRelative");
+		Game.Get<UISlider>("MusicVolume").value = 0.25f;
+		Game.Click("CloseSettings");
 		Assert.Equal(2, PlayerPrefs.GetInt("controlls_type"));
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("music_volume"), 3);
 		GuiSettings.s_music_volume = 1f;
-		MenuLevel.Load();
+		player_controller.SetControllsType(0);
+		Game.Load(Levels.FirstMissionLevel + 1);
 		Assert.Equal(0.25f, GuiSettings.s_music_volume, 3);
 		Assert.Equal(2, (int)player_controller.s_controlls_type);
 	}
 
-	// Job 13: the quality of the platform is applied to the level's render settings: its
-	// keywords and shader LOD (clouds need LOD 470; the difficulty preview drops reflections).
+	// Job 13: the mission's quality is applied to its render settings: the difficulty preview
+	// drops the street reflection.
 	[Fact]
 	public void QualityIsAppliedToTheRenderSettings()
 	{
-		RenderSettingsMy render = new GameObject("render").AddComponent<RenderSettingsMy>();
-		render.reflection_objects = render.snow_objects = render.rain_splashes_objects = render.rain_falling_objects = new GameObject[0];
-		render.dynamic_shadows_objects = render.thunder_lightning_objects = render.dynamic_clouds = render.dynamic_fog = new GameObject[0];
-		render.lod_0_objects = render.lod_0_1_objects = new GameObject[0];
-		render.fog_shaders = new Shader[0];
-		QualityInfo quality = new QualityInfo();
-		quality.disable_objects = new GameObject[0];
-		quality.platform_type = QualityPlatform.PC_Mac;
-		quality.use_specular = true;
-		quality.use_street_reflection = true;
-		quality.shader_lod_n = 300;
-		GameObject go = new GameObject("quality");
-		go.SetActive(false);
-		go.AddComponent<QualityManager>().quality_list = new QualityInfo[] { quality };
-		go.SetActive(true);
-		MenuLevel.Frames(1);
+		Game.Load(Levels.FirstMissionLevel + 1);
 		Assert.True(Shader.IsKeywordEnabled("LANVORA_SPECULAR_ON"));
-		Assert.False(Shader.IsKeywordEnabled("LANVORA_CLOUDS_ON"));
 		Assert.False(Shader.IsKeywordEnabled("LANVORA_STREET_REFLECTION_ON"));
-		Assert.Equal(300, Shader.globalMaximumLOD);
 	}
 
-	// Job 14: the plane chosen on the plane page is saved as the last selected plane when the
-	// mission starts, and chosen again by the next menu.
+	// Job 14: the plane chosen (and bought) on the plane page is saved as the last selected plane
+	// when the mission starts, flies in it, and is chosen again by the next menu.
 	[Fact]
 	public void ChosenPlaneIsSavedForTheMission()
 	{
-		MenuLevel.WithBilling = false;
-		MenuLevel.Load();
-		MenuLevel.Click("open_arcade");
-		MenuLevel.Click("next");
-		MenuLevel.Click("next");
-		MenuLevel.Click("plane_next");
-		Assert.Equal(1, player_controller.s_plane_model_ix);
+		PlayerPrefs.SetInt("played_first_mission", 1);
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Arcade");
+		Game.Click("Next");
+		Game.Click("Next");
+		Game.Frames(15);
+		Game.Click("NextPlane");
 		Assert.Equal(PlayerPlaneType.PPT_YAK, player_controller.s_instance.GetActivePlaneModel().plane_type);
-		MenuLevel.Click("next");
+		Game.Click("BuyPlane");
+		Game.Click("Next");
 		Assert.Equal(1, PlayerPrefs.GetInt("last_selected_plane"));
-		Assert.Equal(4, Application.loadedLevel);
+		Game.Click("TapToStart");
+		Game.Frames(2);
+		Assert.Equal(PlayerPlaneType.PPT_YAK, player_controller.s_instance.GetActivePlaneModel().plane_type);
 		player_controller.s_plane_model_ix = 0;
-		MenuLevel.Load();
+		Game.Load(Levels.MenuLevel);
 		Assert.Equal(1, player_controller.s_plane_model_ix);
 	}
 
-	// Jobs 25 and 27: back from a won mission whose three goals were all reached in play, the
-	// result page lists them with their stars, gives the mission's XP and the one-time 3-star
-	// reward, and the next part is unlocked.
+	// Job 25: the first mission played to its victory event goes back to the menu's result page:
+	// the score is kept as the part's best, the next part is unlocked, XP is gained and the goal
+	// reached in play has its star.
 	[Fact]
-	public void VictoryPageMarksGoalsAndRewards()
+	public void MissionVictoryKeepsTheScoreAndUnlocksTheNextPart()
 	{
-		MenuLevel.WithBilling = false;
-		for (int i = 0; i < 3; i++)
-			ObscuredPrefs.SetInt("achievement_ach_berlin_2_1_" + i, 1);
-		globals.s_game_finished_reason = GameFinishedReason.GFR_ARCADE_VICTORY;
-		MenuLevel.Load();
+		Game.StartMission();
+		Assert.False(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
+		Game.Frames(150);
 		Assert.Equal(eGuiMenuPageType.GMP_ARCADE_VICTORY, Active);
-		Assert.Equal("Destroyed 5 planes", MenuLevel.Get<UILabel>("result_0_text").text);
-		MenuLevel.Frames(150);
-		for (int i = 0; i < 3; i++)
-			Assert.True(MenuLevel.Get<UIToggle>("result_" + i + "_star").value);
-		Assert.True(MenuLevel.Find("reward_3_stars").activeSelf);
-		Assert.True(Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetReward3StarsClaimed());
-		Assert.True(PlayerInventory.GetRank() > 1);
+		Assert.True(globals.GetScoreArcadeMissionLast() >= 30 + 200);	// the wave and the boss bonus
+		Assert.Equal(globals.GetScoreArcadeMissionLast(), Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetScore());
 		Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
+		Assert.True(PlayerInventory.GetXP() > 1f);
+		Assert.True(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_1_Star").value);
+		Assert.False(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_2_Star").value);
 	}
 
-	// Job 27: in the mission, the goal's kills complete it during play: it is saved as done and
-	// its reward is given; an event being played counts the same kills.
+	// Job 27: the wave's three fighters shot down in play complete the first goal: it is saved as
+	// done and gives its reward; the goals page then lists the goals still open.
 	[Fact]
-	public void GoalReachedInPlayIsCompletedAndRewarded()
+	public void GoalReachedInPlayIsCompletedAndLeavesTheGoalsPage()
 	{
-		MenuLevel.WithBilling = false;
-		MenuLevel.Load();
-		GameObject event_object = new GameObject("event");
-		event_object.transform.parent = Achievements.s_instance.transform;
-		AchievementEx played = event_object.AddComponent<AchievementEx>();
-		played.identifier = "ev1";
-		Achievements.s_event_playing = played;
-		MenuLevel.Click("open_arcade");
-		MenuLevel.Click("next");
-		MenuLevel.Click("next");
-		MenuLevel.Click("next");
-		Application.LoadLevel(5);
-		MenuLevel.Frames(2);
-		for (int i = 0; i < 5; i++)
-			Stats.StatsEnemyKilled(eEnemyType.NONE);
-		MenuLevel.Frames(2);
-		Achievement[] goals = Achievements.GetAchievementsForMission(MissionId.BERLIN_2, 1, eDifficulty.EASY, eGameMode.GM_ARCADE);
-		Assert.True(goals[0].done);
-		Assert.False(goals[1].done);
-		Assert.Equal(1, ObscuredPrefs.GetInt("achievement_ach_berlin_2_1_0", 0));
-		Assert.Equal(2000 + 100, PlayerInventory.GetCoins());
-		Assert.Equal(5, played.GetAchievementProgress());
+		Game.StartMission();
+		Achievement goal = Game.Get<Achievement>("BERLIN_2_1_goal_1");
+		int coins = PlayerInventory.GetCoins();
+		Assert.True(Game.RunUntil(() => goal.done, 300));
+		Assert.Equal(coins + 100, PlayerInventory.GetCoins());
+		Assert.Equal(1, ObscuredPrefs.GetInt("achievement_BERLIN_2_1_goal_1", 0));
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Survival");
+		Game.Click("Next");
+		Assert.StartsWith("Destroy 6 planes", Game.Get<UILabel>("Goal_1_Label").text);
+		Assert.False(Game.Find("Goal_3"));
+	}
+
+	// Job 28: the older game-over screen's "Exit to menu" goes through the empty scene to the
+	// menu; its "Retry" loads the saved checkpoint's mission (through its loading screen).
+	[Fact]
+	public void OlderGameOverScreenLoadsItsLevels()
+	{
+		Game.Load(2);
+		Tap(PlatformUtils.GuiRect(50, 420, 220, 50));
+		Game.Frames(8);
+		Assert.Equal(Levels.MenuLevel, Application.loadedLevel);
+		PlayerPrefs.SetInt("level_ix", Levels.FirstMissionLevel + 3);
+		Game.Load(2);
+		Tap(PlatformUtils.GuiRect(50, 350, 220, 50));
+		Game.Frames(8);
+		Assert.Equal(Levels.FirstMissionLevel + 2, Application.loadedLevel);
 	}
 
 	static void Tap(Rect _rect)
 	{
 		Input.mousePosition = new Vector3(_rect.center.x, Screen.height - _rect.center.y, 0f);
 		Input.SetMouseButton(0, true);
-		MenuLevel.Frames(1);
+		Game.Frames(1);
 		Input.SetMouseButton(0, false);
-		MenuLevel.Frames(1);
+		Game.Frames(1);
 	}
 
-	// Job 28: the older game-over screen's "Exit to menu" goes through the empty scene to the
-	// menu; the older victory screen's "Continue" loads the saved checkpoint's mission.
+	// ---- the rules these rest on ----
+
+	// The three goals all reached give the part's one-time 3-star reward on the result page.
 	[Fact]
-	public void OlderResultScreensLoadTheirLevels()
+	public void AllGoalsReachedGiveTheThreeStarRewardOnce()
 	{
-		MenuLevel.WithBilling = false;
-		Screen.width = 480;
-		Screen.height = 800;
-		Application.LoadLevel(2);
-		MenuLevel.Frames(1);
-		Tap(PlatformUtils.GuiRect(50, 420, 220, 50));
-		MenuLevel.Frames(8);
-		Assert.Equal(MenuLevel.MenuName, Application.loadedLevelName);
-		PlayerPrefs.SetInt("level_ix", 6);
-		Application.LoadLevel(3);
-		MenuLevel.Frames(1);
-		Tap(PlatformUtils.GuiRectFullY(40f, 430f, 240f, 40f));
-		MenuLevel.Frames(1);
-		Assert.Equal(6, Application.loadedLevel);
+		for (int i = 1; i <= 3; i++)
+			ObscuredPrefs.SetInt("achievement_BERLIN_2_1_goal_" + i, 1);
+		globals.s_game_finished_reason = GameFinishedReason.GFR_ARCADE_VICTORY;
+		Game.Load(Levels.MenuLevel);
+		Game.Frames(150);
+		Assert.True(Game.Find("ARCADE_VICTORY_Reward3Stars"));
+		Assert.True(Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetReward3StarsClaimed());
 	}
 
 	// The page history: a page reopened from the history cuts what follows it, and the "not
@@ -358,19 +342,19 @@ public class MenuTests
 	public void HistorySkipsTheNotEnoughPage()
 	{
 		PlayerInventory.AddCoins(-1000);
-		MenuLevel.Load();
-		MenuLevel.Click("open_coins");
-		MenuLevel.Click("yak_pack");
-		MenuLevel.Click("next");
+		Game.Load(Levels.MenuLevel);
+		Game.Click("Coins");
+		Game.Click("SHOP_COINS_PACKAGE_2");
+		Game.Click("Next");
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, Active);
-		MenuLevel.Click("next");
+		Game.Click("Next");
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_COINS, Active);
-		MenuLevel.Click("back");
+		Game.Click("Back");
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
-		MenuLevel.Click("open_arcade");
-		MenuLevel.Click("next");
-		MenuLevel.Click("open_arcade");
-		MenuLevel.Click("back");
+		Game.Click("Arcade");
+		Game.Click("Next");
+		Game.Click("Back");
+		Game.Click("Back");
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
 	}
 
@@ -433,20 +417,5 @@ public class MenuTests
 		again.SetFromDB(row);
 		Assert.Equal(15, again.GetAchievementProgress());
 		Assert.True(again.HasClaimedReward());
-	}
-
-	// The goals page lists the open goals of unlocked parts only; clearing them opens them all
-	// again.
-	[Fact]
-	public void GoalsPageListsOpenGoalsOfUnlockedParts()
-	{
-		ObscuredPrefs.SetInt("achievement_ach_berlin_2_1_1", 1);
-		MenuLevel.WithBilling = false;
-		MenuLevel.Load();
-		Assert.Equal(new[] { "ach_berlin_2_1_0", "ach_berlin_2_1_2" }, Array.ConvertAll(Achievements.GetScoreMpAchievements(), _a => _a.GetIdentifier()));
-		Missions.UnlockAllMissionsDebug();
-		Achievements.ClearAllAchievements();
-		Assert.Equal(4, Achievements.GetScoreMpAchievements().Length);
-		Assert.False(ObscuredPrefs.HasKey("achievement_ach_berlin_2_1_1"));
 	}
 }

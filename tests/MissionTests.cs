@@ -1,68 +1,15 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15, 16, 17, 22, 23 and 24 in the first mission of the Player's level table, entered as from
+// Jobs 15, 16, 17, 22, 23 and 24 in the first mission of the Player's level table, started from
 // the menu: the plane selection holds the world until it is tapped away, then player_controller
 // drives each frame.
 public class MissionTests
 {
-	const int FirstMission = Levels.FirstMissionLevel + 1;
-
-	// A clean engine with its own prefs file and the Player's screen and level table; the mission
-	// is loaded as the menu starts one, and Return taps the plane selection away.
-	static void LoadMission(Action _before_load = null, bool _tap_to_start = true)
+	public MissionTests()
 	{
-		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "plane_" + Guid.NewGuid().ToString("N") + ".prefs"));
-		Screen.width = 480;
-		Screen.height = 800;
-		Levels.Fill();
-		globals.ClearAllStaticData(false);
-		globals.LevelLoaded();
-		globals.s_tutorial = false;
-		globals.s_game_mode = 0;
-		globals.s_game_finished_reason = GameFinishedReason.GFR_NONE;
-		gui_main_menu.s_initialized = true;
-		player_controller.s_plane_model_ix = 0;
-		player_controller.SetControllsType((int)eControllsType.UT_TOUCH);
-		PlayerInventory.AddGems(20 - PlayerInventory.GetGems());
-		PlayerInventory.AddXPDirectly(1f - PlayerInventory.GetXP());
-		PlayerInventory.UpdateScoreMP();
-		_before_load?.Invoke();
-		globals.OnGameStartedFromMainMenu();
-		Application.LoadLevel(FirstMission);
-		Frames(15);
-		if (!_tap_to_start)
-			return;
-		Key(KeyCode.Return);
-		Frames(1);
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-			EngineLoop.RunFrame();
-	}
-
-	static void Key(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-	}
-
-	static GameObject Find(string name)
-	{
-		return GameObject.Find(name);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = Vector3.zero;
-		return go;
+		Game.Reset();
 	}
 
 	static void Touch(TouchPhase phase, float x, float y)
@@ -75,6 +22,14 @@ public class MissionTests
 		return player_controller.s_player_pos.x - camera_movement.s_camera_pos.x;
 	}
 
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
 	static PlayerSpecialWeapon Slot(int ix)
 	{
 		return player_controller.s_instance.GetActivePlaneModel().weapons_active[ix];
@@ -85,20 +40,20 @@ public class MissionTests
 	[Fact]
 	public void TouchDragMovesThePlaneAndTheCameraPassesTheWaveTrigger()
 	{
-		LoadMission();
+		Game.StartMission();
 		Application.platform = RuntimePlatform.Android;
 		float cam_z = camera_movement.s_camera_pos.z;
 
 		Touch(TouchPhase.Began, 240, 400);
-		Frames(1);
+		Game.Frames(1);
 		Touch(TouchPhase.Moved, 460, 400);
-		Frames(30);
+		Game.Frames(30);
 		Assert.True(RelX() > 30);
 		Assert.True(RelX() <= player_controller.s_instance.camera_out_death_zone);
 		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 30f, 32f);
 
 		Assert.Equal(0, EnemyManager.GetInstance().GetActiveEnemyCnt());
-		Frames(190);
+		Game.Frames(190);
 		Assert.True(EnemyManager.GetInstance().GetActiveEnemyCnt() > 0);
 	}
 
@@ -107,13 +62,13 @@ public class MissionTests
 	[Fact]
 	public void MainGunFiresAheadAndAWeaponBonusRaisesItsFireRate()
 	{
-		LoadMission();
-		Frames(30);
+		Game.StartMission();
+		Game.Frames(30);
 		bullet[] flying = Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf);
 		Assert.NotEmpty(flying);
 		Assert.Contains(flying, b => b.transform.position.z > player_controller.s_player_pos.z + 50);
 
-		weapons[] levels = Find("Cannon").GetComponentsInChildren<weapons>();
+		weapons[] levels = Game.Find("Cannon").GetComponentsInChildren<weapons>();
 		bonus.PickUp(eBonusType.BONUS_WEAPON);
 		Assert.Equal(1, player_controller.s_instance.weapon_upgrade);
 		Assert.False(levels[0].shooting);
@@ -125,17 +80,17 @@ public class MissionTests
 	[Fact]
 	public void ShieldUsesItsAmmoKeepsThePlayerUnhurtAndEndsAfterItsTime()
 	{
-		LoadMission();
+		Game.StartMission();
 		PlayerSpecialWeapon shield = Slot(1);
 		Assert.Equal(2, shield.GetAmmo());
 
-		Key(KeyCode.Alpha1);
+		Game.Key(KeyCode.Alpha1);
 		Assert.True(shield.IsWeaponActive());
 		Assert.Equal(1, shield.GetAmmo());
 		player_controller.s_player.SendMessage("OnDamage", 200f);
 		Assert.Equal(100f, player_controller.s_instance.health);
 
-		Frames(155);
+		Game.Frames(155);
 		Assert.False(shield.IsWeaponActive());
 		player_controller.s_player.SendMessage("OnDamage", 200f);
 		Assert.Equal(60f, player_controller.s_instance.health);
@@ -145,17 +100,17 @@ public class MissionTests
 	[Fact]
 	public void HudShowsThePlayerAndASlotClickActivatesItsWeapon()
 	{
-		LoadMission();
+		Game.StartMission();
 		player_controller.s_instance.OnAddScore(150);
 		player_controller.s_player.SendMessage("OnDamage", 150f);
-		Frames(1);
-		Assert.Equal("150", Find("HudScore").GetComponent<UILabel>().text);
-		Assert.Equal(0.7f, Find("HudHealth").GetComponent<UISlider>().value, 3);
-		Assert.Equal("2", Find("HudWeapon_2_Upgrade").GetComponent<UILabel>().text);
+		Game.Frames(1);
+		Assert.Equal("150", Game.Find("HudScore").GetComponent<UILabel>().text);
+		Assert.Equal(0.7f, Game.Find("HudHealth").GetComponent<UISlider>().value, 3);
+		Assert.Equal("2", Game.Find("HudWeapon_2_Upgrade").GetComponent<UILabel>().text);
 
-		Assert.True(UICamera.Click(Find("HudWeapon_2")));
+		Assert.True(UICamera.Click(Game.Find("HudWeapon_2")));
 		Assert.True(Slot(2).IsWeaponActive());
-		Assert.Equal("1", Find("HudWeapon_2_Upgrade").GetComponent<UILabel>().text);
+		Assert.Equal("1", Game.Find("HudWeapon_2_Upgrade").GetComponent<UILabel>().text);
 	}
 
 	// With no ammo left the slot glows; a click then offers ammo for 5 gems, holding the world
@@ -163,15 +118,15 @@ public class MissionTests
 	[Fact]
 	public void AnEmptySlotBuysAmmoWithGems()
 	{
-		LoadMission();
+		Game.StartMission();
 		Slot(1).SetAmmo(0);
-		Frames(1);
-		Assert.True(Find("HudWeapon_1_Glow"));
+		Game.Frames(1);
+		Assert.True(Game.Find("HudWeapon_1_Glow"));
 
-		UICamera.Click(Find("HudWeapon_1"));
+		UICamera.Click(Game.Find("HudWeapon_1"));
 		Assert.False(Slot(1).IsWeaponActive());
 		Assert.True(player_controller.s_paused);
-		UICamera.Click(Find("BuyAmmoYes"));
+		UICamera.Click(Game.Find("BuyAmmoYes"));
 		Assert.Equal(15, PlayerInventory.GetGems());
 		Assert.Equal(1, Slot(1).GetAmmo());
 		Assert.False(player_controller.s_paused);
@@ -182,22 +137,22 @@ public class MissionTests
 	[Fact]
 	public void PauseStopsTheWorldAndResumeGoesOn()
 	{
-		LoadMission();
-		Frames(10);
-		Assert.True(UICamera.Click(Find("Pause")));
-		Assert.True(Find("PausePage"));
+		Game.StartMission();
+		Game.Frames(10);
+		Assert.True(UICamera.Click(Game.Find("Pause")));
+		Assert.True(Game.Find("PausePage"));
 		Assert.Equal(0f, Time.timeScale);
 		float cam_z = camera_movement.s_camera_pos.z;
 		bullet flying = Array.Find(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf);
 		Vector3 bullet_pos = flying.transform.position;
-		Frames(30);
+		Game.Frames(30);
 		Assert.Equal(cam_z, camera_movement.s_camera_pos.z);
 		Assert.Equal(bullet_pos, flying.transform.position);
 
-		Assert.True(UICamera.Click(Find("PauseResume")));
-		Assert.False(Find("PausePage"));
+		Assert.True(UICamera.Click(Game.Find("PauseResume")));
+		Assert.False(Game.Find("PausePage"));
 		Assert.Equal(1f, Time.timeScale);
-		Frames(30);
+		Game.Frames(30);
 		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 29f, 31f);
 	}
 
@@ -207,29 +162,29 @@ public class MissionTests
 	[Fact]
 	public void DeathOpensTheRevivePageWithOneFreeReviveThenGemsThenGameOver()
 	{
-		LoadMission();
+		Game.StartMission();
 		player_controller player = player_controller.s_instance;
 		player_controller.s_player.SendMessage("OnDamage", 1000f);
 		Assert.Equal(0f, player.health);
-		Assert.True(Find("Revive"));
+		Assert.True(Game.Find("Revive"));
 		Assert.True(player_controller.s_paused);
-		Assert.Equal("ONE_TIME_FREE_REVIVE", Find("ReviveLabel").GetComponent<UILabel>().text);
-		UICamera.Click(Find("ReviveYes"));
+		Assert.Equal("ONE_TIME_FREE_REVIVE", Game.Find("ReviveLabel").GetComponent<UILabel>().text);
+		UICamera.Click(Game.Find("ReviveYes"));
 		Assert.Equal(100f, player.health);
 		Assert.False(player_controller.s_paused);
-		Assert.False(Find("Revive"));
+		Assert.False(Game.Find("Revive"));
 		Assert.Equal(20, PlayerInventory.GetGems());
 
-		Frames(5);
+		Game.Frames(5);
 		player_controller.s_player.SendMessage("OnDamage", 1000f);
-		Assert.Equal("Revive_for_X_gems", Find("ReviveLabel").GetComponent<UILabel>().text);
-		UICamera.Click(Find("ReviveYes"));
+		Assert.Equal("Revive_for_X_gems", Game.Find("ReviveLabel").GetComponent<UILabel>().text);
+		UICamera.Click(Game.Find("ReviveYes"));
 		Assert.Equal(15, PlayerInventory.GetGems());
 		Assert.Equal(10, PlayerInventory.s_revive_price.ToInt());
 
-		Frames(5);
+		Game.Frames(5);
 		player_controller.s_player.SendMessage("OnDamage", 1000f);
-		Frames(160);
+		Game.Frames(160);
 		Assert.True(Missions.IsMainMenuLoaded());
 	}
 
@@ -239,15 +194,15 @@ public class MissionTests
 	[Fact]
 	public void TheLevelStartHoldsTheWorldUntilTapped()
 	{
-		LoadMission(null, false);
+		Game.StartMission(_tap_to_start: false);
 		Assert.True(player_controller.s_paused);
 		Assert.Equal(0f, Time.timeScale);
 		float cam_z = camera_movement.s_camera_pos.z;
-		Frames(10);
+		Game.Frames(10);
 		Assert.Equal(cam_z, camera_movement.s_camera_pos.z);
 
-		Key(KeyCode.Return);
-		Frames(10);
+		Game.Key(KeyCode.Return);
+		Game.Frames(10);
 		Assert.False(player_controller.s_paused);
 		Assert.True(camera_movement.s_camera_pos.z > cam_z);
 	}
@@ -257,40 +212,40 @@ public class MissionTests
 	[Fact]
 	public void EachControlTypeSteersThePlane()
 	{
-		LoadMission();
+		Game.StartMission();
 		Application.platform = RuntimePlatform.Android;
 
 		player_controller.SetControllsType((int)eControllsType.UT_TILT);
 		player_controller.SetControllsZeroPos(-0.5f);
 		player_controller.SetControllsSensitivity(0.35f);
 		Input.acceleration = new Vector3(0, -0.5f, 0);
-		Frames(15);
+		Game.Frames(15);
 		Assert.Equal(0f, RelX(), 3);
 		Input.acceleration = new Vector3(0.35f, -0.5f, 0);
-		Frames(15);
+		Game.Frames(15);
 		Assert.Equal(30f, RelX(), 1);
 
 		player_controller.SetControllsType((int)eControllsType.UT_RELATIVE_TOUCH);
 		Touch(TouchPhase.Began, 100, 100);
-		Frames(1);
+		Game.Frames(1);
 		Touch(TouchPhase.Moved, 52, 100);
-		Frames(1);
+		Game.Frames(1);
 		float scale = 2 * player_controller.s_instance.camera_out_death_zone / Screen.width;
 		Assert.Equal(30f - 48 * scale * GuiSettings.s_relative_sensitivity, RelX(), 1);
 		Input.SetTouches();
-		Frames(1);
+		Game.Frames(1);
 
 		player_controller.SetControllsType((int)eControllsType.UT_JOYTOUCH);
 		float x = RelX();
 		Input.SetAxis("Horizontal", -1);
-		Frames(15);
+		Game.Frames(15);
 		Assert.Equal(x - 30f, RelX(), 1);
 		Input.SetAxis("Horizontal", 0);
 
 		player_controller.SetControllsType((int)eControllsType.UT_TOUCH);
 		x = RelX();
 		Input.SetKey(KeyCode.RightArrow, true);
-		Frames(15);
+		Game.Frames(15);
 		Assert.Equal(x + 30f, RelX(), 1);
 	}
 
@@ -298,11 +253,11 @@ public class MissionTests
 	[Fact]
 	public void ThePlaneStaysInsideTheScreen()
 	{
-		LoadMission();
+		Game.StartMission();
 		float rel_z = player_controller.s_player_pos.z - camera_movement.s_camera_pos.z;
 		Input.SetKey(KeyCode.LeftArrow, true);
 		Input.SetKey(KeyCode.UpArrow, true);
-		Frames(120);
+		Game.Frames(120);
 		Assert.Equal(-player_controller.s_instance.camera_out_death_zone, RelX(), 3);
 		Assert.Equal(rel_z + player_controller.s_instance.move_range_z, player_controller.s_player_pos.z - camera_movement.s_camera_pos.z, 3);
 	}
@@ -312,7 +267,7 @@ public class MissionTests
 	[Fact]
 	public void ArmorLessensDamageAndASpareLifeIsSpentBeforeTheRevivePage()
 	{
-		LoadMission();
+		Game.StartMission();
 		player_controller player = player_controller.s_instance;
 		player.OnDamage(50);
 		Assert.Equal(100f - 50 / player.GetActivePlaneModel().armor, player.health);
@@ -323,11 +278,11 @@ public class MissionTests
 		Assert.Equal(100f, player.health);
 		Assert.Equal(0, player.lifes_cnt.ToInt());
 		Assert.Equal(0, player.weapon_upgrade);
-		Assert.True(Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
-		Assert.False(Find("Revive"));
+		Assert.True(Game.Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
+		Assert.False(Game.Find("Revive"));
 
 		player.OnDamage(1000);
-		Assert.True(Find("Revive"));
+		Assert.True(Game.Find("Revive"));
 	}
 
 	// A plane the level animates (attack_spline.OnAnimatePlayer) follows its attacker without
@@ -335,20 +290,20 @@ public class MissionTests
 	[Fact]
 	public void AnAnimatedPlaneFollowsItsAttackerThenFliesOnWithItsGuns()
 	{
-		LoadMission();
+		Game.StartMission();
 		GameObject attacker = new GameObject("attacker");
 		attacker.transform.position = new Vector3(80, 60, 0);
 		PlayerPlaneModel model = player_controller.s_instance.GetActivePlaneModel();
 		model.DeactivateAllWeapons();
 		player_controller.s_instance.SetAnimatedTransform(attacker.transform);
-		Frames(5);
+		Game.Frames(5);
 		Assert.Equal(attacker.transform.position, player_controller.s_player_pos);
 
 		attacker.SetActive(false);
-		Frames(40);
+		Game.Frames(40);
 		Assert.Equal(20f, player_controller.s_player_pos.y, 3);
 		Assert.InRange(RelX(), -1f, 1f);
-		Assert.True(Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
+		Assert.True(Game.Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
 	}
 
 	// The wingmen fly 13 units either side of the plane; the left one's gun fires with the main
@@ -356,12 +311,12 @@ public class MissionTests
 	[Fact]
 	public void SidePlanesFlyBesideThePlaneAndTheLeftOneFires()
 	{
-		LoadMission();
+		Game.StartMission();
 		GameObject root = Child(player_controller.s_player, "SidePlanes");
 		root.SetActive(false);
 		GameObject left = Child(root, "SidePlaneLeft"), cannon_go = Child(left, "SideCannon"), gun_go = Child(cannon_go, "SideGun");
 		weapons side_gun = gun_go.AddComponent<weapons>();
-		side_gun.bullet_prefab = Find("Cannon").GetComponentsInChildren<weapons>()[0].bullet_prefab;
+		side_gun.bullet_prefab = Game.Find("Cannon").GetComponentsInChildren<weapons>()[0].bullet_prefab;
 		gun_go.AddComponent<PlayerWeaponUpgradeInfo>();
 		PlayerSpecialWeaponCannon cannon = cannon_go.AddComponent<PlayerSpecialWeaponCannon>();
 		cannon.weapon_type = eSpecialWeaponType.SW_SUPER_CANNON;
@@ -378,7 +333,7 @@ public class MissionTests
 
 		model.ActivateSidePlanes(true);
 		model.ActivateMainWeapon();
-		Frames(60);
+		Game.Frames(60);
 		Vector3 side = new Vector3(13, 0, 0);
 		Assert.True((side_planes.side_plane_left.transform.position - (player_controller.s_player_pos - side)).magnitude < 1.5f);
 		Assert.True((side_planes.side_plane_right.transform.position - (player_controller.s_player_pos + side)).magnitude < 1.5f);
@@ -390,16 +345,16 @@ public class MissionTests
 	[Fact]
 	public void TheTailGunnerTakesOverFromTheMainGun()
 	{
-		LoadMission();
+		Game.StartMission();
 		TailGunnerController tail = new GameObject("TailGunner").AddComponent<TailGunnerController>();
 		Assert.False(tail.gameObject.activeSelf);
-		weapons main_gun = Find("Cannon").GetComponentsInChildren<weapons>()[0];
+		weapons main_gun = Game.Find("Cannon").GetComponentsInChildren<weapons>()[0];
 
 		player_controller.s_instance.StartCoroutine(tail.TailGunnerActivate(true, false));
 		Assert.True(tail.gameObject.activeSelf);
 		Assert.False(main_gun.shooting);
 		Assert.Equal(TailGunnerController.GAMEPLAY_TYPE, globals.s_gameplay_type);
-		Frames(2);
+		Game.Frames(2);
 		Assert.Equal(player_controller.s_player_pos, tail.transform.position);
 
 		player_controller.s_instance.StartCoroutine(tail.TailGunnerActivate(false, false));
@@ -412,7 +367,7 @@ public class MissionTests
 	[Fact]
 	public void ResumingKeepsTheTimeScaleOfBeforeThePause()
 	{
-		LoadMission();
+		Game.StartMission();
 		Time.timeScale = 0.5f;
 		player_controller.WorldPause(true, true);
 		player_controller.WorldPause(true, true);
@@ -421,15 +376,15 @@ public class MissionTests
 		Assert.Equal(0.5f, Time.timeScale);
 	}
 
-	// The coins of an earlier run are loaded with the inventory when a mission starts.
+	// A mission loaded again loads the saved coins with the inventory: coins taken in play and
+	// never saved are gone.
 	[Fact]
 	public void TheInventoryLoadsTheSavedCoins()
 	{
-		LoadMission(() =>
-		{
-			PlayerInventory.AddCoins(1234 - PlayerInventory.GetCoins());
-			PlayerInventory.AddCoinsInGame(-1000);
-		});
+		Game.StartMission();
+		PlayerInventory.AddCoins(1234 - PlayerInventory.GetCoins());
+		PlayerInventory.AddCoinsInGame(-1000);
+		Game.Load(Levels.FirstMissionLevel + 1);
 		Assert.Equal(1234, PlayerInventory.GetCoins());
 	}
 }

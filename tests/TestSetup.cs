@@ -1,12 +1,20 @@
+using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Parse;
+using UnityEngine;
+using VelvoNia;
+using VelvoNia.Objects;
 using Xunit;
 
 // The game and the engine stand-in keep static state, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-static class TestSetup
+// What every test starts from, as the Player starts the game, and the Player's ways to drive it.
+static class Game
 {
 	// A free port of this machine that the analytics requests go to.
 	public static int AnalyticsPort;
@@ -20,7 +28,154 @@ static class TestSetup
 		probe.Start();
 		AnalyticsPort = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		System.Environment.SetEnvironmentVariable("PING_ADDRESSES", "127.0.0.1");
-		System.Environment.SetEnvironmentVariable("ANALYTICS_COLLECT_URL", "http://127.0.0.1:" + AnalyticsPort + "/collect");
+		Environment.SetEnvironmentVariable("PING_ADDRESSES", "127.0.0.1");
+		Environment.SetEnvironmentVariable("ANALYTICS_COLLECT_URL", "http://127.0.0.1:" + AnalyticsPort + "/collect");
+	}
+
+	// A clean engine with its own prefs file, the Player's screen and level table, the game's
+	// statics back to a first run (its purse, energy and rank as first given, the day's reward
+	// taken) and an empty server.
+	public static void Reset()
+	{
+		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "test_" + Guid.NewGuid().ToString("N") + ".prefs"));
+		Screen.width = 480;
+		Screen.height = 800;
+		Levels.Fill();
+		globals.ClearAllStaticData(false);
+		globals.LevelLoaded();
+		globals.s_tutorial = false;
+		globals.s_game_mode = 0;
+		globals.s_difficulty = 0;
+		globals.s_game_finished_reason = GameFinishedReason.GFR_NONE;
+		globals.s_new_high_score_achieved = false;
+		gui_main_menu.s_initialized = false;
+		GuiMainMenu.s_first_time = true;
+		Missions.s_played_tutorial = Missions.s_played_first_mission = false;
+		Missions.s_last_played_arcade.SetMissionPart(MissionId.BERLIN_2, 1, eDifficulty.EASY);
+		Achievements.s_event_playing = null;
+		GuiVictory.s_played_event = null;
+		BillingSystem.s_billing_item = null;
+		player_controller.s_plane_model_ix = 0;
+		GuiSettings.s_music_volume = 1f;
+		player_controller.SetControllsType((int)eControllsType.UT_TOUCH);
+		PlayerInventory.AddCoins(2000 - PlayerInventory.GetCoins());
+		PlayerInventory.AddGems(20 - PlayerInventory.GetGems());
+		PlayerInventory.AddEventPoints(-PlayerInventory.GetEventPoints());
+		PlayerInventory.AddMaxEnergy(20 - PlayerInventory.GetMaxEnergy());
+		PlayerInventory.AddEnergy(PlayerInventory.GetMaxEnergy());
+		PlayerInventory.AddXPDirectly(1f - PlayerInventory.GetXP());
+		PlayerInventory.UpdateScoreMP();
+		ObscuredPrefs.DeleteAll();
+		PlayerPrefs.DeleteAll();
+		ObscuredPrefs.SetInt("daily_reward_last_played_day_of_year", DateTime.Now.DayOfYear);
+
+		// The start's package check (gui_loading_main_menu.Awake) has asked for the package name, as
+		// in every run of the Player: the checks after it find none and ask to quit.
+		try { PlatformUtils.GetPackageName(); } catch (Exception) { }
+
+		ParseServer.Reset();
+		GameDataWrapper.LoadingFinished = false;
+		GameDataWrapper.Items = null;
+		foreach (var field in typeof(SavingManager).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+			(field.GetValue(null) as System.Collections.IList)?.Clear();
+		TalkingDataGA.s_events.Clear();
+	}
+
+	// The level at _ix of the table holds the test's own objects beside its own.
+	public static void AddToLevel(int _ix, Action _extra)
+	{
+		var level = Application.levelTable[_ix];
+		Application.levelTable[_ix] = (level.name, () => { level.create(); _extra(); });
+	}
+
+	// Loads a level of the table and runs its first frames.
+	public static void Load(int level)
+	{
+		Application.LoadLevel(level);
+		Frames(3);
+	}
+
+	// Frames run on after a quit request too: the tests go on behind the package check.
+	public static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+			EngineLoop.RunFrame();
+	}
+
+	// Runs frames until the condition holds, at most _max of them; false if it never did.
+	public static bool RunUntil(Func<bool> _condition, int _max)
+	{
+		for (int i = 0; i < _max && !_condition(); i++)
+			EngineLoop.RunFrame();
+		return _condition();
+	}
+
+	public static GameObject Find(string name)
+	{
+		return GameObject.Find(name);
+	}
+
+	public static T Get<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	// An NGUI click on the named active object, then a frame, as the Player's "click".
+	public static bool Click(string name)
+	{
+		bool delivered = UICamera.Click(GameObject.Find(name));
+		Frames(1);
+		return delivered;
+	}
+
+	// The key held for a frame, as the Player's "key".
+	public static void Key(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+	}
+
+	// Mission i started from the menu: the map's first part (or survival), Next through its pages,
+	// the loading screen tapped, and the plane selection at the level's start tapped away.
+	public static void StartMission(string _map = "Arcade", string _part = "Mission_01", bool _tap_to_start = true)
+	{
+		Load(Levels.MenuLevel);
+		Click(_map);
+		if (_part != null)
+			Click(_part);
+		Click("Next");
+		Click("Next");
+		Click("Next");
+		Frames(2);
+		Click("TapToStart");
+		Frames(15);
+		if (!_tap_to_start)
+			return;
+		Key(KeyCode.Return);
+		Frames(1);
+	}
+
+	// The first mission's wave of fighters, which the camera passes some six seconds in.
+	public static attack_spline Wave { get { return Get<attack_spline>("Attack_Fighters"); } }
+
+	// The wave's fighters out of their pool, from the left.
+	public static ai_controller_spline[] Fighters()
+	{
+		ai_controller_spline[] fighters = UnityEngine.Object.FindObjectsOfType<ai_controller_spline>();
+		Array.Sort(fighters, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
+		return fighters;
+	}
+
+	// The mission (its wave set up by _wave first) with the player's guns quiet, run until the
+	// wave's fighters are all out.
+	public static ai_controller_spline[] WaveOut(Action<attack_spline> _wave = null)
+	{
+		if (_wave != null)
+			AddToLevel(Levels.FirstMissionLevel + 1, () => _wave(Wave));
+		StartMission();
+		player_controller.s_instance.GetActivePlaneModel().DeactivateAllWeapons();
+		Assert.True(RunUntil(() => Fighters().Length == Wave.attacker_count, 300));
+		return Fighters();
 	}
 }
