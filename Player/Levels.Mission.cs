@@ -72,6 +72,8 @@ public static partial class Levels
 		RenderSettingsMy render = Go("RenderSettings").AddComponent<RenderSettingsMy>();
 		render.clouds_texture = Tex("clouds");
 		render.fog_texture = Tex("fog");
+		render.reflection_objects = new GameObject[] { Go("StreetReflection") };
+		render.dynamic_clouds = new GameObject[] { Go("CloudShadows", null, false) };
 		QualityManager quality = Go("QualityManager").AddComponent<QualityManager>();
 		quality.quality_list = new QualityInfo[]
 		{

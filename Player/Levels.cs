@@ -14,8 +14,6 @@ using UnityEngine;
 // Missions.s_mission_info_list order, and last the finished-game screen (loaded as levelCount - 1).
 public static partial class Levels
 {
-	public const int MenuLevel = 1, EmptyLevel = 3, FirstMissionLevel = 4;
-
 	public static void Fill()
 	{
 		Application.levelTable.Clear();

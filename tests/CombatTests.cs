@@ -23,7 +23,7 @@ public class CombatTests
 		ai_controller_spline fighter = Game.WaveOut()[1];
 		fighter.SendMessage("OnDamage", 10f);
 		Game.Frames(1);
-		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<explosion>());
+		Assert.NotEmpty(Game.All<explosion>());
 		Assert.Equal(10, globals.GetPlayerScore());
 		Assert.Equal(1, Killed);
 		Assert.True(Game.RunUntil(() => !fighter.gameObject.activeInHierarchy, 600));
@@ -57,7 +57,7 @@ public class CombatTests
 	[Fact]
 	public void EveryFewthPlaneFallsInsteadOfExploding()
 	{
-		Game.AddToLevel(Levels.FirstMissionLevel + 1, () => Game.Get<globals>("globals").plane_fall_down_freq = 2);
+		Game.AddToLevel(Game.Mission(), () => Game.Get<globals>("globals").plane_fall_down_freq = 2);
 		ai_controller_spline[] fighters = Game.WaveOut();
 		fighters[0].SendMessage("OnDamage", 10f);
 		fighters[1].SendMessage("OnDamage", 10f);
@@ -77,7 +77,7 @@ public class CombatTests
 		for (int i = 0; i < 300; i++)
 		{
 			Game.Frames(1);
-			copies.UnionWith(Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.name.StartsWith("player_bullet")));
+			copies.UnionWith(Array.FindAll(Game.All<bullet>(), b => b.name.StartsWith("player_bullet")));
 		}
 		Assert.InRange(copies.Count, 2, 20);	// of ten seconds' fifty shots
 	}
@@ -87,7 +87,7 @@ public class CombatTests
 	public void EnemyGunKeepsTheAttacksDelayAndTime()
 	{
 		float gun_z = Game.WaveOut(w => { w.attacker_count = 1; w.shoot_delay = 1f; w.shoot_time = 1f; w.shoot_firerate = 0.25f; })[0].transform.position.z;
-		Func<int> fresh = () => Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.name.StartsWith("fighter_bullet") && b.transform.position.z < gun_z + 20f).Length;
+		Func<int> fresh = () => Array.FindAll(Game.All<bullet>(), b => b.name.StartsWith("fighter_bullet") && b.transform.position.z < gun_z + 20f).Length;
 		Game.Frames(25);
 		Assert.Equal(0, fresh());
 		Game.Frames(20);
@@ -106,7 +106,7 @@ public class CombatTests
 		Stats.SaveGlobalStats();
 		Stats.SaveGlobalStats();
 		Assert.Equal(1, (int)Stats.GetGlobalStats().stats_killed[(int)eEnemyType.NONE]);
-		Game.Load(Levels.FirstMissionLevel + 1);
+		Game.Load(Game.Mission());
 		Assert.Equal(0, Stats.GetLevelStats().GetKillPercentage());
 		Assert.Equal(1, (int)Stats.GetGlobalStats().stats_killed[(int)eEnemyType.NONE]);
 	}

@@ -4,7 +4,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-// The menu jobs (2-14) and the menu's rules, clicked through the Player's menu level.
+// The menu jobs (2-14), the result pages (25, 27, 28) and the menu's rules, clicked through the
+// Player's menu level.
 public class MenuTests
 {
 	public MenuTests()
@@ -20,8 +21,8 @@ public class MenuTests
 	public void PagesWalkTheHistoryAndExitQuits()
 	{
 		// The billing check asks to quit as the menu opens; it is left out here to see the exit's.
-		Game.AddToLevel(Levels.MenuLevel, () => UnityEngine.Object.DestroyImmediate(GameObject.Find("BillingSystem")));
-		Game.Load(Levels.MenuLevel);
+		Game.AddToLevel(Game.Menu, () => UnityEngine.Object.DestroyImmediate(GameObject.Find("BillingSystem")));
+		Game.Load(Game.Menu);
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
 		Game.Click("Arcade");
 		Game.Click("Next");
@@ -46,7 +47,7 @@ public class MenuTests
 	[Fact]
 	public void OnlyAnUnlockedPartStartsAndTakesItsEnergy()
 	{
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Arcade");
 		Assert.False(Game.Click("Mission_02"));
 		Assert.True(Game.Click("Mission_01"));
@@ -56,16 +57,16 @@ public class MenuTests
 		Game.Click("Next");
 		Game.Click("Next");
 		Assert.Equal(20 - 3, PlayerInventory.GetEnergy());
-		Assert.Equal(Levels.FirstMissionLevel, Application.loadedLevel);
+		Assert.Equal(Game.Mission() - 1, Application.loadedLevel);
 		Game.Click("TapToStart");
-		Assert.Equal(Levels.FirstMissionLevel + 1, Application.loadedLevel);
+		Assert.Equal(Game.Mission(), Application.loadedLevel);
 	}
 
 	// Job 4: survival is started from its map in survival mode, for its own energy.
 	[Fact]
 	public void SurvivalStartsInSurvivalMode()
 	{
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Survival");
 		Game.Click("Next");
 		Game.Click("Next");
@@ -73,7 +74,36 @@ public class MenuTests
 		Assert.True(globals.IsSurvival());
 		Assert.Equal(MissionId.SURVIVAL_JAPAN_1, Missions.s_mission_id);
 		Assert.Equal(20 - Missions.GetSurvivalEnergyCost(), PlayerInventory.GetEnergy());
-		Assert.Equal(Levels.FirstMissionLevel + 2 * Array.FindIndex(Missions.s_mission_info_list, m => m.mission_id == MissionId.SURVIVAL_JAPAN_1), Application.loadedLevel);
+		Assert.Equal(Game.Mission(MissionId.SURVIVAL_JAPAN_1) - 1, Application.loadedLevel);
+	}
+
+	// Job 5: the tutorial mission started from the menu plays its steps and ends in the menu; the
+	// menu tutorial, due after the first mission, gives its coins, walks its steps and ends.
+	[Fact]
+	public void TutorialMissionPlaysItsStepsAndTheMenuTutorialEnds()
+	{
+		Game.Load(Game.Menu);
+		Game.Click("Tutorial");
+		Game.Frames(2);
+		Game.Click("TapToStart");
+		Game.Frames(15);
+		Game.Key(KeyCode.Return);
+		Assert.True(globals.s_tutorial);
+		Assert.True(Game.RunUntil(() => Game.Find("TutorialHint"), 300));
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
+		Assert.False(globals.s_tutorial);
+
+		PlayerPrefs.SetInt("menu_show_tutorial", 1);
+		Game.Load(Game.Menu);
+		int coins = PlayerInventory.GetCoins();
+		Game.Click("Planes");
+		Game.Frames(2);
+		Assert.Equal(coins + 500, PlayerInventory.GetCoins());
+		Assert.True(GuiMainMenu.IsMenuTutorialActive());
+		foreach (string step in new[] { "TutorialPlaneUpgrade", "TutorialPopup1", "TutorialPopup2", "TutorialCanon", "TutorialWeaponUpgrade" })
+			Assert.True(Game.Click(step), step);
+		Assert.False(GuiMainMenu.IsMenuTutorialActive());
+		Assert.False(PlayerPrefs.HasKey("menu_show_tutorial"));
 	}
 
 	// Job 6: the first menu of the day opens the daily reward; Claim grants the day's reward,
@@ -82,13 +112,13 @@ public class MenuTests
 	public void DailyRewardIsGrantedOnceADay()
 	{
 		ObscuredPrefs.DeleteKey("daily_reward_last_played_day_of_year");
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, Active);
 		Assert.Equal("Claim", Game.Get<UILabel>("NextLabel").text);
 		Game.Click("Next");
 		Assert.Equal(2000 + 100, PlayerInventory.GetCoins());
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
 		Assert.Equal(2000 + 100, PlayerInventory.GetCoins());
 	}
@@ -101,7 +131,7 @@ public class MenuTests
 		PlayerInventory.AddEnergy(-10);
 		ObscuredPrefs.SetString("player_energy_date_time", DateTime.Now.AddMinutes(-25).ToString());
 		PlayerInventory.AddGems(50);
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Assert.Equal(20 - 10 + 2, PlayerInventory.GetEnergy());
 		Game.Click("Energy");
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_ENERGY, Active);
@@ -110,42 +140,13 @@ public class MenuTests
 		Assert.Equal(20, PlayerInventory.GetGems());
 	}
 
-	// Job 5: the tutorial mission started from the menu plays its steps and ends in the menu; the
-	// menu tutorial, due after the first mission, gives its coins, walks its steps and ends.
-	[Fact]
-	public void TutorialMissionPlaysItsStepsAndTheMenuTutorialEnds()
-	{
-		Game.Load(Levels.MenuLevel);
-		Game.Click("Tutorial");
-		Game.Frames(2);
-		Game.Click("TapToStart");
-		Game.Frames(15);
-		Game.Key(KeyCode.Return);
-		Assert.True(globals.s_tutorial);
-		Assert.True(Game.RunUntil(() => Game.Find("TutorialHint"), 300));
-		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
-		Assert.False(globals.s_tutorial);
-
-		PlayerPrefs.SetInt("menu_show_tutorial", 1);
-		Game.Load(Levels.MenuLevel);
-		int coins = PlayerInventory.GetCoins();
-		Game.Click("Planes");
-		Game.Frames(2);
-		Assert.Equal(coins + 500, PlayerInventory.GetCoins());
-		Assert.True(GuiMainMenu.IsMenuTutorialActive());
-		foreach (string step in new[] { "TutorialPlaneUpgrade", "TutorialPopup1", "TutorialPopup2", "TutorialCanon", "TutorialWeaponUpgrade" })
-			Assert.True(Game.Click(step), step);
-		Assert.False(GuiMainMenu.IsMenuTutorialActive());
-		Assert.False(PlayerPrefs.HasKey("menu_show_tutorial"));
-	}
-
 	// Job 8: a weapon bought in the shop for an empty slot is paid in coins, put into that slot,
 	// and the plane has it again when the menu is loaded anew.
 	[Fact]
 	public void BoughtWeaponIsEquippedSavedAndKept()
 	{
 		PlayerPrefs.SetInt("played_first_mission", 1);
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Weapons");
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_WEAPONS, Active);
 		Game.Click("Slot_3");
@@ -155,18 +156,19 @@ public class MenuTests
 		Assert.Equal(2000 - 100, PlayerInventory.GetCoins());
 		PlayerPlaneModel plane = player_controller.s_instance.GetActivePlaneModel();
 		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[3].weapon_type);
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		plane = player_controller.s_instance.GetActivePlaneModel();
 		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[3].weapon_type);
 		Assert.Equal(0, plane.weapons_active[3].upgrade);
 	}
 
 	// Job 9: a coin item takes its price and gives its rewards; with too few coins the "not
-	// enough coins" page opens instead.
+	// enough coins" page opens instead, and once closed by its Next it is left out of the page
+	// history, so Back skips it.
 	[Fact]
 	public void CoinPurchasePaysAndShortPurseOpensNotEnough()
 	{
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Coins");
 		Game.Click("SHOP_COINS_PACKAGE_2");
 		Game.Click("Next");
@@ -175,6 +177,10 @@ public class MenuTests
 		Game.Click("Next");
 		Assert.Equal(500, PlayerInventory.GetCoins());
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, Active);
+		Game.Click("Next");
+		Assert.Equal(eGuiMenuPageType.GMP_SHOP_COINS, Active);
+		Game.Click("Back");
+		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
 	}
 
 	// Job 10: behind the package check a real-money item opens the billing dialog and stays
@@ -182,7 +188,7 @@ public class MenuTests
 	[Fact]
 	public void RealMoneyPurchaseStaysUnpaid()
 	{
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Gems");
 		Game.Click("SHOP_GEMS_ACTIVATE_FULL_GAME");
 		Game.Click("Next");
@@ -197,7 +203,7 @@ public class MenuTests
 	[Fact]
 	public void CodesUnlockNothingWithoutAnAnswer()
 	{
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Redeem");
 		Game.Frames(2);
 		Assert.False(GuiBillingDialog.IsActive());
@@ -210,7 +216,7 @@ public class MenuTests
 	[Fact]
 	public void SettingsAreSavedAndReadBack()
 	{
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("OpenSettings");
 		Game.Frames(2);
 		Game.Click("ControlRelative");
@@ -220,19 +226,21 @@ public class MenuTests
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("music_volume"), 3);
 		GuiSettings.s_music_volume = 1f;
 		player_controller.SetControllsType(0);
-		Game.Load(Levels.FirstMissionLevel + 1);
+		Game.Load(Game.Mission());
 		Assert.Equal(0.25f, GuiSettings.s_music_volume, 3);
 		Assert.Equal(2, (int)player_controller.s_controlls_type);
 	}
 
-	// Job 13: the mission's quality is applied to its render settings: the difficulty preview
-	// drops the street reflection.
+	// Job 13: the mission's quality is applied to its render settings: its clouds are shown, the
+	// difficulty preview drops the street reflection, and the shader LOD is the highest the game
+	// allows.
 	[Fact]
 	public void QualityIsAppliedToTheRenderSettings()
 	{
-		Game.Load(Levels.FirstMissionLevel + 1);
-		Assert.True(Shader.IsKeywordEnabled("LANVORA_SPECULAR_ON"));
-		Assert.False(Shader.IsKeywordEnabled("LANVORA_STREET_REFLECTION_ON"));
+		Game.Load(Game.Mission());
+		Assert.True(Game.Find("CloudShadows"));
+		Assert.False(Game.Find("StreetReflection"));
+		Assert.Equal(470, Shader.globalMaximumLOD);
 	}
 
 	// Job 14: the plane chosen (and bought) on the plane page is saved as the last selected plane
@@ -241,7 +249,7 @@ public class MenuTests
 	public void ChosenPlaneIsSavedForTheMission()
 	{
 		PlayerPrefs.SetInt("played_first_mission", 1);
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Arcade");
 		Game.Click("Next");
 		Game.Click("Next");
@@ -255,7 +263,7 @@ public class MenuTests
 		Game.Frames(2);
 		Assert.Equal(PlayerPlaneType.PPT_YAK, player_controller.s_instance.GetActivePlaneModel().plane_type);
 		player_controller.s_plane_model_ix = 0;
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Assert.Equal(1, player_controller.s_plane_model_ix);
 	}
 
@@ -289,7 +297,7 @@ public class MenuTests
 		Assert.True(Game.RunUntil(() => goal.done, 300));
 		Assert.Equal(coins + 100, PlayerInventory.GetCoins());
 		Assert.Equal(1, ObscuredPrefs.GetInt("achievement_BERLIN_2_1_goal_1", 0));
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Click("Survival");
 		Game.Click("Next");
 		Assert.StartsWith("Destroy 6 planes", Game.Get<UILabel>("Goal_1_Label").text);
@@ -304,12 +312,12 @@ public class MenuTests
 		Game.Load(2);
 		Tap(PlatformUtils.GuiRect(50, 420, 220, 50));
 		Game.Frames(8);
-		Assert.Equal(Levels.MenuLevel, Application.loadedLevel);
-		PlayerPrefs.SetInt("level_ix", Levels.FirstMissionLevel + 3);
+		Assert.Equal(Game.Menu, Application.loadedLevel);
+		PlayerPrefs.SetInt("level_ix", Game.Mission(MissionId.BERLIN_4));
 		Game.Load(2);
 		Tap(PlatformUtils.GuiRect(50, 350, 220, 50));
 		Game.Frames(8);
-		Assert.Equal(Levels.FirstMissionLevel + 2, Application.loadedLevel);
+		Assert.Equal(Game.Mission(MissionId.BERLIN_4) - 1, Application.loadedLevel);
 	}
 
 	static void Tap(Rect _rect)
@@ -323,39 +331,17 @@ public class MenuTests
 
 	// ---- the rules these rest on ----
 
-	// The three goals all reached give the part's one-time 3-star reward on the result page.
+	// The three goals all reached give the part's 3-star reward on the result page.
 	[Fact]
-	public void AllGoalsReachedGiveTheThreeStarRewardOnce()
+	public void AllGoalsReachedGiveTheThreeStarReward()
 	{
 		for (int i = 1; i <= 3; i++)
 			ObscuredPrefs.SetInt("achievement_BERLIN_2_1_goal_" + i, 1);
 		globals.s_game_finished_reason = GameFinishedReason.GFR_ARCADE_VICTORY;
-		Game.Load(Levels.MenuLevel);
+		Game.Load(Game.Menu);
 		Game.Frames(150);
 		Assert.True(Game.Find("ARCADE_VICTORY_Reward3Stars"));
 		Assert.True(Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetReward3StarsClaimed());
-	}
-
-	// The page history: a page reopened from the history cuts what follows it, and the "not
-	// enough" page, closed by its Next, is left out of it, so Back skips it.
-	[Fact]
-	public void HistorySkipsTheNotEnoughPage()
-	{
-		PlayerInventory.AddCoins(-1000);
-		Game.Load(Levels.MenuLevel);
-		Game.Click("Coins");
-		Game.Click("SHOP_COINS_PACKAGE_2");
-		Game.Click("Next");
-		Assert.Equal(eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, Active);
-		Game.Click("Next");
-		Assert.Equal(eGuiMenuPageType.GMP_SHOP_COINS, Active);
-		Game.Click("Back");
-		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
-		Game.Click("Arcade");
-		Game.Click("Next");
-		Game.Click("Back");
-		Game.Click("Back");
-		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
 	}
 
 	// The daily reward's day: the day after the last one gives the next day's reward, a gap

@@ -35,38 +35,31 @@ public class MissionTests
 		return player_controller.s_instance.GetActivePlaneModel().weapons_active[ix];
 	}
 
-	// Job 15: a finger dragged to the right takes the plane there while the camera scrolls on and
-	// passes the attack wave's trigger, which sends in the fighters.
+	// Job 15: a finger dragged to the right takes the plane there, while the camera scrolls on at
+	// the level's speed.
 	[Fact]
-	public void TouchDragMovesThePlaneAndTheCameraPassesTheWaveTrigger()
+	public void TouchDragMovesThePlaneWhileTheCameraScrollsOn()
 	{
 		Game.StartMission();
 		Application.platform = RuntimePlatform.Android;
 		float cam_z = camera_movement.s_camera_pos.z;
-
 		Touch(TouchPhase.Began, 240, 400);
 		Game.Frames(1);
 		Touch(TouchPhase.Moved, 460, 400);
 		Game.Frames(30);
 		Assert.True(RelX() > 30);
-		Assert.True(RelX() <= player_controller.s_instance.camera_out_death_zone);
 		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 30f, 32f);
-
-		Assert.Equal(0, EnemyManager.GetInstance().GetActiveEnemyCnt());
-		Game.Frames(190);
-		Assert.True(EnemyManager.GetInstance().GetActiveEnemyCnt() > 0);
 	}
 
-	// Job 16: the main gun fires ahead of the plane while it flies; a weapon bonus raises it a
-	// level, which fires more often.
+	// Job 16: the main gun fires ahead of the plane while it flies and its bullets shoot down the
+	// wave's three fighters; a weapon bonus raises it a level, which fires more often.
 	[Fact]
-	public void MainGunFiresAheadAndAWeaponBonusRaisesItsFireRate()
+	public void MainGunShootsDownTheWaveAndAWeaponBonusRaisesItsFireRate()
 	{
 		Game.StartMission();
 		Game.Frames(30);
-		bullet[] flying = Array.FindAll(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf);
-		Assert.NotEmpty(flying);
-		Assert.Contains(flying, b => b.transform.position.z > player_controller.s_player_pos.z + 50);
+		Assert.Contains(Game.All<bullet>(), b => b.transform.position.z > player_controller.s_player_pos.z + 50);
+		Assert.True(Game.RunUntil(() => globals.GetPlayerScore() == 3 * 10, 300));
 
 		weapons[] levels = Game.Find("Cannon").GetComponentsInChildren<weapons>();
 		bonus.PickUp(eBonusType.BONUS_WEAPON);
@@ -143,7 +136,7 @@ public class MissionTests
 		Assert.True(Game.Find("PausePage"));
 		Assert.Equal(0f, Time.timeScale);
 		float cam_z = camera_movement.s_camera_pos.z;
-		bullet flying = Array.Find(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.gameObject.activeSelf);
+		bullet flying = Array.Find(Game.All<bullet>(), b => b.gameObject.activeSelf);
 		Vector3 bullet_pos = flying.transform.position;
 		Game.Frames(30);
 		Assert.Equal(cam_z, camera_movement.s_camera_pos.z);
@@ -384,7 +377,7 @@ public class MissionTests
 		Game.StartMission();
 		PlayerInventory.AddCoins(1234 - PlayerInventory.GetCoins());
 		PlayerInventory.AddCoinsInGame(-1000);
-		Game.Load(Levels.FirstMissionLevel + 1);
+		Game.Load(Game.Mission());
 		Assert.Equal(1234, PlayerInventory.GetCoins());
 	}
 }

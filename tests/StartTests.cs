@@ -19,10 +19,10 @@ public class StartTests
 	// "Language" is set in PlayerPrefs. (Every start is a first run here: the package check in
 	// gui_loading_main_menu.Awake stops it before it reads the played-tutorial flag.)
 	[Fact]
-	public void StartShowsTheSplashesThenLoadsTheTutorialOrTheMenu()
+	public void StartShowsTheSplashesThenLoadsTheTutorial()
 	{
 		Application.LoadLevel(0);
-		gui_loading_main_menu boot = UnityEngine.Object.FindObjectOfType<gui_loading_main_menu>();
+		gui_loading_main_menu boot = Game.All<gui_loading_main_menu>()[0];
 		GameObject splash_1 = boot.splash_textures[0].texture_go, splash_2 = boot.splash_textures[1].texture_go;
 		Seconds(0.1f);
 		Assert.True(splash_1.activeSelf && !splash_2.activeSelf);
@@ -30,7 +30,7 @@ public class StartTests
 		Assert.True(!splash_1.activeSelf && splash_2.activeSelf);
 		Assert.Equal(0, Application.loadedLevel);
 		Seconds(boot.splash_textures[1].show_time + 0.2f);
-		Assert.Equal(Levels.FirstMissionLevel + 2 * Array.FindIndex(Missions.s_mission_info_list, m => m.mission_id == MissionId.BERLIN_4) + 1, Application.loadedLevel);
+		Assert.Equal(Game.Mission(MissionId.BERLIN_4), Application.loadedLevel);
 		Assert.True(globals.s_tutorial);
 		Assert.Equal("Chinese", PlayerPrefs.GetString("Language"));
 	}

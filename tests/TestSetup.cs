@@ -81,6 +81,15 @@ static class Game
 		TalkingDataGA.s_events.Clear();
 	}
 
+	// The menu level, and the level of a mission (its loading screen is the one before it), as
+	// the game loads them.
+	public static int Menu { get { return globals.s_mainmenu_level_ix; } }
+
+	public static int Mission(MissionId _id = MissionId.BERLIN_2)
+	{
+		return globals.s_first_mission_level_ix + 2 * Array.FindIndex(Missions.s_mission_info_list, m => m.mission_id == _id) + 1;
+	}
+
 	// The level at _ix of the table holds the test's own objects beside its own.
 	public static void AddToLevel(int _ix, Action _extra)
 	{
@@ -120,6 +129,12 @@ static class Game
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
+	// The active objects of a type.
+	public static T[] All<T>() where T : UnityEngine.Object
+	{
+		return (T[])UnityEngine.Object.FindObjectsOfType(typeof(T));
+	}
+
 	// An NGUI click on the named active object, then a frame, as the Player's "click".
 	public static bool Click(string name)
 	{
@@ -140,7 +155,7 @@ static class Game
 	// the loading screen tapped, and the plane selection at the level's start tapped away.
 	public static void StartMission(string _map = "Arcade", string _part = "Mission_01", bool _tap_to_start = true)
 	{
-		Load(Levels.MenuLevel);
+		Load(Game.Menu);
 		Click(_map);
 		if (_part != null)
 			Click(_part);
@@ -162,7 +177,7 @@ static class Game
 	// The wave's fighters out of their pool, from the left.
 	public static ai_controller_spline[] Fighters()
 	{
-		ai_controller_spline[] fighters = UnityEngine.Object.FindObjectsOfType<ai_controller_spline>();
+		ai_controller_spline[] fighters = Game.All<ai_controller_spline>();
 		Array.Sort(fighters, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
 		return fighters;
 	}
@@ -172,7 +187,7 @@ static class Game
 	public static ai_controller_spline[] WaveOut(Action<attack_spline> _wave = null)
 	{
 		if (_wave != null)
-			AddToLevel(Levels.FirstMissionLevel + 1, () => _wave(Wave));
+			AddToLevel(Game.Mission(), () => _wave(Wave));
 		StartMission();
 		player_controller.s_instance.GetActivePlaneModel().DeactivateAllWeapons();
 		Assert.True(RunUntil(() => Fighters().Length == Wave.attacker_count, 300));

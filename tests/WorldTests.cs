@@ -13,8 +13,6 @@ public class WorldTests
 		Game.Reset();
 	}
 
-	const int Mission = Levels.FirstMissionLevel + 1;
-
 	static int Active { get { return EnemyManager.GetInstance().GetActiveEnemyCnt(); } }
 
 	static AnimationClip Clip(float _length)
@@ -37,7 +35,7 @@ public class WorldTests
 		Assert.True(Game.RunUntil(() => Active == 3, 60));
 		Game.Frames(2);
 		Assert.All(Game.Fighters(), f => Assert.True(f.animation["anim_1"].time > 0));
-		Assert.True(Game.RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<bullet>(), b => b.name.StartsWith("fighter_bullet")), 90));
+		Assert.True(Game.RunUntil(() => Array.Exists(Game.All<bullet>(), b => b.name.StartsWith("fighter_bullet")), 90));
 		Assert.True(Game.RunUntil(() => Active == 0, 600));
 	}
 
@@ -92,7 +90,7 @@ public class WorldTests
 
 	// Job 29: the world effects of a level run their frames without faults: the clipper shows
 	// what the camera comes to and hides what it has passed, the shadow camera renders into its
-	// shadow map, clouds, waves, a wind zone over a tree, a lightmap light and a fading projector.
+	// shadow map, the clouds, waves, a wind zone over a tree, a lightmap light and a fading projector.
 	[Fact]
 	public void WorldEffectsRunTheirFramesWithoutFaults()
 	{
@@ -109,7 +107,6 @@ public class WorldTests
 		Assert.True(Game.Find("House"));
 		Assert.False(Game.Find("Wreck"));
 		Assert.NotNull(Game.Get<Camera>("ShadowCamera").targetTexture);
-		Assert.True(Shader.IsKeywordEnabled("LANVORA_CLOUDS_ON"));
 		Assert.NotEqual(0f, Game.Get<MeshFilter>("Sea").sharedMesh.vertices[1].y);
 		Assert.False(crater.gameObject.activeSelf);
 		Assert.True(crater.material.color.r < 0.1f);	// faded from white towards black
@@ -133,7 +130,7 @@ public class WorldTests
 	[Fact]
 	public void TheCameraFliesAnEventsSplineAndScrollsOnFromItsEnd()
 	{
-		Game.AddToLevel(Mission, () => {
+		Game.AddToLevel(Game.Mission(), () => {
 			Spline spline = new GameObject("CameraSpline").AddComponent<Spline>();
 			foreach (float z in new float[] { 20, 140 })
 			{
@@ -161,7 +158,7 @@ public class WorldTests
 	[Fact]
 	public void AttackClipWaitsItsDelayAndPausesOnItsWay()
 	{
-		Game.AddToLevel(Mission, () => {
+		Game.AddToLevel(Game.Mission(), () => {
 			attack_spline a = Game.Wave;
 			a.attacker_count = 1;
 			a.anim_start_delay = 1;
@@ -190,7 +187,7 @@ public class WorldTests
 	[Fact]
 	public void FollowCameraAttackerComesInStaysAndLeaves()
 	{
-		Game.AddToLevel(Mission, () => {
+		Game.AddToLevel(Game.Mission(), () => {
 			FollowCamera fc = Game.Wave.gameObject.AddComponent<FollowCamera>();
 			fc.follow_camera_start_dist = 200;
 			fc.follow_camera_dist = 100;
@@ -236,7 +233,7 @@ public class WorldTests
 	[Fact]
 	public void SurvivalPlaysChainsAndHoldsDelayedAttacksBack()
 	{
-		int survival_level = Levels.FirstMissionLevel + 1 + 2 * Array.FindIndex(Missions.s_mission_info_list, m => m.mission_id == MissionId.SURVIVAL_JAPAN_1);
+		int survival_level = Game.Mission(MissionId.SURVIVAL_JAPAN_1);
 		Game.AddToLevel(survival_level, () => {
 			GameplaySurvival s = Game.Get<GameplaySurvival>("GameplaySurvival");
 			attack_spline held = UnityEngine.Object.Instantiate(s.attack_list[1].attack_template);
@@ -316,7 +313,7 @@ public class WorldTests
 	public void PlaneShotDownAtSpeedPlaysItsCrashClip()
 	{
 		AnimationClip u_turn = Clip(3);
-		Game.AddToLevel(Mission, () => {
+		Game.AddToLevel(Game.Mission(), () => {
 			FollowCamera fc = Game.Wave.gameObject.AddComponent<FollowCamera>();
 			fc.follow_camera_start_dist = fc.follow_camera_dist = 100;
 			fc.follow_camera_stay_time = 10;

@@ -105,11 +105,6 @@ public class BulletsManager : MonoBehaviour
 		s_active_bullets[last] = null;
 	}
 
-	public static int GetActiveBulletsCnt()
-	{
-		return s_active_bullets_cnt;
-	}
-
 	/// <summary>
 	/// Moves every flying bullet one frame. A bullet that leaves the list during its update is
 	/// replaced in its slot by the last one, which then moves in the same pass.

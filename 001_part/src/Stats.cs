@@ -121,11 +121,6 @@ public class Stats
 		m_enemies_precalculated = true;
 	}
 
-	public virtual int GetWeaponKills(eSpecialWeaponType _weapon_type)
-	{
-		return weapon_kills[WeaponIx(_weapon_type)];
-	}
-
 	/// <summary>
 	/// Killed enemies per hundred counted, 0..100. A whole formation killed is counted as well
 	/// (eEnemyType.FORMATION) but is no enemy of its own, so it is left out here.
