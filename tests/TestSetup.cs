@@ -32,12 +32,18 @@ static class Game
 		Environment.SetEnvironmentVariable("ANALYTICS_COLLECT_URL", "http://127.0.0.1:" + AnalyticsPort + "/collect");
 	}
 
-	// A clean engine with its own prefs file, the Player's screen and level table, the game's
+	static string s_prefs;
+
+	// A clean engine with its own prefs file (the last test's is deleted), the Player's screen and level table, the game's
 	// statics back to a first run (its purse, energy and rank as first given, the day's reward
 	// taken) and an empty server.
 	public static void Reset()
 	{
-		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "test_" + Guid.NewGuid().ToString("N") + ".prefs"));
+		string old_prefs = s_prefs;
+		s_prefs = Path.Combine(Path.GetTempPath(), "test_" + Guid.NewGuid().ToString("N") + ".prefs");
+		EngineLoop.Reset(s_prefs);
+		if (old_prefs != null)
+			File.Delete(old_prefs);
 		Screen.width = 480;
 		Screen.height = 800;
 		Levels.Fill();
