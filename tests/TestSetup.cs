@@ -34,9 +34,9 @@ static class Game
 
 	static string s_prefs;
 
-	// A clean engine with its own prefs file (the last test's is deleted), the Player's screen and level table, the game's
-	// statics back to a first run (its purse, energy and rank as first given, the day's reward
-	// taken) and an empty server.
+	// A clean engine with its own prefs file (the last test's is deleted), the Player's screen and
+	// level table, the game's statics back to a first run (its purse, energy and rank as first
+	// given, the day's reward taken) and an empty server.
 	public static void Reset()
 	{
 		string old_prefs = s_prefs;
@@ -157,11 +157,11 @@ static class Game
 		Input.SetKey(key, false);
 	}
 
-	// Mission i started from the menu: the map's first part (or survival), Next through its pages,
+	// A mission started from the menu: the map's first part (or survival), Next through its pages,
 	// the loading screen tapped, and the plane selection at the level's start tapped away.
 	public static void StartMission(string _map = "Arcade", string _part = "Mission_01", bool _tap_to_start = true)
 	{
-		Load(Game.Menu);
+		Load(Menu);
 		Click(_map);
 		if (_part != null)
 			Click(_part);
@@ -183,7 +183,7 @@ static class Game
 	// The wave's fighters out of their pool, from the left.
 	public static ai_controller_spline[] Fighters()
 	{
-		ai_controller_spline[] fighters = Game.All<ai_controller_spline>();
+		ai_controller_spline[] fighters = All<ai_controller_spline>();
 		Array.Sort(fighters, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
 		return fighters;
 	}
@@ -193,7 +193,7 @@ static class Game
 	public static ai_controller_spline[] WaveOut(Action<attack_spline> _wave = null)
 	{
 		if (_wave != null)
-			AddToLevel(Game.Mission(), () => _wave(Wave));
+			AddToLevel(Mission(), () => _wave(Wave));
 		StartMission();
 		player_controller.s_instance.GetActivePlaneModel().DeactivateAllWeapons();
 		Assert.True(RunUntil(() => Fighters().Length == Wave.attacker_count, 300));

@@ -58,8 +58,10 @@ public class WorldTests
 	public void LevelTriggersRunTheirEvents()
 	{
 		Game.StartMission();
+		AudioSource music = Game.Get<AudioSource>("LevelMusic");
+		Assert.False(music.isPlaying);
 		Assert.True(Game.RunUntil(() => Game.Find("Marker"), 150));
-		Assert.True(Game.Get<AudioSource>("LevelMusic").isPlaying);
+		Assert.True(music.isPlaying);
 		EventScreenFade fade = Game.Get<EventScreenFade>("Trigger_Speed");
 		Assert.True(Game.RunUntil(() => fade.enabled, 300));
 		Assert.True(Game.RunUntil(() => camera_movement.s_speed == 40f, 150));
