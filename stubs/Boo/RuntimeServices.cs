@@ -89,7 +89,5 @@ namespace Boo.Lang.Runtime
 		}
 
 		public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
-		public static string op_Addition(string lhs, object rhs) { return lhs + rhs; }
-		public static string op_Addition(object lhs, string rhs) { return lhs + rhs; }
 	}
 }

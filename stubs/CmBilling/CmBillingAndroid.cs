@@ -19,15 +19,12 @@ public partial class CmBillingAndroid
 		}
 	}
 
-	public bool initialized;
 	public bool musicEnabled = true;
-	public bool exitRequested;
-	public bool moreGamesShown;
 	public string pendingBillingIndex;
 	private string m_callback_object;
 	private string m_callback_method;
 
-	public void InitializeApp() { initialized = true; }
+	public void InitializeApp() { }
 
 	public void DoBilling(bool useSms, bool isRepeated, string billingIndex, string cpParam, string gameObjectName, string callbackMethod)
 	{
@@ -36,11 +33,11 @@ public partial class CmBillingAndroid
 		m_callback_method = callbackMethod;
 	}
 
-	public void ShowMoreGames() { moreGamesShown = true; }
+	public void ShowMoreGames() { }
 
 	public bool IsMusicEnabled() { return musicEnabled; }
 
-	public void ExitWithUI() { exitRequested = true; }
+	public void ExitWithUI() { }
 
 	// The answer to the pending request; called by a test only.
 	public void Respond(string code)

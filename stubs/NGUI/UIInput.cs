@@ -10,7 +10,6 @@ public partial class UIInput : MonoBehaviour
 	public string text
 	{
 		get { return value; }
-		set { this.value = value; }
 	}
 
 	public void UpdateLabel()

@@ -1,6 +1,6 @@
 // Stands in for the Parse SDK's ParseObject: one row of a class on the server (ParseServer).
-// SaveAsync inserts the row (new objectId, createdAt) when it has no objectId, else writes its
-// fields into the stored row with that objectId; either way updatedAt is set.
+// SaveAsync inserts the row (new objectId) when it has no objectId, else writes its fields into
+// the stored row with that objectId.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -18,8 +18,6 @@ namespace Parse
 
 		public string ClassName { get; private set; }
 		public string ObjectId { get; set; }
-		public DateTime? CreatedAt { get; private set; }
-		public DateTime? UpdatedAt { get; private set; }
 
 		public object this[string key]
 		{
@@ -52,13 +50,11 @@ namespace Parse
 			return ParseServer.Answer(() =>
 			{
 				var rows = ParseServer.Rows(ClassName);
-				var now = DateTime.UtcNow;
 				Dictionary<string, object> row;
 				if (ObjectId == null)
 				{
 					row = new Dictionary<string, object>();
 					row["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
-					row["createdAt"] = now;
 					rows.Add(row);
 				}
 				else
@@ -69,7 +65,6 @@ namespace Parse
 				}
 				foreach (var field in m_fields)
 					row[field.Key] = field.Value;
-				row["updatedAt"] = now;
 				Load(row);
 				return true;
 			});
@@ -81,10 +76,6 @@ namespace Parse
 			{
 				if (field.Key == "objectId")
 					ObjectId = (string)field.Value;
-				else if (field.Key == "createdAt")
-					CreatedAt = (DateTime)field.Value;
-				else if (field.Key == "updatedAt")
-					UpdatedAt = (DateTime)field.Value;
 				else
 					m_fields[field.Key] = field.Value;
 			}

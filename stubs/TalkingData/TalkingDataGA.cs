@@ -46,8 +46,6 @@ public enum AccountType
 public partial class TDGAAccount
 {
 	public string accountId;
-	public AccountType accountType;
-	public int level;
 
 	public static TDGAAccount SetAccount(string accountId)
 	{
@@ -57,13 +55,11 @@ public partial class TDGAAccount
 
 	public void SetAccountType(AccountType type)
 	{
-		accountType = type;
 		TalkingDataGA.Record("TDGAAccount.SetAccountType", accountId, type);
 	}
 
 	public void SetLevel(int level)
 	{
-		this.level = level;
 		TalkingDataGA.Record("TDGAAccount.SetLevel", accountId, level);
 	}
 }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
 	public sealed partial class Animation : Behaviour, IEnumerable
 	{
@@ -171,12 +171,6 @@ namespace UnityEngine
 			set { Advance(); m_speed = value; }
 		}
 
-		public float normalizedTime
-		{
-			get { return length == 0f ? 0f : time / length; }
-			set { time = value * length; }
-		}
-
 		internal void Stop()
 		{
 			Advance();
@@ -227,14 +221,6 @@ namespace UnityEngine
 		public float time, value, inTangent, outTangent;
 
 		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 
 	public sealed partial class AnimationCurve

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application: levels come from levelTable, which the Player and the tests fill;
-// Quit and OpenURL are recorded (see README, stubs/UnityEngine).
+// Quit is recorded (see README, stubs/UnityEngine).
 using System;
 using System.Collections.Generic;
 
@@ -7,9 +7,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11,
-		LinuxPlayer = 13, WP8Player = 20
+		WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
 	public enum NetworkReachability
@@ -30,12 +28,10 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 
-		// What the game asked for: the quit request and the last address opened.
+		// What the game asked for: the quit request.
 		public static bool quitRequested { get { return s_quitRequested; } }
-		public static string openedURL { get; private set; }
 
 		public static int loadedLevel { get { return s_loadedLevel; } }
 		public static string loadedLevelName { get { return s_loadedLevel >= 0 && s_loadedLevel < levelTable.Count ? levelTable[s_loadedLevel].name : ""; } }
@@ -45,7 +41,6 @@ namespace UnityEngine
 		{
 			s_loadedLevel = -1;
 			s_quitRequested = false;
-			openedURL = null;
 			platform = RuntimePlatform.LinuxPlayer;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			targetFrameRate = -1;
@@ -76,6 +71,6 @@ namespace UnityEngine
 		}
 
 		public static void Quit() { s_quitRequested = true; }
-		public static void OpenURL(string url) { openedURL = url; }
+		public static void OpenURL(string url) { }
 	}
 }

@@ -6,5 +6,5 @@ namespace UnityEngine
 	public sealed class ExecuteInEditMode : Attribute { }
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	public sealed class HideInInspector : Attribute { }
-	public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+	public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } }
 }

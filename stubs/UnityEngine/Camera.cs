@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Camera: a perspective camera that holds its settings and renders
-// nothing; its matrices and its point conversions (world, viewport and screen points, rays) are
+// nothing; its matrices and its point conversions (world and viewport points, rays) are
 // computed for real from its transform, field of view, aspect and clip planes (see README,
 // stubs/UnityEngine).
 namespace UnityEngine
@@ -62,7 +62,7 @@ namespace UnityEngine
 
 		float TanHalfFov { get { return (float)System.Math.Tan(fieldOfView * 0.5f * System.Math.PI / 180.0); } }
 
-		// z of a viewport or screen point is the distance in front of the camera.
+		// z of a viewport point is the distance in front of the camera.
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
@@ -77,27 +77,11 @@ namespace UnityEngine
 			return transform.position + transform.rotation * p;
 		}
 
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint(position);
-			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-		}
-
 		// The ray starts on the near plane and goes out from the camera through the point.
 		public Ray ViewportPointToRay(Vector3 position)
 		{
 			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
 			return new Ray(origin, origin - transform.position);
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return ViewportPointToRay(new Vector3(position.x / pixelWidth, position.y / pixelHeight, 0f));
 		}
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal static Exception NoAndroid() { return new Exception("AndroidJavaObject: there is no Android Java VM on this platform"); }
 
 		internal AndroidJavaObject() { throw NoAndroid(); }
-		public AndroidJavaObject(string className, params object[] args) { throw NoAndroid(); }
 
 		public void Call(string methodName, params object[] args) { throw NoAndroid(); }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { throw NoAndroid(); }

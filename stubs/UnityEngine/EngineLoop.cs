@@ -1,17 +1,16 @@
 // The frame loop of the Unity stand-in: what the Player and the tests drive (see README, stubs/UnityEngine).
 //
 //   EngineLoop.Reset(prefsPath)   a clean engine: every object gone without messages, clock at 0, timeScale 1,
-//                                 Input and Screen at their defaults, Application's quit flag and URL cleared,
+//                                 Input and Screen at their defaults, Application's quit flag cleared,
 //                                 PlayerPrefs bound to that file (loaded from it when it exists), Random seed 0.
 //   EngineLoop.RunFrame()         one frame: Start of new behaviours, FixedUpdate once per fixed step the clock
-//                                 passed, Update, Invoke, coroutines, LateUpdate, OnPreCull (camera objects), OnGUI
+//                                 passed, Update, coroutines, LateUpdate, OnPreCull (camera objects), OnGUI
 //                                 (once), WaitForEndOfFrame coroutines, the destruction due, a level load asked for.
 //   EngineLoop.RunFrames(n)       n frames; stops early after a frame in which Application.Quit was called.
 //   EngineLoop.frameStep          seconds of one frame (default 1/30).
 //   EngineLoop.CreatePrefab(name) a prefab asset: a root outside the scene that takes no messages, is found by no
 //                                 Find, outlives level loads and is active in each Instantiate copy; children
 //                                 parented to it (before their components are added) are part of it.
-//   EngineLoop.SetApplicationPause(paused)   OnApplicationPause(paused) to every active behaviour.
 //   Application.levelTable        (name, Action that creates the level's objects); index = build index.
 //   Input.SetKey / SetMouseButton / SetTouches / SetAxis, Input.mousePosition / acceleration, Screen.width / height.
 //
@@ -33,19 +32,11 @@ namespace UnityEngine
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		internal static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		internal static List<KeyValuePair<Object, float>> s_pendingDestroy = new List<KeyValuePair<Object, float>>();
 		internal static bool s_inFrame, s_loading;
 		internal static int s_pendingLevel = -1;
 		static List<Component> s_deferred;
 		static bool s_quitSent;
-
-		internal sealed class InvokeEntry
-		{
-			public MonoBehaviour target;
-			public string method;
-			public float time, rate;
-		}
 
 		const int PhaseFixed = 0, PhaseUpdate = 1, PhaseEnd = 2;
 
@@ -61,7 +52,6 @@ namespace UnityEngine
 			s_objects.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();
-			s_invokes.Clear();
 			s_pendingDestroy.Clear();
 			s_deferred = null;
 			s_inFrame = s_loading = false;
@@ -104,7 +94,6 @@ namespace UnityEngine
 				Time.deltaTime = dt;
 				RunStarts();
 				Each("Update");
-				RunInvokes();
 				ResumeCoroutines(PhaseUpdate);
 				Each("LateUpdate");
 				foreach (MonoBehaviour mb in s_behaviours.ToArray())
@@ -139,8 +128,6 @@ namespace UnityEngine
 			go.m_asset = true;
 			return go;
 		}
-
-		public static void SetApplicationPause(bool paused) { SendAll("OnApplicationPause", paused, true); }
 
 		// ---- messages ----
 
@@ -449,7 +436,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_owner = mb, m_routine = routine, m_methodName = methodName };
+			Coroutine c = new Coroutine { m_owner = mb, m_methodName = methodName };
 			c.m_stack.Push(routine);
 			s_coroutines.Add(c);
 			Step(c);
@@ -543,33 +530,6 @@ namespace UnityEngine
 			}
 		}
 
-		// ---- Invoke ----
-
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate)
-		{
-			s_invokes.Add(new InvokeEntry { target = mb, method = method, time = Time.time + time, rate = rate });
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry i in s_invokes.ToArray())
-			{
-				if (!s_invokes.Contains(i) || Time.time < i.time)
-					continue;
-				if (i.target.m_destroyed)
-				{
-					s_invokes.Remove(i);
-					continue;
-				}
-				if (i.rate < 0f)
-					s_invokes.Remove(i);
-				else
-					i.time += i.rate;
-				if (!CallMessage(i.target, i.method, null, false))
-					Debug.LogError("Trying to Invoke method: " + i.target.GetType().Name + "." + i.method + " couldn't be called.");
-			}
-		}
-
 		// ---- destruction ----
 
 		static void RunDestroys()
@@ -615,7 +575,6 @@ namespace UnityEngine
 				if (mb.m_awoken)
 					CallMessage(mb, "OnDestroy", null, false);
 				StopCoroutines(mb, x => true);
-				s_invokes.RemoveAll(i => ReferenceEquals(i.target, mb));
 				s_behaviours.Remove(mb);
 			}
 			c.m_destroyed = true;

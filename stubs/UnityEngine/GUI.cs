@@ -23,9 +23,7 @@ namespace UnityEngine
 	{
 		public static Color color = new Color(1f, 1f, 1f, 1f);
 		public static Color contentColor = new Color(1f, 1f, 1f, 1f);
-		public static Color backgroundColor = new Color(1f, 1f, 1f, 1f);
 		public static bool enabled = true;
-		public static int depth;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		static GUISkin s_skin;
 		static int s_used_frame = -1;
@@ -46,7 +44,7 @@ namespace UnityEngine
 		internal static void BeginOnGUI()
 		{
 			s_skin = null;
-			color = contentColor = backgroundColor = new Color(1f, 1f, 1f, 1f);
+			color = contentColor = new Color(1f, 1f, 1f, 1f);
 			matrix = Matrix4x4.identity;
 			enabled = true;
 			s_clips.Clear();
@@ -57,7 +55,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			BeginOnGUI();
-			depth = 0;
 			s_used_frame = -1;
 			s_default_skin = null;
 		}
@@ -99,27 +96,18 @@ namespace UnityEngine
 		public static void Label(Rect position, GUIContent content) { }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
 
-		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, Texture image) { }
-		public static void Box(Rect position, GUIContent content, GUIStyle style) { }
 
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
 
 		public static bool Button(Rect position, string text) { return Hit(position); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Hit(position); }
-		public static bool Button(Rect position, Texture image) { return Hit(position); }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return Hit(position); }
-		public static bool Button(Rect position, GUIContent content) { return Hit(position); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Hit(position); }
 
 		public static bool Toggle(Rect position, bool value, string text) { return Hit(position) ? !value : value; }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Hit(position) ? !value : value; }
-		public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Hit(position) ? !value : value; }
-		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Hit(position) ? !value : value; }
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
@@ -127,11 +115,6 @@ namespace UnityEngine
 			if (!Hit(position, out p) || position.width <= 0f)
 				return value;
 			return Mathf.Lerp(leftValue, rightValue, (p.x - position.x) / position.width);
-		}
-
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
-		{
-			return HorizontalSlider(position, value, leftValue, rightValue);
 		}
 
 		// The grid's cells fill its rect, xCount to a row; a click picks the cell under it.
@@ -147,12 +130,7 @@ namespace UnityEngine
 			return ix < count ? ix : selected;
 		}
 
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return Grid(position, selected, texts.Length, xCount); }
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style) { return Grid(position, selected, texts.Length, xCount); }
-		public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount) { return Grid(position, selected, images.Length, xCount); }
-		public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount, GUIStyle style) { return Grid(position, selected, images.Length, xCount); }
-		public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount) { return Grid(position, selected, content.Length, xCount); }
-		public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount, GUIStyle style) { return Grid(position, selected, content.Length, xCount); }
 
 		// Controls between Begin and EndScrollView are placed in viewRect's space, scrolled by scrollPosition.
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)

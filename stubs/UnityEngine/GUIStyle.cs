@@ -58,13 +58,7 @@ namespace UnityEngine
 
 	public partial class GUIContent
 	{
-		public string text = "";
-		public Texture image;
-
-		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
+		public GUIContent(string text, Texture image) { }
 	}
 
 	public sealed partial class Font : Object { }

@@ -8,21 +8,19 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
+		Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha9 = 57,
+		A = 97, C = 99, D = 100, S = 115, W = 119, X = 120, Z = 122,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+		RightShift = 303, LeftShift = 304,
 		Menu = 319,
-		Mouse0 = 323, Mouse1, Mouse2,
-		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
-		JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9
+		Mouse0 = 323,
+		JoystickButton0 = 330, JoystickButton3 = 333
 	}
 
 	public enum TouchPhase
 	{
-		Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4
+		Began = 0, Moved = 1, Ended = 3, Canceled = 4
 	}
 
 	public partial struct Touch
@@ -77,32 +75,14 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		// Unity's key names: "a", "1", "space", "return", "escape", "up", "left shift", "joystick button 0"...
+		// Unity's key names that the scripts use: a letter ("c") or "joystick button 0"...
 		static KeyCode KeyByName(string name)
 		{
 			string n = name.Trim().ToLowerInvariant();
 			if (n.Length == 1 && n[0] >= 'a' && n[0] <= 'z')
 				return KeyCode.A + (n[0] - 'a');
-			if (n.Length == 1 && n[0] >= '0' && n[0] <= '9')
-				return KeyCode.Alpha0 + (n[0] - '0');
 			if (n.StartsWith("joystick button "))
 				return KeyCode.JoystickButton0 + int.Parse(n.Substring(16));
-			switch (n)
-			{
-				case "space": return KeyCode.Space;
-				case "return": return KeyCode.Return;
-				case "escape": return KeyCode.Escape;
-				case "backspace": return KeyCode.Backspace;
-				case "tab": return KeyCode.Tab;
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				case "left shift": return KeyCode.LeftShift;
-				case "right shift": return KeyCode.RightShift;
-				case "menu": return KeyCode.Menu;
-				case "pause": return KeyCode.Pause;
-			}
 			throw new ArgumentException("Input Key named: " + name + " is unknown");
 		}
 
@@ -110,7 +90,6 @@ namespace UnityEngine
 		public static string[] GetJoystickNames() { return new string[0]; }
 
 		public static int touchCount { get { return s_touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 		public static Touch GetTouch(int index) { return s_touches[index]; }
 	}
 }

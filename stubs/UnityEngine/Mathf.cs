@@ -17,36 +17,8 @@ namespace UnityEngine
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(params float[] v)
-		{
-			if (v.Length == 0) return 0f;
-			float m = v[0];
-			for (int i = 1; i < v.Length; i++) if (v[i] < m) m = v[i];
-			return m;
-		}
-		public static int Min(params int[] v)
-		{
-			if (v.Length == 0) return 0;
-			int m = v[0];
-			for (int i = 1; i < v.Length; i++) if (v[i] < m) m = v[i];
-			return m;
-		}
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Max(params float[] v)
-		{
-			if (v.Length == 0) return 0f;
-			float m = v[0];
-			for (int i = 1; i < v.Length; i++) if (v[i] > m) m = v[i];
-			return m;
-		}
-		public static int Max(params int[] v)
-		{
-			if (v.Length == 0) return 0;
-			int m = v[0];
-			for (int i = 1; i < v.Length; i++) if (v[i] > m) m = v[i];
-			return m;
-		}
 
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }

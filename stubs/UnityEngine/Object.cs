@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public enum HideFlags
 	{
-		None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13
+		DontSave = 4
 	}
 
 	public partial class Object
@@ -65,7 +65,6 @@ namespace UnityEngine
 		}
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineLoop.DestroyNow(obj); }
 		public static void DestroyObject(Object obj) { Destroy(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
@@ -75,7 +74,6 @@ namespace UnityEngine
 				go.transform.root.gameObject.m_dontDestroyOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original) { return EngineLoop.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return EngineLoop.Clone(original, position, rotation);
@@ -107,7 +105,6 @@ namespace UnityEngine
 			Object[] all = FindObjectsOfType(type);
 			return all.Length > 0 ? all[0] : null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
 	}
 }

@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, ParticleAnimator,
-// Particle) and ParticleSystem. A ParticleEmitter keeps its particles: Emit adds them at the
-// emitter, and while emit is on it adds minEmission..maxEmission a second; they move by their
-// velocity and die when their energy runs out, on the game clock (see README, stubs/UnityEngine).
+// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, Particle) and
+// ParticleSystem. A ParticleEmitter keeps its particles: Emit adds them at the emitter, and while
+// emit is on it adds minEmission..maxEmission a second; they move by their velocity and die when
+// their energy runs out, on the game clock (see README, stubs/UnityEngine).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +11,6 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 velocity;
 		public float energy;
-		public float startEnergy;
 		public float size;
 	}
 
@@ -47,8 +46,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int particleCount { get { Step(); return m_particles.Count; } }
-
 		public void Emit() { Step(); Add((int)System.Math.Round(Random.Range(minEmission, maxEmission))); }
 		public void Emit(int count) { Step(); Add(count); }
 		public void ClearParticles() { Step(); m_particles.Clear(); }
@@ -59,8 +56,7 @@ namespace UnityEngine
 			Vector3 vel = worldVelocity + transform.rotation * localVelocity;
 			for (int i = 0; i < count; i++)
 			{
-				float energy = Random.Range(minEnergy, maxEnergy);
-				m_particles.Add(new Particle { position = transform.position, velocity = vel, energy = energy, startEnergy = energy, size = Random.Range(minSize, maxSize) });
+				m_particles.Add(new Particle { position = transform.position, velocity = vel, energy = Random.Range(minEnergy, maxEnergy), size = Random.Range(minSize, maxSize) });
 			}
 		}
 
@@ -102,8 +98,6 @@ namespace UnityEngine
 	{
 		public float lengthScale = 2f;
 	}
-
-	public sealed partial class ParticleAnimator : Component { }
 
 	public sealed partial class ParticleSystem : Component
 	{

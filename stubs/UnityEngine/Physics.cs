@@ -13,7 +13,7 @@ namespace UnityEngine
 
 	public enum RigidbodyInterpolation
 	{
-		None = 0, Interpolate = 1, Extrapolate = 2
+		None = 0, Interpolate = 1
 	}
 
 	public partial struct RaycastHit
@@ -24,15 +24,12 @@ namespace UnityEngine
 		public Collider collider;
 
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public partial class Collision
 	{
 		public Collider collider;
 
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 	}
 
@@ -43,20 +40,6 @@ namespace UnityEngine
 		public bool enabled = true;
 
 		public Collider() { s_all.Add(this); }
-
-		public Rigidbody attachedRigidbody
-		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parent)
-				{
-					Rigidbody r = t.gameObject.GetComponent<Rigidbody>();
-					if (r != null)
-						return r;
-				}
-				return null;
-			}
-		}
 
 		// The collider's box in its own space, before the transform.
 		internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.one); }
@@ -85,29 +68,6 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 
 		internal override Bounds LocalBox() { return new Bounds(center, size); }
-	}
-
-	public partial class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-
-		internal override Bounds LocalBox() { return new Bounds(center, Vector3.one * (radius * 2f)); }
-	}
-
-	public partial class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		internal override Bounds LocalBox()
-		{
-			Vector3 size = Vector3.one * (radius * 2f);
-			size[direction] = Math.Max(height, radius * 2f);
-			return new Bounds(center, size);
-		}
 	}
 
 	public partial class Rigidbody : Component
@@ -226,8 +186,5 @@ namespace UnityEngine
 					found.Add(c);
 			return found.ToArray();
 		}
-
-
-		// A sphere swept along the ray: the ray against each box grown by the radius.
 	}
 }

@@ -4,12 +4,9 @@ namespace UnityEngine
 {
 	public static partial class Random
 	{
-		static int s_seed;
 		static System.Random s_rng = new System.Random(0);
 
-		public static int seed { get { return s_seed; } set { s_seed = value; s_rng = new System.Random(value); } }
-
-		public static float value { get { return (float)s_rng.NextDouble(); } }
+		public static int seed { set { s_rng = new System.Random(value); } }
 
 		public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (max - min) * (float)(s_rng.Next(0, 1 << 24) / (double)((1 << 24) - 1)); }
@@ -31,19 +28,6 @@ namespace UnityEngine
 				do v = insideUnitSphere; while (v.sqrMagnitude < 1e-6f);
 				return v.normalized;
 			}
-		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				Vector2 v;
-				do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
-				return v;
-			}
-		}
-		public static Quaternion rotation
-		{
-			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
 		}
 	}
 }
