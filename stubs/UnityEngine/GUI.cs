@@ -92,9 +92,6 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Label(Rect position, Texture image) { }
-		public static void Label(Rect position, GUIContent content) { }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
 
 		public static void Box(Rect position, string text, GUIStyle style) { }
 

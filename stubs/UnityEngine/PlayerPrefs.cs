@@ -13,8 +13,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
 		static string s_path;
 
-		public static string path { get { return s_path; } }
-
 		// One line a key: type letter (i, f, s), key and value, each escaped.
 		internal static void Bind(string file)
 		{

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's drawing surface (Renderer and its kinds, Material, MaterialPropertyBlock,
-// Shader, Texture, Texture2D, RenderTexture, Mesh, MeshFilter, Light, Projector): each holds the
-// values set on it and draws nothing (see README, stubs/UnityEngine).
+// Shader, Texture, Texture2D, RenderTexture, Mesh, MeshFilter, Light, Projector): each draws nothing
+// and holds the values that are read back from it (see README, stubs/UnityEngine).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		Material m_material;
-		internal MaterialPropertyBlock m_block;
 
 		// Reading material gives this renderer its own copy of the shared material, once, as in Unity.
 		public Material material
@@ -19,12 +18,6 @@ namespace UnityEngine
 				if (m_material != null && m_material.m_owner != this)
 					m_material = new Material(m_material) { m_owner = this };
 				return m_material;
-			}
-			set
-			{
-				m_material = value;
-				if (value != null)
-					value.m_owner = this;
 			}
 		}
 
@@ -37,19 +30,17 @@ namespace UnityEngine
 		// No mesh is drawn: the bounds are the point where the renderer stands.
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties) { m_block = properties; }
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 	}
 
 	public partial class MeshRenderer : Renderer { }
-	public partial class SkinnedMeshRenderer : Renderer { }
 
 	public partial class LineRenderer : Renderer
 	{
 		public bool useWorldSpace = true;
-		internal Vector3[] m_positions = new Vector3[0];
 
-		public void SetVertexCount(int count) { System.Array.Resize(ref m_positions, count); }
-		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
+		public void SetVertexCount(int count) { }
+		public void SetPosition(int index, Vector3 position) { }
 	}
 
 	public partial class TrailRenderer : Renderer
@@ -83,7 +74,6 @@ namespace UnityEngine
 		// The renderer whose own copy this is (see Renderer.material).
 		internal Renderer m_owner;
 		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
-		readonly HashSet<string> m_keywords = new HashSet<string>();
 
 		Material() { }
 
@@ -92,7 +82,6 @@ namespace UnityEngine
 			name = source.name;
 			shader = source.shader;
 			m_props = new Dictionary<string, object>(source.m_props);
-			m_keywords = new HashSet<string>(source.m_keywords);
 		}
 
 		public Material(Shader shader) { this.shader = shader; }
@@ -106,56 +95,40 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { m_props[propertyName] = color; }
 		public Color GetColor(string propertyName) { return Get(propertyName, new Color(1f, 1f, 1f, 1f)); }
 		public void SetVector(string propertyName, Vector4 vector) { m_props[propertyName] = vector; }
-		public void SetFloat(string propertyName, float value) { m_props[propertyName] = value; }
 		public void SetTexture(string propertyName, Texture texture) { m_props[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 
-		public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
+		public void EnableKeyword(string keyword) { }
 	}
 
 	public sealed partial class MaterialPropertyBlock
 	{
-		internal readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
-
-		public void Clear() { m_props.Clear(); }
-		public void AddColor(string name, Color value) { m_props[name] = value; }
-		public void AddVector(string name, Vector4 value) { m_props[name] = value; }
-		public void AddFloat(string name, float value) { m_props[name] = value; }
+		public void Clear() { }
+		public void AddColor(string name, Color value) { }
+		public void AddVector(string name, Vector4 value) { }
+		public void AddFloat(string name, float value) { }
 	}
 
 	public sealed partial class Shader : Object
 	{
-		static readonly Dictionary<string, object> s_globals = new Dictionary<string, object>();
 		static readonly HashSet<string> s_keywords = new HashSet<string>();
-		static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
 
 		public static int globalMaximumLOD = int.MaxValue;
 		public int maximumLOD = int.MaxValue;
 
-		// Every shader name is known: the shaders are art, so Find answers one shader object a name.
-		public static Shader Find(string name)
-		{
-			Shader s;
-			if (!s_shaders.TryGetValue(name, out s))
-				s_shaders[name] = s = new Shader { name = name };
-			return s;
-		}
-
-		public static void SetGlobalColor(string propertyName, Color color) { s_globals[propertyName] = color; }
-		public static void SetGlobalVector(string propertyName, Vector4 vec) { s_globals[propertyName] = vec; }
-		public static void SetGlobalFloat(string propertyName, float value) { s_globals[propertyName] = value; }
-		public static void SetGlobalTexture(string propertyName, Texture tex) { s_globals[propertyName] = tex; }
-		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { s_globals[propertyName] = mat; }
+		public static void SetGlobalColor(string propertyName, Color color) { }
+		public static void SetGlobalVector(string propertyName, Vector4 vec) { }
+		public static void SetGlobalFloat(string propertyName, float value) { }
+		public static void SetGlobalTexture(string propertyName, Texture tex) { }
+		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { }
 
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
 		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
 
-		// A clean engine (EngineLoop.Reset): no globals, no keywords, no LOD limit.
+		// A clean engine (EngineLoop.Reset): no keywords, no LOD limit.
 		internal static void Reset()
 		{
-			s_globals.Clear();
 			s_keywords.Clear();
 			globalMaximumLOD = int.MaxValue;
 		}
@@ -164,24 +137,20 @@ namespace UnityEngine
 	public partial class Texture : Object
 	{
 		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode;
 		internal int m_width, m_height;
 
-		public virtual int width { get { return m_width; } set { m_width = value; } }
-		public virtual int height { get { return m_height; } set { m_height = value; } }
+		public virtual int width { get { return m_width; } }
+		public virtual int height { get { return m_height; } }
 	}
 
 	public sealed partial class Texture2D : Texture
 	{
-		public TextureFormat format;
-
 		Texture2D() { }
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			m_width = width;
 			m_height = height;
-			this.format = format;
 		}
 
 		// Reads the size from a PNG or JPEG header; the pixels are not kept.
@@ -217,9 +186,7 @@ namespace UnityEngine
 
 	public sealed partial class RenderTexture : Texture
 	{
-		public int depth;
 		public bool isPowerOfTwo;
-		public static RenderTexture active;
 
 		RenderTexture() { }
 
@@ -227,7 +194,6 @@ namespace UnityEngine
 		{
 			m_width = width;
 			m_height = height;
-			this.depth = depth;
 		}
 	}
 
@@ -238,7 +204,6 @@ namespace UnityEngine
 		public Material material;
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Bilinear = 1 }
+	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
 }

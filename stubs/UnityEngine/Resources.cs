@@ -15,11 +15,6 @@ namespace UnityEngine
 			o.name = System.IO.Path.GetFileName(path);
 			return o;
 		}
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-		public static Object[] LoadAll(string path, Type systemTypeInstance) { return (Object[])Array.CreateInstance(systemTypeInstance, 0); }
-		public static Object[] LoadAll(string path) { return new Object[0]; }
 
 		public static void UnloadUnusedAssets() { }
 

@@ -6,21 +6,14 @@ namespace UnityEngine
 	{
 		// Unity's default quality levels, lowest first.
 		public static readonly string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		static int s_level = 3;
 		public static int masterTextureLimit;
 		public static int maximumLODLevel;
 
-		public static int GetQualityLevel() { return s_level; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
 
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-		{
-			s_level = Mathf.Clamp(index, 0, names.Length - 1);
-		}
-
-		// A clean engine (EngineLoop.Reset): the default level, full textures, all LODs.
+		// A clean engine (EngineLoop.Reset): full textures, all LODs.
 		internal static void Reset()
 		{
-			s_level = 3;
 			masterTextureLimit = 0;
 			maximumLODLevel = 0;
 		}

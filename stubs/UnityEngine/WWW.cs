@@ -1,4 +1,4 @@
-// Stand-ins for UnityEngine.WWW, WWWForm and Ping: a real HTTP request through HttpClient and a real
+// Stand-ins for UnityEngine.WWW and Ping: a real HTTP request through HttpClient and a real
 // reachability check; a yielded WWW resumes its coroutine once done (see README, stubs/UnityEngine).
 using System;
 using System.Collections.Generic;
@@ -15,16 +15,10 @@ namespace UnityEngine
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];
 		string m_error;
-		Dictionary<string, string> m_headers = new Dictionary<string, string>();
-
-		public string url { get; private set; }
 
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			m_task = Fetch(url, postData, headers);
 		}
 
@@ -42,12 +36,6 @@ namespace UnityEngine
 				using (HttpResponseMessage resp = await s_client.SendAsync(req).ConfigureAwait(false))
 				{
 					m_bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					Dictionary<string, string> hs = new Dictionary<string, string>();
-					foreach (var h in resp.Headers)
-						hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (var h in resp.Content.Headers)
-						hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					m_headers = hs;
 					if (!resp.IsSuccessStatusCode)
 						m_error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
@@ -68,37 +56,14 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 
-	public sealed partial class WWWForm
-	{
-		readonly StringBuilder m_body = new StringBuilder();
-
-		public void AddField(string fieldName, string value)
-		{
-			if (m_body.Length > 0)
-				m_body.Append('&');
-			m_body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
-		}
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-		public byte[] data { get { return Encoding.UTF8.GetBytes(m_body.ToString()); } }
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-		}
-	}
-
-	// isDone once the address answered; time in milliseconds, -1 until then.
+	// isDone once the address answered.
 	public sealed partial class Ping
 	{
 		readonly System.Net.NetworkInformation.Ping m_ping = new System.Net.NetworkInformation.Ping();
 		volatile bool m_done;
-		volatile int m_time = -1;
-
-		public string ip { get; private set; }
 
 		public Ping(string address)
 		{
-			ip = address;
 			Check(address);
 		}
 
@@ -108,10 +73,7 @@ namespace UnityEngine
 			{
 				var reply = await m_ping.SendPingAsync(address, 4000).ConfigureAwait(false);
 				if (reply.Status == System.Net.NetworkInformation.IPStatus.Success)
-				{
-					m_time = (int)reply.RoundtripTime;
 					m_done = true;
-				}
 			}
 			catch (Exception)
 			{
@@ -119,6 +81,5 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return m_done; } }
-		public int time { get { return m_time; } }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityScript.Lang
 		public object this[int index]
 		{
 			get { return InnerList[index]; }
-			set { InnerList[index] = value; }
 		}
 
 		public void Add(object value) { InnerList.Add(value); }
