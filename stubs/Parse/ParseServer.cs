@@ -24,7 +24,7 @@ namespace Parse
 			Offline = false;
 		}
 
-		// The rows of one class; each row holds its fields and objectId, createdAt, updatedAt.
+		// The rows of one class; each row holds its fields and objectId.
 		// Only called inside Answer, which holds the lock.
 		internal static List<Dictionary<string, object>> Rows(string className)
 		{

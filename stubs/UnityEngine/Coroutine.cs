@@ -5,11 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class YieldInstruction
-	{
-	}
-
-	public sealed partial class Coroutine : YieldInstruction
+	public sealed partial class Coroutine
 	{
 		internal MonoBehaviour m_owner;
 		internal string m_methodName;
@@ -21,18 +17,14 @@ namespace UnityEngine
 	}
 
 	// Waits the given seconds of scaled time.
-	public sealed partial class WaitForSeconds : YieldInstruction
+	public sealed partial class WaitForSeconds
 	{
 		internal float m_Seconds;
 
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 
-	public sealed partial class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed partial class WaitForFixedUpdate : YieldInstruction
+	public sealed partial class WaitForFixedUpdate
 	{
 	}
 }

@@ -5,7 +5,7 @@
 //                                 PlayerPrefs bound to that file (loaded from it when it exists), Random seed 0.
 //   EngineLoop.RunFrame()         one frame: Start of new behaviours, FixedUpdate once per fixed step the clock
 //                                 passed, Update, coroutines, LateUpdate, OnPreCull (camera objects), OnGUI
-//                                 (once), WaitForEndOfFrame coroutines, the destruction due, a level load asked for.
+//                                 (once), the destruction due, a level load asked for.
 //   EngineLoop.RunFrames(n)       n frames; stops early after a frame in which Application.Quit was called.
 //   EngineLoop.frameStep          seconds of one frame (default 1/30).
 //   EngineLoop.CreatePrefab(name) a prefab asset: a root outside the scene that takes no messages, is found by no
@@ -38,7 +38,7 @@ namespace UnityEngine
 		static List<Component> s_deferred;
 		static bool s_quitSent;
 
-		const int PhaseFixed = 0, PhaseUpdate = 1, PhaseEnd = 2;
+		const int PhaseFixed = 0, PhaseUpdate = 1;
 
 		public static void Reset(string prefsPath)
 		{
@@ -100,7 +100,6 @@ namespace UnityEngine
 					if (mb.m_live && mb.m_started && mb.m_gameObject.GetComponent("Camera") != null)
 						CallMessage(mb, "OnPreCull", null, false);
 				Each("OnGUI");
-				ResumeCoroutines(PhaseEnd);
 				RunDestroys();
 				if (s_pendingLevel >= 0)
 				{
@@ -504,8 +503,6 @@ namespace UnityEngine
 			object w = c.m_wait;
 			if (w is WaitForFixedUpdate)
 				return phase == PhaseFixed;
-			if (w is WaitForEndOfFrame)
-				return phase == PhaseEnd;
 			if (phase != PhaseUpdate || c.m_stepFrame >= Time.frameCount)
 				return false;
 			if (w is WaitForSeconds)

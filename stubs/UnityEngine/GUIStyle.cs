@@ -63,12 +63,10 @@ namespace UnityEngine
 
 	public sealed partial class Font : Object { }
 
-	public partial class GUIElement : Behaviour { }
-
-	public sealed partial class GUIText : GUIElement
+	public sealed partial class GUIText : Behaviour
 	{
 		public Font font;
 	}
 
-	public sealed partial class GUITexture : GUIElement { }
+	public sealed partial class GUITexture : Behaviour { }
 }

@@ -5,11 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		Self = 1
-	}
-
 	public partial class Transform : Component, IEnumerable
 	{
 		internal Transform m_parent;
@@ -125,9 +120,8 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 
-		public void Rotate(Vector3 eulerAngles, Space relativeTo) { m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+		public void Rotate(Vector3 eulerAngles) { m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 	}
 }
