@@ -19,7 +19,6 @@ public partial class CmBillingAndroid
 		}
 	}
 
-	public bool musicEnabled = true;
 	public string pendingBillingIndex;
 	private string m_callback_object;
 	private string m_callback_method;
@@ -35,7 +34,7 @@ public partial class CmBillingAndroid
 
 	public void ShowMoreGames() { }
 
-	public bool IsMusicEnabled() { return musicEnabled; }
+	public bool IsMusicEnabled() { return true; }
 
 	public void ExitWithUI() { }
 

@@ -1,7 +1,7 @@
 // Stand-ins for NGUI's tweens: UITweener runs its factor from 0 to 1 (PlayForward) or back
 // (PlayReverse) over duration seconds of real time, one step a frame; TweenAlpha puts the value
 // between from and to on the alpha of its object's widget; UIPlayTween.Play plays the tweens of its
-// target (its own object when none is set).
+// own object.
 using UnityEngine;
 
 public partial class UITweener : MonoBehaviour
@@ -48,12 +48,9 @@ public partial class TweenAlpha : UITweener
 
 public partial class UIPlayTween : MonoBehaviour
 {
-	public GameObject tweenTarget;
-
 	public void Play(bool forward)
 	{
-		GameObject target = tweenTarget ? tweenTarget : gameObject;
-		foreach (UITweener tween in target.GetComponents<UITweener>())
+		foreach (UITweener tween in gameObject.GetComponents<UITweener>())
 			tween.Play(forward);
 	}
 }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0 }
 
 	public sealed partial class Animation : Behaviour, IEnumerable
 	{
@@ -137,7 +137,6 @@ namespace UnityEngine
 		public readonly AnimationClip clip;
 		public string name;
 		public float weight;
-		public WrapMode wrapMode;
 		bool m_enabled;
 		float m_time, m_speed = 1f, m_clock;
 
@@ -146,7 +145,6 @@ namespace UnityEngine
 			m_animation = animation;
 			this.clip = clip;
 			this.name = name;
-			wrapMode = clip == null ? WrapMode.Default : clip.wrapMode;
 		}
 
 		public static implicit operator bool(AnimationState state) { return state != null; }
@@ -187,7 +185,7 @@ namespace UnityEngine
 			if (!m_enabled || dt <= 0f || !m_animation.enabled || !m_animation.gameObject.activeInHierarchy)
 				return;
 			m_time += dt * m_speed;
-			WrapMode mode = wrapMode == WrapMode.Default ? m_animation.wrapMode : wrapMode;
+			WrapMode mode = m_animation.wrapMode;
 			if (mode == WrapMode.Once || mode == WrapMode.Default)
 			{
 				if ((m_speed >= 0f && m_time >= length) || (m_speed < 0f && m_time <= 0f))
@@ -196,14 +194,11 @@ namespace UnityEngine
 					m_time = 0f;
 				}
 			}
-			else if (mode == WrapMode.ClampForever)
-				m_time = Mathf.Clamp(m_time, 0f, length);
 		}
 	}
 
 	public sealed partial class AnimationClip : Object
 	{
-		public WrapMode wrapMode;
 		float m_length;
 
 		public float length { get { return m_length; } }
@@ -218,9 +213,9 @@ namespace UnityEngine
 
 	public partial struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
+		public float time, value;
 
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	public sealed partial class AnimationCurve
@@ -229,7 +224,7 @@ namespace UnityEngine
 
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
-		// Hermite interpolation between the keys by their tangents; clamped outside the keys.
+		// Hermite interpolation between the keys with flat tangents; clamped outside the keys.
 		public float Evaluate(float time)
 		{
 			if (keys.Length == 0)
@@ -245,8 +240,7 @@ namespace UnityEngine
 				if (dt <= 0f)
 					return b.value;
 				float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-				return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * dt * a.outTangent
-					+ (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * dt * b.inTangent;
+				return (2f * t3 - 3f * t2 + 1f) * a.value + (-2f * t3 + 3f * t2) * b.value;
 			}
 			return keys[keys.Length - 1].value;
 		}

@@ -16,13 +16,11 @@ namespace UnityEngine
 
 	public partial class ParticleEmitter : Component
 	{
-		public bool enabled = true;
 		bool m_emit = true;
 		public float minSize = 0.1f, maxSize = 0.1f;
 		public float minEnergy = 3f, maxEnergy = 3f;
 		public float minEmission = 50f, maxEmission = 50f;
 		public Vector3 localVelocity;
-		public Vector3 worldVelocity;
 		readonly List<Particle> m_particles = new List<Particle>();
 		float m_last_time = -1f;
 		float m_emit_debt;
@@ -53,7 +51,7 @@ namespace UnityEngine
 
 		void Add(int count)
 		{
-			Vector3 vel = worldVelocity + transform.rotation * localVelocity;
+			Vector3 vel = transform.rotation * localVelocity;
 			for (int i = 0; i < count; i++)
 			{
 				m_particles.Add(new Particle { position = transform.position, velocity = vel, energy = Random.Range(minEnergy, maxEnergy), size = Random.Range(minSize, maxSize) });
@@ -84,7 +82,7 @@ namespace UnityEngine
 					m_particles[i] = p;
 			}
 			// Only what was emitted within a particle's lifetime is still alive.
-			if (m_emit && enabled && gameObject.activeInHierarchy)
+			if (m_emit && gameObject.activeInHierarchy)
 			{
 				m_emit_debt += Random.Range(minEmission, maxEmission) * Mathf.Min(dt, maxEnergy);
 				int n = (int)m_emit_debt;
@@ -104,9 +102,8 @@ namespace UnityEngine
 		public bool enableEmission = true;
 		public float emissionRate = 10f;
 		public float startLifetime = 5f;
-		public int particleCount;
 
-		public void Emit(int count) { particleCount += count; }
-		public void Clear() { particleCount = 0; }
+		public void Emit(int count) { }
+		public void Clear() { }
 	}
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5
+		VelocityChange = 2, Acceleration = 5
 	}
 
 	public enum RigidbodyInterpolation
@@ -64,46 +64,27 @@ namespace UnityEngine
 
 	public partial class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		internal override Bounds LocalBox() { return new Bounds(center, size); }
+		internal override Bounds LocalBox() { return new Bounds(Vector3.zero, size); }
 	}
 
 	public partial class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
-		public float mass = 1f;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public RigidbodyInterpolation interpolation;
 
-
-		// Only the instantaneous modes change a value; continuous force needs a simulation there is none of.
-		static Vector3 Change(Vector3 v, Vector3 amount, ForceMode mode, float mass)
+		// Only an instant velocity change changes a value; forces and torques need a simulation there is none of.
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (mode == ForceMode.VelocityChange)
-				return v + amount;
-			if (mode == ForceMode.Impulse && mass > 0f)
-				return v + amount / mass;
-			return v;
+				velocity += force;
 		}
-		public void AddForce(Vector3 force, ForceMode mode) { velocity = Change(velocity, force, mode, mass); }
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { angularVelocity = Change(angularVelocity, transform.TransformDirection(torque), mode, mass); }
+		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { }
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
-		{
-			Vector3 d = transform.position - explosionPosition;
-			if (explosionRadius > 0f && d.magnitude > explosionRadius)
-				return;
-			float falloff = explosionRadius > 0f ? 1f - d.magnitude / explosionRadius : 1f;
-			AddForce(d.normalized * (explosionForce * falloff), mode);
-		}
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-		{
-			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
-		}
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { }
 	}
 
 	public partial class ConstantForce : Behaviour

@@ -70,7 +70,6 @@ namespace UnityEngine
 
 	public partial class Material : Object
 	{
-		public Shader shader;
 		// The renderer whose own copy this is (see Renderer.material).
 		internal Renderer m_owner;
 		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
@@ -80,11 +79,10 @@ namespace UnityEngine
 		public Material(Material source)
 		{
 			name = source.name;
-			shader = source.shader;
 			m_props = new Dictionary<string, object>(source.m_props);
 		}
 
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 
 		T Get<T>(string name, T fallback) { object v; return m_props.TryGetValue(name, out v) ? (T)v : fallback; }
 

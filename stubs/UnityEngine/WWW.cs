@@ -1,7 +1,6 @@
 // Stand-ins for UnityEngine.WWW and Ping: a real HTTP request through HttpClient and a real
 // reachability check; a yielded WWW resumes its coroutine once done (see README, stubs/UnityEngine).
 using System;
-using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -16,24 +15,16 @@ namespace UnityEngine
 		byte[] m_bytes = new byte[0];
 		string m_error;
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url)
 		{
-			m_task = Fetch(url, postData, headers);
+			m_task = Fetch(url);
 		}
 
-		async Task Fetch(string address, byte[] postData, Dictionary<string, string> headers)
+		async Task Fetch(string address)
 		{
 			try
 			{
-				HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
-				if (postData != null)
-					req.Content = new ByteArrayContent(postData);
-				if (headers != null)
-					foreach (KeyValuePair<string, string> h in headers)
-						if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
-							req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-				using (HttpResponseMessage resp = await s_client.SendAsync(req).ConfigureAwait(false))
+				using (HttpResponseMessage resp = await s_client.GetAsync(address).ConfigureAwait(false))
 				{
 					m_bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					if (!resp.IsSuccessStatusCode)
