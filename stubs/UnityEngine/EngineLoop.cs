@@ -66,7 +66,7 @@ namespace UnityEngine
 			Shader.Reset();
 			QualitySettings.Reset();
 			AudioListener.Reset();
-			Random.seed = 0;
+			Random.Reset();
 			PlayerPrefs.Bind(prefsPath);
 		}
 

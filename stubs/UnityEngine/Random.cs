@@ -6,7 +6,8 @@ namespace UnityEngine
 	{
 		static System.Random s_rng = new System.Random(0);
 
-		public static int seed { set { s_rng = new System.Random(value); } }
+		// A clean engine (EngineLoop.Reset): seed 0.
+		internal static void Reset() { s_rng = new System.Random(0); }
 
 		public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (max - min) * (float)(s_rng.Next(0, 1 << 24) / (double)((1 << 24) - 1)); }

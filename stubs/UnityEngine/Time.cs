@@ -13,7 +13,7 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get; internal set; } = 0.02f;
 		public static float timeScale
 		{
 			get { return s_timeScale; }
