@@ -17,7 +17,7 @@ namespace Parse
 		}
 
 		public string ClassName { get; private set; }
-		public string ObjectId { get; set; }
+		public string ObjectId { get; private set; }
 
 		public object this[string key]
 		{

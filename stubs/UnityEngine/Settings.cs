@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's global settings (QualitySettings) and Gizmos: they hold the values
-// set; Gizmos draw nothing (see README, stubs/UnityEngine).
+// Stand-in for UnityEngine's global settings (QualitySettings) and Gizmos: the settings hold the
+// values set (the quality level is not read back, so it is not kept); Gizmos draw nothing (see
+// README, stubs/UnityEngine).
 namespace UnityEngine
 {
 	public sealed partial class QualitySettings
