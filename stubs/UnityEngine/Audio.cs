@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's audio (AudioSource, AudioListener, AudioClip): nothing is heard; a
-// source keeps its settings and a clip its length (see README, stubs/UnityEngine).
+// Stand-in for UnityEngine's audio (AudioSource, AudioListener, AudioClip): nothing is heard.
+// A source keeps its settings and its play position, which runs on with the real-time clock while
+// it plays; a clip that is not looped stops at its end (see README, stubs/UnityEngine).
 namespace UnityEngine
 {
 	public sealed partial class AudioSource : Behaviour
@@ -11,11 +12,41 @@ namespace UnityEngine
 		public bool ignoreListenerVolume;
 		public float minDistance = 1f;
 		public float maxDistance = 500f;
-		public float time;
+		bool m_playing;
+		float m_time, m_clock;
 
-		public void Play() { }
-		public void Pause() { }
-		public void Stop() { }
+		public bool isPlaying { get { Advance(); return m_playing; } }
+
+		public float time
+		{
+			get { Advance(); return m_time; }
+			set { Advance(); m_time = value; }
+		}
+
+		// Plays from the current position (0 after Stop or the clip's end, or where time was set).
+		public void Play() { Advance(); m_playing = clip != null; }
+		public void Pause() { Advance(); m_playing = false; }
+		public void Stop() { Advance(); m_playing = false; m_time = 0f; }
+
+		void Advance()
+		{
+			float now = Time.realtimeSinceStartup;
+			float dt = now - m_clock;
+			m_clock = now;
+			if (!m_playing || dt <= 0f)
+				return;
+			m_time += dt * pitch;
+			float length = clip == null ? 0f : clip.length;
+			if (m_time < length)
+				return;
+			if (loop && length > 0f)
+				m_time %= length;
+			else
+			{
+				m_playing = false;
+				m_time = 0f;
+			}
+		}
 	}
 
 	public sealed partial class AudioListener : Behaviour
