@@ -6,7 +6,6 @@
 //   EngineLoop.RunFrame()         one frame: Start of new behaviours, FixedUpdate once per fixed step the clock
 //                                 passed, Update, coroutines, LateUpdate, OnPreCull (camera objects), OnGUI
 //                                 (once), the destruction due, a level load asked for.
-//   EngineLoop.RunFrames(n)       n frames; stops early after a frame in which Application.Quit was called.
 //   EngineLoop.frameStep          seconds of one frame (default 1/30).
 //   EngineLoop.CreatePrefab(name) a prefab asset: a root outside the scene that takes no messages, is found by no
 //                                 Find, outlives level loads and is active in each Instantiate copy; children
@@ -68,12 +67,6 @@ namespace UnityEngine
 			AudioListener.Reset();
 			Random.Reset();
 			PlayerPrefs.Bind(prefsPath);
-		}
-
-		public static void RunFrames(int n)
-		{
-			for (int i = 0; i < n && !Application.s_quitRequested; i++)
-				RunFrame();
 		}
 
 		public static void RunFrame()

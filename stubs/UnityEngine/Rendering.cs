@@ -109,8 +109,6 @@ namespace UnityEngine
 
 	public sealed partial class Shader : Object
 	{
-		static readonly HashSet<string> s_keywords = new HashSet<string>();
-
 		public static int globalMaximumLOD = int.MaxValue;
 		public int maximumLOD = int.MaxValue;
 
@@ -120,14 +118,12 @@ namespace UnityEngine
 		public static void SetGlobalTexture(string propertyName, Texture tex) { }
 		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { }
 
-		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
-		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
-		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
+		public static void EnableKeyword(string keyword) { }
+		public static void DisableKeyword(string keyword) { }
 
-		// A clean engine (EngineLoop.Reset): no keywords, no LOD limit.
+		// A clean engine (EngineLoop.Reset): no LOD limit.
 		internal static void Reset()
 		{
-			s_keywords.Clear();
 			globalMaximumLOD = int.MaxValue;
 		}
 	}
