@@ -5,14 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class YieldInstruction
-	{
-	}
-
-	public sealed partial class Coroutine : YieldInstruction
+	public sealed partial class Coroutine
 	{
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_routine;
 		internal string m_methodName;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_wait;
@@ -22,18 +17,14 @@ namespace UnityEngine
 	}
 
 	// Waits the given seconds of scaled time.
-	public sealed partial class WaitForSeconds : YieldInstruction
+	public sealed partial class WaitForSeconds
 	{
 		internal float m_Seconds;
 
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 
-	public sealed partial class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed partial class WaitForFixedUpdate : YieldInstruction
+	public sealed partial class WaitForFixedUpdate
 	{
 	}
 }

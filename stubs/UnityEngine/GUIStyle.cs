@@ -58,23 +58,15 @@ namespace UnityEngine
 
 	public partial class GUIContent
 	{
-		public string text = "";
-		public Texture image;
-
-		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
+		public GUIContent(string text, Texture image) { }
 	}
 
 	public sealed partial class Font : Object { }
 
-	public partial class GUIElement : Behaviour { }
-
-	public sealed partial class GUIText : GUIElement
+	public sealed partial class GUIText : Behaviour
 	{
 		public Font font;
 	}
 
-	public sealed partial class GUITexture : GUIElement { }
+	public sealed partial class GUITexture : Behaviour { }
 }

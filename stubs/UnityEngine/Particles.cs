@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, ParticleAnimator,
-// Particle) and ParticleSystem. A ParticleEmitter keeps its particles: Emit adds them at the
-// emitter, and while emit is on it adds minEmission..maxEmission a second; they move by their
-// velocity and die when their energy runs out, on the game clock (see README, stubs/UnityEngine).
+// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, Particle) and
+// ParticleSystem. A ParticleEmitter keeps its particles: Emit adds them at the emitter, and while
+// emit is on it adds minEmission..maxEmission a second; they move by their velocity and die when
+// their energy runs out, on the game clock (see README, stubs/UnityEngine).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,19 +11,16 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 velocity;
 		public float energy;
-		public float startEnergy;
 		public float size;
 	}
 
 	public partial class ParticleEmitter : Component
 	{
-		public bool enabled = true;
 		bool m_emit = true;
 		public float minSize = 0.1f, maxSize = 0.1f;
 		public float minEnergy = 3f, maxEnergy = 3f;
 		public float minEmission = 50f, maxEmission = 50f;
 		public Vector3 localVelocity;
-		public Vector3 worldVelocity;
 		readonly List<Particle> m_particles = new List<Particle>();
 		float m_last_time = -1f;
 		float m_emit_debt;
@@ -47,8 +44,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int particleCount { get { Step(); return m_particles.Count; } }
-
 		public void Emit() { Step(); Add((int)System.Math.Round(Random.Range(minEmission, maxEmission))); }
 		public void Emit(int count) { Step(); Add(count); }
 		public void ClearParticles() { Step(); m_particles.Clear(); }
@@ -56,11 +51,10 @@ namespace UnityEngine
 
 		void Add(int count)
 		{
-			Vector3 vel = worldVelocity + transform.rotation * localVelocity;
+			Vector3 vel = transform.rotation * localVelocity;
 			for (int i = 0; i < count; i++)
 			{
-				float energy = Random.Range(minEnergy, maxEnergy);
-				m_particles.Add(new Particle { position = transform.position, velocity = vel, energy = energy, startEnergy = energy, size = Random.Range(minSize, maxSize) });
+				m_particles.Add(new Particle { position = transform.position, velocity = vel, energy = Random.Range(minEnergy, maxEnergy), size = Random.Range(minSize, maxSize) });
 			}
 		}
 
@@ -88,7 +82,7 @@ namespace UnityEngine
 					m_particles[i] = p;
 			}
 			// Only what was emitted within a particle's lifetime is still alive.
-			if (m_emit && enabled && gameObject.activeInHierarchy)
+			if (m_emit && gameObject.activeInHierarchy)
 			{
 				m_emit_debt += Random.Range(minEmission, maxEmission) * Mathf.Min(dt, maxEnergy);
 				int n = (int)m_emit_debt;
@@ -103,16 +97,13 @@ namespace UnityEngine
 		public float lengthScale = 2f;
 	}
 
-	public sealed partial class ParticleAnimator : Component { }
-
 	public sealed partial class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
 		public float emissionRate = 10f;
 		public float startLifetime = 5f;
-		public int particleCount;
 
-		public void Emit(int count) { particleCount += count; }
-		public void Clear() { particleCount = 0; }
+		public void Emit(int count) { }
+		public void Clear() { }
 	}
 }

@@ -8,12 +8,12 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5
+		VelocityChange = 2, Acceleration = 5
 	}
 
 	public enum RigidbodyInterpolation
 	{
-		None = 0, Interpolate = 1, Extrapolate = 2
+		None = 0, Interpolate = 1
 	}
 
 	public partial struct RaycastHit
@@ -24,15 +24,12 @@ namespace UnityEngine
 		public Collider collider;
 
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public partial class Collision
 	{
 		public Collider collider;
 
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 	}
 
@@ -43,20 +40,6 @@ namespace UnityEngine
 		public bool enabled = true;
 
 		public Collider() { s_all.Add(this); }
-
-		public Rigidbody attachedRigidbody
-		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parent)
-				{
-					Rigidbody r = t.gameObject.GetComponent<Rigidbody>();
-					if (r != null)
-						return r;
-				}
-				return null;
-			}
-		}
 
 		// The collider's box in its own space, before the transform.
 		internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.one); }
@@ -81,69 +64,27 @@ namespace UnityEngine
 
 	public partial class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		internal override Bounds LocalBox() { return new Bounds(center, size); }
-	}
-
-	public partial class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-
-		internal override Bounds LocalBox() { return new Bounds(center, Vector3.one * (radius * 2f)); }
-	}
-
-	public partial class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		internal override Bounds LocalBox()
-		{
-			Vector3 size = Vector3.one * (radius * 2f);
-			size[direction] = Math.Max(height, radius * 2f);
-			return new Bounds(center, size);
-		}
+		internal override Bounds LocalBox() { return new Bounds(Vector3.zero, size); }
 	}
 
 	public partial class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
-		public float mass = 1f;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public RigidbodyInterpolation interpolation;
 
-
-		// Only the instantaneous modes change a value; continuous force needs a simulation there is none of.
-		static Vector3 Change(Vector3 v, Vector3 amount, ForceMode mode, float mass)
+		// Only an instant velocity change changes a value; forces and torques need a simulation there is none of.
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (mode == ForceMode.VelocityChange)
-				return v + amount;
-			if (mode == ForceMode.Impulse && mass > 0f)
-				return v + amount / mass;
-			return v;
+				velocity += force;
 		}
-		public void AddForce(Vector3 force, ForceMode mode) { velocity = Change(velocity, force, mode, mass); }
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { angularVelocity = Change(angularVelocity, transform.TransformDirection(torque), mode, mass); }
+		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { }
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
-		{
-			Vector3 d = transform.position - explosionPosition;
-			if (explosionRadius > 0f && d.magnitude > explosionRadius)
-				return;
-			float falloff = explosionRadius > 0f ? 1f - d.magnitude / explosionRadius : 1f;
-			AddForce(d.normalized * (explosionForce * falloff), mode);
-		}
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-		{
-			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
-		}
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { }
 	}
 
 	public partial class ConstantForce : Behaviour
@@ -226,8 +167,5 @@ namespace UnityEngine
 					found.Add(c);
 			return found.ToArray();
 		}
-
-
-		// A sphere swept along the ray: the ray against each box grown by the radius.
 	}
 }
