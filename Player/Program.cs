@@ -18,7 +18,7 @@ using UnityEngine;
 // frame) or at the end of its input; PlayerPrefs are saved then.
 //
 // Settings: --prefs FILE (default PlayerPrefs.txt in the working directory), --screen WxH (default
-// 480x800), PING_ADDRESSES (default 127.0.0.1).
+// 480x800), PING_ADDRESSES (default 127.0.0.1), ANALYTICS_COLLECT_URL (default this machine).
 public static class Program
 {
 	public static int Main(string[] args)
@@ -38,6 +38,8 @@ public static class Program
 		}
 		if (Environment.GetEnvironmentVariable("PING_ADDRESSES") == null)
 			Environment.SetEnvironmentVariable("PING_ADDRESSES", "127.0.0.1");
+		if (Environment.GetEnvironmentVariable("ANALYTICS_COLLECT_URL") == null)
+			Environment.SetEnvironmentVariable("ANALYTICS_COLLECT_URL", "http://127.0.0.1:9/collect");
 
 		EngineLoop.Reset(prefs);
 		Screen.width = width;
