@@ -203,14 +203,8 @@ namespace UnityEngine
 
 		static void RunStarts()
 		{
-			// As in Unity, a behaviour whose object was destroyed before its Start (a duplicate that
-			// destroys itself in Awake) gets no Start.
-			HashSet<Object> dying = new HashSet<Object>();
-			foreach (KeyValuePair<Object, float> p in s_pendingDestroy)
-				if (p.Value <= Time.time)
-					dying.Add(p.Key);
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-				if (mb.m_live && !mb.m_started && !dying.Contains(mb) && !dying.Contains(mb.m_gameObject))
+				if (mb.m_live && !mb.m_started)
 				{
 					mb.m_started = true;
 					CallMessage(mb, "Start", null, false);
@@ -619,6 +613,9 @@ namespace UnityEngine
 			{
 				s_loading = false;
 			}
+			// As in Unity, what the level's Awakes destroyed (a duplicate singleton) is gone before
+			// any Start.
+			RunDestroys();
 		}
 
 		// ---- Instantiate ----
