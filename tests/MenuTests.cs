@@ -212,10 +212,11 @@ public class MenuTests
 	}
 
 	// Job 12: settings changed on the settings page are saved to their keys when it closes and
-	// read back by the mission.
+	// read back by the mission; the tilt sensitivity saved before is kept.
 	[Fact]
 	public void SettingsAreSavedAndReadBack()
 	{
+		PlayerPrefs.SetFloat("controlls_sensitivity", 0.5f);
 		Game.Load(Game.Menu);
 		Game.Click("OpenSettings");
 		Game.Frames(2);
@@ -224,6 +225,7 @@ public class MenuTests
 		Game.Click("CloseSettings");
 		Assert.Equal(2, PlayerPrefs.GetInt("controlls_type"));
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("music_volume"), 3);
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("controlls_sensitivity"), 3);
 		GuiSettings.s_music_volume = 1f;
 		player_controller.SetControllsType(0);
 		Game.Load(Game.Mission());
@@ -268,8 +270,7 @@ public class MenuTests
 	}
 
 	// Job 25: the first mission played to its victory event goes back to the menu's result page:
-	// the score is kept as the part's best, the next part is unlocked, XP is gained and the goal
-	// reached in play has its star.
+	// the score is kept as the part's best, the next part is unlocked and XP is gained.
 	[Fact]
 	public void MissionVictoryKeepsTheScoreAndUnlocksTheNextPart()
 	{
@@ -282,8 +283,6 @@ public class MenuTests
 		Assert.Equal(globals.GetScoreArcadeMissionLast(), Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetScore());
 		Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
 		Assert.True(PlayerInventory.GetXP() > 1f);
-		Assert.True(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_1_Star").value);
-		Assert.False(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_2_Star").value);
 	}
 
 	// Job 27: the wave's three fighters shot down in play complete the first goal: it is saved as

@@ -63,6 +63,10 @@ static class Game
 		BillingSystem.s_billing_item = null;
 		player_controller.s_plane_model_ix = 0;
 		GuiSettings.s_music_volume = 1f;
+		GuiSettings.s_tilt_sensitivity = 0.35f;
+		player_controller.SetControllsSensitivity(0.35f);
+		PlayerInventory.s_revive_price_start = 5;
+		PlayerInventory.s_xp_progress_calc_mp = 20f;
 		player_controller.SetControllsType((int)eControllsType.UT_TOUCH);
 		PlayerInventory.AddCoins(2000 - PlayerInventory.GetCoins());
 		PlayerInventory.AddGems(20 - PlayerInventory.GetGems());

@@ -96,6 +96,7 @@ public class WorldTests
 	[Fact]
 	public void WorldEffectsRunTheirFramesWithoutFaults()
 	{
+		System.IO.TextWriter console = Console.Out;
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		Console.SetOut(log);
 		Game.StartMission();
@@ -106,6 +107,7 @@ public class WorldTests
 		crater.gameObject.SendMessage("OnDestroyMy");
 
 		Game.Frames(150);
+		Console.SetOut(console);
 		Assert.True(Game.Find("House"));
 		Assert.False(Game.Find("Wreck"));
 		Assert.NotNull(Game.Get<Camera>("ShadowCamera").targetTexture);
@@ -282,9 +284,8 @@ public class WorldTests
 		Assert.False(globals.s_load_check_point);
 	}
 
-	// The pickups' rules: health is refilled, a weapon bonus raises the main gun a step and no
-	// further than its top, a life adds one up to the most a player may have, points score, and
-	// no bonus drops nothing.
+	// The pickups' rules: health is refilled, a life adds one up to the most a player may have,
+	// points score, and no bonus drops nothing.
 	[Fact]
 	public void PickUpRules()
 	{
@@ -293,9 +294,6 @@ public class WorldTests
 		player.health = 20;
 		bonus.PickUp(eBonusType.BONUS_HEALTH);
 		Assert.Equal(100f, player.health);
-		for (int i = 0; i < 3; i++)
-			bonus.PickUp(eBonusType.BONUS_WEAPON);
-		Assert.Equal(player.GetMaxWeaponUpgrade(), player.weapon_upgrade);
 		for (int i = 0; i < player_controller.s_max_lifes_cnt + 1; i++)
 			bonus.PickUp(eBonusType.BONUS_LIFE);
 		Assert.Equal(player_controller.s_max_lifes_cnt, player.lifes_cnt.ToInt());

@@ -141,7 +141,7 @@ public class GuiSettings : MonoBehaviour
 
         if (PlayerPrefs.HasKey("controlls_sensitivity"))
         {
-            this.m_controls_sensitivity = PlayerPrefs.GetFloat("controlls_sensitivity");
+            s_tilt_sensitivity = this.m_controls_sensitivity = PlayerPrefs.GetFloat("controlls_sensitivity");
             player_controller.SetControllsSensitivity(this.m_controls_sensitivity);
         }
 

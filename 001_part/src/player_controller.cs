@@ -579,7 +579,7 @@ public class player_controller : MonoBehaviour
 	{
 		foreach (PlayerPlaneModel plane_model in plane_models_list)
 			if (plane_model)
-				GameDataWrapper.SaveItem("PlayerPlaneModel", plane_model.Serialize());
+				GameDataWrapper.SaveItem("Airplanes", plane_model.Serialize());
 	}
 
 	/// <summary>

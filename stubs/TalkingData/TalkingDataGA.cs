@@ -1,13 +1,12 @@
 // Stand-in for the TalkingData Game Analytics SDK (TalkingDataGA, TDGAAccount with AccountType,
 // TDGAMission, TDGAVirtualCurrency, TDGAItem): nothing is sent anywhere; every call is recorded
 // in TalkingDataGA.s_events, in order, as its name followed by its arguments, so a test can see the
-// events the game gave. OnStart/OnEnd open and close the session.
+// events the game gave.
 using System.Collections.Generic;
 
 public partial class TalkingDataGA
 {
 	public static readonly List<object[]> s_events = new List<object[]>();
-	public static bool s_session_started;
 	private static readonly string s_device_id = System.Guid.NewGuid().ToString("N");
 
 	internal static void Record(string call, params object[] args)
@@ -20,13 +19,11 @@ public partial class TalkingDataGA
 
 	public static void OnStart(string appId, string channelId)
 	{
-		s_session_started = true;
 		Record("TalkingDataGA.OnStart", appId, channelId);
 	}
 
 	public static void OnEnd()
 	{
-		s_session_started = false;
 		Record("TalkingDataGA.OnEnd");
 	}
 

@@ -37,8 +37,8 @@ namespace VelvoNia.Objects
 		}
 		
 		/// <summary>
-		/// The cast only unboxes a value stored as exactly float. A missing "value" entry or a
-		/// value of any other boxed type throws, and the default is returned instead.
+		/// Any number is read (the JSON decoder gives Int64 or Double). A missing "value" entry or
+		/// a value that is no number throws, and the default is returned instead.
 		/// </summary>
 		public static float DeserializeKey (string _key, float _default_value)
 		{
@@ -46,7 +46,7 @@ namespace VelvoNia.Objects
 			GameDataItem item = GetItem (_key);
 			try {
 				if (item != null)
-					result = (float)item.Values ["value"];
+					result = Convert.ToSingle (item.Values ["value"]);
 				return result;
 			} catch (Exception) {
 				return _default_value;
@@ -54,8 +54,8 @@ namespace VelvoNia.Objects
 		}
 		
 		/// <summary>
-		/// Same rule as the float overload: only a value boxed as int is read, and anything else
-		/// falls back to the default.
+		/// Same rule as the float overload: any number is read, and anything else falls back to
+		/// the default.
 		/// </summary>
 		public static int DeserializeKey (string _key, int _default_value)
 		{
@@ -63,7 +63,7 @@ namespace VelvoNia.Objects
 			GameDataItem item = GetItem (_key);
 			try {
 				if (item != null)
-					result = (int)item.Values ["value"];
+					result = Convert.ToInt32 (item.Values ["value"]);
 				return result;
 			} catch (Exception) {
 				return _default_value;
