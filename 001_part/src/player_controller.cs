@@ -81,6 +81,8 @@ public class player_controller : MonoBehaviour
 		UpdatePlayerPos(transform.position);
 		// Found while every object of the level is still active (the pause menu hides itself in Start).
 		m_gui_pause_menu = (gui_pause_menu)FindObjectOfType(typeof(gui_pause_menu));
+		// The downloaded plane values, as PlayerInventory applies its own in Awake.
+		UpdateFromGameData();
 	}
 
 	public virtual void Start()
