@@ -616,22 +616,7 @@ public static partial class Levels
 		GameObject settings = Go("Settings", gui, false);
 		GuiMenuPage page = settings.AddComponent<GuiMenuPage>();
 		page.pop_up = true;
-		GuiSettings options = settings.AddComponent<GuiSettings>();
-		options.sensitivity_ui_slider = Child<UISlider>(settings, "Sensitivity");
-		options.sensitivity_ui_slider.onChange.Add(new EventDelegate(options, "OnSensitivitySliderValueChanged"));
-		options.sensitivity_ui_label = Child<UILabel>(settings, "SensitivityLabel");
-		options.music_volume_ui_slider = Child<UISlider>(settings, "MusicVolume");
-		options.music_volume_ui_slider.onChange.Add(new EventDelegate(options, "OnMusicVolumeSliderValueChanged"));
-		options.sound_volume_ui_slider = Child<UISlider>(settings, "SoundVolume");
-		options.sound_volume_ui_slider.onChange.Add(new EventDelegate(options, "OnSoundVolumeSliderValueChanged"));
-		string[] controls = { "Touch", "Tilt", "Relative", "Joypad" };
-		options.control_type_buttons = new UIButton[controls.Length];
-		for (int i = 0; i < controls.Length; i++)
-		{
-			options.control_type_buttons[i] = Button(settings, "Control" + controls[i], options, "On" + controls[i] + "ButtonClick");
-			options.control_type_buttons[i].gameObject.AddComponent<UIToggle>().group = 15;
-		}
-		SettingsArt(options);
+		SettingsControls(settings);
 		MenuButton(settings, "CloseSettings", eGuiMenuPageType.GMP_MAIN_MENU);
 		Button(FindChild(gui, "Page_MAIN_MENU"), "OpenSettings", page, "ActivatePage");
 

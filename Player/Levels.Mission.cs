@@ -5,7 +5,8 @@ using VelvoNia;
 // and render settings, the world clipper (tag "Cell"), the main camera with camera_movement, the
 // player's plane, the enemy weapon sets ("1_weapons"), the explosions, the level's triggers on
 // layer 19 (a message, a music change and an activation at the start, one attack wave of pooled
-// fighters, a camera speed change with a screen fade, a text event, and the victory at the end),
+// fighters, a camera speed change with a screen fade, a text event, the level events of
+// Levels.Events.cs, and the victory at the end),
 // the bonus manager, the HUD with its pause, revive and full-game pages, the pause menu
 // (gui_pause_menu with the in-game GuiSettings) and the older result screens. The tutorial mission
 // (BERLIN_4) holds its tutorial events; the survival mission holds GameplaySurvival.
@@ -32,8 +33,7 @@ public static partial class Levels
 		GameObject level = Go("Level");
 		Trigger start = LevelTrigger(level, "Trigger_Start", 10f);
 		EventMessage message = start.gameObject.AddComponent<EventMessage>();
-		message.message_string = "OnMissionStarted";
-		message.send_to_object = start.gameObject;
+		message.message_string = "OnRunTrigger";
 		start.gameObject.AddComponent<EventMusic>().music = Music("LevelMusic");
 		GameObject marker = Go("Marker", level, false);
 		start.gameObject.AddComponent<EventActivate>().activate_objects = new GameObject[] { marker };
@@ -44,12 +44,13 @@ public static partial class Levels
 		SplineControllerEx fighter = FighterPrefab(explosions);
 		Wave(level, "Attack_Fighters", 100f, fighter, 3);
 		Trigger bonusTrigger = LevelTrigger(level, "Trigger_Bonus", 300f);
-		bonusTrigger.gameObject.AddComponent<EventShowText>();
+		bonusTrigger.gameObject.AddComponent<EventShowText>().show_info_text_id = TextID.TEXT_BONUS;
 		Trigger end = LevelTrigger(level, "Trigger_Victory", LevelLength - 50f);
 		EventMissionVictory victory = end.gameObject.AddComponent<EventMissionVictory>();
 		victory.bonus_delay = 1f;
 		victory.victory_delay = 3f;
 		victory.bonus_transform = end.transform;
+		message.send_to_object = LevelEvents(level);
 
 		Go("BonusParticler").AddComponent<BonusParticler>();
 		BonusManager bonuses = Go("BonusManager").AddComponent<BonusManager>();
@@ -238,7 +239,7 @@ public static partial class Levels
 		return attack;
 	}
 
-	// The tutorial mission's steps: it starts the tutorial and shows a hint on the way.
+	// The tutorial mission's steps: it starts the tutorial and shows a hint and its texts on the way.
 	static void TutorialEvents(GameObject level)
 	{
 		GameObject root = Go("Tutorial", level);
@@ -252,6 +253,7 @@ public static partial class Levels
 		showEvent.tutorial_action = TutorialActionType.TA_ACTIVATE_OBJECT;
 		showEvent.activate_object = hint;
 		showEvent.tutorial_root = root;
+		TutorialTexts(level, root);
 	}
 
 	// Survival sends its waves from attack templates that no trigger fires: the fighters, then
@@ -288,7 +290,7 @@ public static partial class Levels
 		hud.score_mp_label = Child<UILabel>(Go("HudScoreMp", go), "HudScoreMpLabel");
 		hud.achievement_label = Child<UILabel>(Go("HudAchievement", go, false), "HudAchievementLabel");
 		GameObject tutorial = Go("HudTutorial", go, false);
-		tutorial.AddComponent<TweenAlpha>();
+		tutorial.AddComponent<TweenAlpha>().onFinished.Add(new EventDelegate(hud, "OnTutorialTweenFinished"));
 		hud.tutorial_label = Child<UILabel>(tutorial, "HudTutorialLabel");
 		hud.event_progress = Child<UILabel>(Go("HudEventProgress", go, false), "HudEventProgressLabel");
 		hud.health_progress = Child<UISlider>(go, "HudHealth");
@@ -332,9 +334,7 @@ public static partial class Levels
 		Button(go, "Pause", gui_pause, "OnPauseClick");
 		Button(pause, "PauseResume", gui_pause, "OnResumeClick");
 		Button(pause, "PauseExit", gui_pause, "OnExitToMainMenu");
-		GuiSettings settings = Go("PauseSettings", pause).AddComponent<GuiSettings>();
-		settings.in_game = true;
-		SettingsArt(settings);
+		PauseSettings(pause);
 
 		GameObject full = Go("ActivateFullGame", go);
 		GuiActivateFullGame activate = hud.gui_activate_full_game = full.AddComponent<GuiActivateFullGame>();

@@ -77,8 +77,9 @@ public class MenuTests
 		Assert.Equal(Game.Mission(MissionId.SURVIVAL_JAPAN_1) - 1, Application.loadedLevel);
 	}
 
-	// Job 5: the tutorial mission started from the menu plays its steps and ends in the menu; the
-	// menu tutorial, due after the first mission, gives its coins, walks its steps and ends.
+	// Job 5: the tutorial mission started from the menu plays its steps (a text shown for its time,
+	// a hint) and ends in the menu; the menu tutorial, due after the first mission, gives its coins,
+	// walks its steps and ends.
 	[Fact]
 	public void TutorialMissionPlaysItsStepsAndTheMenuTutorialEnds()
 	{
@@ -89,6 +90,10 @@ public class MenuTests
 		Game.Frames(15);
 		Game.Key(KeyCode.Return);
 		Assert.True(globals.s_tutorial);
+		UILabel text = GuiHud.s_instance.tutorial_label;
+		Assert.True(Game.RunUntil(() => text.gameObject.activeInHierarchy, 150));
+		Assert.Equal("TEXT_TUTORIAL_MOVE", text.text);
+		Assert.True(Game.RunUntil(() => !text.gameObject.activeInHierarchy, 160));
 		Assert.True(Game.RunUntil(() => Game.Find("TutorialHint"), 300));
 		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
 		Assert.False(globals.s_tutorial);

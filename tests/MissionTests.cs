@@ -126,12 +126,14 @@ public class MissionTests
 	}
 
 	// Job 23: the HUD's pause button opens the pause page and stops the world (camera, bullets,
-	// time); Resume closes it and the world goes on.
+	// time); its settings page changes the controls and the level's music volume; Resume closes it,
+	// the world goes on and the level's music plays on.
 	[Fact]
 	public void PauseStopsTheWorldAndResumeGoesOn()
 	{
 		Game.StartMission();
-		Game.Frames(10);
+		AudioSource music = Game.Get<AudioSource>("LevelMusic");
+		Assert.True(Game.RunUntil(() => GuiSettings.GetMusic() == music, 300));
 		Assert.True(UICamera.Click(Game.Find("Pause")));
 		Assert.True(Game.Find("PausePage"));
 		Assert.Equal(0f, Time.timeScale);
@@ -142,11 +144,20 @@ public class MissionTests
 		Assert.Equal(cam_z, camera_movement.s_camera_pos.z);
 		Assert.Equal(bullet_pos, flying.transform.position);
 
+		Game.Click("PauseOpenSettings");
+		Game.Frames(2);
+		Game.Click("ControlRelative");
+		Game.Get<UISlider>("MusicVolume").value = 0.25f;
+		Game.Click("PauseCloseSettings");
+		Assert.Equal(2, (int)player_controller.s_controlls_type);
+		Assert.Equal(0.25f, music.volume, 3);
 		Assert.True(UICamera.Click(Game.Find("PauseResume")));
 		Assert.False(Game.Find("PausePage"));
 		Assert.Equal(1f, Time.timeScale);
 		Game.Frames(30);
 		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 29f, 31f);
+		Assert.True(music.isPlaying);
+		Assert.False(Game.Get<AudioSource>("Music").isPlaying);
 	}
 
 	// Job 24: at zero health the revive page opens on a held world; the one free revive is used

@@ -53,19 +53,34 @@ public class WorldTests
 	}
 
 	// Job 21: the level's triggers run their events as the camera passes them: an object is
-	// switched on, the level's music takes over, and the camera speeds up behind a screen fade.
+	// switched on, the level's music takes over, a warning is shown, the start's message runs the
+	// mission start, which switches the searchlights on in turn; the camera speeds up behind a
+	// screen fade, is raised and brought back to its speed; a message list hands the camera a water
+	// light; a held shot stops the camera until a run list ends it and switches the searchlights
+	// off; at the end the marker goes off and the music fades out.
 	[Fact]
 	public void LevelTriggersRunTheirEvents()
 	{
 		Game.StartMission();
 		AudioSource music = Game.Get<AudioSource>("LevelMusic");
+		Transform cam = camera_movement.s_camera_transform;
 		Assert.False(music.isPlaying);
 		Assert.True(Game.RunUntil(() => Game.Find("Marker"), 150));
 		Assert.True(music.isPlaying);
+		Assert.True(Game.RunUntil(() => GuiHud.s_instance.achievement_label.text == "TEXT_ENEMIES_AHEAD", 60));
+		Assert.True(Game.RunUntil(() => Game.Find("Searchlight_2"), 60));
 		EventScreenFade fade = Game.Get<EventScreenFade>("Trigger_Speed");
 		Assert.True(Game.RunUntil(() => fade.enabled, 300));
 		Assert.True(Game.RunUntil(() => camera_movement.s_speed == 40f, 150));
 		Assert.True(Game.RunUntil(() => !fade.enabled, 60));
+		Assert.True(Game.RunUntil(() => cam.position.y == 220f, 90));
+		Assert.True(Game.RunUntil(() => camera_movement.s_speed == 30f && cam.position.y == 160f, 150));
+		Transform water = Game.Get<Transform>("WaterLight");
+		Assert.True(Game.RunUntil(() => water.position.z > cam.position.z + 150f, 150));
+		Assert.True(Game.RunUntil(() => cam.position.z == 440f, 60));
+		Game.Frames(55);
+		Assert.Equal(440f, cam.position.z);
+		Assert.True(Game.RunUntil(() => !Game.Find("Searchlight_2") && !Game.Find("Marker") && music.volume == 0f, 200));
 	}
 
 	// Job 26: survival sends its waves again and again, harder each round; the distance flown
@@ -128,31 +143,20 @@ public class WorldTests
 		Assert.Equal(new[] { "TRIGGER_a", "trigger_b", "Trigger_C" }, Array.ConvertAll(list.ToArray(), t => ((Transform)t).name));
 	}
 
-	// A level event's spline takes the camera along it, and the camera scrolls on from its end.
+	// The level's spline event takes the camera along its spline, and the camera scrolls on from
+	// its end.
 	[Fact]
 	public void TheCameraFliesAnEventsSplineAndScrollsOnFromItsEnd()
 	{
-		Game.AddToLevel(Game.Mission(), () => {
-			Spline spline = new GameObject("CameraSpline").AddComponent<Spline>();
-			foreach (float z in new float[] { 20, 140 })
-			{
-				GameObject point = new GameObject("Point");
-				point.transform.parent = spline.transform;
-				point.transform.position = new Vector3(0, 150, z);
-			}
-			EventCameraSpline fly = Game.Get<Trigger>("Trigger_Start").gameObject.AddComponent<EventCameraSpline>();
-			fly.spline_main_camera = true;
-			fly.spline_parent = spline;
-		});
 		Game.StartMission();
 		Transform cam = camera_movement.s_camera_transform;
-		Assert.True(Game.RunUntil(() => camera_movement.s_spline_cam, 150));
-		Game.Frames(60);
+		Assert.True(Game.RunUntil(() => cam.position.y == 150f, 600));
+		Game.Frames(20);
 		Assert.Equal(150f, cam.position.y, 3);
-		Assert.True(Game.RunUntil(() => !camera_movement.s_spline_cam, 300));
-		Assert.Equal(140f, cam.position.z, 1);
-		Game.Frames(30);
-		Assert.InRange(cam.position.z, 169f, 171f);
+		Assert.True(Game.RunUntil(() => !camera_movement.s_spline_cam, 60));
+		Assert.Equal(430f, cam.position.z, 1);
+		Game.Frames(5);
+		Assert.InRange(cam.position.z, 434f, 436f);
 	}
 
 	// An attack's clip holds still for its start delay, slows to its pause speed at its pause time,

@@ -86,6 +86,8 @@ public class GuiSettings : MonoBehaviour
 
     public virtual void Awake()
     {
+        // A second settings page of the level (the pause page's) keeps the music the level plays.
+        GuiSettings level_settings = s_instance && s_instance.m_music ? s_instance : null;
         s_instance = this;
         GuiSettings.s_music_start_time = -1.0f;
         GuiSettings.s_music_start_pos_z = 0;
@@ -189,10 +191,10 @@ public class GuiSettings : MonoBehaviour
         // music settings
         GameObject music = GameObject.Find("Music");
         // Music is optional. Without a "Music" object the music volume calls do nothing.
-        m_music = music ? music.audio : null;
+        m_music = level_settings ? level_settings.m_music : (music ? music.audio : null);
         if (m_music)
         {
-            m_original_music_volume = m_music.volume;
+            m_original_music_volume = level_settings ? level_settings.m_original_music_volume : m_music.volume;
             m_music.ignoreListenerVolume = true;
             SetMusicVolume(s_music_volume);
         }

@@ -1,13 +1,15 @@
 // Stand-ins for NGUI's tweens: UITweener runs its factor from 0 to 1 (PlayForward) or back
-// (PlayReverse) over duration seconds of real time, one step a frame; TweenAlpha puts the value
-// between from and to on the alpha of its object's widget; UIPlayTween.Play plays the tweens of its
-// own object.
+// (PlayReverse) over duration seconds of real time, one step a frame, then runs its onFinished
+// calls; TweenAlpha puts the value between from and to on the alpha of its object's widget;
+// UIPlayTween.Play plays the tweens of its own object.
+using System.Collections.Generic;
 using UnityEngine;
 
 public partial class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
 	public float tweenFactor;
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	private float m_direction = 1f;
 
 	public void PlayForward() { Play(true); }
@@ -25,7 +27,10 @@ public partial class UITweener : MonoBehaviour
 		tweenFactor = Mathf.Clamp01(tweenFactor + step * m_direction);
 		OnUpdate(tweenFactor);
 		if (tweenFactor == (m_direction > 0f ? 1f : 0f))
+		{
 			enabled = false;
+			EventDelegate.Execute(onFinished);
+		}
 	}
 
 	protected virtual void OnUpdate(float factor) { }
