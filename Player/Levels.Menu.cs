@@ -353,6 +353,7 @@ public static partial class Levels
 		for (int i = 0; i < 4; i++)
 			WeaponSlot(shopPage, "Slot_" + i, eWeaponSlotType.WST_ACTIVE, i, shop);
 		WeaponSlot(shopPage, "Slot_Main", eWeaponSlotType.WST_MAIN, 0, shop);
+		ShopWeapons(shopPage, shop);
 		GuiShopWeaponUpgradeInfo upgrade = Child<GuiShopWeaponUpgradeInfo>(shopPage, "UpgradeInfo");
 		upgrade.name_label = Child<UILabel>(upgrade.gameObject, "UpgradeName");
 		upgrade.description_label = Child<UILabel>(upgrade.gameObject, "UpgradeDescription");

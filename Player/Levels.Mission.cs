@@ -25,6 +25,7 @@ public static partial class Levels
 		MissionCamera();
 		WorldEffects(clipper);
 		Player(new Vector3(0f, 20f, 20f));
+		TailGunner();
 		Music("Music");
 		WeaponSets();
 		ExplosionSet explosions = Effects();

@@ -2,7 +2,8 @@ using UnityEngine;
 
 // The player's plane as the menu (its preview) and the missions hold it: player_controller and
 // PlayerInventory on the root, the plane models, and the weapons they share (a main cannon with
-// three upgrade levels, the bomb, a shield and a time warp on ammo, a laser still to buy).
+// three upgrade levels, the bomb, a shield and a time warp on ammo, a laser still to buy, and the
+// special weapons of Levels.Weapons.cs).
 public static partial class Levels
 {
 	// A bullet asset: the player's shots or an enemy's.
@@ -76,6 +77,9 @@ public static partial class Levels
 		root.tag = "Player";
 		root.layer = PlayerLayer;
 		root.transform.position = position;
+		// The inventory comes first: its saved upgrades and ammo are loaded before the plane models
+		// arm their weapons.
+		PlayerInventory inventory = root.AddComponent<PlayerInventory>();
 		bullet shot = BulletPrefab("player_bullet", 150f, 1f);
 		bullet bomb = BulletPrefab("player_bomb", 40f, 20f);
 
@@ -124,10 +128,9 @@ public static partial class Levels
 		PlayerSpecialWeaponGeneric laser = Weapon<PlayerSpecialWeaponGeneric>(weaponsRoot, "Laser", eSpecialWeaponType.SW_LASER, eWeaponSlotType.WST_ACTIVE, -1, 2);
 		laser.input_type = eWeaponSlotInput.WSI_WEAPON_3;
 		laser.attack_time = 5f;
-		laser.special_weapon_gos = new GameObject[] { Gun(laser.gameObject, "LaserGun", shot, 0.1f).gameObject };
+		laser.special_weapon_gos = new GameObject[0];
+		laser.upgrade_info[0].weapon_gos = new GameObject[] { ArmedGun(laser.gameObject, "LaserGun", shot, 0.1f) };
 		laser.attack_2_weapon_gos = new GameObject[0];
-		foreach (PlayerWeaponUpgradeInfo info in laser.upgrade_info)
-			info.weapon_gos = laser.special_weapon_gos;
 
 		PlayerPlaneModel corsair = PlaneModel(root, "1_Corsair", PlayerPlaneType.PPT_CORSAIR, BillingItemType.BIT_NONE);
 		PlayerPlaneModel yak = PlaneModel(root, "2_Yak", PlayerPlaneType.PPT_YAK, BillingItemType.BIT_PACKAGE_2);
@@ -135,12 +138,9 @@ public static partial class Levels
 		{
 			model.weapons_main = new PlayerSpecialWeapon[] { cannon };
 			model.weapons_active = new PlayerSpecialWeapon[] { bombWeapon, shield, timewarp, null };
-			model.weapons_pasive = new PlayerSpecialWeapon[0];
-			model.side_planes = new PlayerSpecialWeaponSidePlanes[0];
 		}
 		yak.armor = 8f;
 
-		PlayerInventory inventory = root.AddComponent<PlayerInventory>();
 		inventory.ammo_info_list = new AmmoInfo[]
 		{
 			new AmmoInfo { weapon_type = eSpecialWeaponType.SW_SHIELD, ammo = 2, max_ammo = 5 },
@@ -148,6 +148,7 @@ public static partial class Levels
 		};
 		player_controller controller = root.AddComponent<player_controller>();
 		controller.plane_models_list = new PlayerPlaneModel[] { corsair, yak };
+		SpecialWeapons(controller, weaponsRoot, laser, shot);
 		return controller;
 	}
 }

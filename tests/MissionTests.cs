@@ -22,12 +22,27 @@ public class MissionTests
 		return player_controller.s_player_pos.x - camera_movement.s_camera_pos.x;
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	// Weapons bought in the menu's weapons shop, each for its slot (a weapon bought for an empty
+	// slot goes into it), before a mission is started.
+	static void Buy(params string[] slots_and_weapons)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = Vector3.zero;
-		return go;
+		PlayerPrefs.SetInt("played_first_mission", 1);
+		Game.Load(Game.Menu);
+		Game.Click("Weapons");
+		for (int i = 0; i < slots_and_weapons.Length; i += 2)
+		{
+			Game.Click(slots_and_weapons[i]);
+			Game.Click("ShopWeapon_" + slots_and_weapons[i + 1]);
+			Game.Click("BuyWeapon");
+		}
+	}
+
+	// Fighters killed, by any weapon or by one special weapon (Stats counts each weapon's kills at
+	// its bit plus one).
+	static int Killed(eSpecialWeaponType _weapon = eSpecialWeaponType.SW_NONE)
+	{
+		Stats stats = Stats.GetLevelStats();
+		return _weapon == eSpecialWeaponType.SW_NONE ? stats.stats_killed[(int)eEnemyType.NONE] : stats.weapon_kills[(int)_weapon + 1];
 	}
 
 	static PlayerSpecialWeapon Slot(int ix)
@@ -51,21 +66,24 @@ public class MissionTests
 		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 30f, 32f);
 	}
 
-	// Job 16: the main gun fires ahead of the plane while it flies and its bullets shoot down the
-	// wave's three fighters; a weapon bonus raises it a level, which fires more often.
+	// Job 16: an upgrade bought in the shop arms the mission's main gun at that level alone; it
+	// fires ahead of the plane while it flies and its bullets shoot down the wave's three
+	// fighters; a weapon bonus raises it a level more, which fires more often.
 	[Fact]
 	public void MainGunShootsDownTheWaveAndAWeaponBonusRaisesItsFireRate()
 	{
+		Buy("Slot_Main", "CANNON");
 		Game.StartMission();
+		weapons[] levels = Game.Find("Cannon").GetComponentsInChildren<weapons>();
+		Assert.Equal(new[] { false, true, false }, Array.ConvertAll(levels, l => l.shooting));
 		Game.Frames(30);
 		Assert.Contains(Game.All<bullet>(), b => b.transform.position.z > player_controller.s_player_pos.z + 50);
 		Assert.True(Game.RunUntil(() => globals.GetPlayerScore() == 3 * 10, 300));
 
-		weapons[] levels = Game.Find("Cannon").GetComponentsInChildren<weapons>();
 		bonus.PickUp(eBonusType.BONUS_WEAPON);
-		Assert.Equal(1, player_controller.s_instance.weapon_upgrade);
-		Assert.False(levels[0].shooting);
-		Assert.True(levels[1].shooting && levels[1].fire_interval < levels[0].fire_interval);
+		Assert.Equal(2, player_controller.s_instance.weapon_upgrade);
+		Assert.Equal(new[] { false, false, true }, Array.ConvertAll(levels, l => l.shooting));
+		Assert.True(levels[2].fire_interval < levels[1].fire_interval);
 	}
 
 	// Job 17: key 1 raises the shield: it takes one ammo, keeps the player unhurt for its time and
@@ -299,59 +317,94 @@ public class MissionTests
 		Assert.True(Game.Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
 	}
 
-	// The wingmen fly 13 units either side of the plane; the left one's gun fires with the main
-	// gun as a side weapon, which leaves the player's weapon flags alone.
+	// Job 17: an active weapon bought in the shop for the empty slot fires from its HUD button for
+	// its time at its level, on its upgrade or its ammo (the rockets and lightning spend a level,
+	// the ammo weapons an ammo), and shoots down a fighter of the wave while the main guns are
+	// quiet: the laser's gun, then its beam, the arcs, the discharge's particles, then its bolts,
+	// the lightning, the rockets, the flames and the super cannon's pod.
+	[Theory]
+	[InlineData("LASER", 1, 0)]
+	[InlineData("LASER", 2, 0)]
+	[InlineData("LASER_ARC", 1, 0)]
+	[InlineData("LASER_MULTI", 1, 0)]
+	[InlineData("DISCHARGE", 1, 0)]
+	[InlineData("DISCHARGE", 2, 0)]
+	[InlineData("LIGHTING", 2, 1)]
+	[InlineData("ROCKETS", 2, 1)]
+	[InlineData("FLAMETHROWER", 1, 1)]
+	[InlineData("SUPER_CANNON", 1, 1)]
+	public void BoughtWeaponsFireFromTheHudForTheirTimeAndDealTheirDamage(string _weapon, int _bought, int _spent)
+	{
+		for (int i = 0; i < _bought; i++)
+			Buy("Slot_3", _weapon);
+		Game.WaveOut();
+		PlayerSpecialWeapon weapon = Slot(3);
+		int left = weapon.GetUpgradeOrAmmo();
+		Assert.True(UICamera.Click(Game.Find("HudWeapon_3")));
+		Assert.Equal(left - _spent, weapon.GetUpgradeOrAmmo());
+		Assert.True(Game.RunUntil(() => Killed() > 0, 60));
+		Assert.True(Game.RunUntil(() => !weapon.IsWeaponActive(), 300));
+	}
+
+	// A passive weapon bought in the shop flies from the mission's start and shoots down a fighter
+	// of the wave with the main gun quiet: the sphere's fireball burns it, the trail's mines blow it
+	// up as the plane passes over, the chain's links shoot it.
+	[Theory]
+	[InlineData("SPHERE")]
+	[InlineData("TRAIL")]
+	[InlineData("CHAIN")]
+	public void BoughtPassiveWeaponsFlyFromTheStartAndDealTheirDamage(string _weapon)
+	{
+		Buy("Slot_Passive_0", _weapon);
+		Game.StartMission();
+		Assert.True(player_controller.s_instance.GetActivePlaneModel().weapons_pasive[0].IsWeaponActive());
+		Game.Get<weapons>("Cannon_0").EnableShooting(false);
+		Assert.True(Game.RunUntil(() => Killed() > 0, 300));
+	}
+
+	// Side planes bought in the shop fly 13 units either side of the plane; the left one's gun
+	// fires with the main gun as a side weapon and shoots down a fighter, the right one flies
+	// unarmed. A bought extra-life slot gives a spare life; the unbought laser stays silent.
 	[Fact]
 	public void SidePlanesFlyBesideThePlaneAndTheLeftOneFires()
 	{
+		Buy("Slot_SidePlanes", "SIDE_PLANES", "Slot_Passive_0", "LIFE");
 		Game.StartMission();
-		GameObject root = Child(player_controller.s_player, "SidePlanes");
-		root.SetActive(false);
-		GameObject left = Child(root, "SidePlaneLeft"), cannon_go = Child(left, "SideCannon"), gun_go = Child(cannon_go, "SideGun");
-		weapons side_gun = gun_go.AddComponent<weapons>();
-		side_gun.bullet_prefab = Game.Find("Cannon").GetComponentsInChildren<weapons>()[0].bullet_prefab;
-		gun_go.AddComponent<PlayerWeaponUpgradeInfo>();
-		PlayerSpecialWeaponCannon cannon = cannon_go.AddComponent<PlayerSpecialWeaponCannon>();
-		cannon.weapon_type = eSpecialWeaponType.SW_SUPER_CANNON;
-		PlayerSpecialWeaponSidePlanes side_planes = root.AddComponent<PlayerSpecialWeaponSidePlanes>();
-		side_planes.side_plane_left = left.AddComponent<SidePlane>();
-		side_planes.side_plane_left.weapon_1 = cannon;
-		side_planes.side_plane_right = Child(root, "SidePlaneRight").AddComponent<SidePlane>();
-		side_planes.special_weapon_gos = side_planes.attack_2_weapon_gos = new GameObject[0];
-		side_planes.upgrade = 0;
-		root.SetActive(true);
-		PlayerPlaneModel model = player_controller.s_instance.GetActivePlaneModel();
-		model.side_planes = new[] { side_planes };
-		long flags = PlayerSpecialWeapon.s_special_weapons_flags;
-
-		model.ActivateSidePlanes(true);
-		model.ActivateMainWeapon();
+		Assert.Equal(1, player_controller.s_instance.lifes_cnt.ToInt());
+		Assert.False(Game.Find("LaserGun"));
+		Game.Get<weapons>("Cannon_0").EnableShooting(false);
 		Game.Frames(60);
 		Vector3 side = new Vector3(13, 0, 0);
-		Assert.True((side_planes.side_plane_left.transform.position - (player_controller.s_player_pos - side)).magnitude < 1.5f);
-		Assert.True((side_planes.side_plane_right.transform.position - (player_controller.s_player_pos + side)).magnitude < 1.5f);
-		Assert.True(side_gun.shooting);
-		Assert.Equal(flags | side_planes.m_weapon_flag, PlayerSpecialWeapon.s_special_weapons_flags);
+		Assert.True((Game.Find("SidePlaneLeft").transform.position - (player_controller.s_player_pos - side)).magnitude < 1.5f);
+		Assert.True((Game.Find("SidePlaneRight").transform.position - (player_controller.s_player_pos + side)).magnitude < 1.5f);
+		Assert.True(Game.Get<weapons>("SidePlaneGun_0_Gun").shooting);
+		Assert.Null(Game.Find("SidePlaneRight").GetComponentInChildren<weapons>());
+		Assert.True(Game.RunUntil(() => Killed() > 0, 300));
 	}
 
-	// The tail gunner takes over from the main gun while it is on, and hands it back.
+	// The tail gunner bought (an ammo) in the shop takes over from the main gun behind a screen
+	// fade at its key: its seat rides with the plane and shoots the fighters it has passed; after
+	// its time it hands the main gun back.
 	[Fact]
 	public void TheTailGunnerTakesOverFromTheMainGun()
 	{
-		Game.StartMission();
-		TailGunnerController tail = new GameObject("TailGunner").AddComponent<TailGunnerController>();
-		Assert.False(tail.gameObject.activeSelf);
-		weapons main_gun = Game.Find("Cannon").GetComponentsInChildren<weapons>()[0];
+		Buy("Slot_3", "TAIL_GUNNER");
+		Game.WaveOut();
+		PlayerSpecialWeapon tail_gunner = Slot(3);
+		TailGunnerController seat = TailGunnerController.s_instance;
+		weapons main_gun = Game.Get<weapons>("Cannon_0");
+		Assert.False(seat.gameObject.activeSelf);
 
-		player_controller.s_instance.StartCoroutine(tail.TailGunnerActivate(true, false));
-		Assert.True(tail.gameObject.activeSelf);
-		Assert.False(main_gun.shooting);
+		Game.Key(KeyCode.Alpha3);
+		Assert.Equal(0, tail_gunner.GetAmmo());
+		Game.Frames(20);
+		Assert.True(seat.gameObject.activeSelf);
 		Assert.Equal(TailGunnerController.GAMEPLAY_TYPE, globals.s_gameplay_type);
-		Game.Frames(2);
-		Assert.Equal(player_controller.s_player_pos, tail.transform.position);
+		Assert.Equal(player_controller.s_player_pos, seat.transform.position);
+		Assert.True(Game.RunUntil(() => Killed(eSpecialWeaponType.SW_TAIL_GUNNER) > 0, 90));
 
-		player_controller.s_instance.StartCoroutine(tail.TailGunnerActivate(false, false));
-		Assert.False(tail.gameObject.activeSelf);
+		Assert.True(Game.RunUntil(() => !tail_gunner.IsWeaponActive(), 150));
+		Assert.False(seat.gameObject.activeSelf);
 		Assert.True(main_gun.shooting);
 		Assert.Equal(0, globals.s_gameplay_type);
 	}

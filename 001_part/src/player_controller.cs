@@ -443,7 +443,13 @@ public class player_controller : MonoBehaviour
 		for (int i = 0; i < plane_models_list.Length; i++)
 			if (plane_models_list[i])
 				plane_models_list[i].gameObject.SetActive(i == s_plane_model_ix);
+		// The side planes fly once bought (below upgrade 0 they stay away), their guns armed with
+		// the plane's; the extra-life slot's level gives the spare lives.
+		GetActivePlaneModel().ActivateSidePlanes(true);
 		GetActivePlaneModel().InitPlaneModel();
+		PlayerSpecialWeapon life = GetActivePlaneModel().FindWeapon(eSpecialWeaponType.SW_LIFE);
+		if (life && life.upgrade >= 0)
+			lifes_cnt = Mathf.Min(life.upgrade + 1, s_max_lifes_cnt);
 	}
 
 	public virtual void UpdatePlaneModelByType(PlayerPlaneType _plane_type)

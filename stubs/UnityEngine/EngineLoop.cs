@@ -3,9 +3,10 @@
 //   EngineLoop.Reset(prefsPath)   a clean engine: every object gone without messages, clock at 0, timeScale 1,
 //                                 Input and Screen at their defaults, Application's quit flag cleared,
 //                                 PlayerPrefs bound to that file (loaded from it when it exists), Random seed 0.
-//   EngineLoop.RunFrame()         one frame: Start of new behaviours, FixedUpdate once per fixed step the clock
-//                                 passed, Update, coroutines, LateUpdate, OnPreCull (camera objects), OnGUI
-//                                 (once), the destruction due, a level load asked for.
+//   EngineLoop.RunFrame()         one frame: Start of new behaviours, FixedUpdate and the physics step's trigger and
+//                                 particle collision messages once per fixed step the clock passed, Update,
+//                                 coroutines, LateUpdate, OnPreCull (camera objects), OnGUI (once), the destruction
+//                                 due, a level load asked for.
 //   EngineLoop.frameStep          seconds of one frame (default 1/30).
 //   EngineLoop.CreatePrefab(name) a prefab asset: a root outside the scene that takes no messages, is found by no
 //                                 Find, outlives level loads and is active in each Instantiate copy; children
@@ -82,6 +83,7 @@ namespace UnityEngine
 					Time.deltaTime = Time.fixedDeltaTime;
 					RunStarts();
 					Each("FixedUpdate");
+					Physics.Step();
 					ResumeCoroutines(PhaseFixed);
 				}
 				Time.deltaTime = dt;

@@ -136,6 +136,11 @@ namespace UnityEngine
 			return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z));
 		}
 		public float SqrDistance(Vector3 p) { return (ClosestPoint(p) - p).sqrMagnitude; }
+		public bool Intersects(Bounds b)
+		{
+			Vector3 a0 = min, a1 = max, b0 = b.min, b1 = b.max;
+			return a0.x <= b1.x && b0.x <= a1.x && a0.y <= b1.y && b0.y <= a1.y && a0.z <= b1.z && b0.z <= a1.z;
+		}
 
 		// Slab test; distance 0 when the ray starts inside.
 		public bool IntersectRay(Ray ray, out float distance)

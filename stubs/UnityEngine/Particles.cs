@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, Particle) and
-// ParticleSystem. A ParticleEmitter keeps its particles: Emit adds them at the emitter, and while
+// Stand-in for UnityEngine's legacy particles (ParticleEmitter, ParticleRenderer, Particle,
+// WorldParticleCollider) and ParticleSystem. A ParticleEmitter keeps its particles: Emit adds them at the emitter, and while
 // emit is on it adds minEmission..maxEmission a second; they move by their velocity and die when
 // their energy runs out, on the game clock (see README, stubs/UnityEngine).
 using System.Collections.Generic;
@@ -90,6 +90,17 @@ namespace UnityEngine
 				Add(n);
 			}
 		}
+	}
+
+	// Its emitter's particles collide with the colliders of its mask: the physics step (Physics.Step)
+	// sends the collision messages.
+	public sealed partial class WorldParticleCollider : Component
+	{
+		internal static readonly List<WorldParticleCollider> s_all = new List<WorldParticleCollider>();
+		public bool sendCollisionMessage;
+		public LayerMask collidesWith = -1;
+
+		public WorldParticleCollider() { s_all.Add(this); }
 	}
 
 	public sealed partial class ParticleRenderer : Renderer

@@ -1,5 +1,6 @@
 // Stand-ins for UnityEngine.Physics, the colliders, RaycastHit, Rigidbody, ConstantForce and Collision:
 // queries are answered from the active colliders' world bounds and the layer mask; nothing is simulated
+// but the physics step's messages of triggers and particle colliders, from the same bounds
 // (see README, stubs/UnityEngine).
 using System;
 using System.Collections.Generic;
@@ -38,6 +39,7 @@ namespace UnityEngine
 		internal static readonly List<Collider> s_all = new List<Collider>();
 
 		public bool enabled = true;
+		public bool isTrigger;
 
 		public Collider() { s_all.Add(this); }
 
@@ -157,6 +159,57 @@ namespace UnityEngine
 					any = true;
 				}
 			return any;
+		}
+
+		static HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
+
+		// The physics step's messages. A trigger collider that comes to overlap another collider (one of
+		// the two with a Rigidbody) sends OnTriggerEnter to both objects, once until they part. A particle
+		// of an emitter with a WorldParticleCollider that sends collision messages, inside a collider of
+		// its mask, sends OnParticleCollision to both objects (each the other's) and is spent.
+		internal static void Step()
+		{
+			HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+			if (Collider.s_all.Exists(c => c.isTrigger))
+			{
+				List<Collider> all = new List<Collider>(Active(~0));
+				List<Bounds> bounds = all.ConvertAll(c => c.bounds);
+				for (int i = 0; i < all.Count; i++)
+					for (int j = i + 1; j < all.Count; j++)
+					{
+						Collider a = all[i], b = all[j];
+						if ((!a.isTrigger && !b.isTrigger) || (a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null) || !bounds[i].Intersects(bounds[j]))
+							continue;
+						touching.Add((a, b));
+						if (s_touching.Contains((a, b)))
+							continue;
+						a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+						b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+					}
+			}
+			s_touching = touching;
+
+			WorldParticleCollider.s_all.RemoveAll(w => w.m_destroyed || ReferenceEquals(w.m_gameObject, null) || w.m_gameObject.m_destroyed);
+			foreach (WorldParticleCollider w in WorldParticleCollider.s_all.ToArray())
+			{
+				ParticleEmitter emitter = w.GetComponent<ParticleEmitter>();
+				if (!w.sendCollisionMessage || emitter == null || !w.gameObject.activeInHierarchy)
+					continue;
+				Particle[] particles = emitter.particles;
+				bool spent = false;
+				for (int i = 0; i < particles.Length; i++)
+					foreach (Collider c in Active(w.collidesWith))
+						if (c.bounds.SqrDistance(particles[i].position) == 0f)
+						{
+							w.gameObject.SendMessage("OnParticleCollision", c.gameObject, SendMessageOptions.DontRequireReceiver);
+							c.gameObject.SendMessage("OnParticleCollision", w.gameObject, SendMessageOptions.DontRequireReceiver);
+							particles[i].energy = 0f;
+							spent = true;
+							break;
+						}
+				if (spent)
+					emitter.particles = particles;
+			}
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
