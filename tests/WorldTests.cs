@@ -55,7 +55,8 @@ public class WorldTests
 	// Job 21: the level's triggers run their events as the camera passes them: an object is
 	// switched on, the level's music takes over, a warning is shown, the start's message runs the
 	// mission start, which switches the searchlights on in turn; the camera speeds up behind a
-	// screen fade, is raised and brought back to its speed; a message list hands the camera a water
+	// screen fade, is raised and brought back to its speed; the tail gunner takes the seat and
+	// leaves it; a message list hands the camera a water
 	// light; a held shot stops the camera until a run list ends it and switches the searchlights
 	// off; at the end the marker goes off and the music fades out.
 	[Fact]
@@ -75,6 +76,9 @@ public class WorldTests
 		Assert.True(Game.RunUntil(() => !fade.enabled, 60));
 		Assert.True(Game.RunUntil(() => cam.position.y == 220f, 90));
 		Assert.True(Game.RunUntil(() => camera_movement.s_speed == 30f && cam.position.y == 160f, 150));
+		GameObject tail = TailGunnerController.s_instance.gameObject;
+		Assert.True(Game.RunUntil(() => tail.activeSelf, 90));
+		Assert.True(Game.RunUntil(() => !tail.activeSelf, 150));
 		Transform water = Game.Get<Transform>("WaterLight");
 		Assert.True(Game.RunUntil(() => water.position.z > cam.position.z + 150f, 150));
 		Assert.True(Game.RunUntil(() => cam.position.z == 440f, 60));
