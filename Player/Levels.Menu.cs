@@ -29,8 +29,8 @@ public static partial class Levels
 		Player(new Vector3(0f, 0f, 0f));
 		MenuCamera();
 
-		GameObject root = UiRoot("UI Root (Menu)");
-		GameObject gui = Go("GuiMainMenu", root);
+		// GuiMainMenu is on the root: the pages send it their messages through transform.root.
+		GameObject gui = UiRoot("UI Root (Menu)");
 		GuiMainMenu menu = gui.AddComponent<GuiMainMenu>();
 		menu.mission_select_airplane_icon = Tex("mission_airplane");
 		menu.mission_select_locked_icon = Tex("mission_locked");
@@ -59,9 +59,9 @@ public static partial class Levels
 		OtherPages(menu, gui);
 	}
 
-	static GuiMenuPage Page(GameObject gui, eGuiMenuPageType type, eGuiMenuPageType next)
+	static GuiMenuPage Page(GameObject gui, eGuiMenuPageType type, eGuiMenuPageType next, bool active = true)
 	{
-		GuiMenuPage page = Child<GuiMenuPage>(gui, "Page_" + type.ToString().Substring(4));
+		GuiMenuPage page = Child<GuiMenuPage>(gui, "Page_" + type.ToString().Substring(4), active);
 		page.page_type = type;
 		page.next_page_type = next;
 		return page;
@@ -85,9 +85,12 @@ public static partial class Levels
 	static void MenuMissions()
 	{
 		GameObject missions = Go("Missions");
-		for (int i = 0; i < MenuMissionParts.Length; i++)
+		// The arcade parts, then survival's part (last in the sorted list), whose result page
+		// GuiMainMenu opens.
+		MissionPart survival = new MissionPart(MissionId.SURVIVAL_JAPAN_1, 1, 0);
+		for (int i = 0; i <= MenuMissionParts.Length; i++)
 		{
-			MissionPart part = MenuMissionParts[i];
+			MissionPart part = i < MenuMissionParts.Length ? MenuMissionParts[i] : survival;
 			MissionPartData data = Child<MissionPartData>(missions, string.Format("{0:00}_{1}_{2}_{3}", i, part.mission_id, part.mission_part, part.difficulty));
 			data.mission_part = new MissionPart(part.mission_id, part.mission_part, (int)part.difficulty);
 			data.energy_cost = 3;
@@ -106,8 +109,8 @@ public static partial class Levels
 			Achievement achievement = Child<Achievement>(achievements, "BERLIN_2_1_goal_" + (i + 1));
 			achievement.mission_id = MissionId.BERLIN_2;
 			achievement.mission_part = 1;
-			achievement.condition_cnt = 3 * (i + 1);
-			achievement.text_1 = "Destroy " + achievement.condition_cnt + " planes";
+			achievement.condition_cnt = i + 1;	// the wave has three fighters
+			achievement.text_1 = "Destroy " + achievement.condition_cnt + (i == 0 ? " plane" : " planes");
 			achievement.text_2 = achievement.text_1;
 			achievement.icon = Tex("goal_icon");
 			achievement.rewards_list = new Reward[] { NewReward(RewardType.RT_COINS, 100 * (i + 1)) };
@@ -135,6 +138,8 @@ public static partial class Levels
 		BillingItemOf(billing, BillingItemType.BIT_PACKAGE_2, CurrencyType.CT_COINS, 1500, NewReward(RewardType.RT_PLANE_YAK, 1));
 		BillingItemOf(billing, BillingItemType.BIT_ACTIVATE_FULL_GAME, CurrencyType.CT_RMB, 6,
 			NewReward(RewardType.RT_FULL_GAME, 1), NewReward(RewardType.RT_GEMS, 60));
+		BillingItemOf(billing, BillingItemType.BIT_PACKAGE_1, CurrencyType.CT_GEMS, 15, NewReward(RewardType.RT_AMMO_SHIELD, 3));
+		BillingItemOf(billing, BillingItemType.BIT_PACKAGE_3, CurrencyType.CT_EVENT_POINTS, 3, NewReward(RewardType.RT_GEMS, 10));
 		billing.AddComponent<BillingSystem>();
 	}
 
@@ -180,6 +185,7 @@ public static partial class Levels
 		GameObject page = Page(gui, eGuiMenuPageType.GMP_MAIN_MENU, eGuiMenuPageType.GMP_NONE).gameObject;
 		menu.arcade_tab_button = MenuButton(page, "Arcade", eGuiMenuPageType.GMP_ARCADE_MAP).GetComponent<UIButton>();
 		menu.gui_survival_button = menu.survival_tab_button = MenuButton(page, "Survival", eGuiMenuPageType.GMP_SURVIVAL_MAP).GetComponent<UIButton>();
+		menu.survival_tab_button.onClick.Add(new EventDelegate(menu, "OnSurvivalSelected"));
 		menu.survival_notification_badge_icon = Go("SurvivalBadge", page);
 		menu.gui_event_button = MenuButton(page, "Events", eGuiMenuPageType.GMP_EVENTS).GetComponent<UIButton>();
 		menu.gui_event_unlocked_effect = Go("EventUnlockedEffect", page, false);
@@ -239,12 +245,16 @@ public static partial class Levels
 		AchievementRows(objectives, "Objective");
 
 		Page(gui, eGuiMenuPageType.GMP_SURVIVAL_MAP, eGuiMenuPageType.GMP_SURVIVAL_OBJECTIVES);
-		GameObject survival = Page(gui, eGuiMenuPageType.GMP_SURVIVAL_OBJECTIVES, eGuiMenuPageType.GMP_PLANE_SELECTION).gameObject;
-		SurvivalAnimPageGUI anim = survival.AddComponent<SurvivalAnimPageGUI>();
-		anim.flag = AnimatedThing(survival, "SurvivalFlag");
-		anim.plane = AnimatedThing(survival, "SurvivalPlane");
+		// The distance page opens inactive (its OnEnable takes the last run's distance); its flag
+		// and plane come before the script that starts them, so their own OnEnable runs first.
+		GameObject survival = Page(gui, eGuiMenuPageType.GMP_SURVIVAL_OBJECTIVES, eGuiMenuPageType.GMP_PLANE_SELECTION, false).gameObject;
+		AnimatedObject flag = AnimatedThing(survival, "SurvivalFlag");
+		AnimatedObject plane = AnimatedThing(survival, "SurvivalPlane");
+		SurvivalAnimPageGUI anim = Child<SurvivalAnimPageGUI>(survival, "SurvivalDistance");
+		anim.flag = flag;
+		anim.plane = plane;
 		anim.playerNameLabel = Child<UILabel>(survival, "SurvivalPlayerName");
-		anim.endDistance = 1f;
+		anim.endDistance = 1000f;	// one lap of the plane's clip
 		GameObject scoreGoals = Go("Goals", survival);
 		scoreGoals.AddComponent<GuiGoals>();
 		for (int i = 0; i < 3; i++)
@@ -259,7 +269,8 @@ public static partial class Levels
 	{
 		AnimatedObject thing = Child<AnimatedObject>(parent, name);
 		thing.animation = thing.gameObject.AddComponent<Animation>();
-		thing.animation.AddClip(Clip(name, 2f), name);
+		thing.animation.clip = Clip(name, 2f);
+		thing.animation.AddClip(thing.animation.clip, name);
 		thing.centerUIObject = Child<UICenterOnChild>(thing.gameObject, name + "_Center");
 		thing.stars = new System.Collections.Generic.List<UISprite>();
 		for (int i = 0; i < 3; i++)
@@ -315,10 +326,10 @@ public static partial class Levels
 		shop.main_weapon_ui_toggle = Button(shopPage, "MainWeaponTab", shop, "OnWeaponTabMainClicked").gameObject.AddComponent<UIToggle>();
 		Button(shopPage, "ActiveWeaponTab", shop, "OnWeaponTabActiveClicked");
 		shop.coins_ui_toggle = Button(shopPage, "CoinsTab", shop, "OnCoinsTabClicked").gameObject.AddComponent<UIToggle>();
-		Button(shopPage, "BuyPlaneInShop", shop, "OnBuyPlane");
 		shop.debug_buy_ui_toggle = Child<UIToggle>(shopPage, "DebugBuyTab", false);
-		shop.buy_plane = Go("ShopBuyPlane", shopPage);
-		shop.plane_price_label = Child<UILabel>(shopPage, "ShopPlanePrice");
+		shop.buy_plane = Go("ShopBuyPlane", shopPage);	// shown while the plane is not owned
+		Button(shop.buy_plane, "BuyPlaneInShop", shop, "OnBuyPlane");
+		shop.plane_price_label = Child<UILabel>(shop.buy_plane, "ShopPlanePrice");
 		shop.buy_item_effect_root = Go("BuyItemEffect", shopPage, false);
 		shop.plane_icons = new GuiShopPlaneIconData[]
 		{
@@ -330,12 +341,17 @@ public static partial class Levels
 		shop.message_box.message_box = Go("ShopMessage", box);
 		shop.message_box.message_label = Child<UILabel>(shop.message_box.message_box, "ShopMessageLabel");
 		Button(box, "ShopMessageOK", shop.message_box, "OnClickOK");
-		MenuButton(shopPage, "BuyWeapon", eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM);
+		// Buy pays the selected weapon's next upgrade or ammo; then a weapon not on the plane goes
+		// into the first free slot, also when there is nothing left to buy.
+		GameObject buy = Go("BuyWeapon", shopPage);
+		buy.AddComponent<GuiMenuButton>().activate_page_type = eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM;
+		buy.AddComponent<UIButton>().onClick.Add(new EventDelegate(shop, "AddWeaponToEmptySlot"));
 		foreach (eSpecialWeaponType type in new[] { eSpecialWeaponType.SW_SHIELD, eSpecialWeaponType.SW_TIMEWARP, eSpecialWeaponType.SW_LASER })
 		{
 			string name = "ShopWeapon_" + type.ToString().Substring(3);
 			GuiShopWeapon weapon = Child<GuiShopWeapon>(shopPage, name);
 			weapon.gameObject.AddComponent<UIToggle>().group = 12;
+			EquipOnClick(weapon, shop);
 			weapon.weapon_type = type;
 			weapon.name_label = Child<UILabel>(weapon.gameObject, name + "_Name");
 			weapon.upgrade_label = Child<UILabel>(weapon.gameObject, name + "_Upgrade");
@@ -344,6 +360,7 @@ public static partial class Levels
 		}
 		GuiShopWeapon main = Child<GuiShopWeapon>(shopPage, "ShopWeapon_CANNON");
 		main.gameObject.AddComponent<UIToggle>().group = 12;
+		EquipOnClick(main, shop);
 		main.weapon_type = eSpecialWeaponType.SW_CANNON_CORSAIR;
 		main.weapon_slot_type = eWeaponSlotType.WST_MAIN;
 		main.name_label = Child<UILabel>(main.gameObject, "ShopWeapon_CANNON_Name");
@@ -368,13 +385,21 @@ public static partial class Levels
 		steps.weapon_upgrade_button = Button(tutorial, "TutorialWeaponUpgrade", steps, "OnAdvanceTutorial", false).gameObject.AddComponent<UIWidget>();
 	}
 
+	// A tap on a weapon of the list selects it, then puts it into the selected slot of its type.
+	static void EquipOnClick(GuiShopWeapon weapon, GuiShop shop)
+	{
+		weapon.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(shop, "OnEquipItemHack"));
+	}
+
+	// The slot's toggle comes first, so a tap has turned it on when the slot shows its Unequip.
 	static void WeaponSlot(GameObject shopPage, string name, eWeaponSlotType type, int ix, GuiShop shop)
 	{
-		GuiShopWeaponSlot slot = Child<GuiShopWeaponSlot>(shopPage, name);
+		UIToggle toggle = Child<UIToggle>(shopPage, name);
+		toggle.group = 13;
+		GuiShopWeaponSlot slot = toggle.gameObject.AddComponent<GuiShopWeaponSlot>();
 		slot.weapon_slot_type = type;
 		slot.slot_ix = ix;
-		slot.ui_toggle = slot.gameObject.AddComponent<UIToggle>();
-		slot.ui_toggle.group = 13;
+		slot.ui_toggle = toggle;
 		slot.unequip_button = Button(slot.gameObject, name + "_Unequip", shop, "OnUnequipItem").gameObject;
 		slot.weapon_sprite = Child<UISprite>(slot.gameObject, name + "_Sprite");
 		slot.upgrade_label = Child<UILabel>(slot.gameObject, name + "_Upgrade");
@@ -410,12 +435,12 @@ public static partial class Levels
 	static void ShopPages(GuiMainMenu menu, GameObject gui)
 	{
 		Shop<GuiShopGeneric>(gui, eGuiMenuPageType.GMP_SHOP_COINS, eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, BillingItemType.BIT_PACKAGE_2);
-		Shop<GuiShopGeneric>(gui, eGuiMenuPageType.GMP_SHOP_GEMS, eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, BillingItemType.BIT_ACTIVATE_FULL_GAME);
+		Shop<GuiShopGeneric>(gui, eGuiMenuPageType.GMP_SHOP_GEMS, eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, BillingItemType.BIT_ACTIVATE_FULL_GAME, BillingItemType.BIT_PACKAGE_1);
 		BillingItemType[] days = new BillingItemType[7];
 		for (int d = 0; d < 7; d++)
 			days[d] = BillingItemType.BIT_DAILY_REWARD_1 + d;
 		Shop<GuiShopDailyRewards>(gui, eGuiMenuPageType.GMP_SHOP_DAILY_REWARD, eGuiMenuPageType.GMP_MAIN_MENU, days);
-		GuiShopEventPoints points = (GuiShopEventPoints)Shop<GuiShopEventPoints>(gui, eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, BillingItemType.BIT_PACKAGE_2);
+		GuiShopEventPoints points = (GuiShopEventPoints)Shop<GuiShopEventPoints>(gui, eGuiMenuPageType.GMP_SHOP_EVENT_POINTS, eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM, BillingItemType.BIT_PACKAGE_3);
 		points.waitingPanel = Child<UIPanel>(points.gameObject, "EventPointsWaiting", false);
 		Page(gui, eGuiMenuPageType.GMP_SHOP_ENERGY, eGuiMenuPageType.GMP_MAIN_MENU).pop_up = true;
 		Page(gui, eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, eGuiMenuPageType.GMP_SHOP_COINS).pop_up = true;
@@ -454,9 +479,10 @@ public static partial class Levels
 		ResultPage(gui, eGuiMenuPageType.GMP_EVENT_VICTORY);
 	}
 
+	// A result page is built inactive: it starts when GuiMainMenu opens it after a play.
 	static void ResultPage(GameObject gui, eGuiMenuPageType type)
 	{
-		GameObject page = Page(gui, type, eGuiMenuPageType.GMP_MAIN_MENU).gameObject;
+		GameObject page = Page(gui, type, eGuiMenuPageType.GMP_MAIN_MENU, false).gameObject;
 		string name = type.ToString().Substring(4);
 		GuiVictory result = page.AddComponent<GuiVictory>();
 		result.event_name = Child<UILabel>(page, name + "_EventName");
@@ -495,26 +521,11 @@ public static partial class Levels
 		list.reward_icons = new RewardIcon[] { new RewardIcon { icon = Tex("reward_coins"), reward_type = RewardType.RT_COINS }, new RewardIcon { icon = Tex("reward_gems"), reward_type = RewardType.RT_GEMS } };
 		list.airplane_icons = new AirplaneIcon[] { new AirplaneIcon { icon = Tex("airplane_corsair"), airplane_type = PlayerPlaneType.PPT_CORSAIR } };
 		Child<UITable>(events, "EventsTable");
-		GameObject template = Go("EventDetails", events);
-		GuiEventDetails details = template.AddComponent<GuiEventDetails>();
-		details.name_label = Child<UILabel>(template, "EventName");
-		details.description_label = Child<UILabel>(template, "EventDescription");
-		details.icon_ui_texture = Child<UITexture>(template, "EventIcon");
-		details.icon_cornered = Child<UITexture>(template, "EventIconCornered");
-		details.progress_slider = Child<UISlider>(template, "EventProgress");
-		details.gui_event_elements = EventElements(template, "EventElement", 3);
-		details.gui_leaderboards_elements = EventElements(template, "EventLeaderboardElement", 3);
-		details.participate_button = Button(template, "EventParticipate", details, "OnParticipate").gameObject;
-		details.play_button = Button(template, "EventPlay", details, "OnPlayEvent").gameObject;
-		details.claim_reward_button = Button(template, "EventClaim", details, "OnClaimReward").gameObject;
-		Button(template, "EventLeaderboards", details, "OnShowLeaderboards");
-		details.time_slider = Child<UISlider>(template, "EventTime");
-		details.time_label = Child<UILabel>(template, "EventTimeLabel");
-		details.nickNamePage = nick;
-		details.waiting_panel = Go("EventWaiting", template, false);
-		details.real_model_label_icon = Go("EventRealModel", template, false);
+		EventDetails(Go("EventDetails", events), "Event", nick);
 
-		Page(gui, eGuiMenuPageType.GMP_EVENT_DETAILS, eGuiMenuPageType.GMP_SPECIAL_LOAD_MISSION);
+		// The details of an event opened from its row: Next plays an active event or claims a
+		// finished one's rewards, then goes back to the events.
+		EventDetails(Page(gui, eGuiMenuPageType.GMP_EVENT_DETAILS, eGuiMenuPageType.GMP_EVENTS).gameObject, "Details", nick);
 		GameObject board = Page(gui, eGuiMenuPageType.GMP_EVENT_LEADERBOARD, eGuiMenuPageType.GMP_NONE).gameObject;
 		EventLeaderboardPageGUI leaderboard = board.AddComponent<EventLeaderboardPageGUI>();
 		leaderboard.playerLine = PlayerLine(board, "EventPlayerLine");
@@ -522,7 +533,7 @@ public static partial class Levels
 		leaderboard.otherPlayerLine.gameObject.SetActive(false);
 		leaderboard.waitingPanel = Child<UIPanel>(board, "EventLeaderboardWaiting", false);
 		leaderboard.noPlayersLabel = Child<UILabel>(board, "EventNoPlayers", false);
-		leaderboard.leaderboardTable = Child<UITable>(board, "EventLeaderboardTable");
+		leaderboard.leaderboardTable = Table(board, "EventLeaderboardTable");
 
 		GameObject globalBoard = Go("GlobalLeaderboard", gui, false);
 		GlobalLeaderboardPageGUI global = globalBoard.AddComponent<GlobalLeaderboardPageGUI>();
@@ -530,12 +541,12 @@ public static partial class Levels
 		global.campaignOtherPlayerLine = PlayerLine(globalBoard, "CampaignOtherPlayerLine");
 		global.campaignOtherPlayerLine.gameObject.SetActive(false);
 		global.campaignNoPlayersLabel = Child<UILabel>(globalBoard, "CampaignNoPlayers", false);
-		global.campaignLeaderboardTable = Child<UITable>(globalBoard, "CampaignTable");
+		global.campaignLeaderboardTable = Table(globalBoard, "CampaignTable");
 		global.survivalPlayerLine = PlayerLine(globalBoard, "SurvivalPlayerLine");
 		global.survivalOtherPlayerLine = PlayerLine(globalBoard, "SurvivalOtherPlayerLine");
 		global.survivalOtherPlayerLine.gameObject.SetActive(false);
 		global.survivalNoPlayersLabel = Child<UILabel>(globalBoard, "SurvivalNoPlayers", false);
-		global.survivalLeaderboardTable = Child<UITable>(globalBoard, "SurvivalTable");
+		global.survivalLeaderboardTable = Table(globalBoard, "SurvivalTable");
 		global.pilotToggle = Child<UIToggle>(globalBoard, "PilotTab");
 		global.thisTogle = Child<UIToggle>(globalBoard, "LeaderboardTab");
 		global.campaignTogle = Button(globalBoard, "CampaignTab", global, "OpenCampaignTab").gameObject.AddComponent<UIToggle>();
@@ -558,6 +569,38 @@ public static partial class Levels
 		pilot.oneChancePanel.gameObject.AddComponent<NickNameChangeOnlyOnceGUI>().OKButton = Child<UIButton>(pilot.oneChancePanel.gameObject, "PilotOneChanceOK");
 		Button(mainPage, "PilotTab", pilotTab.AddComponent<GuiMenuPage>(), "ActivatePage");
 		MenuButton(pilotTab, "ClosePilot", eGuiMenuPageType.GMP_MAIN_MENU);
+	}
+
+	// An event's name, goals, prizes, time and buttons, as a row of the events page and as the
+	// details page show them.
+	static GuiEventDetails EventDetails(GameObject go, string prefix, PlayerNickNamePageGUI nick)
+	{
+		GuiEventDetails details = go.AddComponent<GuiEventDetails>();
+		details.name_label = Child<UILabel>(go, prefix + "Name");
+		details.description_label = Child<UILabel>(go, prefix + "Description");
+		details.icon_ui_texture = Child<UITexture>(go, prefix + "Icon");
+		details.icon_cornered = Child<UITexture>(go, prefix + "IconCornered");
+		details.progress_slider = Child<UISlider>(go, prefix + "Progress");
+		details.gui_event_elements = EventElements(go, prefix + "Element", 3);
+		details.gui_leaderboards_elements = EventElements(go, prefix + "LeaderboardElement", 3);
+		details.participate_button = Button(go, prefix + "Participate", details, "OnParticipate").gameObject;
+		details.play_button = Button(go, prefix + "Play", details, "OnPlayEvent").gameObject;
+		details.claim_reward_button = Button(go, prefix + "Claim", details, "OnClaimReward").gameObject;
+		Button(go, prefix + "Leaderboards", details, "OnShowLeaderboards");
+		details.time_slider = Child<UISlider>(go, prefix + "Time");
+		details.time_label = Child<UILabel>(go, prefix + "TimeLabel");
+		details.nickNamePage = nick;
+		details.waiting_panel = Go(prefix + "Waiting", go, false);
+		details.real_model_label_icon = Go(prefix + "RealModel", go, false);
+		return details;
+	}
+
+	// A leaderboard's table of rows, scrolled by its scroll view.
+	static UITable Table(GameObject page, string name)
+	{
+		UITable table = Child<UITable>(page, name);
+		table.gameObject.AddComponent<UIScrollView>();
+		return table;
 	}
 
 	static GameObject FindChild(GameObject parent, string name)
@@ -651,6 +694,8 @@ public static partial class Levels
 		options.chain_texture = Tex("chain");
 		options.check_mark = Tex("check_mark");
 		options.bomb_btn_texture = Tex("bomb_button");
-		options.buttons_layout_list = new Texture[] { Tex("layout_0"), Tex("layout_1") };
+		options.buttons_layout_list = new Texture[6];	// the layouts 0 to 5
+		for (int i = 0; i < options.buttons_layout_list.Length; i++)
+			options.buttons_layout_list[i] = Tex("layout_" + i);
 	}
 }

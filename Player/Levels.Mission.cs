@@ -60,6 +60,7 @@ public static partial class Levels
 			TutorialEvents(level);
 		if (id == MissionId.SURVIVAL_JAPAN_1)
 			Survival(level, fighter);
+		FullGameOffer(level);
 
 		Hud();
 		PauseMenu();
@@ -342,6 +343,7 @@ public static partial class Levels
 		activate.second_confirm_dialog = Go("ActivateConfirm2", full, false);
 		activate.post_activation_info = Go("ActivateDone", full, false);
 		Button(activate.first_confirm_dialog, "ActivateBuy", activate, "OnActivateFullGame");
+		Button(activate.first_confirm_dialog, "ActivateRedeem", activate, "OnRedeemCodeFullGame");
 		Button(activate.first_confirm_dialog, "ActivateBack", activate, "OnBackClick");
 		Button(activate.second_confirm_dialog, "ActivateExit", activate, "OnExitToMenu");
 

@@ -92,6 +92,7 @@ public static partial class Levels
 			weapons gun = Gun(cannon.gameObject, "Cannon_" + i, shot, 0.2f - 0.05f * i);
 			PlayerWeaponUpgradeInfo info = gun.gameObject.AddComponent<PlayerWeaponUpgradeInfo>();
 			info.item_name = "Cannon " + (i + 1);
+			info.price = 200 * i;
 			info.item_texture = Tex("cannon_" + i);
 		}
 
@@ -139,6 +140,7 @@ public static partial class Levels
 			model.side_planes = new PlayerSpecialWeaponSidePlanes[0];
 		}
 		yak.armor = 8f;
+		yak.price_coins = 1000;
 
 		PlayerInventory inventory = root.AddComponent<PlayerInventory>();
 		inventory.ammo_info_list = new AmmoInfo[]

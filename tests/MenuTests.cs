@@ -77,8 +77,9 @@ public class MenuTests
 		Assert.Equal(Game.Mission(MissionId.SURVIVAL_JAPAN_1) - 1, Application.loadedLevel);
 	}
 
-	// Job 5: the tutorial mission started from the menu plays its steps and ends in the menu; the
-	// menu tutorial, due after the first mission, gives its coins, walks its steps and ends.
+	// Job 5: the tutorial mission started from the menu plays its steps, offers the full game at
+	// its end and, left there, ends in the menu; the menu tutorial, due after the first mission,
+	// gives its coins, walks its steps and ends.
 	[Fact]
 	public void TutorialMissionPlaysItsStepsAndTheMenuTutorialEnds()
 	{
@@ -90,7 +91,10 @@ public class MenuTests
 		Game.Key(KeyCode.Return);
 		Assert.True(globals.s_tutorial);
 		Assert.True(Game.RunUntil(() => Game.Find("TutorialHint"), 300));
-		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
+		Assert.True(Game.RunUntil(() => Game.Find("ActivateConfirm"), 600));
+		Game.Click("ActivateBack");
+		Game.Click("ActivateExit");
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 30));
 		Assert.False(globals.s_tutorial);
 
 		PlayerPrefs.SetInt("menu_show_tutorial", 1);
@@ -141,7 +145,9 @@ public class MenuTests
 	}
 
 	// Job 8: a weapon bought in the shop for an empty slot is paid in coins, put into that slot,
-	// and the plane has it again when the menu is loaded anew.
+	// and the plane has it again when the menu is loaded anew; the cannon's next upgrade has its
+	// price; the laser's slot's first tap offers Unequip, and a tap on the laser puts it back. A
+	// plane not owned is bought for its coins and stays owned.
 	[Fact]
 	public void BoughtWeaponIsEquippedSavedAndKept()
 	{
@@ -160,11 +166,36 @@ public class MenuTests
 		plane = player_controller.s_instance.GetActivePlaneModel();
 		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[3].weapon_type);
 		Assert.Equal(0, plane.weapons_active[3].upgrade);
+		Game.Click("Weapons");
+		Game.Click("ShopWeapon_CANNON");
+		Assert.Equal("200", Game.Get<UILabel>("UpgradePrice").text);
+		Game.Click("Slot_3");
+		Assert.True(Game.Click("Slot_3_Unequip"));
+		Assert.Null(plane.weapons_active[3]);
+		Game.Click("ShopWeapon_LASER");
+		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[3].weapon_type);
+
+		Game.Click("Back");
+		Game.Click("Planes");
+		Game.Frames(15);
+		Game.Click("NextPlane");
+		Game.Click("Back");
+		Game.Click("Weapons");
+		Assert.Equal("1000", Game.Get<UILabel>("ShopPlanePrice").text);
+		Game.Click("BuyPlaneInShop");
+		Assert.Equal(2000 - 100 - 1000, PlayerInventory.GetCoins());
+		Assert.False(Game.Find("ShopBuyPlane"));
+		Game.Load(Game.Menu);
+		Game.Click("Planes");
+		Game.Frames(15);
+		Game.Click("NextPlane");
+		Assert.Equal(PlayerPlaneType.PPT_YAK, player_controller.s_instance.GetActivePlaneModel().plane_type);
+		Assert.False(Game.Find("BuyPlane"));
 	}
 
 	// Job 9: a coin item takes its price and gives its rewards; with too few coins the "not
 	// enough coins" page opens instead, and once closed by its Next it is left out of the page
-	// history, so Back skips it.
+	// history, so Back skips it. Gems and event points buy their pages' items the same way.
 	[Fact]
 	public void CoinPurchasePaysAndShortPurseOpensNotEnough()
 	{
@@ -181,6 +212,23 @@ public class MenuTests
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_COINS, Active);
 		Game.Click("Back");
 		Assert.Equal(eGuiMenuPageType.GMP_MAIN_MENU, Active);
+
+		Game.Click("Gems");
+		Game.Click("SHOP_GEMS_PACKAGE_1");
+		Game.Click("Next");
+		Assert.Equal(20 - 15, PlayerInventory.GetGems());
+		Assert.Equal(2 + 3, PlayerInventory.s_instance.GetAmmo(eSpecialWeaponType.SW_SHIELD));
+		Game.Click("Next");
+		Assert.Equal(eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_GEMS, Active);
+		Game.Click("Next");
+		Game.Click("Back");
+		PlayerInventory.AddEventPoints(3);
+		Game.Click("EventPoints");
+		Game.Frames(2);
+		Game.Click("SHOP_EVENT_POINTS_PACKAGE_3");
+		Game.Click("Next");
+		Assert.Equal(0, PlayerInventory.GetEventPoints());
+		Assert.Equal(5 + 10, PlayerInventory.GetGems());
 	}
 
 	// Job 10: behind the package check a real-money item opens the billing dialog and stays
@@ -199,7 +247,8 @@ public class MenuTests
 	}
 
 	// Job 11: behind the package check, a redeem code is asked for to no answer: no dialog, nothing
-	// unlocked.
+	// unlocked. The full game offered at the tutorial's end holds the world: its activation code
+	// is asked for to no answer, its Buy opens the billing dialog, and nothing is granted.
 	[Fact]
 	public void CodesUnlockNothingWithoutAnAnswer()
 	{
@@ -209,13 +258,41 @@ public class MenuTests
 		Assert.False(GuiBillingDialog.IsActive());
 		Assert.Null(BillingSystem.s_billing_item);
 		Assert.Equal(20, PlayerInventory.GetGems());
+
+		Game.Click("Tutorial");
+		Game.Frames(2);
+		Game.Click("TapToStart");
+		Game.Frames(15);
+		Game.Key(KeyCode.Return);
+		Assert.True(Game.RunUntil(() => Game.Find("ActivateConfirm"), 900));
+		Assert.True(player_controller.s_paused);
+		Game.Click("ActivateRedeem");
+		Assert.False(GuiBillingDialog.IsActive());
+		Game.Click("ActivateBuy");
+		Assert.True(GuiBillingDialog.IsActive());
+		Game.Frames(30);
+		Assert.True(Game.Find("ActivateConfirm"));
+		Assert.Equal(20, PlayerInventory.GetGems());
 	}
 
-	// Job 12: settings changed on the settings page are saved to their keys when it closes and
-	// read back by the mission.
+	// Job 12: the pause menu of a mission played before the menu (the first run's tutorial) opens
+	// its settings, whose Buttons Layout saves the layout picked, and Back leaves them; settings
+	// changed on the menu's settings page are saved to their keys when it closes and read back by
+	// the mission.
 	[Fact]
 	public void SettingsAreSavedAndReadBack()
 	{
+		Game.Load(Game.Mission(MissionId.BERLIN_4));
+		Game.Click("Pause");
+		Game.Frames(20);
+		Tap(PlatformUtils.GuiRect(50, 240, 220, 50));	// Settings
+		Tap(PlatformUtils.GuiRect(162, 246, 158, 50));	// Buttons Layout
+		Tap(PlatformUtils.GuiRect(20, 240, 88, 88));	// layout 1
+		Tap(PlatformUtils.GuiRect(40, 425, 240, 50));	// Back to the settings
+		Tap(PlatformUtils.GuiRect(40, 425, 240, 50));	// Back to the pause menu
+		Assert.Equal(1, PlayerPrefs.GetInt("buttons_layout"));
+		Assert.True(PlayerPrefs.HasKey("relative_sensitivity"));	// saved by the settings' Back
+
 		Game.Load(Game.Menu);
 		Game.Click("OpenSettings");
 		Game.Frames(2);
@@ -268,8 +345,8 @@ public class MenuTests
 	}
 
 	// Job 25: the first mission played to its victory event goes back to the menu's result page:
-	// the score is kept as the part's best, the next part is unlocked, XP is gained and the goal
-	// reached in play has its star.
+	// the score is kept as the part's best, the next part is unlocked, XP is gained, and the three
+	// goals reached in play have their stars and give the 3-star reward once.
 	[Fact]
 	public void MissionVictoryKeepsTheScoreAndUnlocksTheNextPart()
 	{
@@ -282,26 +359,31 @@ public class MenuTests
 		Assert.Equal(globals.GetScoreArcadeMissionLast(), Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetScore());
 		Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
 		Assert.True(PlayerInventory.GetXP() > 1f);
-		Assert.True(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_1_Star").value);
-		Assert.False(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_2_Star").value);
+		Assert.True(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_3_Star").value);
+		Assert.True(Game.Find("ARCADE_VICTORY_Reward3Stars"));
+		Assert.True(Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetReward3StarsClaimed());
 	}
 
-	// Job 27: the wave's three fighters shot down in play complete the first goal: it is saved as
-	// done and gives its reward; the goals page then lists the goals still open.
+	// Job 27: the goals page lists the open goals; the wave's fighters shot down in play complete
+	// them: each is saved as done and gives its reward, and they leave the goals page.
 	[Fact]
-	public void GoalReachedInPlayIsCompletedAndLeavesTheGoalsPage()
+	public void GoalsReachedInPlayAreCompletedAndLeaveTheGoalsPage()
 	{
-		Game.StartMission();
-		Achievement goal = Game.Get<Achievement>("BERLIN_2_1_goal_1");
-		int coins = PlayerInventory.GetCoins();
-		Assert.True(Game.RunUntil(() => goal.done, 300));
-		Assert.Equal(coins + 100, PlayerInventory.GetCoins());
-		Assert.Equal(1, ObscuredPrefs.GetInt("achievement_BERLIN_2_1_goal_1", 0));
 		Game.Load(Game.Menu);
 		Game.Click("Survival");
 		Game.Click("Next");
-		Assert.StartsWith("Destroy 6 planes", Game.Get<UILabel>("Goal_1_Label").text);
-		Assert.False(Game.Find("Goal_3"));
+		Assert.StartsWith("Destroy 1 plane", Game.Get<UILabel>("Goal_1_Label").text);
+		Assert.StartsWith("Destroy 3 planes", Game.Get<UILabel>("Goal_3_Label").text);
+		Game.StartMission();
+		Achievement goal = Game.Get<Achievement>("BERLIN_2_1_goal_3");
+		int coins = PlayerInventory.GetCoins();
+		Assert.True(Game.RunUntil(() => goal.done, 400));
+		Assert.Equal(coins + 100 + 200 + 300, PlayerInventory.GetCoins());
+		Assert.Equal(1, ObscuredPrefs.GetInt("achievement_BERLIN_2_1_goal_2", 0));
+		Game.Load(Game.Menu);
+		Game.Click("Survival");
+		Game.Click("Next");
+		Assert.False(Game.Find("Goal_1"));
 	}
 
 	// Job 28: the older game-over screen's "Exit to menu" goes through the empty scene to the
@@ -330,19 +412,6 @@ public class MenuTests
 	}
 
 	// ---- the rules these rest on ----
-
-	// The three goals all reached give the part's 3-star reward on the result page.
-	[Fact]
-	public void AllGoalsReachedGiveTheThreeStarReward()
-	{
-		for (int i = 1; i <= 3; i++)
-			ObscuredPrefs.SetInt("achievement_BERLIN_2_1_goal_" + i, 1);
-		globals.s_game_finished_reason = GameFinishedReason.GFR_ARCADE_VICTORY;
-		Game.Load(Game.Menu);
-		Game.Frames(150);
-		Assert.True(Game.Find("ARCADE_VICTORY_Reward3Stars"));
-		Assert.True(Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetReward3StarsClaimed());
-	}
 
 	// The daily reward's day: the day after the last one gives the next day's reward, a gap
 	// starts again from the first day.

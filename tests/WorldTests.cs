@@ -69,7 +69,9 @@ public class WorldTests
 	}
 
 	// Job 26: survival sends its waves again and again, harder each round; the distance flown
-	// grows with the camera; at the game's end the distance and the best score are saved.
+	// grows with the camera; at the game's end the distance and the best score are saved, the
+	// menu's survival result page gives its XP, and the distance page flies the plane out to the
+	// run's distance.
 	[Fact]
 	public void SurvivalKeepsSendingWavesAndSavesDistanceAndBestScore()
 	{
@@ -88,6 +90,18 @@ public class WorldTests
 		globals.GameFinished(GameFinishedReason.GFR_GAME_OVER);
 		Assert.Equal(score, globals.GetScoreSurvivalMax());
 		Assert.Equal(distance, ObscuredPrefs.GetInt("s_max_distance_survival", 0));
+
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 30));
+		Game.Frames(30);
+		Assert.Equal(eGuiMenuPageType.GMP_SURVIVAL_VICTORY, GuiMenuPage.s_active_page_type);
+		Assert.True(PlayerInventory.GetXP() > 1f);
+		Assert.True(Game.Click("SURVIVAL_VICTORY_Continue"));
+		Game.Click("Survival");
+		Game.Click("Next");
+		VelvoNia.UIParts.AnimatedObject plane = Game.Get<VelvoNia.UIParts.AnimatedObject>("SurvivalPlane");
+		float ratio = 0f;	// of one lap of 1000
+		Assert.True(Game.RunUntil(() => (ratio = Math.Max(ratio, plane.GetAnimationRatio())) > 0f && !plane.IsRunning, 300));
+		Assert.InRange(ratio, distance / 1000f - 0.05f, distance / 1000f);
 	}
 
 	// Job 29: the world effects of a level run their frames without faults: the clipper shows

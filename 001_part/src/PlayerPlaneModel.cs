@@ -65,6 +65,8 @@ public class PlayerPlaneModel : MonoBehaviour
         SaveStateWeapons(weapons_active, eWeaponSlotType.WST_ACTIVE);
         SaveStateWeapons(weapons_pasive, eWeaponSlotType.WST_PASIVE);
         SaveStateWeapons(side_planes, eWeaponSlotType.WST_SIDE_PLANES);
+        if (m_purchased)
+            PlayerPrefs.SetInt(s_save_state_name + plane_type.ToString() + "_purchased", 1);
     }
 
     private void SaveStateWeapons(PlayerSpecialWeapon[] _special_weapons, eWeaponSlotType _slot_type)
@@ -101,6 +103,7 @@ public class PlayerPlaneModel : MonoBehaviour
         if (m_ret_val_weapons_array != null) side_planes = System.Array.ConvertAll(m_ret_val_weapons_array, _w => _w as PlayerSpecialWeaponSidePlanes);
         m_ret_val_weapons_array = null;
         m_weapons = null;
+        m_purchased = PlayerPrefs.GetInt(s_save_state_name + plane_type.ToString() + "_purchased", 0) == 1;
     }
 
     private void LoadStateWeapons(eWeaponSlotType _slot_type)
@@ -769,9 +772,9 @@ public class PlayerPlaneModel : MonoBehaviour
     public virtual bool IsPurchased()
     {
         var _billing_item = BillingSystem.GetItem(billing_item_type);
-        // A plane counts as purchased with no billing item, a held reward for that item, or a
-        // price of 0. m_purchased is not consulted here.
-        return ( !_billing_item || Reward.HasReward(_billing_item.GetFirstRewardType()) || (_billing_item.price == 0));
+        // A plane counts as purchased when bought with coins (Purchase, saved with the plane's
+        // state), with no billing item, a held reward for that item, or a price of 0.
+        return ( m_purchased || !_billing_item || Reward.HasReward(_billing_item.GetFirstRewardType()) || (_billing_item.price == 0));
     }
 
     public virtual void Purchase()
