@@ -9,10 +9,12 @@ using VelvoNia;
 // the bonus manager, the HUD with its pause, revive and full-game pages, the pause menu
 // (gui_pause_menu with the in-game GuiSettings) and the older result screens. The tutorial mission
 // (BERLIN_4) holds its tutorial events; the survival mission holds GameplaySurvival.
+// The attacks after the first wave, the bonus budgets and the victory shower's point are in
+// Levels.Enemies.cs.
 public static partial class Levels
 {
 	public const int TriggerLayer = 19, EnemyLayer = 9, PlayerLayer = 10;
-	public const float LevelLength = 600f;
+	public const float LevelLength = 1200f;
 
 	static void Mission(int missionIx)
 	{
@@ -49,12 +51,13 @@ public static partial class Levels
 		EventMissionVictory victory = end.gameObject.AddComponent<EventMissionVictory>();
 		victory.bonus_delay = 1f;
 		victory.victory_delay = 3f;
-		victory.bonus_transform = end.transform;
 
 		Go("BonusParticler").AddComponent<BonusParticler>();
 		BonusManager bonuses = Go("BonusManager").AddComponent<BonusManager>();
 		bonuses.transform.position = new Vector3(0f, 0f, LevelLength);
 		bonuses.easy_difficulty = bonuses.medium_difficulty = bonuses.hard_difficulty = new BonusManagerInfo();
+		Bonuses(bonuses, victory);
+		Attacks(level, explosions);
 
 		if (id == MissionId.BERLIN_4)
 			TutorialEvents(level);
@@ -102,8 +105,9 @@ public static partial class Levels
 	}
 
 	// The world's effects: a house the clipper shows as the camera comes to it and a wreck it hides
-	// once passed, the shadow camera with its renderer, the clouds, the sea's waves, a tree that the
-	// wind zones bend and a lightmap light shines on, and a crater light that fades out.
+	// once passed, the shadow camera with its renderer, the clouds, the sea's waves, and a tree (by
+	// the first wave's path) that the explosions' wind zones bend, a lightmap light shines on and
+	// the level's wind zone blows over.
 	static void WorldEffects(WorldClipper clipper)
 	{
 		clipper.renderer_list_check_in = new MyRendererInfo[] { new MyRendererInfo { m_object = Go("House", null, false), m_min_z = 0f, m_max_z = 100f } };
@@ -118,13 +122,11 @@ public static partial class Levels
 		sea.AddComponent<mesh_waves>();
 		GameObject tree = Go("Tree");
 		tree.layer = 17;
-		tree.transform.position = new Vector3(0f, 0f, 150f);
+		tree.transform.position = new Vector3(30f, 0f, 330f);
 		tree.AddComponent<BoxCollider>();
 		tree.AddComponent<MeshRenderer>().sharedMaterial = new Material(new Shader());
 		Go("Lamp").AddComponent<DualLightmapVertexLight>().renderers_list = new Renderer[] { tree.renderer };
-		Projector crater = Go("CraterLight").AddComponent<Projector>();
-		crater.material = new Material(new Shader());
-		crater.gameObject.AddComponent<ProjectorColor>().auto_deactivate = true;
+		Go("WindZone", tree).AddComponent<WindZoneMy>().radius = 30f;
 	}
 
 	// The enemies' weapon sets: a gun each for planes, big planes and tanks.
@@ -149,7 +151,8 @@ public static partial class Levels
 	}
 
 	// The level's explosions (an explosion asset for the air, the ground and the water), the
-	// shared effects of falling wrecks, the wind zones explosions stir and the hit decals.
+	// shared effects of falling wrecks, the wind zones explosions stir and the hit decals (the
+	// trees' is the leaves a blast tears off).
 	static ExplosionSet Effects()
 	{
 		GameObject list = Go("ExplosionSetList");
@@ -159,21 +162,25 @@ public static partial class Levels
 		set.explosion_ground = ExplosionPrefab("explosion_ground");
 		set.explosion_water = ExplosionPrefab("explosion_water");
 		sets.explosion_sets = new ExplosionSet[] { set };
-		sets.falling_part_particle = Go("FallingPartSmoke", list, false);
-		sets.falling_plane_particle = Go("FallingPlaneSmoke", list, false);
+		sets.falling_part_particle = Go("FallingPartSmoke", list, false).AddComponent<ParticleEmitter>().gameObject;
+		sets.falling_plane_particle = Go("FallingPlaneSmoke", list, false).AddComponent<ParticleEmitter>().gameObject;
 		sets.falling_sound_plane = Go("FallingSound", list).AddComponent<AudioSource>();
 		WindZonesManager wind = Go("WindZonesManager").AddComponent<WindZonesManager>();
 		wind.tree_explosion_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(1f, 0f));
 		DecalSet decals = Go("DecalSet").AddComponent<DecalSet>();
-		decals.decals = new DecalInfo[0];
+		decals.decals = new DecalInfo[] { TreeLeaves() };
 		return set;
 	}
 
-	static explosion ExplosionPrefab(string name)
+	// An explosion asset whose blast stirs a wind zone of the given radius (0: none).
+	static explosion ExplosionPrefab(string name, float windRadius = 60f)
 	{
 		GameObject go = Prefab(name);
 		explosion blast = go.AddComponent<explosion>();
 		blast.sound_1 = go.AddComponent<AudioSource>();
+		blast.wind_zone_radius = windRadius;
+		blast.wind_zone_intensity = 1f;
+		blast.wind_zone_use_explosion_curve = true;
 		return blast;
 	}
 
@@ -268,6 +275,7 @@ public static partial class Levels
 			template.transform.parent = survival.transform;
 			template.transform.localPosition = new Vector3(0f, 20f, 80f);
 			template.survival_next_attack_delay = 2f;
+			template.bonus_type = eBonusType.BONUS_RANDOM;
 		}
 		survival.attack_list = new SurvivalAttackInfo[]
 		{

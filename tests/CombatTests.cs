@@ -16,7 +16,8 @@ public class CombatTests
 	static int Killed { get { return Stats.GetLevelStats().stats_killed[(int)eEnemyType.NONE]; } }
 
 	// Job 19: a fighter destroyed explodes, scores, is counted as killed, and its copy goes back to
-	// its pool.
+	// its pool. The tank further on turns its turret to the plane; destroyed, its turret and its
+	// track break off and fall.
 	[Fact]
 	public void DestroyedFighterExplodesScoresAndGoesBackToItsPool()
 	{
@@ -28,6 +29,15 @@ public class CombatTests
 		Assert.Equal(1, Killed);
 		Assert.True(Game.RunUntil(() => !fighter.gameObject.activeInHierarchy, 600));
 		Assert.Equal(2, EnemyManager.GetInstance().GetActiveEnemyCnt());
+
+		Assert.True(Game.RunUntil(() => Game.All<turret_controller>().Length == 1, 600));
+		Transform turret = Game.All<turret_controller>()[0].transform;
+		Game.Frames(15);
+		Assert.True(turret.forward.z < 0);	// towards the plane behind it
+		turret.parent.SendMessage("OnDamage", 10f);
+		Game.Frames(1);
+		Assert.Null(turret.parent);
+		Assert.Null(Game.Find("Tank_Track").transform.parent);
 	}
 
 	// ---- the rules these rest on ----

@@ -90,7 +90,7 @@ public class MenuTests
 		Game.Key(KeyCode.Return);
 		Assert.True(globals.s_tutorial);
 		Assert.True(Game.RunUntil(() => Game.Find("TutorialHint"), 300));
-		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 1200));
 		Assert.False(globals.s_tutorial);
 
 		PlayerPrefs.SetInt("menu_show_tutorial", 1);
@@ -268,22 +268,23 @@ public class MenuTests
 	}
 
 	// Job 25: the first mission played to its victory event goes back to the menu's result page:
-	// the score is kept as the part's best, the next part is unlocked, XP is gained and the goal
-	// reached in play has its star.
+	// the score is kept as the part's best, the next part is unlocked, XP is gained and the goals
+	// reached in play have their stars (seven kills: the wave, the formation and the tank in the
+	// guns' line of fire; the dogfighters come from beside it).
 	[Fact]
 	public void MissionVictoryKeepsTheScoreAndUnlocksTheNextPart()
 	{
 		Game.StartMission();
 		Assert.False(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
-		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 1200));
 		Game.Frames(150);
 		Assert.Equal(eGuiMenuPageType.GMP_ARCADE_VICTORY, Active);
 		Assert.True(globals.GetScoreArcadeMissionLast() >= 30 + 200);	// the wave and the boss bonus
 		Assert.Equal(globals.GetScoreArcadeMissionLast(), Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetScore());
 		Assert.True(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
 		Assert.True(PlayerInventory.GetXP() > 1f);
-		Assert.True(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_1_Star").value);
-		Assert.False(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_2_Star").value);
+		Assert.True(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_2_Star").value);
+		Assert.False(Game.Get<UIToggle>("ARCADE_VICTORY_Goal_3_Star").value);
 	}
 
 	// Job 27: the wave's three fighters shot down in play complete the first goal: it is saved as

@@ -24,6 +24,7 @@ public class WorldTests
 
 	// Job 18: the camera passes the wave's trigger; its fighters come out of the pool one after
 	// another, fly their path and shoot, and when it is over go back to the pool once out of view.
+	// Further on, the fighters of a formation take their places and then close up into the next.
 	[Fact]
 	public void CameraPassingTheWaveTriggerSendsItsFightersOut()
 	{
@@ -37,10 +38,15 @@ public class WorldTests
 		Assert.All(Game.Fighters(), f => Assert.True(f.animation["anim_1"].time > 0));
 		Assert.True(Game.RunUntil(() => Array.Exists(Game.All<bullet>(), b => b.name.StartsWith("fighter_bullet")), 90));
 		Assert.True(Game.RunUntil(() => Active == 0, 600));
+
+		Vector3 place = Game.Find("B_2").transform.position;
+		Assert.True(Game.RunUntil(() => Array.Exists(Game.Fighters(), f => f.transform.position == place), 300));
 	}
 
 	// Job 20: the wave's last fighter shot down drops the attack's coin bonus; the player flies
-	// into it and collects it.
+	// into it and collects it. The next attacks drop bonuses from the mission's budgets: after a
+	// coin, a weapon bonus, which raises the main gun. At the victory the boss bonus's shower falls
+	// ahead, where the plane collects its middle coin.
 	[Fact]
 	public void LastFighterOfTheWaveDropsACoinBonusThePlayerCollects()
 	{
@@ -50,6 +56,14 @@ public class WorldTests
 		int coins = PlayerInventory.GetCoins();
 		Assert.True(Game.RunUntil(() => !BonusParticler.s_instance.IsBonusTypeSpawned(eBonusType.BONUS_COIN_10), 300));
 		Assert.Equal(coins + 10, PlayerInventory.GetCoins());
+
+		Assert.True(Game.RunUntil(() => BonusParticler.s_instance.IsBonusTypeSpawned(eBonusType.BONUS_WEAPON), 600));
+		Assert.True(Game.RunUntil(() => !BonusParticler.s_instance.IsBonusTypeSpawned(eBonusType.BONUS_WEAPON), 150));
+		Assert.Equal(1, player_controller.s_instance.weapon_upgrade);
+
+		Func<bool> shower = () => BonusParticler.s_instance.IsBonusTypeSpawned(eBonusType.BONUS_COIN_200);
+		Assert.True(Game.RunUntil(() => camera_movement.s_camera_pos.z > Levels.LevelLength - 50 && shower(), 600));
+		Assert.True(Game.RunUntil(() => !shower(), 60));
 	}
 
 	// Job 21: the level's triggers run their events as the camera passes them: an object is
@@ -92,7 +106,9 @@ public class WorldTests
 
 	// Job 29: the world effects of a level run their frames without faults: the clipper shows
 	// what the camera comes to and hides what it has passed, the shadow camera renders into its
-	// shadow map, the clouds, waves, a wind zone over a tree, a lightmap light and a fading projector.
+	// shadow map, the clouds, waves and a lightmap light; the wave shot down by the tree stirs wind
+	// zones whose blast tears its leaves off, and the bunker shot up fades out the crater light
+	// under it.
 	[Fact]
 	public void WorldEffectsRunTheirFramesWithoutFaults()
 	{
@@ -101,18 +117,17 @@ public class WorldTests
 		Game.StartMission();
 		Assert.False(Game.Find("House"));
 		Assert.True(Game.Find("Wreck"));
-		Assert.NotNull(WindZonesManager.s_instance.AddWindZone(7, new Vector3(0, 0, 155), 20, 1));
 		Projector crater = Game.Get<Projector>("CraterLight");
-		crater.gameObject.SendMessage("OnDestroyMy");
 
 		Game.Frames(150);
 		Assert.True(Game.Find("House"));
 		Assert.False(Game.Find("Wreck"));
 		Assert.NotNull(Game.Get<Camera>("ShadowCamera").targetTexture);
 		Assert.NotEqual(0f, Game.Get<MeshFilter>("Sea").sharedMesh.vertices[1].y);
-		Assert.False(crater.gameObject.activeSelf);
+		Assert.True(Game.RunUntil(() => Game.Find("TreeLeaves(Clone)"), 300));
+		Assert.True(Game.RunUntil(() => !crater.gameObject.activeSelf, 300));
 		Assert.True(crater.material.color.r < 0.1f);	// faded from white towards black
-		Assert.DoesNotMatch(@"at (WorldClipper|WindZonesManager|ObjectWindZoneData|DualLightmapVertexLight|DynamicShadowsRenderer|CameraReplacementShader|uv_clouds|mesh_waves|ProjectorColor)\.", log.ToString());
+		Assert.DoesNotMatch(@"at (WorldClipper|WindZonesManager|ObjectWindZoneData|WindZoneMy|DualLightmapVertexLight|DynamicShadowsRenderer|CameraReplacementShader|uv_clouds|mesh_waves|ProjectorColor)\.", log.ToString());
 	}
 
 	// ---- the rules these rest on ----
@@ -269,7 +284,7 @@ public class WorldTests
 	{
 		Game.StartMission("Survival", null);
 		int loading = Application.loadedLevel - 1;
-		Assert.True(Game.RunUntil(() => Application.loadedLevel == loading, 900));
+		Assert.True(Game.RunUntil(() => Application.loadedLevel == loading, 1200));
 		int score = globals.GetPlayerScore(), difficulty = globals.s_difficulty, distance = globals.GetTraveledDistance();
 		Assert.True(score > 0 && difficulty > 0);
 		Assert.Equal(loading + 1, globals.LoadCheckpointLevelIndex(eGameMode.GM_SURVIVE));
