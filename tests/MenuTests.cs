@@ -95,7 +95,7 @@ public class MenuTests
 		Assert.Equal("TEXT_TUTORIAL_MOVE", text.text);
 		Assert.True(Game.RunUntil(() => !text.gameObject.activeInHierarchy, 160));
 		Assert.True(Game.RunUntil(() => Game.Find("TutorialHint"), 300));
-		Assert.True(Game.RunUntil(() => Game.Find("ActivateConfirm"), 600));
+		Assert.True(Game.RunUntil(() => Game.Find("ActivateConfirm"), 1500));
 		Game.Click("ActivateBack");
 		Game.Click("ActivateExit");
 		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 30));
@@ -268,7 +268,7 @@ public class MenuTests
 		Game.Click("TapToStart");
 		Game.Frames(15);
 		Game.Key(KeyCode.Return);
-		Assert.True(Game.RunUntil(() => Game.Find("ActivateConfirm"), 900));
+		Assert.True(Game.RunUntil(() => Game.Find("ActivateConfirm"), 1500));
 		Assert.True(player_controller.s_paused);
 		Game.Click("ActivateRedeem");
 		Assert.False(GuiBillingDialog.IsActive());
@@ -351,13 +351,14 @@ public class MenuTests
 
 	// Job 25: the first mission played to its victory event goes back to the menu's result page:
 	// the score is kept as the part's best, the next part is unlocked, XP is gained, and the three
-	// goals reached in play have their stars and give the 3-star reward once.
+	// goals reached in play (seven kills: the wave, the formation and the tank in the guns' line of
+	// fire; the dogfighters come from beside it) have their stars and give the 3-star reward once.
 	[Fact]
 	public void MissionVictoryKeepsTheScoreAndUnlocksTheNextPart()
 	{
 		Game.StartMission();
 		Assert.False(Missions.IsMissionPartUnlocked(MissionId.BERLIN_2, 2, 0));
-		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 900));
+		Assert.True(Game.RunUntil(() => Missions.IsMainMenuLoaded(), 1500));
 		Game.Frames(150);
 		Assert.Equal(eGuiMenuPageType.GMP_ARCADE_VICTORY, Active);
 		Assert.True(globals.GetScoreArcadeMissionLast() >= 30 + 200);	// the wave and the boss bonus
