@@ -57,6 +57,7 @@ public static partial class Levels
 		ResultPages(gui);
 		EventPages(gui);
 		OtherPages(menu, gui);
+		MenuExtras(gui);
 	}
 
 	static GuiMenuPage Page(GameObject gui, eGuiMenuPageType type, eGuiMenuPageType next)

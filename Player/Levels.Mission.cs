@@ -43,6 +43,7 @@ public static partial class Levels
 		fade.fade_out_len = fade.fade_in_len = 0.5f;
 		SplineControllerEx fighter = FighterPrefab(explosions);
 		Wave(level, "Attack_Fighters", 100f, fighter, 3);
+		MissionExtras(level, explosions, fighter);
 		Trigger bonusTrigger = LevelTrigger(level, "Trigger_Bonus", 300f);
 		bonusTrigger.gameObject.AddComponent<EventShowText>();
 		Trigger end = LevelTrigger(level, "Trigger_Victory", LevelLength - 50f);
@@ -134,7 +135,7 @@ public static partial class Levels
 		WeaponSetList sets = root.AddComponent<WeaponSetList>();
 		bullet shot = BulletPrefab("enemy_bullet", 60f, 5f, false);
 		sets.weapon_set_default = WeaponSetOf(root, "WeaponSetDefault", shot);
-		sets.weapon_set_big_plane = WeaponSetOf(root, "WeaponSetBigPlane", shot);
+		sets.weapon_set_big_plane = BigPlaneWeaponSet(root);
 		sets.weapon_set_tank = WeaponSetOf(root, "WeaponSetTank", shot);
 	}
 

@@ -17,7 +17,7 @@ public static partial class Levels
 		b.speed = speed;
 		b.damage = damage;
 		b.hit_radius = 2f;
-		b.renderer_obj = go.AddComponent<MeshRenderer>();
+		b.renderer_obj = Go(name + "_Mesh", go).AddComponent<MeshRenderer>();	// hidden while a hit plays out
 		return b;
 	}
 
@@ -78,6 +78,7 @@ public static partial class Levels
 		root.transform.position = position;
 		bullet shot = BulletPrefab("player_bullet", 150f, 1f);
 		bullet bomb = BulletPrefab("player_bomb", 40f, 20f);
+		BombBlast(bomb);
 
 		GameObject weaponsRoot = Go("PlayerWeapons", root);
 		PlayerSpecialWeaponCannon cannon = Child<PlayerSpecialWeaponCannon>(weaponsRoot, "Cannon");

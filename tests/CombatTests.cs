@@ -111,18 +111,18 @@ public class CombatTests
 		Assert.Equal(1, (int)Stats.GetGlobalStats().stats_killed[(int)eEnemyType.NONE]);
 	}
 
-	// A blast damages what stands in its sphere, once each, and no further.
+	// The bomb (Space) blasts what stands in its radius where it strikes: the fighter it hits and
+	// the two beside it, each destroyed and scored once.
 	[Fact]
-	public void BlastDamagesWhatIsInItsRadius()
+	public void BombBlastDamagesWhatIsInItsRadius()
 	{
-		ai_controller_spline[] fighters = Game.WaveOut();
-		ExplosionVolumetric blast = new GameObject("blast").AddComponent<ExplosionVolumetric>();
-		blast.radius = 5f;
-		blast.damage = 3f;
-		blast.StartCoroutine(blast.DoExplosionVolumetric(fighters[0].transform.position - new Vector3(14f, 0f, 0f), null));
+		Game.WaveOut();
+		Input.SetKey(KeyCode.Space, true);
+		Game.Frames(1);
+		Input.SetKey(KeyCode.Space, false);
+		Assert.True(Game.RunUntil(() => Killed == 3, 150));
 		Game.Frames(15);
-		Assert.Equal(1, Killed);	// the left one, whose wing it reaches, and once
-		Assert.Equal(10, globals.GetPlayerScore());
+		Assert.Equal(30, globals.GetPlayerScore());
 	}
 
 	// The bomb (Space) cannot be dropped again until it has reloaded.

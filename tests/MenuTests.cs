@@ -305,7 +305,8 @@ public class MenuTests
 	}
 
 	// Job 28: the older game-over screen's "Exit to menu" goes through the empty scene to the
-	// menu; its "Retry" loads the saved checkpoint's mission (through its loading screen).
+	// menu; its "Retry" loads the mission whose checkpoint the camera passed (through its loading
+	// screen).
 	[Fact]
 	public void OlderGameOverScreenLoadsItsLevels()
 	{
@@ -313,11 +314,12 @@ public class MenuTests
 		Tap(PlatformUtils.GuiRect(50, 420, 220, 50));
 		Game.Frames(8);
 		Assert.Equal(Game.Menu, Application.loadedLevel);
-		PlayerPrefs.SetInt("level_ix", Game.Mission(MissionId.BERLIN_4));
+		Game.StartMission();
+		Assert.True(Game.RunUntil(() => PlayerPrefs.HasKey("level_ix"), 400));
 		Game.Load(2);
 		Tap(PlatformUtils.GuiRect(50, 350, 220, 50));
 		Game.Frames(8);
-		Assert.Equal(Game.Mission(MissionId.BERLIN_4) - 1, Application.loadedLevel);
+		Assert.Equal(Game.Mission() - 1, Application.loadedLevel);
 	}
 
 	static void Tap(Rect _rect)

@@ -177,26 +177,35 @@ static class Game
 		Frames(1);
 	}
 
-	// The first mission's wave of fighters, which the camera passes some six seconds in.
+	// The first mission's wave of fighters, which the camera passes some six seconds in, and its
+	// wave of bombers, which follow the camera some fifteen seconds in.
 	public static attack_spline Wave { get { return Get<attack_spline>("Attack_Fighters"); } }
+	public static attack_spline Bombers { get { return Get<attack_spline>("Attack_Bomber"); } }
 
 	// The wave's fighters out of their pool, from the left.
 	public static ai_controller_spline[] Fighters()
 	{
-		ai_controller_spline[] fighters = All<ai_controller_spline>();
-		Array.Sort(fighters, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
-		return fighters;
+		return Attackers(Wave);
 	}
 
-	// The mission (its wave set up by _wave first) with the player's guns quiet, run until the
-	// wave's fighters are all out.
-	public static ai_controller_spline[] WaveOut(Action<attack_spline> _wave = null)
+	// An attack's attackers out of their pool, from the left.
+	public static ai_controller_spline[] Attackers(attack_spline _attack)
+	{
+		ai_controller_spline[] attackers = Array.FindAll(All<ai_controller_spline>(), a => a.name == _attack.attacker.name);
+		Array.Sort(attackers, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
+		return attackers;
+	}
+
+	// The mission (the attack set up by _wave first; the fighters by default) with the player's
+	// guns quiet, run until the attack's attackers are all out.
+	public static ai_controller_spline[] WaveOut(Action<attack_spline> _wave = null, string _attack = "Attack_Fighters")
 	{
 		if (_wave != null)
-			AddToLevel(Mission(), () => _wave(Wave));
+			AddToLevel(Mission(), () => _wave(Get<attack_spline>(_attack)));
 		StartMission();
 		player_controller.s_instance.GetActivePlaneModel().DeactivateAllWeapons();
-		Assert.True(RunUntil(() => Fighters().Length == Wave.attacker_count, 300));
-		return Fighters();
+		attack_spline attack = Get<attack_spline>(_attack);
+		Assert.True(RunUntil(() => Attackers(attack).Length == attack.attacker_count, 600));
+		return Attackers(attack);
 	}
 }

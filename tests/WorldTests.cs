@@ -53,7 +53,8 @@ public class WorldTests
 	}
 
 	// Job 21: the level's triggers run their events as the camera passes them: an object is
-	// switched on, the level's music takes over, and the camera speeds up behind a screen fade.
+	// switched on (taking the old one away and bringing a crane to it), the level's music takes
+	// over, a message opens a gate, and the camera speeds up behind a screen fade.
 	[Fact]
 	public void LevelTriggersRunTheirEvents()
 	{
@@ -62,6 +63,9 @@ public class WorldTests
 		Assert.False(music.isPlaying);
 		Assert.True(Game.RunUntil(() => Game.Find("Marker"), 150));
 		Assert.True(music.isPlaying);
+		Assert.False(Game.Find("MarkerOld"));
+		Assert.True(Game.RunUntil(() => Game.Find("Crane").transform.position.x < 2f, 90));
+		Assert.True(Game.RunUntil(() => Game.Find("GateDoor").transform.position.x > 35f, 200));
 		EventScreenFade fade = Game.Get<EventScreenFade>("Trigger_Speed");
 		Assert.True(Game.RunUntil(() => fade.enabled, 300));
 		Assert.True(Game.RunUntil(() => camera_movement.s_speed == 40f, 150));
@@ -92,7 +96,8 @@ public class WorldTests
 
 	// Job 29: the world effects of a level run their frames without faults: the clipper shows
 	// what the camera comes to and hides what it has passed, the shadow camera renders into its
-	// shadow map, the clouds, waves, a wind zone over a tree, a lightmap light and a fading projector.
+	// shadow map, the clouds, waves, a wind zone over a tree, a lightmap light, a fading projector,
+	// a lamp's corona and a chimney's smoke.
 	[Fact]
 	public void WorldEffectsRunTheirFramesWithoutFaults()
 	{
@@ -112,7 +117,7 @@ public class WorldTests
 		Assert.NotEqual(0f, Game.Get<MeshFilter>("Sea").sharedMesh.vertices[1].y);
 		Assert.False(crater.gameObject.activeSelf);
 		Assert.True(crater.material.color.r < 0.1f);	// faded from white towards black
-		Assert.DoesNotMatch(@"at (WorldClipper|WindZonesManager|ObjectWindZoneData|DualLightmapVertexLight|DynamicShadowsRenderer|CameraReplacementShader|uv_clouds|mesh_waves|ProjectorColor)\.", log.ToString());
+		Assert.DoesNotMatch(@"at (WorldClipper|WindZonesManager|ObjectWindZoneData|DualLightmapVertexLight|DynamicShadowsRenderer|CameraReplacementShader|uv_clouds|mesh_waves|ProjectorColor|CoronaParticler|particle_simulate)\.", log.ToString());
 	}
 
 	// ---- the rules these rest on ----
@@ -184,50 +189,37 @@ public class WorldTests
 		Assert.Equal(1f, clip.speed);
 	}
 
-	// An attacker following the camera comes in from its start distance to its follow distance,
-	// waits its start delay first, stays its time there, leaves, and goes back to its pool.
+	// Attackers following the camera (the level's bombers) come in from their start distance to
+	// their follow distance, each to its own place in the wave, wait their start delay first, stay
+	// their time there, leave, and go back to their pool.
 	[Fact]
 	public void FollowCameraAttackerComesInStaysAndLeaves()
 	{
-		Game.AddToLevel(Game.Mission(), () => {
-			FollowCamera fc = Game.Wave.gameObject.AddComponent<FollowCamera>();
-			fc.follow_camera_start_dist = 200;
-			fc.follow_camera_dist = 100;
-			fc.follow_camera_end_dist = 200;
-			fc.follow_camera_stay_time = 2;
-			fc.follow_lerp_time = 1;
-			Game.Wave.attacker_count = 1;
-			Game.Wave.anim_start_delay = 0.5f;
-			Game.Wave.transform.GetChild(0).localPosition = new Vector3(0, -30, 0);
-		});
-		Transform root = Game.WaveOut()[0].transform.root;
+		ai_controller_spline[] bombers = Game.WaveOut(w => w.anim_start_delay = 0.5f, "Attack_Bomber");
+		Transform root = bombers[1].transform.root;	// the last out
 		Func<float> ahead = () => root.position.z - camera_movement.s_camera_pos.z;
 		Game.Frames(12);
-		Assert.Equal(200f, ahead(), 1);	// still waiting
+		Assert.Equal(260f, ahead(), 1);	// still waiting
 		Game.Frames(45);	// 1.9 s
-		Assert.Equal(100f, ahead(), 1);
-		Game.Frames(45);	// 3.4 s: staying
-		Assert.Equal(100f, ahead(), 1);
-		Assert.Equal(1, Active);
-		Assert.True(Game.RunUntil(() => Active == 0, 45));
-		Assert.True(ahead() > 150);
+		Assert.Equal(170f, ahead(), 1);
+		Assert.Equal(30f, root.position.x - bombers[0].transform.root.position.x, 1);
+		Game.Frames(30);	// 2.9 s: staying
+		Assert.Equal(170f, ahead(), 1);
+		Assert.True(Game.RunUntil(() => Game.Attackers(Game.Bombers).Length == 0, 75));
+		Assert.True(ahead() > 200);
 	}
 
-	// When one attacker of a destroyable path is destroyed, the others learn it after the
-	// attack's destroyable time (OnPathDestroy), which here destroys them too.
+	// When one bomber of their destroyable path is destroyed, the other learns it after the
+	// attack's destroyable time (OnPathDestroy), which here destroys it too.
 	[Fact]
 	public void DestroyedPathReachesTheOtherAttackersAfterItsTime()
 	{
-		ai_controller_spline[] fighters = Game.WaveOut(w => {
-			w.destroyable_path = true;
-			w.destroyable_time = 1;
-			w.attacker.gameObject.AddComponent<destroyed_counter>().destroyed_count = 1;
-		});
-		fighters[0].SendMessage("OnDamage", 10f);
+		ai_controller_spline[] bombers = Game.WaveOut(null, "Attack_Bomber");
+		bombers[0].SendMessage("OnDamage", 20f);
 		Game.Frames(15);
-		Assert.Equal(2, Active);
+		Assert.Single(Game.Attackers(Game.Bombers));
 		Game.Frames(30);
-		Assert.Equal(0, Active);
+		Assert.Empty(Game.Attackers(Game.Bombers));
 	}
 
 	// Survival plays a chain (use_next_attack) through, holds an attack back until its
@@ -315,23 +307,19 @@ public class WorldTests
 	public void PlaneShotDownAtSpeedPlaysItsCrashClip()
 	{
 		AnimationClip u_turn = Clip(3);
-		Game.AddToLevel(Game.Mission(), () => {
-			FollowCamera fc = Game.Wave.gameObject.AddComponent<FollowCamera>();
-			fc.follow_camera_start_dist = fc.follow_camera_dist = 100;
-			fc.follow_camera_stay_time = 10;
-			Game.Wave.attacker_count = 1;
-			Game.Wave.fall_frequency = eFallFrequencyType.FFT_ALWAYS;
-			CrashAnimationSet set = Game.Wave.attacker.gameObject.AddComponent<CrashAnimationSet>();
+		ai_controller_spline plane = Game.WaveOut(w => {
+			w.attacker_count = 1;
+			w.fall_frequency = eFallFrequencyType.FFT_ALWAYS;
+			CrashAnimationSet set = w.attacker.gameObject.AddComponent<CrashAnimationSet>();
 			set.crash_animation_list = new CrashAnimationInfo[] {
 				new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_LEFT, crash_animation = Clip(5), speed_ratio = 1 },
 				new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_U_TURN, crash_animation = u_turn, speed_ratio = 0.05f } };
-			Game.Wave.attacker.GetComponent<ai_controller_spline>().crash_animation_set = set;
-		});
-		ai_controller_spline plane = Game.WaveOut()[0];
-		Game.Frames(10);
+			w.attacker.GetComponent<ai_controller_spline>().crash_animation_set = set;
+		}, "Attack_Bomber")[0];
+		Game.Frames(40);	// staying
 		Assert.Equal(camera_movement.s_speed, plane.GetComponent<SplineControllerEx>().GetSpeedVector().magnitude, 1);
 
-		plane.SendMessage("OnDamage", 10f);
+		plane.SendMessage("OnDamage", 20f);
 		Game.Frames(1);
 		AnimationState killed = plane.animation["killed"];
 		Assert.Same(u_turn, killed.clip);

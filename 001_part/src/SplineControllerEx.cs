@@ -33,6 +33,7 @@ public class SplineControllerEx : MonoBehaviour
 	private float m_follow_timer = 0;
 	private float m_follow_stay = 0;
 	private bool m_follow_hold = false;
+	private Vector3 m_follow_offset = Vector3.zero;	// this attacker's place in its wave
 
 	private Vector3 m_speed_vector = Vector3.zero;
 	private Vector3 m_prev_pos = Vector3.zero;
@@ -110,6 +111,7 @@ public class SplineControllerEx : MonoBehaviour
 		// attack_spline counts the shared stay time down while a wave lasts, so a replacement
 		// leaves together with the attackers it replaces.
 		m_follow_stay = _follow_camera ? _follow_camera.follow_camera_stay_time : 0;
+		m_follow_offset = _follow_camera ? _follow_camera.GetAttackOffset() : Vector3.zero;
 		m_wait_end = true;
 		if (_follow_camera)
 			FollowCameraUpdate(0);
@@ -304,7 +306,7 @@ public class SplineControllerEx : MonoBehaviour
 			}
 		}
 		Transform root = m_enemy_info ? m_enemy_info.m_root_transform : m_transform.root;
-		root.position = camera_movement.s_camera_pos + offset + fc.GetAttackOffset();
+		root.position = camera_movement.s_camera_pos + offset + m_follow_offset;
 	}
 
 	private bool IsClipPlaying() {
