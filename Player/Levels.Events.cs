@@ -3,11 +3,10 @@ using UnityEngine;
 // A mission's level events beside those of Mission(), on triggers along the level (layer 19, passed by
 // the camera) and on event groups that other events run (TM_OnRunTrigger): the start's message runs
 // the mission start (fog, music time, searchlights switched on one after the other, a waving flag);
-// a warning text; the camera raised and brought back with its speed; the tail gunner's part; a
-// camera fly-through along a spline while a message list hands the camera a water light and takes
+// a warning text; the camera raised and brought back with its speed; a camera fly-through along a spline while a message list hands the camera a water light and takes
 // it back; a held camera shot that a run list ends after two seconds, switching the searchlights
-// off and stopping the flag; and at the end the marker switched off and the music faded out. Also
-// the tutorial mission's text steps.
+// off and stopping the flag; the marker switched off and the music faded out; and after the
+// level's attacks the tail gunner's part. Also the tutorial mission's text steps.
 public static partial class Levels
 {
 	// Builds the events; returns the mission start's group, which the start trigger's message runs.
@@ -44,9 +43,6 @@ public static partial class Levels
 		Trigger restore = LevelTrigger(level, "Trigger_CameraRestore", 310f);
 		restore.gameObject.AddComponent<EventCameraPositionRestore>().blend_time = 2f;
 		restore.gameObject.AddComponent<EventCameraSpeedRestore>();
-
-		LevelTrigger(level, "Trigger_TailGunner", 340f).gameObject.AddComponent<EventTailGunner>();
-		LevelTrigger(level, "Trigger_TailGunnerStop", 380f).gameObject.AddComponent<EventTailGunner>().action = TailGunnerAction.TG_STOP;
 
 		Trigger sea = LevelTrigger(level, "Trigger_CameraSpline", 390f);
 		Spline spline = Go("CameraSpline", level).AddComponent<Spline>();
@@ -104,6 +100,9 @@ public static partial class Levels
 		EventMusicFade fadeOut = end.gameObject.AddComponent<EventMusicFade>();
 		fadeOut.fade_type = MusicFadeType.FadeOut;
 		fadeOut.fade_time = 2f;
+
+		LevelTrigger(level, "Trigger_TailGunner", 1000f).gameObject.AddComponent<EventTailGunner>();
+		LevelTrigger(level, "Trigger_TailGunnerStop", 1040f).gameObject.AddComponent<EventTailGunner>().action = TailGunnerAction.TG_STOP;
 		return missionStart.gameObject;
 	}
 
