@@ -5,8 +5,9 @@ using UnityEngine;
 // the mission start (fog, music time, searchlights switched on one after the other, a waving flag);
 // a warning text; the camera raised and brought back with its speed; a camera fly-through along a spline while a message list hands the camera a water light and takes
 // it back; a held camera shot that a run list ends after two seconds, switching the searchlights
-// off and stopping the flag; the marker switched off and the music faded out; and after the
-// level's attacks the tail gunner's part. Also the tutorial mission's text steps.
+// off and stopping the flag; as the shot starts, its own trigger switching the marker off and
+// fading the music out; and after the level's attacks the tail gunner's part. Also the tutorial
+// mission's text steps.
 public static partial class Levels
 {
 	// Builds the events; returns the mission start's group, which the start trigger's message runs.
@@ -95,7 +96,10 @@ public static partial class Levels
 			new EventRunList.EventRunInfo { send_to_object = flagStop.gameObject, delay = 2f }
 		};
 
-		Trigger end = LevelTrigger(level, "Trigger_End", 500f);
+		// The shot's own triggers, left out of the camera's list: they fire as the shot's animated
+		// parent passes them (held at its place, at once for those behind it).
+		shot.animation_linker = Go("CameraAnimationTriggers", level).AddComponent<TriggerAnimationLinker>();
+		Trigger end = LevelTrigger(shot.animation_linker.gameObject, "Trigger_End", 500f);
 		end.gameObject.AddComponent<EventDeactivate>().deactivate_objects = new GameObject[] { FindChild(level, "Marker") };
 		EventMusicFade fadeOut = end.gameObject.AddComponent<EventMusicFade>();
 		fadeOut.fade_type = MusicFadeType.FadeOut;

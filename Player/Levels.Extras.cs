@@ -4,10 +4,11 @@ using VelvoNia.UIParts;
 // The game's scripts that the levels above leave out and that a job rests on. In a mission: two
 // bombers that follow the camera, fire the big planes' weapon set (a salvo of wire-guided rockets
 // that the player can shoot down, a burst of flames, a puff of smoke), take damage on a wing, smoke
-// by their speed and go down with their path; a lone fighter placed from the level's animation
-// scene root; a checkpoint; the marker's old object and a crane sliding to it; a gate that a
-// message opens; a street lamp's corona; a chimney's smoke. The player's bomb blasts what stands
-// around where it strikes. In the menu: the survival map's button to the leaderboards' survival tab.
+// by their speed, go down with their path and, falling, explode where the wing meets the ground
+// under the level; a lone fighter placed from the level's animation scene root; a checkpoint; the
+// marker's old object and a crane sliding to it; a gate that a message opens; a street lamp's
+// corona; a chimney's smoke. The player's bomb blasts what stands around where it strikes. In the
+// menu: the survival map's button to the leaderboards' survival tab.
 public static partial class Levels
 {
 	static void MissionExtras(GameObject level, ExplosionSet explosions, SplineControllerEx fighter)
@@ -23,6 +24,14 @@ public static partial class Levels
 		follow.follow_camera_dist = 170f;	// ahead of the player (120)
 		follow.follow_camera_stay_time = 2f;
 		follow.follow_lerp_time = 1f;
+
+		// The ground under the level (layer 8), just below what stands on it.
+		GameObject ground = Go("Ground");
+		ground.layer = (int)eLayer.El_Ground;
+		ground.transform.position = new Vector3(0f, -6f, 0f);
+		BoxCollider soil = ground.AddComponent<BoxCollider>();
+		soil.size = new Vector3(2000f, 10f, 20000f);
+		soil.isTrigger = true;
 
 		// The fighter's attack starts from the level's animation scene root, its first child the
 		// offset from it.
@@ -67,27 +76,19 @@ public static partial class Levels
 	// An enemy asset: a bomber whose gun comes from the big planes' weapon set (WeaponsDef).
 	static SplineControllerEx BomberPrefab(ExplosionSet explosions)
 	{
-		GameObject root = Prefab("Enemy_Bomber");
-		GameObject plane = Go("Bomber", root);
-		plane.layer = EnemyLayer;
-		plane.AddComponent<Animation>();
-		plane.AddComponent<MeshRenderer>();
-		plane.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 20f);
-		SplineControllerEx controller = plane.AddComponent<SplineControllerEx>();
-		ai_controller_spline ai = plane.AddComponent<ai_controller_spline>();
-		ai.shadow = Go("Bomber_Shadow", root).transform;
-		ai.explosion_set = explosions;
-		ai.sound_explosion = plane.AddComponent<AudioSource>();
-		destroyable health = plane.AddComponent<destroyable>();
-		health.health = 20f;
-		health.is_plane = true;
+		ai_controller_spline ai = PlanePrefab("Bomber", explosions, 20f, 2);
+		GameObject plane = ai.gameObject;
 		plane.AddComponent<destroyed_counter>().destroyed_count = 1;
 
+		// Its wing takes hits for it, and its contacts: shot down, the bomber falls until the wing
+		// meets the ground, where it explodes.
 		GameObject wing = Go("Bomber_Wing", plane);
 		wing.layer = EnemyLayer;
 		wing.transform.localPosition = new Vector3(15f, 0f, 0f);
 		wing.AddComponent<BoxCollider>().size = new Vector3(10f, 2f, 8f);
-		wing.AddComponent<ReflectOnDamage>().receiver = health;
+		wing.AddComponent<Rigidbody>().isKinematic = true;	// so that a trigger it meets sends to it
+		wing.AddComponent<ReflectOnDamage>().receiver = plane.GetComponent<destroyable>();
+		wing.AddComponent<ReflectOnTriggerEnter>().receiver = plane;
 
 		WeaponsDef guns = plane.AddComponent<WeaponsDef>();
 		guns.weapon_set_type = eWeaponSetType.WST_BIG_PLANE;
@@ -96,11 +97,7 @@ public static partial class Levels
 
 		ParticleEmitter exhaust = Go("Bomber_Exhaust", plane).AddComponent<ParticleEmitter>();
 		plane.AddComponent<ParticleSpeedEmit>().particle_speed_list = new ParticleSpeedInfo[] { new ParticleSpeedInfo { particle_emitter = exhaust } };
-
-		EnemyInfo info = root.AddComponent<EnemyInfo>();
-		info.enemy_cnt = 2;
-		info.child_obj = plane;
-		return controller;
+		return plane.GetComponent<SplineControllerEx>();
 	}
 
 	// The big planes' weapon set: a salvo of three rockets sweeping from its mid cannon, with a

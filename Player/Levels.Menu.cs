@@ -393,7 +393,9 @@ public static partial class Levels
 		weapon.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(shop, "OnEquipItemHack"));
 	}
 
-	// The slot's toggle comes first, so a tap has turned it on when the slot shows its Unequip.
+	// The slot's toggle comes first, so a tap has turned it on when the slot shows its Unequip. The
+	// side planes' slot has none: the plane model flies its side planes entry (once bought) and
+	// never an empty one.
 	static void WeaponSlot(GameObject shopPage, string name, eWeaponSlotType type, int ix, GuiShop shop)
 	{
 		UIToggle toggle = Child<UIToggle>(shopPage, name);
@@ -402,7 +404,8 @@ public static partial class Levels
 		slot.weapon_slot_type = type;
 		slot.slot_ix = ix;
 		slot.ui_toggle = toggle;
-		slot.unequip_button = Button(slot.gameObject, name + "_Unequip", shop, "OnUnequipItem").gameObject;
+		if (type != eWeaponSlotType.WST_SIDE_PLANES)
+			slot.unequip_button = Button(slot.gameObject, name + "_Unequip", shop, "OnUnequipItem").gameObject;
 		slot.weapon_sprite = Child<UISprite>(slot.gameObject, name + "_Sprite");
 		slot.upgrade_label = Child<UILabel>(slot.gameObject, name + "_Upgrade");
 		slot.price_label = Child<UILabel>(slot.gameObject, name + "_Price");

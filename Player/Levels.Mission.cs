@@ -201,33 +201,44 @@ public static partial class Levels
 	// clip, shoots and takes damage.
 	static SplineControllerEx FighterPrefab(ExplosionSet explosions)
 	{
-		GameObject root = Prefab("Enemy_Fighter");
-		GameObject plane = Go("Fighter", root);
+		ai_controller_spline ai = PlanePrefab("Fighter", explosions, 3f, 4);
+		ai.weapons_list = new WeaponListInfo[]
+		{
+			new WeaponListInfo { weapon = Gun(ai.gameObject, "Fighter_Gun", BulletPrefab("fighter_bullet", 60f, 5f, false), 1.5f), weapon_type = EnemyWeaponType.EWT_DEFAULT }
+		};
+		return ai.GetComponent<SplineControllerEx>();
+	}
+
+	// An enemy plane asset (the fighter's, the bomber's): the pooled root (EnemyInfo) and the plane
+	// under it, with its shadow, explosions and health, and the crash clips it plays when shot down
+	// at speed (blank art): a U-turn, or a turn to the side of what stands ahead (layer 16).
+	static ai_controller_spline PlanePrefab(string name, ExplosionSet explosions, float health, int count)
+	{
+		GameObject root = Prefab("Enemy_" + name);
+		GameObject plane = Go(name, root);
 		plane.layer = EnemyLayer;
 		plane.AddComponent<Animation>();
 		plane.AddComponent<MeshRenderer>();
 		plane.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 20f);
-		SplineControllerEx controller = plane.AddComponent<SplineControllerEx>();
+		plane.AddComponent<SplineControllerEx>();
 		ai_controller_spline ai = plane.AddComponent<ai_controller_spline>();
-		ai.shadow = Go("Fighter_Shadow", root).transform;
+		ai.shadow = Go(name + "_Shadow", root).transform;
 		ai.explosion_set = explosions;
 		ai.sound_explosion = plane.AddComponent<AudioSource>();
-		ai.turret_list = new turret_controller[0];
-		ai.weapons_list = new WeaponListInfo[]
+		destroyable hp = plane.AddComponent<destroyable>();
+		hp.health = health;
+		hp.is_plane = true;
+		ai.crash_animation_set = plane.AddComponent<CrashAnimationSet>();
+		ai.crash_animation_set.crash_animation_list = new CrashAnimationInfo[]
 		{
-			new WeaponListInfo { weapon = Gun(plane, "Fighter_Gun", BulletPrefab("fighter_bullet", 60f, 5f, false), 1.5f), weapon_type = EnemyWeaponType.EWT_DEFAULT }
+			new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_U_TURN, crash_animation = Clip("crash_u_turn", 3f), speed_ratio = 0.05f },
+			new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_LEFT, crash_animation = Clip("crash_left", 2f), speed_ratio = 0.05f },
+			new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_RIGHT, crash_animation = Clip("crash_right", 2f), speed_ratio = 0.05f }
 		};
-		ai.falling_parts = new FallingPart[0];
-		ai.airscrew_list = new Transform[0];
-		ai.pin_list = new Transform[0];
-		ai.on_destroy_deactivate_list = new GameObject[0];
-		destroyable health = plane.AddComponent<destroyable>();
-		health.health = 3f;
-		health.is_plane = true;
 		EnemyInfo info = root.AddComponent<EnemyInfo>();
-		info.enemy_cnt = 4;
+		info.enemy_cnt = count;
 		info.child_obj = plane;
-		return controller;
+		return ai;
 	}
 
 	static attack_spline Wave(GameObject level, string name, float z, SplineControllerEx attacker, int count)

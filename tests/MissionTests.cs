@@ -373,13 +373,16 @@ public class MissionTests
 		Assert.True(Game.RunUntil(() => Killed() > 0, 300));
 	}
 
-	// Side planes bought in the shop fly 13 units either side of the plane; the left one's gun
-	// fires with the main gun as a side weapon and shoots down a fighter, the right one flies
-	// unarmed. A bought extra-life slot gives a spare life; the unbought laser stays silent.
+	// Side planes bought in the shop (their slot is never emptied) fly 13 units either side of the
+	// plane; the left one's gun fires with the main gun as a side weapon and shoots down a fighter,
+	// the right one flies unarmed. A bought extra-life slot gives a spare life; the unbought laser
+	// stays silent.
 	[Fact]
 	public void SidePlanesFlyBesideThePlaneAndTheLeftOneFires()
 	{
 		Buy("Slot_SidePlanes", "SIDE_PLANES", "Slot_Passive_0", "LIFE");
+		Game.Click("Slot_SidePlanes");
+		Assert.False(Game.Click("Slot_SidePlanes_Unequip"));
 		Game.StartMission();
 		Assert.Equal(1, player_controller.s_instance.lifes_cnt.ToInt());
 		Assert.False(Game.Find("LaserGun"));

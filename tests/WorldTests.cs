@@ -15,13 +15,6 @@ public class WorldTests
 
 	static int Active { get { return EnemyManager.GetInstance().GetActiveEnemyCnt(); } }
 
-	static AnimationClip Clip(float _length)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.SetCurve("", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0), new Keyframe(_length, -100)));
-		return clip;
-	}
-
 	// Job 18: the camera passes the wave's trigger; its fighters come out of the pool one after
 	// another, fly their path and shoot, and when it is over go back to the pool once out of view.
 	// Further on, the fighters of a formation take their places and then close up into the next.
@@ -71,9 +64,9 @@ public class WorldTests
 	// over, a warning is shown, the start's message runs the mission start, which switches the
 	// searchlights on in turn; a message opens a gate; the camera speeds up behind a screen fade,
 	// is raised and brought back to its speed; a message list hands the camera a water light; a
-	// held shot stops the camera until a run list ends it and switches the searchlights off; the
-	// marker goes off and the music fades out; after the attacks the tail gunner takes the seat
-	// and leaves it.
+	// held shot stops the camera, its own trigger switches the marker off and fades the music out,
+	// and a run list ends it and switches the searchlights off; after the attacks the tail gunner
+	// takes the seat and leaves it.
 	[Fact]
 	public void LevelTriggersRunTheirEvents()
 	{
@@ -336,27 +329,20 @@ public class WorldTests
 	}
 
 	// A plane shot down at speed (its own, measured as it follows the camera) plays the crash clip
-	// of its set for how it meets what is ahead (nothing near: a U-turn), faster the faster it was.
+	// of its set for how it meets what is ahead (nothing near: a U-turn), faster the faster it was;
+	// falling, it explodes where its wing meets the ground and goes back to its pool.
 	[Fact]
 	public void PlaneShotDownAtSpeedPlaysItsCrashClip()
 	{
-		AnimationClip u_turn = Clip(3);
-		ai_controller_spline plane = Game.WaveOut(w => {
-			w.attacker_count = 1;
-			w.fall_frequency = eFallFrequencyType.FFT_ALWAYS;
-			CrashAnimationSet set = w.attacker.gameObject.AddComponent<CrashAnimationSet>();
-			set.crash_animation_list = new CrashAnimationInfo[] {
-				new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_LEFT, crash_animation = Clip(5), speed_ratio = 1 },
-				new CrashAnimationInfo { crash_anim_type = eCrashAnimType.CAT_U_TURN, crash_animation = u_turn, speed_ratio = 0.05f } };
-			w.attacker.GetComponent<ai_controller_spline>().crash_animation_set = set;
-		}, "Attack_Bomber")[0];
+		ai_controller_spline plane = Game.WaveOut(w => { w.attacker_count = 1; w.fall_frequency = eFallFrequencyType.FFT_ALWAYS; }, "Attack_Bomber")[0];
 		Game.Frames(40);	// staying
 		Assert.Equal(camera_movement.s_speed, plane.GetComponent<SplineControllerEx>().GetSpeedVector().magnitude, 1);
 
 		plane.SendMessage("OnDamage", 20f);
 		Game.Frames(1);
 		AnimationState killed = plane.animation["killed"];
-		Assert.Same(u_turn, killed.clip);
+		Assert.Same(plane.crash_animation_set.GetCrashAnimationInfo(eCrashAnimType.CAT_U_TURN).crash_animation, killed.clip);
 		Assert.Equal(camera_movement.s_speed * 0.05f, killed.speed, 2);
+		Assert.True(Game.RunUntil(() => !plane.gameObject.activeInHierarchy, 150));
 	}
 }
