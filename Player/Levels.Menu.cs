@@ -342,8 +342,8 @@ public static partial class Levels
 		shop.message_box.message_box = Go("ShopMessage", box);
 		shop.message_box.message_label = Child<UILabel>(shop.message_box.message_box, "ShopMessageLabel");
 		Button(box, "ShopMessageOK", shop.message_box, "OnClickOK");
-		// Buy pays the selected weapon's next upgrade or ammo; then a weapon not on the plane goes
-		// into the first free slot, also when there is nothing left to buy.
+		// Buy pays the selected weapon's next upgrade or ammo; then a bought weapon not on the plane
+		// goes into the first free slot, also when there is nothing left to buy.
 		GameObject buy = Go("BuyWeapon", shopPage);
 		buy.AddComponent<GuiMenuButton>().activate_page_type = eGuiMenuPageType.GMP_SPECIAL_BUY_ITEM;
 		buy.AddComponent<UIButton>().onClick.Add(new EventDelegate(shop, "AddWeaponToEmptySlot"));
@@ -554,8 +554,8 @@ public static partial class Levels
 		global.survivalLeaderboardTable = Table(globalBoard, "SurvivalTable");
 		global.pilotToggle = Child<UIToggle>(globalBoard, "PilotTab");
 		global.thisTogle = Child<UIToggle>(globalBoard, "LeaderboardTab");
-		global.campaignTogle = Button(globalBoard, "CampaignTab", global, "OpenCampaignTab").gameObject.AddComponent<UIToggle>();
-		global.survivalTogle = Button(globalBoard, "SurvivalTab", global, "OpenSurvivalTab").gameObject.AddComponent<UIToggle>();
+		global.campaignTogle = Tab(globalBoard, "CampaignTab", global, "OpenCampaignTab", global.campaignLeaderboardTable.gameObject);
+		global.survivalTogle = Tab(globalBoard, "SurvivalTab", global, "OpenSurvivalTab", global.survivalLeaderboardTable.gameObject);
 		global.waitingPanel = Child<UIPanel>(globalBoard, "LeaderboardWaiting", false);
 		global.nickNamePage = nick;
 		global.internetErrorPage = error;
@@ -600,6 +600,16 @@ public static partial class Levels
 		return details;
 	}
 
+	// A leaderboard's tab: one of the page's group, its table shown only while it is on.
+	static UIToggle Tab(GameObject page, string name, MonoBehaviour target, string method, GameObject table)
+	{
+		UIToggle tab = Button(page, name, target, method).gameObject.AddComponent<UIToggle>();
+		tab.group = 16;
+		tab.onChange.Add(new EventDelegate(() => table.SetActive(tab.value)));
+		table.SetActive(false);
+		return tab;
+	}
+
 	// A leaderboard's table of rows, scrolled by its scroll view.
 	static UITable Table(GameObject page, string name)
 	{
@@ -627,7 +637,7 @@ public static partial class Levels
 				condition_label = Child<UILabel>(go, go.name + "_Condition"),
 				reward_label = Child<UILabel>(go, go.name + "_Reward"),
 				reward_icon = Child<UITexture>(go, go.name + "_RewardIcon"),
-				background_sprite = go.AddComponent<UISprite>()
+				background_sprite = Child<UISprite>(go, go.name + "_Highlight", false)
 			};
 		}
 		return list;

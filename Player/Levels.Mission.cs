@@ -166,8 +166,8 @@ public static partial class Levels
 		set.explosion_ground = ExplosionPrefab("explosion_ground");
 		set.explosion_water = ExplosionPrefab("explosion_water");
 		sets.explosion_sets = new ExplosionSet[] { set };
-		sets.falling_part_particle = Go("FallingPartSmoke", list, false).AddComponent<ParticleEmitter>().gameObject;
-		sets.falling_plane_particle = Go("FallingPlaneSmoke", list, false).AddComponent<ParticleEmitter>().gameObject;
+		sets.falling_part_particle = Prefab("FallingPartSmoke").AddComponent<ParticleEmitter>().gameObject;
+		sets.falling_plane_particle = Prefab("FallingPlaneSmoke").AddComponent<ParticleEmitter>().gameObject;
 		sets.falling_sound_plane = Go("FallingSound", list).AddComponent<AudioSource>();
 		WindZonesManager wind = Go("WindZonesManager").AddComponent<WindZonesManager>();
 		wind.tree_explosion_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(1f, 0f));

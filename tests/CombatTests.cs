@@ -17,7 +17,7 @@ public class CombatTests
 
 	// Job 19: a fighter destroyed explodes, scores, is counted as killed, and its copy goes back to
 	// its pool. The tank further on turns its turret to the plane; destroyed, its turret and its
-	// track break off and fall.
+	// track break off and fall, smoking.
 	[Fact]
 	public void DestroyedFighterExplodesScoresAndGoesBackToItsPool()
 	{
@@ -38,6 +38,7 @@ public class CombatTests
 		Game.Frames(1);
 		Assert.Null(turret.parent);
 		Assert.Null(Game.Find("Tank_Track").transform.parent);
+		Assert.True(Game.Find("FallingPartSmoke(Clone)"));
 	}
 
 	// ---- the rules these rest on ----

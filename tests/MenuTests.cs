@@ -149,9 +149,11 @@ public class MenuTests
 	}
 
 	// Job 8: a weapon bought in the shop for an empty slot is paid in coins, put into that slot,
-	// and the plane has it again when the menu is loaded anew; the cannon's next upgrade has its
-	// price; the laser's slot's first tap offers Unequip, and a tap on the laser puts it back. A
-	// plane not owned is bought for its coins and stays owned.
+	// and the plane has it again when the menu is loaded anew; unpaid or tapped unbought, it stays
+	// out; the cannon's next upgrade has its price; the laser's slot's first tap offers Unequip,
+	// and a tap on the laser puts it back. A plane not owned is bought for its coins and stays
+	// owned; flown with its main slot emptied, its cannon is quiet, and the first plane's slots
+	// are kept.
 	[Fact]
 	public void BoughtWeaponIsEquippedSavedAndKept()
 	{
@@ -159,12 +161,19 @@ public class MenuTests
 		Game.Load(Game.Menu);
 		Game.Click("Weapons");
 		Assert.Equal(eGuiMenuPageType.GMP_SHOP_WEAPONS, Active);
+		PlayerPlaneModel plane = player_controller.s_instance.GetActivePlaneModel();
+		PlayerInventory.AddCoins(50 - 2000);
 		Game.Click("Slot_3");
 		Game.Click("ShopWeapon_LASER");
 		Assert.Equal("100", Game.Get<UILabel>("UpgradePrice").text);
 		Game.Click("BuyWeapon");
+		Assert.Equal(eGuiMenuPageType.GMP_SHOP_NOT_ENOUGH_COINS, Active);
+		Game.Click("Back");
+		Game.Click("ShopWeapon_LASER");
+		Assert.Null(plane.weapons_active[3]);
+		PlayerInventory.AddCoins(2000 - 50);
+		Game.Click("BuyWeapon");
 		Assert.Equal(2000 - 100, PlayerInventory.GetCoins());
-		PlayerPlaneModel plane = player_controller.s_instance.GetActivePlaneModel();
 		Assert.Equal(eSpecialWeaponType.SW_LASER, plane.weapons_active[3].weapon_type);
 		Game.Load(Game.Menu);
 		plane = player_controller.s_instance.GetActivePlaneModel();
@@ -195,6 +204,27 @@ public class MenuTests
 		Game.Click("NextPlane");
 		Assert.Equal(PlayerPlaneType.PPT_YAK, player_controller.s_instance.GetActivePlaneModel().plane_type);
 		Assert.False(Game.Find("BuyPlane"));
+
+		Game.Click("Back");
+		Game.Click("Weapons");
+		Game.Click("Slot_Main");
+		Game.Click("Slot_Main_Unequip");
+		Game.Click("Back");
+		Game.Click("Arcade");
+		Game.Click("Mission_01");
+		Game.Click("Next");
+		Game.Click("Next");
+		Game.Frames(15);
+		Game.Click("Next");
+		Game.Frames(2);
+		Game.Click("TapToStart");
+		Game.Frames(15);
+		Game.Key(KeyCode.Return);
+		Assert.Equal(PlayerPlaneType.PPT_YAK, player_controller.s_instance.GetActivePlaneModel().plane_type);
+		Assert.False(Game.Get<weapons>("Cannon_0").shooting);
+		globals.GameFinished(GameFinishedReason.GFR_GAME_OVER);
+		Game.Frames(5);
+		Assert.Equal((int)eSpecialWeaponType.SW_LASER, PlayerPrefs.GetInt("plane_v10_PPT_CORSAIR_WST_ACTIVE_ix_3"));
 	}
 
 	// Job 9: a coin item takes its price and gives its rewards; with too few coins the "not

@@ -31,8 +31,9 @@ public class GuiShopWeaponSlot : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the weapon (null empties the slot) in this slot, taking it out of any other slot of
-	/// the plane, then saves and reloads the plane's slots so the mission flies with them.
+	/// Puts the weapon (null empties the slot; one never bought is refused) in this slot, taking it
+	/// out of any other slot of the plane, then saves and reloads the plane's slots so the mission
+	/// flies with them.
 	/// </summary>
 	public virtual void EquipItem(GuiShopWeapon _weapon)
 	{
@@ -41,6 +42,8 @@ public class GuiShopWeaponSlot : MonoBehaviour
 		if (slots == null)
 			return;
 		PlayerSpecialWeapon weapon = _weapon ? _weapon.GetSpecialWeapon() : null;
+		if (weapon && weapon.upgrade < 0)
+			return;	// never bought
 		if (weapon)
 		{
 			for (int i = 0; i < slots.Length; i++)

@@ -53,9 +53,13 @@ public class PlayerPlaneModel : MonoBehaviour
             wing_trail_right.gameObject.active = false;
         }
         player_controller.s_instance.SetMaxSpeed(max_speed);
-        // The saved slots (the shop's equipment) are flown, as the inventory's upgrades are.
+        // The saved slots (the shop's equipment) are flown, as the inventory's upgrades are; the
+        // main weapons armed before them are put down first.
         if (PlayerInventory.s_instance && gui_main_menu.s_initialized && !globals.s_tutorial)
+        {
+            DeactivateMainWeapon();
             LoadState();
+        }
         InitWeapons();
     }
 

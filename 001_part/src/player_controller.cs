@@ -558,9 +558,9 @@ public class player_controller : MonoBehaviour
 	{
 		if (PlayerInventory.s_instance)
 			PlayerInventory.s_instance.SaveState();
-		foreach (PlayerPlaneModel plane_model in plane_models_list)
-			if (plane_model)
-				plane_model.SaveState();
+		// Only the active plane has loaded its saved slots; the others keep theirs as saved.
+		if (GetActivePlaneModel())
+			GetActivePlaneModel().SaveState();
 		PlayerPrefs.Save();
 	}
 

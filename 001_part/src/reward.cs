@@ -37,7 +37,12 @@ public class Reward
 			case RewardType.RT_PLANE_REAL_MODEL_1:
 			case RewardType.RT_PLANE_REAL_MODEL_2:
 			case RewardType.RT_PLANE_REAL_MODEL_3:
-			// Real-model plane rewards grant nothing here; they only open the contact page.
+			// Real-model plane rewards grant nothing here; they open the contact page, which saves
+			// the order for the plane won.
+			GuiMenuPage contact_page = GuiMainMenu.FindMenuPage ( eGuiMenuPageType.GMP_SHOP_EVENT_PLAYER_CONTACT );
+			if ( contact_page && contact_page.GetComponent<VelvoNia.UIParts.PlayerAddressPageGUI> (  ) ){
+				contact_page.GetComponent<VelvoNia.UIParts.PlayerAddressPageGUI> (  ).SetPlaneTypeAsReward ( reward_type.ToString (  ) );
+			}
 			GuiMainMenu.ActivateMenuPage ( eGuiMenuPageType.GMP_SHOP_EVENT_PLAYER_CONTACT );
 			break;
 			case RewardType.RT_PLANE_CORSAIR:
