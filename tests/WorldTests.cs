@@ -285,7 +285,7 @@ public class WorldTests
 		Assert.Equal("ababc", order);
 	}
 
-	// At the level's end survival keeps its score, distance and difficulty as a checkpoint and
+	// At the level's end survival keeps its score, distance, difficulty and life budget as a checkpoint and
 	// plays the level again from it, through its loading screen.
 	[Fact]
 	public void SurvivalLevelEndPlaysTheLevelAgainFromItsCheckpoint()
@@ -303,6 +303,7 @@ public class WorldTests
 		Assert.Equal(difficulty, globals.s_difficulty);
 		Assert.InRange(globals.GetTraveledDistance(), distance - 3, distance);
 		Assert.False(globals.s_load_check_point);
+		Assert.Equal(PlayerPrefs.GetInt("b_life_cnt" + globals.GetGMSufix(), -1), BonusManager.s_instance.life_cnt);
 	}
 
 	// The pickups' rules: health is refilled, a life adds one up to the most a player may have,

@@ -131,7 +131,7 @@ public class BonusManager : MonoBehaviour {
 	/// </summary>
 	public virtual void OnLoadCheckPoint() {
 		health_cnt = PlayerPrefs.GetInt("b_health_cnt" + globals.GetGMSufix(), health_cnt);
-		PlayerPrefs.GetInt("b_life_cnt" + globals.GetGMSufix(), life_cnt);
+		life_cnt = PlayerPrefs.GetInt("b_life_cnt" + globals.GetGMSufix(), life_cnt);
 		weapon_cnt = PlayerPrefs.GetInt("b_weapon_cnt" + globals.GetGMSufix(), weapon_cnt);
 		coins_cnt = PlayerPrefs.GetInt("b_coins_cnt" + globals.GetGMSufix(), coins_cnt);
 		sw_rockets_cnt = PlayerPrefs.GetInt("b_sw_rockets_cnt" + globals.GetGMSufix(), sw_rockets_cnt);
