@@ -29,12 +29,17 @@ public class EventAnimation: EventBase
 			{
 				// Every clip is removed before the new one is added, so the first state found
 				// below belongs to the new clip.
+				ArrayList old_clips = new ArrayList();
 				foreach (AnimationState state in animation_play)
 				{
 					if (state && state.clip)
 					{
-						animation_play.RemoveClip(state.clip);
+						old_clips.Add(state.clip);
 					}
+				}
+				foreach (AnimationClip old_clip in old_clips)
+				{
+					animation_play.RemoveClip(old_clip);
 				}
 				animation_play.AddClip(animation_clip,animation_clip.name);
 				animation_play.clip = animation_clip;
