@@ -195,7 +195,9 @@ public class DualLightmapVertexLight : MonoBehaviour
       this.material_property_block = new MaterialPropertyBlock();
     Color color = Color.black;
     color.a = 0;
-    if (this.use_shared_materials)
+    if (this.set_global_color)
+      Shader.SetGlobalColor("_LanvoraDualLMLightColor", color * 2);
+    else if (this.use_shared_materials)
     {
       if (this.m_shared_materials_list != null)
       {
