@@ -59,9 +59,8 @@ public class DynamicShadowsRenderer : MonoBehaviour
     // DontSave keeps the texture out of saved scenes. It is released only by the DestroyImmediate
     // in SetShadowMapSize.
     this.m_shadow_map_rt.hideFlags = HideFlags.DontSave;
-    // Needs a parent with a camera. The texture goes to the parent's camera, whichever camera
-    // OnEnable chose.
-    this.transform.parent.camera.targetTexture = this.m_shadow_map_rt;
+    // The texture goes to the camera that OnEnable chose.
+    this.m_shadow_camera.targetTexture = this.m_shadow_map_rt;
   }
 
   public virtual void OnDisable()
@@ -71,15 +70,15 @@ public class DynamicShadowsRenderer : MonoBehaviour
   public virtual void OnSetRenderTexture(RenderTexture _render_texture)
   {
     this.m_shadow_map_rt = _render_texture;
-    this.transform.parent.camera.targetTexture = this.m_shadow_map_rt;
+    this.m_shadow_camera.targetTexture = this.m_shadow_map_rt;
   }
 
   public virtual void OnRenderMy()
   {
-    CameraReplacementShader cameraReplacementShader = this.transform.parent.GetComponent(typeof (CameraReplacementShader)) as CameraReplacementShader;
-    // Requires a CameraReplacementShader on the parent. Only objects whose RenderType tag matches
+    CameraReplacementShader cameraReplacementShader = this.m_shadow_camera.GetComponent(typeof (CameraReplacementShader)) as CameraReplacementShader;
+    // Requires a CameraReplacementShader beside the chosen camera. Only objects whose RenderType tag matches
     // a subshader in the replacement shader are drawn.
-    this.transform.parent.camera.RenderWithShader(cameraReplacementShader.replacement_shader, "RenderType");
+    this.m_shadow_camera.RenderWithShader(cameraReplacementShader.replacement_shader, "RenderType");
   }
 
   public virtual void LateUpdate()
