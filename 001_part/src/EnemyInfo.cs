@@ -120,7 +120,7 @@ public class EnemyInfo : MonoBehaviour {
       if (dynamic_spawn) {
          GameObject new_prefab = Instantiate(gameObject, Vector3.zero, Quaternion.identity) as GameObject;
          info_ptr = new_prefab.GetComponent(typeof(EnemyInfo)) as EnemyInfo;
-         m_enemy_ix = EnemyManager.GetInstance().SpawnDynamicEnemy(info_ptr);
+         info_ptr.m_enemy_ix = EnemyManager.GetInstance().SpawnDynamicEnemy(info_ptr);
       }
       else {
          info_ptr = m_enemy_array.SpawnEnemy(Vector3.zero, Quaternion.identity);
