@@ -216,6 +216,7 @@ public class explosion : MonoBehaviour
 	public virtual IEnumerator ExplosionParticle( Vector3 pos, Quaternion rot, bool use_rot, Transform _attach_to ){
 		GameObject instance;
 		ParticleExplosionInfo _particle_info_;
+		int s_i;
 		for( s_i=0 ; s_i<m_particle_info_list.Length ; s_i++ ){
 			_particle_info_ = m_particle_info_list[s_i];
 			if( _particle_info_.particle_go ){
