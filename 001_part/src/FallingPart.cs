@@ -82,6 +82,8 @@ public class FallingPart : MonoBehaviour
         }
         m_falling = false;        
         m_falling_particle_inst = null;
+        if (m_main_body_particle_inst != null && m_main_body_particle_inst.transform.parent == main_body_smoke_pin)
+            Destroy(m_main_body_particle_inst);
         m_main_body_particle_inst = null;
         m_was_ground_hit = false;
         m_transform.parent = m_parent;

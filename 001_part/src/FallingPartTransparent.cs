@@ -26,6 +26,8 @@ public class FallingPartTransparent : FallingPart
     {
         alive = true;        
         m_falling = false;        
+        if (m_main_body_particle_inst != null && m_main_body_particle_inst.transform.parent == main_body_smoke_pin)
+            Destroy(m_main_body_particle_inst);
         m_main_body_particle_inst = null;
 
         m_transform.parent = m_parent;
