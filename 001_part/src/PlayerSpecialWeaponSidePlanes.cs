@@ -159,7 +159,7 @@ public class PlayerSpecialWeaponSidePlanes : PlayerSpecialWeapon
 	
 	public override bool IsActivable()
     {
-        return !((s_special_weapons_flags & m_weapon_flag) == 0 && ((s_special_weapons_flags & s_exclusive_weapons_flags) == 0 || !exclusive) && upgrade >= 0);
+        return (s_special_weapons_flags & m_weapon_flag) == 0 && ((s_special_weapons_flags & s_exclusive_weapons_flags) == 0 || !exclusive) && upgrade >= 0;
     }
 
     public override void UpdateWeaponByUpgrade()
