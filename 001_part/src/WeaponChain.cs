@@ -24,7 +24,7 @@ public class WeaponChain : MonoBehaviour {
 	private Vector3 m_player_prev_rel_pos = Vector3.zero;
 	private bool m_was_lock_formation = false;
 	/// <summary>
-	/// Fixed at 10 entries, so lock_formation expects at most 10 children.
+	/// Starts at 10 entries and grows when lock_formation meets more children.
 	/// </summary>
 	private Vector3[] m_childs_pos = new Vector3[10]; // for lock_formation
 	private float m_sample_dist = 2.0f;
@@ -127,6 +127,8 @@ public class WeaponChain : MonoBehaviour {
 			// root jumps to the craft and restored after. From then on they keep their offsets and
 			// follow the craft.
 			if (!m_was_lock_formation) {
+				if (m_childs_pos.Length < chain_childs.Length)
+					m_childs_pos = new Vector3[chain_childs.Length];
 				for (ii = 0 ; ii < chain_childs.Length ; ++ii) {
 					m_childs_pos[ii] = chain_childs[ii].position;
 				}
