@@ -338,22 +338,24 @@ public class MissionTests
 	[InlineData("LASER", 2, 0)]
 	[InlineData("LASER_ARC", 1, 0)]
 	[InlineData("LASER_MULTI", 1, 0)]
+	[InlineData("LASER_MULTI", 1, 0, 5f)]
 	[InlineData("DISCHARGE", 1, 0)]
 	[InlineData("DISCHARGE", 2, 0)]
 	[InlineData("LIGHTING", 2, 1)]
 	[InlineData("ROCKETS", 2, 1)]
 	[InlineData("FLAMETHROWER", 1, 1)]
 	[InlineData("SUPER_CANNON", 1, 1)]
-	public void BoughtWeaponsFireFromTheHudForTheirTimeAndDealTheirDamage(string _weapon, int _bought, int _spent)
+	public void BoughtWeaponsFireFromTheHudForTheirTimeAndDealTheirDamage(string _weapon, int _bought, int _spent, float _ahead = 0f)
 	{
 		for (int i = 0; i < _bought; i++)
 			Buy("Slot_3", _weapon);
-		Game.WaveOut();
+		ai_controller_spline[] fighters = Game.WaveOut();
 		PlayerSpecialWeapon weapon = Slot(3);
 		int left = weapon.GetUpgradeOrAmmo();
 		Assert.True(UICamera.Click(Game.Find("HudWeapon_3")));
 		Assert.Equal(left - _spent, weapon.GetUpgradeOrAmmo());
-		Assert.True(Game.RunUntil(() => Killed() > 0, 60));
+		// With _ahead, the fighters are held that far ahead of the plane's nose, on the arcs' first points.
+		Assert.True(Game.RunUntil(() => { if (_ahead > 0) Array.ForEach(fighters, f => f.transform.position = player_controller.s_player_pos + Vector3.forward * _ahead); return Killed() > 0; }, 60));
 		Assert.True(Game.RunUntil(() => !weapon.IsWeaponActive(), 300));
 	}
 

@@ -140,7 +140,7 @@ public class WeaponLaserArc2 : MonoBehaviour {
 					float ray_dist = dir.magnitude;
 					if (ray_dist > 0) {
 						dir = dir / ray_dist;
-						if (Physics.Raycast(world_pos, dir, out hit_info, ray_dist, PlayerSpecialWeaponLightning.s_lighting_layer_mask)) {
+						if (Physics.Raycast(prev_ray_pos, dir, out hit_info, ray_dist, PlayerSpecialWeaponLightning.s_lighting_layer_mask)) {
 
 							if (explosion_hit != null)
 								explosion_hit.OnExplosion(hit_info.collider.transform.position);
