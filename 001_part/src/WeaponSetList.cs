@@ -49,6 +49,10 @@ public class WeaponSetList : MonoBehaviour
 				return null;
 			}
 		}
+		if ((int)_weapon_set_type >= s_instance.m_weapon_set_list.Length)
+		{
+			return null;
+		}
 		return s_instance.m_weapon_set_list[(int)_weapon_set_type];
 	}
 
