@@ -303,7 +303,13 @@ public class WindZonesManager : MonoBehaviour
 			{
 				continue;
 			}
+			Material material = objectWindZoneData.m_renderer.sharedMaterial;
 			objectWindZoneData.UpdateWindZone();
+			// A per-object copy replaced during the update is released here.
+			if ((bool)material && material != objectWindZoneData.m_renderer.sharedMaterial && material != objectWindZoneData.m_shared_material && !IsDestroyedMaterial(material))
+			{
+				Destroy(material);
+			}
 			if (!s_full_wind_enabled)
 			{
 				objectWindZoneData.m_renderer.material.EnableKeyword("LANVORA_WINDZONE");
