@@ -734,7 +734,6 @@ using System.Collections;
 					m_attacker_cnt--;
 					yield return new WaitForSeconds(self.anim_start_delay);
 					float end_anim_time  = ((anim_stop_time == 0) ? anim_clip.length : anim_stop_time) - anim_start_time;
-					end_anim_time /= anim_speed;
 					while(m_dynamic_attach_anim_time < end_anim_time)
 					{
 						m_dynamic_attach_anim_time += Time.deltaTime * anim_speed;
