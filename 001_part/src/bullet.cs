@@ -217,7 +217,7 @@ public class bullet : MonoBehaviour {
 			yield return new WaitForSeconds(follow_stop_delay);
 			// Only layer-10 bullets registered via SetFollowingBullet, so only they send the
 			// matching clear.
-			if ((bool) m_enemy_to_follow && gameObject.layer != 10)
+			if ((bool) m_enemy_to_follow && gameObject.layer == 10)
 				m_enemy_to_follow.SendMessage("ClearFollowingBullet", this, SendMessageOptions.DontRequireReceiver);
 
 			m_enemy_to_follow = null;
