@@ -381,7 +381,7 @@ public class camera_movement : MonoBehaviour {
 		float _blend_time_start = Mathf.Clamp(_cam_anim.blend_time_start, 0.0f, Mathf.Max(0.0f, _anim_real_time_len - _blend_time_end - 1.0f));
 		_blend_time_end = Mathf.Clamp(_blend_time_end, 0.0f, Mathf.Max(0.0f, _anim_real_time_len - _blend_time_start - 1.0f));
 		
-		m_animation_time = 0;
+		m_animation_time = _cam_anim.animation_start_time;
 		m_animation_speed = _cam_anim.animation_speed;
 		m_animation_len = anim_len;
 		
@@ -515,6 +515,8 @@ public class camera_movement : MonoBehaviour {
 	        if(m_anim_lerp_timer == 0 && IsPlayingAnimation())
 	            m_animation_len = 0;
        }
+       else if(IsPlayingAnimation())
+           m_animation_len = 0;
 	}
 
 	public virtual void UpdatePositionLerp() {
@@ -816,6 +818,15 @@ public class camera_movement : MonoBehaviour {
 		m_camera_fov = this.camera.fieldOfView;
 	}
 	
+	private static bool HasLevelPart(string _name, string _part) {
+		for(int ix = _name.IndexOf(_part); ix != -1; ix = _name.IndexOf(_part, ix + 1)) {
+			int end = ix + _part.Length;
+			if(end >= _name.Length || !char.IsDigit(_name[end]))
+				return true;
+		}
+		return false;
+	}
+	
 	public virtual void SeekTriggers(bool _in_pause_menu, int _level_part) {
 		if(!m_triggers_enabled)
 			return;
@@ -867,7 +878,7 @@ public class camera_movement : MonoBehaviour {
 				trigger_obj_t = trigger_list[i];
 				
 				// Triggers that belong to another numbered part are turned off.
-				if(trigger_obj.name.IndexOf("level_part_") != -1 && trigger_obj.name.IndexOf(_level_part_str) == -1) {
+				if(trigger_obj.name.IndexOf("level_part_") != -1 && !HasLevelPart(trigger_obj.name, _level_part_str)) {
 					trigger_obj.SetActive(false);
 				}
 				
