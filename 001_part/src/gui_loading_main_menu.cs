@@ -164,6 +164,13 @@ public class gui_loading_main_menu : MonoBehaviour
 		{
 			tap_to_start_root.SetActive(true);
 		}
+		else if (main_menu_loading_type == MainMenuLoadingType.MMLT_NORMAL)
+		{
+			if (Missions.s_played_tutorial)
+				StartCoroutine(LoadMainMenuCR());
+			else
+				StartCoroutine(LoadTutorialCR());
+		}
 	}
 	
 	
