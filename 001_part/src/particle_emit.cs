@@ -164,6 +164,7 @@ public class particle_emit : MonoBehaviour
 		{
 			float emit_stop_timer = on_destroy_stop_timer;
 			float start_emission = particle_emitter.maxEmission;
+			float start_min_emission = particle_emitter.minEmission;
 			while (emit_stop_timer > 0f)
 			{
 				// Emission scales with the time left: with a 2 s timer and maxEmission 50, it is
@@ -174,6 +175,8 @@ public class particle_emit : MonoBehaviour
 				yield return null;
 			}
 			particle_emitter.emit = false;
+			particle_emitter.minEmission = start_min_emission;
+			particle_emitter.maxEmission = start_emission;
 		}
 		else if ((bool)shuriken_particle)
 		{
