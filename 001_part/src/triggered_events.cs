@@ -101,7 +101,7 @@ public class triggered_events : MonoBehaviour
 				StartCoroutine(DeactivateObjectsDelayed());
 			else for (i = 0; i < deactivate_objects.Length; i++)
 				deactivate_objects[i].SetActiveRecursively(false);
-		if (spline_parent)
+		if (spline_parent || anim_clip)
 		{
 			// This replaces any assigned controller with the main camera's.
 			if (spline_main_camera)
@@ -115,10 +115,10 @@ public class triggered_events : MonoBehaviour
 				else if (anim_clip)
 				{
 					spline_contr_ex.StartAnimation();
-					if (gameObject.animation.GetClipCount() > 0)
-						gameObject.animation.RemoveClip("anim_1");
-					gameObject.animation.AddClip(anim_clip, "anim_1");
-					gameObject.animation.Play("anim_1");
+					if (spline_contr_ex.gameObject.animation.GetClipCount() > 0)
+						spline_contr_ex.gameObject.animation.RemoveClip("anim_1");
+					spline_contr_ex.gameObject.animation.AddClip(anim_clip, "anim_1");
+					spline_contr_ex.gameObject.animation.Play("anim_1");
 				}
 		}
 		if (animation_play)
