@@ -288,7 +288,7 @@ public class PlatformUtils : MonoBehaviour
 	}
 	
 	public static bool GetTouchLocked() {
-		if ((Application.platform == RuntimePlatform.IPhonePlayer)) {
+		if ((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer)) {
 			return (s_touch_began_finger_id != -1) && (s_touch_began_finger_id == s_locked_finger_id);
 		}
 		else {
