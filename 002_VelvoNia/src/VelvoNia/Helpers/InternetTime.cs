@@ -132,6 +132,10 @@ namespace VelvoNia.Helpers
                         callback();
                     });
              }
+             else
+             {
+                 callback();
+             }
         }
 
         public static DateTime UTCNow
