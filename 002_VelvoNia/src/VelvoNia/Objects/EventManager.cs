@@ -171,6 +171,7 @@ namespace VelvoNia.Objects
                 }
                 SavePlayerScore(SocialEx.Instance.Player.ID, waiting_event_id, waiting_event_score
                                 ,res => { 
+                                    if (!res) return;
                                     SavingManager.OnPlayerEventScoreSaved(SocialEx.Instance.Player.ID, waiting_event_id, waiting_event_score);
                                     scoreSaved = true; 
                                 });
@@ -847,7 +848,7 @@ namespace VelvoNia.Objects
                     {
                         Logger.LogInfo("if (EventsToShow.Count == 0)");
                     }
-                    EventDBO eventDBO = EventsToShow.FirstOrDefault((e) => 
+                    EventDBO eventDBO = EventsToShow == null ? null : EventsToShow.FirstOrDefault((e) => 
                         { 
                             if(e == null)
                             {
@@ -861,7 +862,8 @@ namespace VelvoNia.Objects
                         });
                     // The cached event list is marked right away, without waiting for the insert
                     // to finish.
-                    eventDBO.Participate = true;
+                    if(eventDBO != null)
+                        eventDBO.Participate = true;
                 }
             });
         }
@@ -1013,7 +1015,7 @@ namespace VelvoNia.Objects
                                                       {
                             if (callback != null)
                             {
-                                callback(true);
+                                callback(res);
                             }
                         });
                     }
@@ -1036,7 +1038,7 @@ namespace VelvoNia.Objects
                                                       {
                             if (callback != null)
                             {
-                                callback(true);
+                                callback(res);
                             }
                         });
                     }
