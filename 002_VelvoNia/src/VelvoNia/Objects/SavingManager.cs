@@ -155,6 +155,7 @@ namespace VelvoNia.Objects {
         void AfterPlayerInfoSaved(SocialPlayerInfo playerInfoToDelete) {
             string unsavedItems = ObscuredPrefs.GetString("UnsavedItems");
             List<object> list = LanvoraJSON.jsonDecode(unsavedItems) as List<object>;
+            if (list == null) return;
 
             list.RemoveAll((object obj) => {
                 Dictionary<string, object> dict = obj as Dictionary<string, object>;
@@ -202,6 +203,7 @@ namespace VelvoNia.Objects {
         void AfterOrderSaved(string plane_type, string player_id) {
             string unsavedItems = ObscuredPrefs.GetString("UnsavedItems");
             List<object> list = LanvoraJSON.jsonDecode(unsavedItems) as List<object>;
+            if (list == null) return;
 
             list.RemoveAll((object obj) => {
                 Dictionary<string, object> dict = obj as Dictionary<string, object>;
@@ -251,6 +253,7 @@ namespace VelvoNia.Objects {
         void AfterPlayerScoreSaved(string player_id, ScoreTypes score_type, long score_value) {
             string unsavedItems = ObscuredPrefs.GetString("UnsavedItems");
             List<object> list = LanvoraJSON.jsonDecode(unsavedItems) as List<object>;
+            if (list == null) return;
 
             list.RemoveAll((object obj) => {
                 Dictionary<string, object> dict = obj as Dictionary<string, object>;
@@ -304,6 +307,7 @@ namespace VelvoNia.Objects {
         public void AfterPlayerEventScoreSaved(string player_id, string event_id, long score_value) {
             string unsavedItems = ObscuredPrefs.GetString("UnsavedItems");
             List<object> list = LanvoraJSON.jsonDecode(unsavedItems) as List<object>;
+            if (list == null) return;
 
             list.RemoveAll((object obj) => {
                 Dictionary<string, object> dict = obj as Dictionary<string, object>;
