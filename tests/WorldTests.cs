@@ -132,6 +132,14 @@ public class WorldTests
 		float ratio = 0f;	// of one lap of 1000
 		Assert.True(Game.RunUntil(() => (ratio = Math.Max(ratio, plane.GetAnimationRatio())) > 0f && !plane.IsRunning, 300));
 		Assert.InRange(ratio, distance / 1000f - 0.05f, distance / 1000f);
+
+		ObscuredPrefs.SetInt("s_last_distance_survival", 4500);	// a run longer than the page's three stars
+		ObscuredPrefs.SetInt("s_last_max_distance_survival", 4200);
+		Game.Click("Back");
+		Game.Click("Next");
+		Assert.InRange(Game.Get<VelvoNia.UIParts.AnimatedObject>("SurvivalFlag").GetAnimationRatio(), 4.19f, 4.21f);
+		Assert.True(Game.RunUntil(() => (ratio = Math.Max(ratio, plane.GetAnimationRatio())) > 4f && !plane.IsRunning, 900));
+		Assert.InRange(ratio, 4.45f, 4.5f);
 	}
 
 	// Job 29: the world effects of a level run their frames without faults: the clipper shows

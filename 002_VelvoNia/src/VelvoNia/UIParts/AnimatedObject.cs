@@ -84,8 +84,9 @@ namespace VelvoNia.UIParts
                         playback.time = 0f;
                         if (stars.Count > loopCount)
                         {
-                            NGUITools.SetActive(stars[loopCount++].gameObject, true);
+                            NGUITools.SetActive(stars[loopCount].gameObject, true);
                         }
+                        loopCount++;
                         StartAnimation();
                     }
                 }
@@ -141,8 +142,9 @@ namespace VelvoNia.UIParts
                 startRatio -= 1.0f;
                 if (stars.Count > loopCount)
                 {
-                    NGUITools.SetActive(stars[loopCount++].gameObject, true);
+                    NGUITools.SetActive(stars[loopCount].gameObject, true);
                 }
+                loopCount++;
             }
             speed = _speed;
             if (playback == null)
