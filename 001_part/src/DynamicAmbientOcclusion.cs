@@ -31,24 +31,24 @@ public class DynamicAmbientOcclusion : MonoBehaviour
 
   public virtual void Update()
   {
-    int num = -1;
-    float num1 = (float)this.transform.parent.eulerAngles.z;
+    int lightmap_ix = -1;
+    float angle_z = this.transform.parent.eulerAngles.z;
     // Maps the parent's z angle from 0..360 to -180..180.
-    if (!(num1 <= 180))
-      num1 -= 360f;
-    float num2 = num1 - 70;
-    // Index is a tenth of the degrees below 70, truncated. At z = 20, num2 is -50 and the index is
+    if (!(angle_z <= 180))
+      angle_z -= 360f;
+    float angle_from_70 = angle_z - 70;
+    // Index is a tenth of the degrees below 70, truncated. At z = 20, angle_from_70 is -50 and the index is
     // 5. The clamp to 14 needs at least 15 textures.
-    num = (int)((float)-num2 * 0.1f);
-    num = Mathf.Clamp(num, 0, 14);
-    this.renderer.material.SetTexture("_LightMap", this.lightmap_textures[num]);
-    this.renderer.material.SetTexture("_LightMap2", this.lightmap_textures[num >= 14 ? num : num + 1]);
+    lightmap_ix = (int)(-angle_from_70 * 0.1f);
+    lightmap_ix = Mathf.Clamp(lightmap_ix, 0, 14);
+    this.renderer.material.SetTexture("_LightMap", this.lightmap_textures[lightmap_ix]);
+    this.renderer.material.SetTexture("_LightMap2", this.lightmap_textures[lightmap_ix >= 14 ? lightmap_ix : lightmap_ix + 1]);
     // The fraction within the 10° step sets the blend, e.g. z = 17 gives 0.3 and alpha 0.7.
-    float num3 = Mathf.Clamp((float)-num2 % 10 * 0.1f, (float)0, 1);
-    DynamicAmbientOcclusion.print(RuntimeServices.op_Addition("alpha: ", num3.ToString()));
+    float blend = Mathf.Clamp(-angle_from_70 % 10 * 0.1f, 0f, 1);
+    DynamicAmbientOcclusion.print(RuntimeServices.op_Addition("alpha: ", blend.ToString()));
     Color color;
     color = this.renderer.material.color;
-    color.a = 1 - num3;
+    color.a = 1 - blend;
     this.renderer.material.color = color;
   }
 

@@ -13,8 +13,7 @@ public class EventActivate : EventBase
 		{
 			return;
 		}
-		int num = activate_objects.Length;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < activate_objects.Length; i++)
 		{
 			if ((bool)activate_objects[i])
 			{

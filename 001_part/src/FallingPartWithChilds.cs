@@ -46,7 +46,7 @@ public class FallingPartWithChilds : FallingPart
 	public override bool OnDamageFallingParts(Vector3 _speed_vector, FallingDamageType _falling_damage_type)
 	{
         int i;
-		bool val = false;
+		bool fallen = false;
 
 		// Destroy: each damaged part falls with a 50% chance, and exactly one random destroyed
 		// part is tried.
@@ -58,7 +58,7 @@ public class FallingPartWithChilds : FallingPart
                 if (UnityEngine.Random.Range(0, 2) != 0 && damaged_parts[i].OnDamageFallingParts(_speed_vector, _falling_damage_type))
                 {
                     
-                    val = true;
+                    fallen = true;
                 }
             }
 
@@ -68,7 +68,7 @@ public class FallingPartWithChilds : FallingPart
                 if (destroyed_parts[item].OnDamageFallingParts(_speed_vector, _falling_damage_type))
                 {
 
-                    val = true;
+                    fallen = true;
                 }
             }
 		}
@@ -81,15 +81,15 @@ public class FallingPartWithChilds : FallingPart
 
             for (i = 0; i < damaged_parts.Length; i++)
                 if (UnityEngine.Random.Range(0, 2) != 0 && damaged_parts[i].OnDamageFallingParts(_speed_vector, _falling_damage_type))
-                    val = true;
+                    fallen = true;
 
             for (i = 0; i < destroyed_parts.Length; i++)
                 if (UnityEngine.Random.Range(0, 2) != 0 && destroyed_parts[i].OnDamageFallingParts(_speed_vector, _falling_damage_type))
-                    val = true;
+                    fallen = true;
 
             for (i = 0; i < ground_explosion_parts.Length; i++)
                 if (ground_explosion_parts[i].OnDamageFallingParts(_speed_vector, _falling_damage_type))
-                    val = true;
+                    fallen = true;
         }
         else if (_falling_damage_type == FallingDamageType.FDT_DAMAGE)
         {
@@ -98,14 +98,14 @@ public class FallingPartWithChilds : FallingPart
                 if (UnityEngine.Random.Range(0, 2) != 0 &&
                     damaged_parts[i].OnDamageFallingParts(_speed_vector, _falling_damage_type))
                 {
-                    val = true;
+                    fallen = true;
                     // At most one damaged part falls per plain damage hit.
                     break;
                 }
             }
         }
 
-        return val;
+        return fallen;
 	}
 
     /// <summary>

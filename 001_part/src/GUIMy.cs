@@ -40,7 +40,7 @@ public class GUIMy : MonoBehaviour
         if (HasKeys() && GUI.enabled && m_button_ix == m_focus_ix)
             style_name = RuntimeServices.op_Addition(style_name, "_focused");
         // Work on a copy so the offset changes below never touch the shared skin style.
-        GUIStyle gUIStyle = new GUIStyle((GUIStyle)style_name);
+        GUIStyle style = new GUIStyle((GUIStyle)style_name);
         if (globals.s_chinese_version)
         {
             _text = TextsLibrary.LocalizeText(_text);
@@ -48,38 +48,38 @@ public class GUIMy : MonoBehaviour
             // the x offset becomes -16.
             if (Extensions.get_length(_text) % 2 != 0)
             {
-                gUIStyle.contentOffset = new Vector2(-16f, gUIStyle.contentOffset.y);
+                style.contentOffset = new Vector2(-16f, style.contentOffset.y);
             }
-            if (PlatformUtils.IsLandscape() && gUIStyle.name.IndexOf("_small") != -1)
+            if (PlatformUtils.IsLandscape() && style.name.IndexOf("_small") != -1)
             {
-                gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 4f);
+                style.contentOffset = new Vector2(style.contentOffset.x, 4f);
             }
         }
         if (HasKeys() && GUI.enabled)
         {
             // Focus is captured before drawing, because a mouse click on this button moves focus
             // to it.
-            bool flag = m_button_ix == m_focus_ix;
-            result = GUI.Button(_rect, _text, gUIStyle);
+            bool was_focused = m_button_ix == m_focus_ix;
+            result = GUI.Button(_rect, _text, style);
             if (result)
                 m_focus_ix = m_button_ix;
             else
             {
                 // A focused button also fires on the accept key, so pointer and key presses take
                 // the same path.
-                result = flag && GetAcceptKeyDown();
+                result = was_focused && GetAcceptKeyDown();
             }
             // Counted only on key-capable targets, so EndKeys clamps focus to the buttons drawn
             // this pass.
             m_button_ix++;
         }
         else
-            result = GUI.Button(_rect, _text, gUIStyle);
+            result = GUI.Button(_rect, _text, style);
         // This resets the copied style only. The skin style was never changed.
         if (globals.s_chinese_version)
         {
-            gUIStyle.contentOffset = new Vector2(0f, gUIStyle.contentOffset.y);
-            gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 0f);
+            style.contentOffset = new Vector2(0f, style.contentOffset.y);
+            style.contentOffset = new Vector2(style.contentOffset.x, 0f);
         }
         return result;
     }
@@ -95,24 +95,24 @@ public class GUIMy : MonoBehaviour
             if (_focused)
                 style_name = RuntimeServices.op_Addition(style_name, "_focused");
         }
-        GUIStyle gUIStyle = new GUIStyle((GUIStyle)style_name);
+        GUIStyle style = new GUIStyle((GUIStyle)style_name);
         if (globals.s_chinese_version)
         {
             _text = TextsLibrary.LocalizeText(_text);
             if (Extensions.get_length(_text) % 2 != 0)
             {
-                gUIStyle.contentOffset = new Vector2(-16f, gUIStyle.contentOffset.y);
+                style.contentOffset = new Vector2(-16f, style.contentOffset.y);
             }
-            if (PlatformUtils.IsLandscape() && gUIStyle.name.IndexOf("_small") != -1)
+            if (PlatformUtils.IsLandscape() && style.name.IndexOf("_small") != -1)
             {
-                gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 4f);
+                style.contentOffset = new Vector2(style.contentOffset.x, 4f);
             }
         }
-        result = GUI.Button(_rect, _text, gUIStyle);
+        result = GUI.Button(_rect, _text, style);
         if (globals.s_chinese_version)
         {
-            gUIStyle.contentOffset = new Vector2(0f, gUIStyle.contentOffset.y);
-            gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 0f);
+            style.contentOffset = new Vector2(0f, style.contentOffset.y);
+            style.contentOffset = new Vector2(style.contentOffset.x, 0f);
         }
         return result;
     }
@@ -133,7 +133,7 @@ public class GUIMy : MonoBehaviour
             {
                 // The Xperia accept icon is picked by text length. Up to 3 characters use the
                 // "_offset" variant, longer text uses "_offset2".
-                GUIStyle gUIStyle = new GUIStyle((GUIStyle)(!globals.s_chinese_version ? "icon_zeus_accept" : Extensions.get_length(_text) <= 3 ? "icon_zeus_accept_offset" : "icon_zeus_accept_offset2"));
+                GUIStyle style = new GUIStyle((GUIStyle)(!globals.s_chinese_version ? "icon_zeus_accept" : Extensions.get_length(_text) <= 3 ? "icon_zeus_accept_offset" : "icon_zeus_accept_offset2"));
                 GUIStyle gUIStyle2 = new GUIStyle((GUIStyle)style_name);
                 if (globals.s_chinese_version)
                 {
@@ -148,7 +148,7 @@ public class GUIMy : MonoBehaviour
                 }
                 // Only the icon texture is taken from the icon style. Layout comes from the button
                 // style.
-                result = GUI.Button(_rect, new GUIContent(_text, gUIStyle.normal.background), gUIStyle2);
+                result = GUI.Button(_rect, new GUIContent(_text, style.normal.background), gUIStyle2);
                 if (globals.s_chinese_version)
                 {
                     gUIStyle2.contentOffset = new Vector2(0f, gUIStyle2.contentOffset.y);
@@ -180,23 +180,23 @@ public class GUIMy : MonoBehaviour
             bool result = false;
             if (globals.s_sony_xperia)
             {
-                GUIStyle gUIStyle = new GUIStyle((GUIStyle)style_name);
+                GUIStyle style = new GUIStyle((GUIStyle)style_name);
                 if (globals.s_chinese_version)
                 {
                     // The cancel button uses a fixed -14 shift, whatever the text length.
-                    gUIStyle.contentOffset = new Vector2(-14f, gUIStyle.contentOffset.y);
+                    style.contentOffset = new Vector2(-14f, style.contentOffset.y);
 
-                    if (PlatformUtils.IsLandscape() && gUIStyle.name.IndexOf("_small") != -1)
+                    if (PlatformUtils.IsLandscape() && style.name.IndexOf("_small") != -1)
                     {
-                        gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 4f);
+                        style.contentOffset = new Vector2(style.contentOffset.x, 4f);
                     }
                 }
                 GUIStyle gUIStyle2 = new GUIStyle((GUIStyle)(!globals.s_chinese_version ? "icon_zeus_cancel" : "icon_zeus_cancel_offset"));
-                result = GUI.Button(_rect, new GUIContent(_text, gUIStyle2.normal.background), gUIStyle);
+                result = GUI.Button(_rect, new GUIContent(_text, gUIStyle2.normal.background), style);
                 if (globals.s_chinese_version)
                 {
-                    gUIStyle.contentOffset = new Vector2(0f, gUIStyle.contentOffset.y);
-                    gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 0f);
+                    style.contentOffset = new Vector2(0f, style.contentOffset.y);
+                    style.contentOffset = new Vector2(style.contentOffset.x, 0f);
                 }
             }
             else
@@ -358,22 +358,22 @@ public class GUIMy : MonoBehaviour
 
     public static bool ButtonStatic(Rect _rect, string _text, string style_name)
     {
-        GUIStyle gUIStyle = new GUIStyle((GUIStyle)style_name);
+        GUIStyle style = new GUIStyle((GUIStyle)style_name);
         bool result;
         if (globals.s_chinese_version)
         {
             _text = _text.Replace("\n", " ");
             _text = TextsLibrary.LocalizeText(_text);
             // Unlike Button, this never shifts x, so the reset below touches y only.
-            if (PlatformUtils.IsLandscape() && gUIStyle.name.IndexOf("_small") != -1)
+            if (PlatformUtils.IsLandscape() && style.name.IndexOf("_small") != -1)
             {
-                gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 4f);
+                style.contentOffset = new Vector2(style.contentOffset.x, 4f);
             }
         }
-        result = GUI.Button(_rect, _text, gUIStyle);
+        result = GUI.Button(_rect, _text, style);
         if (globals.s_chinese_version)
         {
-            gUIStyle.contentOffset = new Vector2(gUIStyle.contentOffset.x, 0f);
+            style.contentOffset = new Vector2(style.contentOffset.x, 0f);
         }
         return result;
     }
@@ -436,10 +436,10 @@ public class GUIMy : MonoBehaviour
             return;
         if (!(bool)s_cursor_texture)
         {
-            GUIStyle gUIStyle = new GUIStyle((GUIStyle)"icon_cursor");
+            GUIStyle style = new GUIStyle((GUIStyle)"icon_cursor");
             // The texture is looked up once and cached. It is retried on later calls only while it
             // is still missing.
-            s_cursor_texture = gUIStyle == null ? null : gUIStyle.normal.background;
+            s_cursor_texture = style == null ? null : style.normal.background;
         }
         if ((bool)s_cursor_texture)
         {

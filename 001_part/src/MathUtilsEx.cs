@@ -6,7 +6,7 @@ using UnityEngine;
 public class MathUtilsEx
 {
     /// <summary>
-    /// Solves point = x·a + y·b + z·c with z taken as 1 − x − y. num is the triple product a·(b×c).
+    /// Solves point = x·a + y·b + z·c with z taken as 1 − x − y. triple_product is a·(b×c).
     /// </summary>
     public static Vector3 GetBarycentricCoordinates(Vector3 a, Vector3 b, Vector3 c, Vector3 point)
     {
@@ -22,11 +22,11 @@ public class MathUtilsEx
         float x4 = point.x;
         float y4 = point.y;
         float z4 = point.z;
-        // If a, b and c are coplanar with the origin, num is 0 and the result is infinite or NaN.
-        float num = x * (y2 * z3 - y3 * z2) + x2 * (y3 * z - z3 * y) + x3 * (y * z2 - y2 * z);
+        // If a, b and c are coplanar with the origin, triple_product is 0 and the result is infinite or NaN.
+        float triple_product = x * (y2 * z3 - y3 * z2) + x2 * (y3 * z - z3 * y) + x3 * (y * z2 - y2 * z);
         Vector3 result=default(Vector3);
-        result.x = ((x2 * y3 - x3 * y2) * z4 + x4 * (y2 * z3 - y3 * z2) + y4 * (x3 * z2 - x2 * z3)) / num;
-        result.y = ((x3 * y - x * y3) * z4 + x4 * (y3 * z - z3 * y) + y4 * (x * z3 - x3 * z)) / num;
+        result.x = ((x2 * y3 - x3 * y2) * z4 + x4 * (y2 * z3 - y3 * z2) + y4 * (x3 * z2 - x2 * z3)) / triple_product;
+        result.y = ((x3 * y - x * y3) * z4 + x4 * (y3 * z - z3 * y) + y4 * (x * z3 - x3 * z)) / triple_product;
         result.z = 1f - result.x - result.y;
         return result;
     }

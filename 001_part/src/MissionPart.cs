@@ -46,16 +46,16 @@ public class MissionPart
     /// </summary>
     public virtual bool IsEqualTo(MissionId _mission_id, int _mission_part, int _difficulty)
     {
-        bool flag = mission_id == _mission_id;
-        if (flag)
+        bool equal = mission_id == _mission_id;
+        if (equal)
         {
-            flag = (mission_part == _mission_part);
+            equal = (mission_part == _mission_part);
         }
-        if (flag)
+        if (equal)
         {
-            flag = ((int)difficulty == _difficulty);
+            equal = ((int)difficulty == _difficulty);
         }
-        return flag;
+        return equal;
     }
 
     public virtual bool IsEqualTo(MissionPart _mission_part)

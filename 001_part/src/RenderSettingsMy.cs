@@ -192,30 +192,30 @@ public class RenderSettingsMy : MonoBehaviour
 		Debug.Log ( RuntimeServices.op_Addition ( "QualitySettings.masterTextureLimit " , QualitySettings.masterTextureLimit.ToString (  ) ) );
 		// Shader LOD defaults to 1000 at full texture resolution and 500 when textures are
 		// reduced; a nonzero shader_lod_n overrides both.
-		int num = 1000;
+		int shader_lod = 1000;
 		if ( QualitySettings.masterTextureLimit == 0 ){
 			Shader.EnableKeyword ( "LANVORA_FULL_WIND" );
 			WindZonesManager.s_full_wind_enabled = true;
 		}
 		else{
 			WindZonesManager.s_full_wind_enabled = false;
-			num = 500;
+			shader_lod = 500;
 		}
 		if ( m_quality_info.shader_lod_n != 0 ){
-			num = m_quality_info.shader_lod_n;
+			shader_lod = m_quality_info.shader_lod_n;
 		}
 		// Clamped to 470 at most, so any source value of 470 or more ends as 470, e.g. 1000 or 500
 		// both give 470.
-		num = System.Math.Min ( 470 , num );
+		shader_lod = System.Math.Min ( 470 , shader_lod );
 		// This overrides the use_clouds keyword set earlier: clouds follow the final LOD, not the
 		// quality flag.
-		if ( num >= 470 ){
+		if ( shader_lod >= 470 ){
 			Shader.EnableKeyword ( "LANVORA_CLOUDS_ON" );
 		}
 		else{
 			Shader.DisableKeyword ( "LANVORA_CLOUDS_ON" );
 		}
-		Shader.globalMaximumLOD = num;
+		Shader.globalMaximumLOD = shader_lod;
 		ActivateObjectsLODs ( m_quality_info.scene_lod );
 	}
 

@@ -63,24 +63,24 @@ public class Trigger : MonoBehaviour
 
 	public virtual bool IsValidForGameMode()
 	{
-		int num;
+		bool valid;
 		// Mode 1 needs survival and mode 0 needs arcade. Any other mode always passes.
 		if (globals.s_game_mode == 1 && !survival)
-			num = 0;
+			valid = false;
 		else if (globals.s_game_mode == 0 && !arcade)
-			num = 0;
+			valid = false;
 		else
-			num = 1;
-		return num != 0;
+			valid = true;
+		return valid;
 	}
 
 	public virtual bool RunEvents()
 	{
-		int num;
+		bool sent;
 		if (!enabled || !m_script_enabled)
-			num = 0;
+			sent = false;
 		else if (trigger_count == 0)
-			num = 0;
+			sent = false;
 		else
 		{
 			// A count of -1 never runs out and 0 is spent. Count 3 fires three times. With
@@ -88,16 +88,16 @@ public class Trigger : MonoBehaviour
 			if (trigger_count != -1)
 				--trigger_count;
 			if (trigger_after_count && trigger_count > 0)
-				num = 0;
+				sent = false;
 			else
 			{
 				m_triggered = true;
 				// Reaches every OnRunEvent component on this object. Returns true only when sent.
 				SendMessage("OnRunEvent", null, SendMessageOptions.DontRequireReceiver);
-				num = 1;
+				sent = true;
 			}
 		}
-		return num != 0;
+		return sent;
 	}
 
 	public virtual void OnEnable()

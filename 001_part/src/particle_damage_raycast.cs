@@ -51,22 +51,22 @@ public class particle_damage_raycast : MonoBehaviour
 		// A zero delta (paused) would give zero-length rays, so the whole pass is skipped.
 		if (Time.deltaTime != 0f)
 		{
-			bool flag = false;
-			Particle[] array = m_particle_emitter.particles;
+			bool particles_stopped = false;
+			Particle[] particles = m_particle_emitter.particles;
 			RaycastHit hitInfo = default(RaycastHit);
 			// A zero point means nothing was hit this frame; when several particles hit, the last
 			// one wins.
 			s_last_raycast_hit.point = Vector3.zero;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < particles.Length; i++)
 			{
 				// The ray length is the distance the particle moves this frame, so only hits
 				// within the next step count.
-				if (Physics.Raycast(array[i].position, array[i].velocity.normalized, out hitInfo, (array[i].velocity * Time.deltaTime).magnitude, m_collision_mask))
+				if (Physics.Raycast(particles[i].position, particles[i].velocity.normalized, out hitInfo, (particles[i].velocity * Time.deltaTime).magnitude, m_collision_mask))
 				{
 					if (stop_on_hit)
 					{
-						array[i].energy = 0f;
-						flag = true;
+						particles[i].energy = 0f;
+						particles_stopped = true;
 					}
 					if ((bool)explosion_hit)
 					{
@@ -87,9 +87,9 @@ public class particle_damage_raycast : MonoBehaviour
 			}
 
 			// Zeroed energies take effect only when the array is written back.
-			if (flag)
+			if (particles_stopped)
 			{
-				m_particle_emitter.particles = array;
+				m_particle_emitter.particles = particles;
 			}
 		}
 	}

@@ -105,34 +105,34 @@ public class Reward
 
 	public static List<Reward> DeserializeRewards ( string rewardsList  ){
 		List<object> list = ( LanvoraJSON.jsonDecode ( rewardsList ) as List<object> );
-		List<Reward> list2 = new List<Reward> (  );
+		List<Reward> rewards = new List<Reward> (  );
 		// A null or non-list JSON makes list null and this loop throws; bad single entries are
 		// logged and skipped.
 		for ( int i = 0; i < list.Count; i++ ){
 			try{
-				Dictionary<string, object> val = ( list [ i ] as Dictionary<string, object> );
-				Reward val2 = new Reward (  );
-				val2.reward_type = LanvoraJSON.parseEnum < RewardType > ( val [ "Reward_Type" ].ToString (  ) );
-				val2.reward = RuntimeServices.UnboxInt32 ( val [ "Reward" ] );
-				val2.condition = RuntimeServices.UnboxInt32 ( val [ "Condition" ] );
-				list2.Add ( val2 );
+				Dictionary<string, object> entry = ( list [ i ] as Dictionary<string, object> );
+				Reward reward = new Reward (  );
+				reward.reward_type = LanvoraJSON.parseEnum < RewardType > ( entry [ "Reward_Type" ].ToString (  ) );
+				reward.reward = RuntimeServices.UnboxInt32 ( entry [ "Reward" ] );
+				reward.condition = RuntimeServices.UnboxInt32 ( entry [ "Condition" ] );
+				rewards.Add ( reward );
 			} catch ( Exception ex ){
 				VelvoNia.Helpers.Logger.LogException ( ex );
 			}
 		}
-		return list2;
+		return rewards;
 	}
 
 	public static string SerializeRewards ( Reward [] rewardsList  ){
-		List<DBObject> val = new List<DBObject> (  );
+		List<DBObject> rows = new List<DBObject> (  );
 		for ( int i = 0; i < rewardsList.get_length (); i++ ) {
-			DBObject val2 = new DBObject (  );
-			val2 [ "Reward_Type" ] = rewardsList [ i ].reward_type.ToString (  );
-			val2 [ "Reward" ] = rewardsList [ i ].reward;
-			val2 [ "Condition" ] = rewardsList [ i ].condition;
-			val.Add ( val2 );
+			DBObject row = new DBObject (  );
+			row [ "Reward_Type" ] = rewardsList [ i ].reward_type.ToString (  );
+			row [ "Reward" ] = rewardsList [ i ].reward;
+			row [ "Condition" ] = rewardsList [ i ].condition;
+			rows.Add ( row );
 		}
-		return LanvoraJSON.jsonEncode ( val.ToArray (  ) );
+		return LanvoraJSON.jsonEncode ( rows.ToArray (  ) );
 	}
 
 	public static Reward [] CreateRewardsFromString ( string _data  ){
@@ -141,16 +141,16 @@ public class Reward
 		}
 		// Format is "condition-amount-TYPE" entries separated by commas, e.g. "5-100-COINS" means
 		// condition 5, reward 100 of RT_COINS.
-		string [] array = _data.Split ( "," [ 0 ] );
-		if ( array != null && array.get_length () > 0 ){
+		string [] entries = _data.Split ( "," [ 0 ] );
+		if ( entries != null && entries.get_length () > 0 ){
 			List<Reward> list = new List<Reward> (  );
-			for ( int i = 0; i < array.get_length (); i++ ) {
-				Reward val = CreateFromString ( array [ i ] );
-				if ( val != null ){
-					list.Add ( val );
+			for ( int i = 0; i < entries.get_length (); i++ ) {
+				Reward reward = CreateFromString ( entries [ i ] );
+				if ( reward != null ){
+					list.Add ( reward );
 				}
 			}
-			// Returns null rather than an empty array when no entry parses.
+			// Returns null rather than an empty entries when no entry parses.
 			if ( list.Count != 0 ){
 				return list.ToArray (  );
 			}
@@ -159,30 +159,30 @@ public class Reward
 	}
 
 	private static Reward CreateFromString ( string _data  ){
-		Reward val = null;
-		string [] array = _data.Split ( "-" [ 0 ] );
-		if ( array != null && array.get_length () == 3 ){
+		Reward result = null;
+		string [] parts = _data.Split ( "-" [ 0 ] );
+		if ( parts != null && parts.get_length () == 3 ){
 			RewardType rewardType = RewardType.RT_NONE;
-			int num = 0;
+			int condition = 0;
 			// A failed parse leaves 0, which the positivity check below rejects.
-			int.TryParse ( array [ 0 ] , out num );
-			int num2 = 0;
-			int.TryParse ( array [ 1 ] , out num2 );
+			int.TryParse ( parts [ 0 ] , out condition );
+			int amount = 0;
+			int.TryParse ( parts [ 1 ] , out amount );
 			// Checked before parsing because Enum.Parse throws on unknown names.
-			if ( Enum.IsDefined ( typeof ( RewardType ) , RuntimeServices.op_Addition ( "RT_" , array [ 2 ] ) ) ){
-				rewardType = ( RewardType ) Enum.Parse ( typeof ( RewardType ) , RuntimeServices.op_Addition ( "RT_" , array [ 2 ] ) );
+			if ( Enum.IsDefined ( typeof ( RewardType ) , RuntimeServices.op_Addition ( "RT_" , parts [ 2 ] ) ) ){
+				rewardType = ( RewardType ) Enum.Parse ( typeof ( RewardType ) , RuntimeServices.op_Addition ( "RT_" , parts [ 2 ] ) );
 			}
-			if ( rewardType != RewardType.RT_NONE && num2 > 0 && num > 0 ){
-				val = new Reward (  );
-				val.reward_type = rewardType;
-				val.reward = num2;
-				val.condition = num;
+			if ( rewardType != RewardType.RT_NONE && amount > 0 && condition > 0 ){
+				result = new Reward (  );
+				result.reward_type = rewardType;
+				result.reward = amount;
+				result.condition = condition;
 			}
 		}
-		if ( val == null ){
+		if ( result == null ){
 			Debug.Log ( RuntimeServices.op_Addition ( "Reward Wrong Format: " , _data ) );
 		}
-		return val;
+		return result;
 	}
 
 	public static void LoadState (){
