@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 19 and the rules of damage, bullets, bombs and kill stats, in the first mission of the
+// Destroyed fighters and the rules of damage, bullets, bombs and kill stats, in the first mission of the
 // Player's level table: its wave of three fighters comes out at the trigger the camera passes
 // after some six seconds.
 public class CombatTests
@@ -15,7 +15,7 @@ public class CombatTests
 
 	static int Killed { get { return Stats.GetLevelStats().stats_killed[(int)eEnemyType.NONE]; } }
 
-	// Job 19: a fighter destroyed explodes, scores, is counted as killed, and its copy goes back to
+	// A fighter destroyed explodes, scores, is counted as killed, and its copy goes back to
 	// its pool. The tank further on turns its turret to the plane; destroyed, its turret and its
 	// track break off and fall, smoking.
 	[Fact]

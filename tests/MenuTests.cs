@@ -15,7 +15,7 @@ public class MenuTests
 
 	static eGuiMenuPageType Active { get { return GuiMenuPage.s_active_page_type; } }
 
-	// Job 2: pages open from their buttons, Next follows the page's next page with its label,
+	// Pages open from their buttons, Next follows the page's next page with its label,
 	// Back walks the history, and Next on the exit page quits.
 	[Fact]
 	public void PagesWalkTheHistoryAndExitQuits()
@@ -42,7 +42,7 @@ public class MenuTests
 		Assert.True(Application.quitRequested);
 	}
 
-	// Job 3: a locked part takes no click; the unlocked one is chosen, and Play takes its energy
+	// A locked part takes no click; the unlocked one is chosen, and Play takes its energy
 	// and loads the mission's loading-screen level, which goes on to the mission.
 	[Fact]
 	public void OnlyAnUnlockedPartStartsAndTakesItsEnergy()
@@ -62,7 +62,7 @@ public class MenuTests
 		Assert.Equal(Game.Mission(), Application.loadedLevel);
 	}
 
-	// Job 4: survival is started from its map in survival mode, for its own energy.
+	// Survival is started from its map in survival mode, for its own energy.
 	[Fact]
 	public void SurvivalStartsInSurvivalMode()
 	{
@@ -77,7 +77,7 @@ public class MenuTests
 		Assert.Equal(Game.Mission(MissionId.SURVIVAL_JAPAN_1) - 1, Application.loadedLevel);
 	}
 
-	// Job 5: the tutorial mission started from the menu plays its steps (a text shown for its time,
+	// The tutorial mission started from the menu plays its steps (a text shown for its time,
 	// a hint), offers the full game at its end and, left there, ends in the menu; the menu tutorial,
 	// due after the first mission, gives its coins, walks its steps and ends.
 	[Fact]
@@ -114,7 +114,7 @@ public class MenuTests
 		Assert.False(PlayerPrefs.HasKey("menu_show_tutorial"));
 	}
 
-	// Job 6: the first menu of the day opens the daily reward; Claim grants the day's reward,
+	// The first menu of the day opens the daily reward; Claim grants the day's reward,
 	// and the menu opened again that day does not offer it again.
 	[Fact]
 	public void DailyRewardIsGrantedOnceADay()
@@ -131,7 +131,7 @@ public class MenuTests
 		Assert.Equal(2000 + 100, PlayerInventory.GetCoins());
 	}
 
-	// Job 7: energy spent 25 minutes ago comes back two steps of ten minutes; the energy page's
+	// Energy spent 25 minutes ago comes back two steps of ten minutes; the energy page's
 	// Next refills it all for 50 gems.
 	[Fact]
 	public void EnergyRefillsWithTimeAndGemsBuyTheRest()
@@ -148,7 +148,7 @@ public class MenuTests
 		Assert.Equal(20, PlayerInventory.GetGems());
 	}
 
-	// Job 8: a weapon bought in the shop for an empty slot is paid in coins, put into that slot,
+	// A weapon bought in the shop for an empty slot is paid in coins, put into that slot,
 	// and the plane has it again when the menu is loaded anew; unpaid or tapped unbought, it stays
 	// out; the cannon's next upgrade has its price; the laser's slot's first tap offers Unequip,
 	// and a tap on the laser puts it back. A plane not owned is bought for its coins and stays
@@ -227,7 +227,7 @@ public class MenuTests
 		Assert.Equal((int)eSpecialWeaponType.SW_LASER, PlayerPrefs.GetInt("plane_v10_PPT_CORSAIR_WST_ACTIVE_ix_3"));
 	}
 
-	// Job 9: a coin item takes its price and gives its rewards; with too few coins the "not
+	// A coin item takes its price and gives its rewards; with too few coins the "not
 	// enough coins" page opens instead, and once closed by its Next it is left out of the page
 	// history, so Back skips it. Gems and event points buy their pages' items the same way.
 	[Fact]
@@ -265,7 +265,7 @@ public class MenuTests
 		Assert.Equal(5 + 10, PlayerInventory.GetGems());
 	}
 
-	// Job 10: behind the package check a real-money item opens the billing dialog and stays
+	// Behind the package check a real-money item opens the billing dialog and stays
 	// unpaid: nothing is granted.
 	[Fact]
 	public void RealMoneyPurchaseStaysUnpaid()
@@ -280,7 +280,7 @@ public class MenuTests
 		Assert.Equal(20, PlayerInventory.GetGems());
 	}
 
-	// Job 11: behind the package check, a redeem code is asked for to no answer: no dialog, nothing
+	// Behind the package check, a redeem code is asked for to no answer: no dialog, nothing
 	// unlocked. The full game offered at the tutorial's end holds the world: its activation code
 	// is asked for to no answer, its Buy opens the billing dialog, and nothing is granted.
 	[Fact]
@@ -309,7 +309,7 @@ public class MenuTests
 		Assert.Equal(20, PlayerInventory.GetGems());
 	}
 
-	// Job 12: the pause menu of a mission played before the menu (the first run's tutorial) opens
+	// The pause menu of a mission played before the menu (the first run's tutorial) opens
 	// its settings, whose Buttons Layout saves the layout picked, and Back leaves them; settings
 	// changed on the menu's settings page are saved to their keys when it closes and read back by
 	// the mission; the tilt sensitivity saved before is kept.
@@ -343,7 +343,7 @@ public class MenuTests
 		Assert.Equal(2, (int)player_controller.s_controlls_type);
 	}
 
-	// Job 13: the mission's quality is applied to its render settings: its clouds are shown, the
+	// The mission's quality is applied to its render settings: its clouds are shown, the
 	// difficulty preview drops the street reflection, and the shader LOD is the highest the game
 	// allows.
 	[Fact]
@@ -355,7 +355,7 @@ public class MenuTests
 		Assert.Equal(470, Shader.globalMaximumLOD);
 	}
 
-	// Job 14: the plane chosen (and bought) on the plane page is saved as the last selected plane
+	// The plane chosen (and bought) on the plane page is saved as the last selected plane
 	// when the mission starts, flies in it, and is chosen again by the next menu.
 	[Fact]
 	public void ChosenPlaneIsSavedForTheMission()
@@ -379,7 +379,7 @@ public class MenuTests
 		Assert.Equal(1, player_controller.s_plane_model_ix);
 	}
 
-	// Job 25: the first mission played to its victory event goes back to the menu's result page:
+	// The first mission played to its victory event goes back to the menu's result page:
 	// the score is kept as the part's best, the next part is unlocked, XP is gained, and the three
 	// goals reached in play (seven kills: the wave, the formation and the tank in the guns' line of
 	// fire; the dogfighters come from beside it) have their stars and give the 3-star reward once.
@@ -400,7 +400,7 @@ public class MenuTests
 		Assert.True(Missions.GetMissionPartData(MissionId.BERLIN_2, 1, 0).GetReward3StarsClaimed());
 	}
 
-	// Job 27: the goals page lists the open goals; the wave's fighters shot down in play complete
+	// The goals page lists the open goals; the wave's fighters shot down in play complete
 	// them: each is saved as done and gives its reward, and they leave the goals page.
 	[Fact]
 	public void GoalsReachedInPlayAreCompletedAndLeaveTheGoalsPage()
@@ -422,7 +422,7 @@ public class MenuTests
 		Assert.False(Game.Find("Goal_1"));
 	}
 
-	// Job 28: the older game-over screen's "Exit to menu" goes through the empty scene to the
+	// The older game-over screen's "Exit to menu" goes through the empty scene to the
 	// menu; its "Retry" loads the mission whose checkpoint the camera passed (through its loading
 	// screen).
 	[Fact]

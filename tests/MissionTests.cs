@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15, 16, 17, 22, 23 and 24 in the first mission of the Player's level table, started from
+// Steering, guns, special weapons, the HUD, pause and revive in the first mission of the Player's level table, started from
 // the menu: the plane selection holds the world until it is tapped away, then player_controller
 // drives each frame.
 public class MissionTests
@@ -50,7 +50,7 @@ public class MissionTests
 		return player_controller.s_instance.GetActivePlaneModel().weapons_active[ix];
 	}
 
-	// Job 15: a finger dragged to the right takes the plane there, while the camera scrolls on at
+	// A finger dragged to the right takes the plane there, while the camera scrolls on at
 	// the level's speed.
 	[Fact]
 	public void TouchDragMovesThePlaneWhileTheCameraScrollsOn()
@@ -66,7 +66,7 @@ public class MissionTests
 		Assert.InRange(camera_movement.s_camera_pos.z - cam_z, 30f, 32f);
 	}
 
-	// Job 16: an upgrade bought in the shop arms the mission's main gun at that level alone; it
+	// An upgrade bought in the shop arms the mission's main gun at that level alone; it
 	// fires ahead of the plane while it flies and its bullets shoot down the wave's three
 	// fighters; a weapon bonus raises it a level more, which fires more often.
 	[Fact]
@@ -86,7 +86,7 @@ public class MissionTests
 		Assert.True(levels[2].fire_interval < levels[1].fire_interval);
 	}
 
-	// Job 17: key 1 raises the shield: it takes one ammo, keeps the player unhurt for its time and
+	// Key 1 raises the shield: it takes one ammo, keeps the player unhurt for its time and
 	// then ends.
 	[Fact]
 	public void ShieldUsesItsAmmoKeepsThePlayerUnhurtAndEndsAfterItsTime()
@@ -107,7 +107,7 @@ public class MissionTests
 		Assert.Equal(60f, player_controller.s_instance.health);
 	}
 
-	// Job 22: the HUD shows score, health and a slot's ammo; clicking the slot fires its weapon.
+	// The HUD shows score, health and a slot's ammo; clicking the slot fires its weapon.
 	[Fact]
 	public void HudShowsThePlayerAndASlotClickActivatesItsWeapon()
 	{
@@ -143,7 +143,7 @@ public class MissionTests
 		Assert.False(player_controller.s_paused);
 	}
 
-	// Job 23: the HUD's pause button opens the pause page and stops the world (camera, bullets,
+	// The HUD's pause button opens the pause page and stops the world (camera, bullets,
 	// time); its settings page changes the controls and the level's music volume; Resume closes it,
 	// the world goes on and the level's music plays on.
 	[Fact]
@@ -178,7 +178,7 @@ public class MissionTests
 		Assert.False(Game.Get<AudioSource>("Music").isPlaying);
 	}
 
-	// Job 24: at zero health the revive page opens on a held world; the one free revive is used
+	// At zero health the revive page opens on a held world; the one free revive is used
 	// once, the next costs gems at a rising price, and a countdown left to run out ends the game
 	// (back to the menu).
 	[Fact]
@@ -328,7 +328,7 @@ public class MissionTests
 		Assert.True(Game.Find("Cannon").GetComponentsInChildren<weapons>()[0].shooting);
 	}
 
-	// Job 17: an active weapon bought in the shop for the empty slot fires from its HUD button for
+	// An active weapon bought in the shop for the empty slot fires from its HUD button for
 	// its time at its level, on its upgrade or its ammo (the rockets and lightning spend a level,
 	// the ammo weapons an ammo), and shoots down a fighter of the wave while the main guns are
 	// quiet: the laser's gun, then its beam, the arcs, the discharge's particles, then its bolts,

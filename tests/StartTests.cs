@@ -15,7 +15,7 @@ public class StartTests
 		Game.Frames((int)Math.Ceiling(seconds / EngineLoop.frameStep));
 	}
 
-	// Job 1: the splash screens show in turn, then the first run loads the tutorial mission;
+	// The splash screens show in turn, then the first run loads the tutorial mission;
 	// "Language" is set in PlayerPrefs. (Every start is a first run here: the package check in
 	// gui_loading_main_menu.Awake stops it before it reads the played-tutorial flag.)
 	[Fact]

@@ -4,7 +4,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18, 20, 21, 26 and 29, and the rules of attacks, survival and pickups, in the missions of
+// Waves, pools, bonuses and the rules of attacks, survival and pickups, in the missions of
 // the Player's level table.
 public class WorldTests
 {
@@ -15,7 +15,7 @@ public class WorldTests
 
 	static int Active { get { return EnemyManager.GetInstance().GetActiveEnemyCnt(); } }
 
-	// Job 18: the camera passes the wave's trigger; its fighters come out of the pool one after
+	// The camera passes the wave's trigger; its fighters come out of the pool one after
 	// another, fly their path and shoot, and when it is over go back to the pool once out of view.
 	// Further on, the fighters of a formation take their places and then close up into the next.
 	[Fact]
@@ -36,7 +36,7 @@ public class WorldTests
 		Assert.True(Game.RunUntil(() => Array.Exists(Game.Fighters(), f => f.transform.position == place), 300));
 	}
 
-	// Job 20: the wave's last fighter shot down drops the attack's coin bonus; the player flies
+	// The wave's last fighter shot down drops the attack's coin bonus; the player flies
 	// into it and collects it. The next attacks drop bonuses from the mission's budgets: after a
 	// coin, a weapon bonus, which raises the main gun. At the victory the boss bonus's shower falls
 	// ahead, where the plane collects its middle coin.
@@ -59,7 +59,7 @@ public class WorldTests
 		Assert.True(Game.RunUntil(() => !shower(), 60));
 	}
 
-	// Job 21: the level's triggers run their events as the camera passes them: an object is
+	// The level's triggers run their events as the camera passes them: an object is
 	// switched on (taking the old one away and bringing a crane to it), the level's music takes
 	// over, a warning is shown, the start's message runs the mission start, which switches the
 	// searchlights on in turn; a message opens a gate; the camera speeds up behind a screen fade,
@@ -98,7 +98,7 @@ public class WorldTests
 		Assert.True(Game.RunUntil(() => !tail.activeSelf, 60));
 	}
 
-	// Job 26: survival sends its waves again and again, harder each round; the distance flown
+	// Survival sends its waves again and again, harder each round; the distance flown
 	// grows with the camera; at the game's end the distance and the best score are saved, the
 	// menu's survival result page gives its XP, and the distance page flies the plane out to the
 	// run's distance.
@@ -142,7 +142,7 @@ public class WorldTests
 		Assert.InRange(ratio, 4.45f, 4.5f);
 	}
 
-	// Job 29: the world effects of a level run their frames without faults: the clipper shows
+	// The world effects of a level run their frames without faults: the clipper shows
 	// what the camera comes to and hides what it has passed, the shadow camera renders into its
 	// shadow map, the clouds, waves, a lightmap light, a lamp's corona and a chimney's smoke; the
 	// wave shot down by the tree stirs wind zones whose blast tears its leaves off, and the bunker
