@@ -96,7 +96,7 @@ public class DualLightmapVertexLight : MonoBehaviour
 
     if (this.use_shared_materials)
     {
-      UnityScript.Lang.Array array1 = new UnityScript.Lang.Array();
+      UnityScript.Lang.Array materials = new UnityScript.Lang.Array();
       int index = 0;
       while (index < Extensions.get_length(this.renderers_list))
       {
@@ -107,28 +107,28 @@ public class DualLightmapVertexLight : MonoBehaviour
         }
         // Linear search keeps each shared material in the list once, so a material used by several
         // renderers is set once per pass.
-        bool flag = false;
-        int index1 = 0;
-        while (index1 < array1.length)
+        bool listed = false;
+        int material_ix = 0;
+        while (material_ix < materials.length)
         {
-          Material material = array1[index1] as Material;
+          Material material = materials[material_ix] as Material;
           if (material == this.renderers_list[index].sharedMaterial)
           {
-            flag = true;
+            listed = true;
             break;
           }
           else
           {
-            ++index1;
+            ++material_ix;
             continue;
           }
         }
 
-        if (!flag)
-          array1.Add(this.renderers_list[index].sharedMaterial);
+        if (!listed)
+          materials.Add(this.renderers_list[index].sharedMaterial);
         ++index;
       }
-      this.m_shared_materials_list = ((Material[])array1.ToBuiltin(typeof (Material)));
+      this.m_shared_materials_list = ((Material[])materials.ToBuiltin(typeof (Material)));
     }
     if (!this.@dynamic)
     {
@@ -138,9 +138,8 @@ public class DualLightmapVertexLight : MonoBehaviour
       // to 1 and only acts as intensity.
       Color color = 2 * this.color * this.color.a * 2;
       color.a = 1;
-      Color color_1 = color;
       if (this.set_global_color)
-        Shader.SetGlobalColor("_LanvoraDualLMLightColor", color_1);
+        Shader.SetGlobalColor("_LanvoraDualLMLightColor", color);
       else if (this.use_shared_materials)
       {
         if (this.m_shared_materials_list != null)
@@ -149,12 +148,12 @@ public class DualLightmapVertexLight : MonoBehaviour
           float y = this.m_transform.position.y;
           Vector3 position = this.m_transform.position;
           // w holds 1/radius², e.g. radius 10 gives 0.01. A zero radius makes it infinite.
-          Vector4 vector4 = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
+          Vector4 light_pos = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
           int index = 0;
           while (index < Extensions.get_length(this.m_shared_materials_list))
           {
-            this.m_shared_materials_list[index].SetColor("_LanvoraDualLMLightColor", color_1);
-            this.m_shared_materials_list[index].SetVector("_LanvoraDualLMLightPos", vector4);
+            this.m_shared_materials_list[index].SetColor("_LanvoraDualLMLightColor", color);
+            this.m_shared_materials_list[index].SetVector("_LanvoraDualLMLightPos", light_pos);
             ++index;
           }
         }
@@ -165,7 +164,7 @@ public class DualLightmapVertexLight : MonoBehaviour
           this.material_property_block = new MaterialPropertyBlock();
         // Add calls append to the block, so it is cleared first to drop last pass's values.
         this.material_property_block.Clear();
-        this.material_property_block.AddColor("_LanvoraDualLMLightColor", color_1);
+        this.material_property_block.AddColor("_LanvoraDualLMLightColor", color);
         this.material_property_block.AddVector("_LanvoraDualLMLightPos", new Vector4(this.m_transform.position.x, this.m_transform.position.y, this.m_transform.position.z, 1 / (this.radius * this.radius)));
         int index = 0;
         while (index < Extensions.get_length(this.renderers_list))
@@ -204,12 +203,12 @@ public class DualLightmapVertexLight : MonoBehaviour
         float x = this.m_transform.position.x;
         float y = this.m_transform.position.y;
         Vector3 position = this.m_transform.position;
-        Vector4 vector4 = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
+        Vector4 light_pos = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
         int index = 0;
         while (index < Extensions.get_length(this.m_shared_materials_list))
         {
           this.m_shared_materials_list[index].SetColor("_LanvoraDualLMLightColor", color * 2);
-          this.m_shared_materials_list[index].SetVector("_LanvoraDualLMLightPos", vector4);
+          this.m_shared_materials_list[index].SetVector("_LanvoraDualLMLightPos", light_pos);
           ++index;
         }
       }
@@ -247,9 +246,8 @@ public class DualLightmapVertexLight : MonoBehaviour
     }
     Color color = 2 * this.color * this.color.a * 2;
     color.a = 1;
-    Color color_1 = color;
     if (this.set_global_color)
-      Shader.SetGlobalColor("_LanvoraDualLMLightColor", color_1);
+      Shader.SetGlobalColor("_LanvoraDualLMLightColor", color);
     else if (this.use_shared_materials)
     {
       if (this.m_shared_materials_list != null)
@@ -257,13 +255,13 @@ public class DualLightmapVertexLight : MonoBehaviour
         float x = this.m_transform.position.x;
         float y = this.m_transform.position.y;
         Vector3 position = this.m_transform.position;
-        Vector4 vector4 = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
-        int index1 = 0;
-        while (index1 < Extensions.get_length(this.m_shared_materials_list))
+        Vector4 light_pos = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
+        int material_ix = 0;
+        while (material_ix < Extensions.get_length(this.m_shared_materials_list))
         {
-          this.m_shared_materials_list[index1].SetColor("_LanvoraDualLMLightColor", color_1);
-          this.m_shared_materials_list[index1].SetVector("_LanvoraDualLMLightPos", vector4);
-          ++index1;
+          this.m_shared_materials_list[material_ix].SetColor("_LanvoraDualLMLightColor", color);
+          this.m_shared_materials_list[material_ix].SetVector("_LanvoraDualLMLightPos", light_pos);
+          ++material_ix;
         }
       }
     }
@@ -274,10 +272,10 @@ public class DualLightmapVertexLight : MonoBehaviour
       float x = this.m_transform.position.x;
       float y = this.m_transform.position.y;
       Vector3 position = this.m_transform.position;
-      Vector4 vector4 = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
+      Vector4 light_pos = new Vector4(x, y, position.z, 1 / (this.radius * this.radius));
       this.material_property_block.Clear();
-      this.material_property_block.AddColor("_LanvoraDualLMLightColor", color_1);
-      this.material_property_block.AddVector("_LanvoraDualLMLightPos", vector4);
+      this.material_property_block.AddColor("_LanvoraDualLMLightColor", color);
+      this.material_property_block.AddVector("_LanvoraDualLMLightPos", light_pos);
       if (this.cookie_texture != null)
       {
         // When editing on Windows outside play mode, materials are prepared again every frame and

@@ -156,8 +156,8 @@ public class Missions : MonoBehaviour
         {
             if (s_mission_info_list[i].mission_id == _mission_id)
             {
-                int num = i * 2 + globals.s_first_mission_level_ix;
-                globals.LoadLevelMy(num + ((!_has_loading_screen) ? 1 : 0), _has_loading_screen);
+                int level_ix = i * 2 + globals.s_first_mission_level_ix;
+                globals.LoadLevelMy(level_ix + ((!_has_loading_screen) ? 1 : 0), _has_loading_screen);
                 break;
             }
         }
@@ -339,12 +339,12 @@ public class Missions : MonoBehaviour
     {
         if (s_mission_part_list != null)
         {
-            int num = 0;
+            int score_sum = 0;
             for (int v = 0; v < Extensions.get_length((Array)s_mission_part_list); v++)
             {
-                num += s_mission_part_list[v].GetScore();
+                score_sum += s_mission_part_list[v].GetScore();
             }
-            globals.s_score_arcade_sum = num;
+            globals.s_score_arcade_sum = score_sum;
         }
     }
 
@@ -388,19 +388,18 @@ public class Missions : MonoBehaviour
     /// </summary>
     internal void ApplyGameData(bool _updated)
     {
-        bool flag = true;
-        int num = default(int);
-        GameDataItem val = null;
-        if (UploadData == flag)
+        int ix = 0;
+        GameDataItem item = null;
+        if (UploadData)
         {
-            num = 0;
-            while (num < Extensions.get_length((Array)s_mission_part_list))
+            ix = 0;
+            while (ix < Extensions.get_length((Array)s_mission_part_list))
             {
-                val = new GameDataItem();
-                val.Order = num + 1;
-                s_mission_part_list[num].Serialize(val);
-                GameDataWrapper.SaveItem("Missions", val);
-                num++;
+                item = new GameDataItem();
+                item.Order = ix + 1;
+                s_mission_part_list[ix].Serialize(item);
+                GameDataWrapper.SaveItem("Missions", item);
+                ix++;
             }
             if (PlayerInventory.s_instance != null)
             {
@@ -413,20 +412,20 @@ public class Missions : MonoBehaviour
         }
         else
         {
-            num = 0;
-            while (num < Extensions.get_length((Array)s_mission_part_list))
+            ix = 0;
+            while (ix < Extensions.get_length((Array)s_mission_part_list))
             {
-                val = GameDataWrapper.GetItem(s_mission_part_list[num].mission_part.GetIdentifier());
-                if (RuntimeServices.EqualityOperator((object)val, (object)null))
+                item = GameDataWrapper.GetItem(s_mission_part_list[ix].mission_part.GetIdentifier());
+                if (RuntimeServices.EqualityOperator((object)item, (object)null))
                 {
                     // A stage with no server item keeps its local tuning.
-                    VelvoNia.Helpers.Logger.LogInfo(RuntimeServices.op_Addition(s_mission_part_list[num].mission_part.GetIdentifier(), " ... item is null"));
+                    VelvoNia.Helpers.Logger.LogInfo(RuntimeServices.op_Addition(s_mission_part_list[ix].mission_part.GetIdentifier(), " ... item is null"));
                 }
                 else
                 {
-                    s_mission_part_list[num].Deserialize(val);
+                    s_mission_part_list[ix].Deserialize(item);
                 }
-                num++;
+                ix++;
             }
             if (PlayerInventory.s_instance != null)
             {

@@ -137,7 +137,7 @@ public class ObjectWindZoneData
 	{
 		Vector3 center = m_renderer.bounds.center;
 		Vector3 zero = Vector3.zero;
-		bool flag = false;
+		bool broken = false;
 		for (int i = 0; i < m_zones_data.Length; i++)
 		{
 			if (m_zones_data[i] == null)
@@ -150,8 +150,8 @@ public class ObjectWindZoneData
 			Vector3 normalized = vector.normalized;
 			// Falloff is 1 at the centre and 0 at or beyond the radius. 5 units into radius 10
 			// gives 0.5.
-			float num = 1f - Mathf.Clamp01(vector.magnitude / windZoneData.m_windzone_radius);
-			float num2 = 0f;
+			float falloff = 1f - Mathf.Clamp01(vector.magnitude / windZoneData.m_windzone_radius);
+			float strength = 0f;
 			// A non-zero attack time means a one-shot blast shaped by the curve. Zero means steady
 			// wind at the zone intensity.
 			if (windZoneData.m_wind_zone_attack_time != 0)
@@ -161,13 +161,13 @@ public class ObjectWindZoneData
 					// Curve time runs 0 to 1 as the timer counts down. It stays 0 while the timer
 					// still covers the travel delay.
 					float time = Mathf.Clamp01(1f - m_zone_anim_timer[i] / windZoneData.m_wind_zone_attack_time);
-					num2 = WindZonesManager.s_instance.EvaluateExplosionCurve(time);
+					strength = WindZonesManager.s_instance.EvaluateExplosionCurve(time);
 					m_zone_anim_timer[i] = m_zone_anim_timer[i] - m_zone_anim_speed[i] * Time.deltaTime;
 					// A tree breaks once the curve passes 0.5 inside three quarters of the radius.
-					// The flag fires the particle burst even without cutoff.
-					if (!m_destroyed && !(num2 <= 0.5f) && !(num <= 0.25f))
+					// The break fires the particle burst even without cutoff.
+					if (!m_destroyed && !(strength <= 0.5f) && !(falloff <= 0.25f))
 					{
-						flag = true;
+						broken = true;
 						m_destroyed = WindZonesManager.s_instance.use_texture_cutoff;
 					}
 					if (m_destroyed)
@@ -184,21 +184,21 @@ public class ObjectWindZoneData
 							}
 						}
 					}
-					num2 *= windZoneData.m_windzone_intensity;
+					strength *= windZoneData.m_windzone_intensity;
 				}
 			}
 			else
 			{
-				num2 = windZoneData.m_windzone_intensity;
+				strength = windZoneData.m_windzone_intensity;
 			}
-			normalized *= num * num2;
+			normalized *= falloff * strength;
 			zero += normalized;
 		}
 		// Length is clamped to 20, then eased toward the target at rate 10 per second.
 		zero = Vector3.ClampMagnitude(zero, 20f);
 		m_windzone_dir = Vector3.Lerp(m_windzone_dir, zero, Time.deltaTime * 10f);
 		// One burst per break, followed by a 2 s cooldown. AddWindZone resets the cooldown to 0.
-		if (m_particle_timer == 0f && (bool)DecalSet.s_instance && flag)
+		if (m_particle_timer == 0f && (bool)DecalSet.s_instance && broken)
 		{
 			DecalInfo decalInfo = DecalSet.s_instance.GetDecalInfo(17, eDecalType.DECAL_NORMAL);
 			if (decalInfo != null && (bool)decalInfo.hit_explosion)
@@ -281,7 +281,7 @@ public class WindZonesManager : MonoBehaviour
 			{
 				objectWindZoneData.m_transform = null;
 				objectWindZoneData.m_renderer.SetPropertyBlock(null);
-				bool flag = false;
+				bool destroyed_material_set = false;
 				if (use_texture_cutoff && objectWindZoneData.m_destroyed)
 				{
 					for (int j = 0; j < materials_list.Length; j++)
@@ -289,12 +289,12 @@ public class WindZonesManager : MonoBehaviour
 						if (materials_list[j].normal_material == objectWindZoneData.m_shared_material)
 						{
 							objectWindZoneData.m_renderer.sharedMaterial = materials_list[j].destroyed_material;
-							flag = true;
+							destroyed_material_set = true;
 							break;
 						}
 					}
 				}
-				if (!flag)
+				if (!destroyed_material_set)
 				{
 					objectWindZoneData.m_renderer.sharedMaterial = objectWindZoneData.m_shared_material;
 				}
@@ -354,14 +354,14 @@ public class WindZonesManager : MonoBehaviour
 	public virtual WindZoneData AddWindZone(int _sender, Vector3 _pos, float _max_radius, float _wind_zone_attack_time)
 	{
 		WindZoneData windZoneData = null;
-		bool flag = false;
+		bool added = false;
 		for (int i = 0; i < m_wind_zone_data.Length; i++)
 		{
 			windZoneData = m_wind_zone_data[i];
 			if (windZoneData.m_sender == -1)
 			{
-				Collider[] array = Physics.OverlapSphere(_pos, _max_radius, 131072);
-				if (array.Length != 0)
+				Collider[] colliders = Physics.OverlapSphere(_pos, _max_radius, 131072);
+				if (colliders.Length != 0)
 				{
 					windZoneData.m_sender = _sender;
 					windZoneData.m_windzone_pos = _pos;
@@ -369,14 +369,14 @@ public class WindZonesManager : MonoBehaviour
 					windZoneData.m_windzone_intensity = 0f;
 					windZoneData.m_wind_zone_attack_time = _wind_zone_attack_time;
 				}
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < colliders.Length; j++)
 				{
 					ObjectWindZoneData objectWindZoneData = null;
 					// Reuse the entry already tracking this tree, so one tree collects several
 					// zones.
 					for (int k = 0; k < m_object_wind_zone_data.Length; k++)
 					{
-						if (m_object_wind_zone_data[k].m_transform == array[j].transform)
+						if (m_object_wind_zone_data[k].m_transform == colliders[j].transform)
 						{
 							objectWindZoneData = m_object_wind_zone_data[k];
 							break;
@@ -391,8 +391,8 @@ public class WindZonesManager : MonoBehaviour
 							if (!m_object_wind_zone_data[l].m_transform || m_object_wind_zone_data[l].IsFree())
 							{
 								objectWindZoneData = m_object_wind_zone_data[l];
-								objectWindZoneData.m_transform = array[j].transform;
-								objectWindZoneData.m_renderer = array[j].renderer;
+								objectWindZoneData.m_transform = colliders[j].transform;
+								objectWindZoneData.m_renderer = colliders[j].renderer;
 								objectWindZoneData.m_shared_material = objectWindZoneData.m_renderer.sharedMaterial;
 								objectWindZoneData.m_destroyed = false;
 								break;
@@ -401,14 +401,14 @@ public class WindZonesManager : MonoBehaviour
 					}
 					if (objectWindZoneData != null)
 					{
-						flag = true;
+						added = true;
 						objectWindZoneData.AddWindZone(windZoneData);
 					}
 				}
 				break;
 			}
 		}
-		if (!flag)
+		if (!added)
 		{
 			// The sender check avoids freeing another zone's slot when no free slot was found and
 			// windZoneData is just the last one scanned.

@@ -932,10 +932,10 @@ namespace VelvoNia.Objects
             {
                 return false;
             }
-            int num = 0;
+            int digit_value = 0;
             foreach (var digit in phone.ToCharArray())
             {
-                if(!int.TryParse(digit.ToString(), out num))
+                if(!int.TryParse(digit.ToString(), out digit_value))
                 {
                     return false;
                 }
