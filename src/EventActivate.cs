@@ -15,7 +15,7 @@ public class EventActivate : EventBase
 		}
 		for (int i = 0; i < activate_objects.Length; i++)
 		{
-			if ((bool)activate_objects[i])
+			if (activate_objects[i])
 			{
 				activate_objects[i].SetActive(true);
 			}

@@ -40,7 +40,7 @@ public class EventActivateDelayed : EventBase
 			{
 				yield return new WaitForSeconds(dt);
 			}
-			if ((bool)activate_objects[cur_object_ix].game_object)
+			if (activate_objects[cur_object_ix].game_object)
 			{
 				activate_objects[cur_object_ix].game_object.SetActive(true);
 			}

@@ -22,7 +22,7 @@ public class EventMissionVictory : EventBase
 		{
 			// In survival mode with a live, active survival gameplay object, the win is handed to
 			// it and no bonus or victory timing runs here.
-			if (globals.IsSurvival() && (bool) GameplaySurvival.s_instance && GameplaySurvival.s_instance.gameObject.activeSelf)
+			if (globals.IsSurvival() && GameplaySurvival.s_instance && GameplaySurvival.s_instance.gameObject.activeSelf)
 			{
 				StartCoroutine_Auto(GameplaySurvival.s_instance.OnLevelWin());
 				yield break;

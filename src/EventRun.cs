@@ -16,11 +16,11 @@ public class EventRun : EventBase
 	{
 		if (!enabled)
 			return;
-		if (send_to_parent && (bool)transform.parent)
+		if (send_to_parent && transform.parent)
 			SendOnRunEventMessage(transform.parent.gameObject);
 		if (send_to_root)
 			SendOnRunEventMessage(transform.root.gameObject);
-		if ((bool)send_to_object)
+		if (send_to_object)
 			SendOnRunEventMessage(send_to_object);
 	}
 
@@ -32,7 +32,7 @@ public class EventRun : EventBase
 			// A Trigger target goes through OnRunTrigger, so its own message, count and game-mode
 			// rules apply.
 			Trigger trigger = _send_to_object.GetComponent(typeof(Trigger)) as Trigger;
-			if ((bool)trigger)
+			if (trigger)
 				trigger.OnRunTrigger();
 			else
 				_send_to_object.SendMessage("OnRunEvent", null, SendMessageOptions.DontRequireReceiver);

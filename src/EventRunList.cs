@@ -69,7 +69,7 @@ public class EventRunList : EventBase
 			if (!send_to_object)
 				return;
 			Trigger trigger = send_to_object.GetComponent(typeof(Trigger)) as Trigger;
-			if ((bool)trigger)
+			if (trigger)
 				trigger.OnRunTrigger();
 			else
 				send_to_object.SendMessage("OnRunEvent", null, SendMessageOptions.DontRequireReceiver);

@@ -19,7 +19,7 @@ public class EventTailGunner : EventBase
 			return;
 		// A stop is ignored unless the controller's object is active. Only TG_START activates, and
 		// every other action deactivates.
-		if ((bool)TailGunnerController.s_instance && (action != TailGunnerAction.TG_STOP || TailGunnerController.s_instance.gameObject.active))
+		if (TailGunnerController.s_instance && (action != TailGunnerAction.TG_STOP || TailGunnerController.s_instance.gameObject.active))
 			StartCoroutine_Auto(TailGunnerController.s_instance.TailGunnerActivate(action == TailGunnerAction.TG_START, screen_fade));
 	}
 }

@@ -23,7 +23,7 @@ public class EventTutorial : MonoBehaviour
 		// continues, and only when RennetixVersion is set and the full game isn't owned.
 		if (!globals.s_tutorial)
 		{
-			if (tutorial_action == TutorialActionType.TA_INIT_TUTORIAL && (bool)tutorial_root)
+			if (tutorial_action == TutorialActionType.TA_INIT_TUTORIAL && tutorial_root)
 				tutorial_root.SetActive(false);
 			if (tutorial_action != TutorialActionType.TA_ACTIVATE_FULL_GAME || !PlatformUtils.RennetixVersion || Reward.HasFullGame())
 				return;
@@ -33,7 +33,7 @@ public class EventTutorial : MonoBehaviour
 			return;
 		if (tutorial_action == TutorialActionType.TA_ACTIVATE_OBJECT)
 		{
-			if ((bool)activate_object)
+			if (activate_object)
 				activate_object.SetActive(true);
 		}
 		else

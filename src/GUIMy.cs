@@ -392,21 +392,21 @@ public class GUIMy : MonoBehaviour
             if (PlatformUtils.IsStandalone())
             {
                 texture = LoadTextureFromResources(RuntimeServices.op_Addition(RuntimeServices.op_Addition("_GuiMac/", text), _texture_name));
-                if (!(bool)texture)
+                if (!texture)
                     texture = LoadTextureFromResources(RuntimeServices.op_Addition("_GuiMac/", _texture_name));
             }
             else if (globals.s_sony_xperia)
             {
                 texture = LoadTextureFromResources(RuntimeServices.op_Addition(RuntimeServices.op_Addition("_GuiXperiaPlay/", text), _texture_name));
-                if (!(bool)texture)
+                if (!texture)
                     texture = LoadTextureFromResources(RuntimeServices.op_Addition("_GuiXperiaPlay/", _texture_name));
             }
-            if (!(bool)texture)
+            if (!texture)
                 texture = LoadTextureFromResources(RuntimeServices.op_Addition(RuntimeServices.op_Addition("_GuiWide/", text), _texture_name));
-            if (!(bool)texture)
+            if (!texture)
                 texture = LoadTextureFromResources(RuntimeServices.op_Addition("_GuiWide/", _texture_name));
         }
-        if (!(bool)texture)
+        if (!texture)
             texture = LoadTextureFromResources(RuntimeServices.op_Addition("_Gui/", _texture_name));
         return texture;
     }
@@ -418,10 +418,10 @@ public class GUIMy : MonoBehaviour
         // Falls back to a ".jpg" TextAsset decoded at run time. The 1x1 size is replaced by
         // LoadImage.
         texture2D = (Texture2D)Resources.Load(_path, typeof(Texture2D));
-        if (!(bool)texture2D)
+        if (!texture2D)
         {
             textAsset = (TextAsset)Resources.Load(RuntimeServices.op_Addition(_path, ".jpg"), typeof(TextAsset));
-            if ((bool)textAsset)
+            if (textAsset)
             {
                 texture2D = new Texture2D(1, 1, TextureFormat.RGB24, false);
                 texture2D.LoadImage(textAsset.bytes);
@@ -434,14 +434,14 @@ public class GUIMy : MonoBehaviour
     {
         if (!s_cursor_visible)
             return;
-        if (!(bool)s_cursor_texture)
+        if (!s_cursor_texture)
         {
             GUIStyle style = new GUIStyle((GUIStyle)"icon_cursor");
             // The texture is looked up once and cached. It is retried on later calls only while it
             // is still missing.
             s_cursor_texture = style == null ? null : style.normal.background;
         }
-        if ((bool)s_cursor_texture)
+        if (s_cursor_texture)
         {
             Rect rect = PlatformUtils.GuiRect(0f, 0f, 24f, 24f);
             

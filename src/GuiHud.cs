@@ -173,7 +173,7 @@ public class GuiHud : MonoBehaviour {
 	}
 	
 	public virtual void ShowTutorialText( string _info_text ) {
-		if (!(bool) tutorial_label || !(bool) m_tutorial_tween)
+		if (!tutorial_label || !m_tutorial_tween)
 			return;
 		
 		m_tutorial_tween.gameObject.SetActive(true);
@@ -185,7 +185,7 @@ public class GuiHud : MonoBehaviour {
 
 	
 	public virtual void HideTutorialText() {
-		if (s_instance && (bool) m_tutorial_tween) {
+		if (s_instance && m_tutorial_tween) {
 			m_tutorial_tween.PlayReverse();
 			m_wait_hide_tutorial_finish = true;
 		}
@@ -194,7 +194,7 @@ public class GuiHud : MonoBehaviour {
 	public virtual void OnTutorialTweenFinished() {
 		// The flag is set only by HideTutorialText, so a forward tween finishing leaves the text
 		// visible.
-		if ((bool) m_tutorial_tween && m_wait_hide_tutorial_finish) {
+		if (m_tutorial_tween && m_wait_hide_tutorial_finish) {
 			m_wait_hide_tutorial_finish = false;
 			m_tutorial_tween.gameObject.SetActive(false);
 		}

@@ -30,7 +30,7 @@ public class GuiRewardItem : MonoBehaviour
 	  if (this.m_reward == null)
 	    return;
 	  
-	  if ((bool)this.reward_amount_label)
+	  if (this.reward_amount_label)
 	    this.reward_amount_label.text = this.m_reward.reward.ToString();
 	}
 }

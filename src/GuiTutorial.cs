@@ -19,7 +19,7 @@ public class GuiTutorial : MonoBehaviour
 	/// </summary>
 	public virtual void StartTutorial()
 	{
-	  if (pop_up_1 && (bool)pop_up_2 && (bool)plane_upgrade_button && (bool)canon_button && (bool)weapon_upgrade_button)
+	  if (pop_up_1 && pop_up_2 && plane_upgrade_button && canon_button && weapon_upgrade_button)
 	  {
 		  s_show_tutorial = false;
 		  // Clearing the saved flag means a later LoadState reads the default of 0 and the

@@ -45,10 +45,10 @@ public class GuiVictory : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-	  if ((bool)continue_button)
+	  if (continue_button)
 	    continue_button.SetActive(false);
 	  
-	  if ((bool)score_rank_waitingPanel)
+	  if (score_rank_waitingPanel)
 	    score_rank_waitingPanel.gameObject.SetActive(true);
 	  
 	  m_gui_achievement_items = gameObject.GetComponentsInChildren<GuiAchievementItem>();
@@ -63,43 +63,43 @@ public class GuiVictory : MonoBehaviour
 			  m_gui_achievement_items[i].SetAchievement((m_mission_achievements != null && i < m_mission_achievements.Length) ? m_mission_achievements[i] : null);
 			  m_gui_achievement_items[i].UpdateGui();
 			  
-			  if ((bool)m_gui_achievement_items[i].star_ui_toggle)
+			  if (m_gui_achievement_items[i].star_ui_toggle)
 			    m_gui_achievement_items[i].star_ui_toggle.value = false;
 			}
 		}
 	  
-	  if ((bool)s_played_event)
+	  if (s_played_event)
 	  {
-	    if ((bool)event_name)
+	    if (event_name)
 	      event_name.text = s_played_event.short_name;
 
-      if ((bool)event_description)
+      if (event_description)
 		    event_description.text = s_played_event.text_1;
 	  }
 	  
-	  if ((bool)distance_label)
+	  if (distance_label)
 	    distance_label.text = "0";
 	  
-	  if ((bool)enemy_destroyed_label)
+	  if (enemy_destroyed_label)
 	    enemy_destroyed_label.text = "0 %";
 	  
-	  if ((bool)score_label)
+	  if (score_label)
 	    score_label.text = "0";
 	  
-	  if ((bool)money_earned_label)
+	  if (money_earned_label)
 	    money_earned_label.text = "0";
 	  
-	  if ((bool)event_counter_label)
+	  if (event_counter_label)
 	    event_counter_label.text = "0 / 0";
 	  
-	  if ((bool)score_mp_label)
+	  if (score_mp_label)
 	  {
 	    score_mp_label.text = PlayerInventory.GetScoreMP().ToString("f1");
 	  }
 
 	  // XP is granted only when the rank-up panel is assigned, so a victory screen without that
 	  // panel awards no XP.
-	  if ((bool)rank_level_up_panel)
+	  if (rank_level_up_panel)
 	  {
 	    MissionPartData mission_part_data = Missions.GetMissionPartData(m_mission_id, m_mission_part, (int)m_difficulty);
 	    PlayerInventory.AddXP(mission_part_data.experience_gain);
@@ -118,7 +118,7 @@ public class GuiVictory : MonoBehaviour
 	        GuiMainMenu.s_last_rank = PlayerInventory.GetRank();
 	        rank_level_up_panel.SetActive(true);
 	        
-	        if ((bool)rank_level_up_energy_label)
+	        if (rank_level_up_energy_label)
 	          {
 	            if (old_energy != PlayerInventory.GetMaxEnergy())
 	              {
@@ -129,7 +129,7 @@ public class GuiVictory : MonoBehaviour
 	              rank_level_up_energy_label.gameObject.SetActive(false);
 	          }
 	        
-	        if ((bool)rank_level_up_score_mp_label)
+	        if (rank_level_up_score_mp_label)
 	          {
 	            rank_level_up_score_mp_label.gameObject.SetActive(true);
 			    rank_level_up_score_mp_label.text = old_score_mp.ToString("f1") + " → " + PlayerInventory.GetScoreMP().ToString("f1");
@@ -144,7 +144,7 @@ public class GuiVictory : MonoBehaviour
 		if (this.reward_3_stars != null)
 	    this.reward_3_stars.SetActive(false);
 		
-	  if ((bool)this.score_mp)
+	  if (this.score_mp)
 	    score_mp.UpdateGui();
 	  
 	  if (m_gui_achievement_items != null)
@@ -165,14 +165,14 @@ public class GuiVictory : MonoBehaviour
   /// </summary>
   public virtual IEnumerator ShowAchievementsCompletionCR()
   {
-    if ((bool)s_played_event)
+    if (s_played_event)
       StartCoroutine_Auto(SendEventScoreAndGetRankCR());
     else if (globals.s_new_high_score_achieved)
       SendScore();
       
     yield return new WaitForSeconds(0.25f);
     
-    if ((bool)continue_button)
+    if (continue_button)
       continue_button.SetActive(true);
 
     int achieved_stars = 0;
@@ -181,11 +181,11 @@ public class GuiVictory : MonoBehaviour
     {
       m_gui_achievement_items[i].UpdateGui();
       
-      if ((bool)m_gui_achievement_items[i].GetAchievement() && m_gui_achievement_items[i].GetAchievement().done)
+      if (m_gui_achievement_items[i].GetAchievement() && m_gui_achievement_items[i].GetAchievement().done)
         {
           achieved_stars++;
 
-          if ((bool)achievement_sound)
+          if (achievement_sound)
             achievement_sound.Play();
           
           yield return new WaitForSeconds(1.0f);
@@ -206,7 +206,7 @@ public class GuiVictory : MonoBehaviour
 		}
 	  }
 
-	if ((bool)s_played_event)
+	if (s_played_event)
 	  yield return StartCoroutine_Auto(CountLabelCR(event_counter_label, s_played_event.GetCurrentAchievementProgress(), s_played_event.GetAchievementProgress(), false));
 	
 	yield return StartCoroutine_Auto(CountLabelCR(distance_label, globals.GetTraveledDistance(), -1, false));
@@ -222,7 +222,7 @@ public class GuiVictory : MonoBehaviour
   /// </summary>
   public virtual IEnumerator SendEventScoreAndGetRankCR()
   {
-    if ((bool)this.score_rank_waitingPanel)
+    if (this.score_rank_waitingPanel)
       this.score_rank_waitingPanel.gameObject.SetActive(true);
     
     s_score_send_player_id = ObscuredPrefs.GetString("player_id");
@@ -232,7 +232,7 @@ public class GuiVictory : MonoBehaviour
     {
         EventManager.Instance.SavePlayerScore(GuiVictory.s_played_event.GetIdentifier(), GuiVictory.s_played_event.GetAchievementProgress());
     
-    if ((bool)EventManager.Instance)
+    if (EventManager.Instance)
     {
       string event_id = GuiVictory.s_played_event.GetIdentifier();
       // Reset before the request so a flag left from an earlier call cannot end the wait early.
@@ -243,11 +243,11 @@ public class GuiVictory : MonoBehaviour
       while (!this.position_loaded)
         yield return new WaitForSeconds(0.1f);
       
-      if ((bool)this.score_rank_label)
+      if (this.score_rank_label)
         this.score_rank_label.text = this.player_position.ToString();
     }
     }
-    if ((bool)this.score_rank_waitingPanel)
+    if (this.score_rank_waitingPanel)
       this.score_rank_waitingPanel.gameObject.SetActive(false);
   }
   
@@ -279,10 +279,10 @@ public class GuiVictory : MonoBehaviour
   public virtual IEnumerator CountLabelCR(UILabel _label, int _value, int _max_value, bool _percentage)
   {
     // Zero or negative values leave the label at its initial text and play no sound.
-    if (_value <= 0 || !(bool)_label)
+    if (_value <= 0 || !_label)
       yield break;
     
-    if ((bool)counting_sound)
+    if (counting_sound)
       counting_sound.Play();
     
     int counter = 0;
@@ -304,7 +304,7 @@ public class GuiVictory : MonoBehaviour
         yield return null;
       }
     
-    if ((bool)counting_sound)
+    if (counting_sound)
       counting_sound.Stop();
     
     yield return new WaitForSeconds(0.25f);

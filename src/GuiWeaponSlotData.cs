@@ -23,7 +23,7 @@ public class GuiWeaponSlotData
 	  
 	  // Slots without a ui_toggle are skipped and can never be returned by a lookup.
 	  for (int i = 0; i < m_gui_weapon_slots.Length; ++i)
-	    if ((bool)m_gui_weapon_slots[i].ui_toggle && m_gui_weapon_slots[i].GetSpecialWeapon() == _special_weapon)
+	    if (m_gui_weapon_slots[i].ui_toggle && m_gui_weapon_slots[i].GetSpecialWeapon() == _special_weapon)
 	      return m_gui_weapon_slots[i];
 	  
 	  // Returns null when no toggled slot holds the weapon, so callers must handle a missing slot.
@@ -36,7 +36,7 @@ public class GuiWeaponSlotData
 	    return null;
 	  
 	  for (int i = 0; i < m_gui_weapon_slots.Length; ++i)
-	    if ((bool)m_gui_weapon_slots[i].ui_toggle && m_gui_weapon_slots[i].slot_ix == _slot_ix)
+	    if (m_gui_weapon_slots[i].ui_toggle && m_gui_weapon_slots[i].slot_ix == _slot_ix)
 	      return m_gui_weapon_slots[i];
 	  
 	  return null;
@@ -51,7 +51,7 @@ public class GuiWeaponSlotData
 	    return;
 	  
 	  for (int i = 0; i < m_gui_weapon_slots.Length; ++i)
-	    if ((bool)m_gui_weapon_slots[i].unequip_button)
+	    if (m_gui_weapon_slots[i].unequip_button)
 	      m_gui_weapon_slots[i].unequip_button.SetActive(false);
 	}
 }

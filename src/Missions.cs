@@ -66,7 +66,7 @@ public class Missions : MonoBehaviour
     /// </summary>
     public virtual void Awake()
     {
-        if ((bool)s_instance)
+        if (s_instance)
         {
             UnityEngine.Object.Destroy(((Component)this).gameObject);
         }
@@ -322,7 +322,7 @@ public class Missions : MonoBehaviour
     public static void SaveMissionPartScore(int _new_score)
     {
         MissionPartData activeMissionPartData = GetActiveMissionPartData();
-        if ((bool)activeMissionPartData && _new_score > activeMissionPartData.GetScore())
+        if (activeMissionPartData && _new_score > activeMissionPartData.GetScore())
         {
             activeMissionPartData.SetScore(_new_score);
             activeMissionPartData.SaveState();

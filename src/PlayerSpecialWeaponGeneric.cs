@@ -73,13 +73,13 @@ public class PlayerSpecialWeaponGeneric : PlayerSpecialWeapon
 			upgrade_info[i].DeactivateUpgrade();
 		}
 		PlayerWeaponUpgradeInfo upgradeInfo = GetUpgradeInfo();
-		if ((bool)upgradeInfo)
+		if (upgradeInfo)
 		{
 			upgradeInfo.ActivateUpgrade();
 		}
 		for (int j = 0; j < special_weapon_gos.get_length(); j++)
 		{
-			if ((bool)special_weapon_gos[j])
+			if (special_weapon_gos[j])
 			{
 				special_weapon_gos[j].SetActive(true);
 			}
@@ -114,21 +114,21 @@ public class PlayerSpecialWeaponGeneric : PlayerSpecialWeapon
 		base.DeactivateWeapon();
 		for (int i = 0; i < upgrade_info.get_length(); i++)
 		{
-			if ((bool)upgrade_info[i])
+			if (upgrade_info[i])
 			{
 				upgrade_info[i].DeactivateUpgrade();
 			}
 		}
 		for (int j = 0; j < special_weapon_gos.get_length(); j++)
 		{
-			if ((bool)special_weapon_gos[j])
+			if (special_weapon_gos[j])
 			{
 				special_weapon_gos[j].SetActive(false);
 			}
 		}
 		for (int k = 0; k < attack_2_weapon_gos.get_length(); k++)
 		{
-			if ((bool)attack_2_weapon_gos[k])
+			if (attack_2_weapon_gos[k])
 			{
 				attack_2_weapon_gos[k].SetActive(false);
 			}
@@ -221,7 +221,7 @@ public class PlayerSpecialWeaponGeneric : PlayerSpecialWeapon
 			upgrade_info[i].DeactivateUpgrade();
 		}
 		PlayerWeaponUpgradeInfo upgradeInfo = GetUpgradeInfo();
-		if ((bool)upgradeInfo)
+		if (upgradeInfo)
 		{
 			upgradeInfo.ActivateUpgrade();
 		}

@@ -15,7 +15,7 @@ public class PlayerSpecialWeaponLightning : PlayerSpecialWeapon
 
 	public override void InitWeapon()
 	{
-		if ((bool)special_weapon_lighting)
+		if (special_weapon_lighting)
 		{
 			special_weapon_lighting.gameObject.active = false;
 		}
@@ -28,7 +28,7 @@ public class PlayerSpecialWeaponLightning : PlayerSpecialWeapon
 
 	public override System.Collections.IEnumerator ActivateLightning()
 	{
-		if (!(bool)special_weapon_lighting)
+		if (!special_weapon_lighting)
 		{
 			yield break;
 		}

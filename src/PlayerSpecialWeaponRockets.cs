@@ -8,7 +8,7 @@ public class PlayerSpecialWeaponRockets : PlayerSpecialWeapon
 
 	public override void ActivateWeapon()
 	{
-		if ((bool)special_weapon_rockets)
+		if (special_weapon_rockets)
 		{
 			PlatformUtils.LockFingerId();
 			PlatformUtils.ClearDoubleTapTimer();

@@ -18,7 +18,7 @@ public class PlayerSpecialWeaponTailGunner : PlayerSpecialWeapon
 
     public override void ActivateWeapon()
     {
-        if ((bool) TailGunnerController.s_instance)
+        if (TailGunnerController.s_instance)
         {
             StartCoroutine_Auto(ActivateTailGunnerTimed());
         }

@@ -22,7 +22,7 @@ public class PlayerWeaponUpgradeInfo : MonoBehaviour
 
     public virtual UISprite GetUISprite()
     {
-        if (!(bool) m_ui_sprite)
+        if (!m_ui_sprite)
         {
             m_ui_sprite = (UISprite) GetComponent(typeof (UISprite));
         }

@@ -14,7 +14,7 @@ public class PositionLerp : MonoBehaviour
 
     public virtual void Start()
     {
-        if ((bool) animated_object)
+        if (animated_object)
         {
             default_start_pos = animated_object.position;
             StartMovement();

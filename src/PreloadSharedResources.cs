@@ -15,7 +15,7 @@ public class PreloadSharedResources : UnityEngine.MonoBehaviour
 
     public virtual void Awake()
     {
-        if ((bool) s_undestroyable_instance && s_undestroyable_instance != gameObject)
+        if (s_undestroyable_instance && s_undestroyable_instance != gameObject)
         {
             UnityEngine.Object.Destroy(gameObject);
         }
@@ -29,7 +29,7 @@ public class PreloadSharedResources : UnityEngine.MonoBehaviour
                 for (int i = 0; i < Extensions.get_length(materials_load); i++)
                 {
                     UnityEngine.Texture t = (UnityEngine.Texture2D) UnityEngine.Resources.Load(materials_load[i].mainTexture.name, typeof (UnityEngine.Texture2D));
-                    if ((bool) t)
+                    if (t)
                     {
                         materials_load[i].mainTexture = t;
                     }

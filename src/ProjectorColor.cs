@@ -17,7 +17,7 @@ public class ProjectorColor : MonoBehaviour
     public virtual IEnumerator ProjectorLerpColor()
     {
         Projector projector = (Projector) GetComponent(typeof (Projector));
-        if (!(bool) projector) yield break;
+        if (!projector) yield break;
 
         float w_lerp_timer = lerp_time;
         Color start_color = projector.material.color;

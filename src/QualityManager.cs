@@ -49,7 +49,7 @@ public class QualityManager : MonoBehaviour
 
                 RenderSettingsMy renderer_settings_my =
                     (RenderSettingsMy) FindObjectOfType(typeof (RenderSettingsMy));
-                if ((bool) renderer_settings_my)
+                if (renderer_settings_my)
                 {
                     bool dif_preview_differs = false;
 

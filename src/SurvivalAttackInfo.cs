@@ -17,7 +17,7 @@ public class SurvivalAttackInfo
     {
         // Uses the template's object name when a template exists, otherwise the trigger's. With
         // neither set, this throws.
-        return !(bool)attack_template ? ((UnityEngine.Object)((Component)trigger).gameObject).name : ((UnityEngine.Object)((Component)attack_template).gameObject).name;
+        return !attack_template ? ((UnityEngine.Object)((Component)trigger).gameObject).name : ((UnityEngine.Object)((Component)attack_template).gameObject).name;
     }
     
     public attack_spline attack_template;

@@ -16,7 +16,7 @@ public class WeaponSet : MonoBehaviour
 		{
 			// Empty slots are skipped. Each weapon is reparented before the broadcast, so
 			// receivers already sit under the new parent.
-			if ((bool)weapons_list[i].weapon)
+			if (weapons_list[i].weapon)
 			{
 				weapons_list[i].weapon.transform.parent = _parent_trans;
 				weapons_list[i].weapon.BroadcastMessage("OnInitPrefabCannons", _weapons_def, SendMessageOptions.DontRequireReceiver);

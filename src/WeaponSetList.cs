@@ -38,7 +38,7 @@ public class WeaponSetList : MonoBehaviour
 		if (!s_instance)
 		{
 			GameObject gameObject = GameObject.Find("1_weapons");
-			if ((bool)gameObject)
+			if (gameObject)
 			{
 				s_instance = (WeaponSetList)gameObject.GetComponent(typeof(WeaponSetList));
 				s_instance.InitWeaponSetList();

@@ -20,15 +20,15 @@ public class WeaponsEx : weapons
 	public override void OnEnable()
 	{
 		base.OnEnable();
-		if ((bool)on_spread_warmup)
+		if (on_spread_warmup)
 		{
 			on_spread_warmup.SetActive(false);
 		}
-		if ((bool)on_spread_fire_start)
+		if (on_spread_fire_start)
 		{
 			on_spread_fire_start.SetActive(false);
 		}
-		if ((bool)on_spread_fire_end)
+		if (on_spread_fire_end)
 		{
 			on_spread_fire_end.SetActive(false);
 		}
@@ -41,15 +41,15 @@ public class WeaponsEx : weapons
 	{
 		if (!_enable)
 		{
-			if ((bool)on_spread_warmup)
+			if (on_spread_warmup)
 			{
 				on_spread_warmup.SetActive(false);
 			}
-			if ((bool)on_spread_fire_start)
+			if (on_spread_fire_start)
 			{
 				on_spread_fire_start.SetActive(false);
 			}
-			if ((bool)on_spread_fire_end)
+			if (on_spread_fire_end)
 			{
 				on_spread_fire_end.SetActive(false);
 			}
@@ -70,11 +70,11 @@ public class WeaponsEx : weapons
 
 	public virtual IEnumerator SpreadCannonFireActivateObjectsCR()
 	{
-		if ((bool)on_spread_fire_end)
+		if (on_spread_fire_end)
 		{
 			on_spread_fire_end.SetActive(false);
 		}
-		if ((bool)on_spread_warmup)
+		if (on_spread_warmup)
 		{
 			on_spread_warmup.SetActive(true);
 		}
@@ -82,22 +82,22 @@ public class WeaponsEx : weapons
 		{
 			yield return new WaitForSeconds(spread_warmup_time);
 		}
-		if ((bool)on_spread_fire_start)
+		if (on_spread_fire_start)
 		{
 			on_spread_fire_start.SetActive(true);
 		}
 		// Waits for the rotation time left after warmup, never negative. For example,
 		// spread_rot_time 2 with warmup 0.5 waits 1.5 s.
 		yield return new WaitForSeconds(Mathf.Max(0f, spread_rot_time - spread_warmup_time));
-		if ((bool)on_spread_fire_start)
+		if (on_spread_fire_start)
 		{
 			on_spread_fire_start.SetActive(false);
 		}
-		if ((bool)on_spread_warmup)
+		if (on_spread_warmup)
 		{
 			on_spread_warmup.SetActive(false);
 		}
-		if ((bool)on_spread_fire_end)
+		if (on_spread_fire_end)
 		{
 			on_spread_fire_end.SetActive(true);
 		}

@@ -198,10 +198,10 @@ public class ObjectWindZoneData
 		zero = Vector3.ClampMagnitude(zero, 20f);
 		m_windzone_dir = Vector3.Lerp(m_windzone_dir, zero, Time.deltaTime * 10f);
 		// One burst per break, followed by a 2 s cooldown. AddWindZone resets the cooldown to 0.
-		if (m_particle_timer == 0f && (bool)DecalSet.s_instance && broken)
+		if (m_particle_timer == 0f && DecalSet.s_instance && broken)
 		{
 			DecalInfo decalInfo = DecalSet.s_instance.GetDecalInfo(17, eDecalType.DECAL_NORMAL);
-			if (decalInfo != null && (bool)decalInfo.hit_explosion)
+			if (decalInfo != null && decalInfo.hit_explosion)
 			{
 				decalInfo.hit_explosion.OnExplosion(center, Quaternion.LookRotation(m_windzone_dir.normalized));
 				m_particle_timer = 2f;
@@ -277,7 +277,7 @@ public class WindZonesManager : MonoBehaviour
 			ObjectWindZoneData objectWindZoneData = m_object_wind_zone_data[i];
 			// An object is released once all its zones are gone. Its property block is dropped and
 			// its material restored, keeping the destroyed variant under cutoff.
-			if ((bool)objectWindZoneData.m_transform && objectWindZoneData.IsFree())
+			if (objectWindZoneData.m_transform && objectWindZoneData.IsFree())
 			{
 				objectWindZoneData.m_transform = null;
 				objectWindZoneData.m_renderer.SetPropertyBlock(null);
@@ -306,7 +306,7 @@ public class WindZonesManager : MonoBehaviour
 			Material material = objectWindZoneData.m_renderer.sharedMaterial;
 			objectWindZoneData.UpdateWindZone();
 			// A per-object copy replaced during the update is released here.
-			if ((bool)material && material != objectWindZoneData.m_renderer.sharedMaterial && material != objectWindZoneData.m_shared_material && !IsDestroyedMaterial(material))
+			if (material && material != objectWindZoneData.m_renderer.sharedMaterial && material != objectWindZoneData.m_shared_material && !IsDestroyedMaterial(material))
 			{
 				Destroy(material);
 			}

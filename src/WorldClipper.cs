@@ -93,7 +93,7 @@ public class WorldClipper : MonoBehaviour
 		if (obj_renderer.m_object.layer == 18)
 		{
 			Transform transform = obj_renderer.m_object.transform;
-			if ((bool)transform.parent)
+			if (transform.parent)
 			{
 				transform = transform.parent;
 			}

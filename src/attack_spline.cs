@@ -97,7 +97,7 @@ using System.Collections;
 		public virtual void  Awake (){
 			// An attacker that is not active in the hierarchy is treated as a prefab and replaced
 			// with an instance.
-			if(((bool)(UnityEngine.Object)(attacker)) && (!((UnityEngine.Component)(attacker)).gameObject.activeInHierarchy))
+			if(attacker && (!attacker.gameObject.activeInHierarchy))
 			{
 				attacker = EnemyManager.CreatePrefabInstance(attacker);
 			}
@@ -106,7 +106,7 @@ using System.Collections;
 		public virtual void  Start (){
 			attack_spline self = this;
 		
-			if(((bool)(UnityEngine.Object)(attacker)))
+			if(attacker)
 			{
 				m_enemy_info = attacker.GetEnemyInfo();
 			}
@@ -120,19 +120,19 @@ using System.Collections;
 				shoots_cnt += globals.s_diff_enemy_bullets_cnt_add;
 			}
 			m_shoots_cnt = shoots_cnt;
-			if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+			if(spline_pos_trans)
 			{
 				// The position marker is only used for its transform, so it is hidden.
 				spline_pos_trans.gameObject.SetActive(false);
 			}
-			if(!((bool)(UnityEngine.Object)(spline_pos_trans)) && use_animation_scene_root)
+			if(!spline_pos_trans && use_animation_scene_root)
 			{
 				spline_pos_trans = AnimationSceneRoot.s_scene_root;
 			}
-			if(((bool)(UnityEngine.Object)(m_attack_formation)))
+			if(m_attack_formation)
 			{
 				Transform formation_pos_tr = m_attack_formation.GetPosTransform(0);
-				if(((bool)(UnityEngine.Object)(formation_pos_tr)))
+				if(formation_pos_tr)
 				{
 					if(use_animation_scene_root)
 					{
@@ -149,7 +149,7 @@ using System.Collections;
 				// The first child becomes the spline position. If one is already set and the scene
 				// root is used, the first child's local position becomes the offset instead.
 				foreach (Transform child1  in transform) {
-					if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+					if(spline_pos_trans)
 					{
 						if(use_animation_scene_root)
 						{
@@ -164,7 +164,7 @@ using System.Collections;
 					}
 					
 				}
-				if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+				if(spline_pos_trans)
 				{
 					m_pos_shift_tr = spline_pos_trans.TransformDirection(pos_shift);
 				}
@@ -177,7 +177,7 @@ using System.Collections;
 			{
 				// Slots cover whichever is larger, the formation positions or the attacker count.
 				// Three attackers in a five-position formation get five slots.
-				int list_len = (!(bool)(UnityEngine.Object)(m_attack_formation) || (m_attack_formation.m_pos_list).Length <= m_attacker_cnt) ? m_attacker_cnt : (m_attack_formation.m_pos_list).Length;
+				int list_len = (!m_attack_formation || (m_attack_formation.m_pos_list).Length <= m_attacker_cnt) ? m_attacker_cnt : (m_attack_formation.m_pos_list).Length;
 				m_spawned_attacker_list = new SplineControllerEx[(list_len)];
 				for(int i  = 0; i < (list_len); i++)
 				{
@@ -195,7 +195,7 @@ using System.Collections;
 			}
 			// A stop time past the clip end falls back to 0, which later means "play the whole
 			// clip".
-			if(((bool)(UnityEngine.Object)(anim_clip)) && (!(anim_stop_time <= anim_clip.length)))
+			if(anim_clip && (!(anim_stop_time <= anim_clip.length)))
 			{
 				anim_stop_time = 0;
 			}
@@ -219,14 +219,14 @@ using System.Collections;
 		}
 		
 		public virtual void  OnTriggerEnterMy (){
-			if(!((bool)(UnityEngine.Object)(attacker)))
+			if(!attacker)
 			{
 				return ;
 			}
 			if((globals.s_game_mode == (int)eGameMode.GM_SURVIVE) && arcade)
 			{
 				// skip attacks not meant for survival, and planes or airships
-				if((!survival) || (((bool)(UnityEngine.Object)m_enemy_info) && ((m_enemy_info.IsAirplane()) || (m_enemy_info.GetEnemyType() == eEnemyType.AIRSHIP))))
+				if((!survival) || (m_enemy_info && ((m_enemy_info.IsAirplane()) || (m_enemy_info.GetEnemyType() == eEnemyType.AIRSHIP))))
 				{
 					return ;
 				}
@@ -261,7 +261,7 @@ using System.Collections;
 			int formation_ix  = 0;
 			if(self.UseSpawnedList())
 			{
-				if(((bool)(UnityEngine.Object)(m_attack_formation)) && (m_attack_formation.random))
+				if(m_attack_formation && (m_attack_formation.random))
 				{
 					int offset_ix  = Random.Range(0, (m_spawned_attacker_list).Length);
 					for(int i  = 0; i < (m_spawned_attacker_list).Length; i++)
@@ -290,7 +290,7 @@ using System.Collections;
 					}
 					// The start index advances only when the formation has more positions than
 					// attackers, so successive waves rotate through the unused positions.
-					if(((bool)(UnityEngine.Object)(m_attack_formation)) && ((m_spawned_attacker_list).Length > attacker_count))
+					if(m_attack_formation && ((m_spawned_attacker_list).Length > attacker_count))
 					{
 						m_formation_spawned_ix++;
 						if(m_formation_spawned_ix >= (m_spawned_attacker_list).Length)
@@ -306,10 +306,10 @@ using System.Collections;
 				// changed the remaining count.
 				formation_ix = Mathf.Clamp(attacker_count - m_attacker_cnt, 0, attacker_count - 1);
 			}
-			if(((bool)(UnityEngine.Object)(m_attack_formation)))
+			if(m_attack_formation)
 			{
 				Transform formation_pos_tr  = m_attack_formation.GetPosTransform(formation_ix);
-				if(((bool)(UnityEngine.Object)(formation_pos_tr)))
+				if(formation_pos_tr)
 				{
 					if(use_animation_scene_root)
 					{
@@ -325,7 +325,7 @@ using System.Collections;
 					}
 				}
 			}
-			if(((attackers_list != null) && ((((System.Array)(attackers_list))).Length > 0)))
+			if(((attackers_list != null) && (attackers_list.Length > 0)))
 			{
 				// if there is a list of different attackers, choose the next one on the list for each spawned attacker
 				if(m_attacker_ix > 0)
@@ -333,9 +333,9 @@ using System.Collections;
 					// The sequence is attacker, attackers_list[0], attackers_list[1], ...,
 					// attackers_list[n - 1], then attacker again. With two entries in the list,
 					// the fourth spawn is attacker again.
-					m_enemy_info = ( ((bool)(UnityEngine.Object)(attackers_list[m_attacker_ix - 1])) ? (attackers_list[m_attacker_ix-1]).GetEnemyInfo() : null);
+					m_enemy_info = ( attackers_list[m_attacker_ix - 1] ? (attackers_list[m_attacker_ix-1]).GetEnemyInfo() : null);
 					m_attacker_ix++;
-					if(m_attacker_ix > (((System.Array)(attackers_list))).Length)
+					if(m_attacker_ix > attackers_list.Length)
 					{
 						m_attacker_ix = 0;
 					}
@@ -348,27 +348,27 @@ using System.Collections;
 			}
 			// Without EnemyInfo, the attacker object itself is switched on and told about this
 			// attack. None of the placement, weapon or slot bookkeeping below is applied.
-			if(((bool)(UnityEngine.Object)(m_enemy_info)))
+			if(m_enemy_info)
 			{
 				spl_info = m_enemy_info.SpawnEnemy();
-				if(!((bool)(UnityEngine.Object)(spl_info)))
+				if(!spl_info)
 				{
 					return ;
 				}
 			}
 			else
 			{
-				((UnityEngine.Component)(attacker)).gameObject.SetActive(true);
+				attacker.gameObject.SetActive(true);
 
-				((UnityEngine.Component)(attacker)).gameObject.SendMessage("OnSetAttackInfo", (this).gameObject, SendMessageOptions.DontRequireReceiver);
+				attacker.gameObject.SendMessage("OnSetAttackInfo", (this).gameObject, SendMessageOptions.DontRequireReceiver);
 				return ;
 			}
 			
-			GameObject att_main_obj  = ( ((bool)(UnityEngine.Object)(spl_info.child_obj)) ? spl_info.child_obj : ((UnityEngine.Component)(spl_info)).gameObject);
+			GameObject att_main_obj  = ( spl_info.child_obj ? spl_info.child_obj : spl_info.gameObject);
 		
 			att_main_obj.SendMessage("OnSpawn", null, SendMessageOptions.DontRequireReceiver);
 
-			if(((bool)(UnityEngine.Object)(spl_info.m_child_destroyable)))
+			if(spl_info.m_child_destroyable)
 			{
 				spl_info.m_child_destroyable.SetSpawner(this);
 				if(enter_effect != eAppearEffect.AE_NONE)
@@ -377,7 +377,7 @@ using System.Collections;
 				}
 			}
 			
-			if(((bool)(UnityEngine.Object)(spl_info.m_ai_controller_spline)))
+			if(spl_info.m_ai_controller_spline)
 			{
 				if(dog_fight_type != eDogFightType.DFT_NONE)
 				{
@@ -433,7 +433,7 @@ using System.Collections;
 			SplineControllerEx anim_controller  = spl_info.m_spline_controller;
 			Animation anim  = spl_info.m_child_animation;
 			Transform root_transform  = spl_info.m_root_transform;
-			if(((childs_attacks != null) && ((((System.Array)(childs_attacks))).Length > 0)))
+			if(((childs_attacks != null) && (childs_attacks.Length > 0)))
 			{
 				for(int i  = 0; i < (childs_attacks).Length; i++)
 				{
@@ -445,16 +445,16 @@ using System.Collections;
 			bool pinned  = false;
 			// An attacker is pinned only when a parent is set and that parent has a pin slot at
 			// pin_index. Otherwise it animates on its own.
-			if(((bool)(UnityEngine.Object)(m_parent_enemy_info)) && (pin_index != -1))
+			if(m_parent_enemy_info && (pin_index != -1))
 			{
 				if(((m_parent_enemy_info.m_ai_controller_spline.pin_list != null) && (((m_parent_enemy_info.m_ai_controller_spline.pin_list).Length > pin_index))))
 				{
 					pinned = true;
 				}
 			}
-			if(((bool)(UnityEngine.Object)(anim_clip)) && ((bool)(UnityEngine.Object)(anim)))
+			if(anim_clip && anim)
 			{
-				if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+				if(spline_pos_trans)
 				{
 					root_transform.position = spline_pos_trans.position + m_anim_pos_offset;
 					att_main_obj.transform.localPosition = Vector3.zero;
@@ -477,12 +477,12 @@ using System.Collections;
 					root_transform.position = Vector3.zero;
 					root_transform.rotation = Quaternion.identity;
 				}
-				if(((bool)(UnityEngine.Object)(anim_controller)))
+				if(anim_controller)
 				{
 					anim_controller.StartAnimation();
-					if(((bool)(UnityEngine.Object)(m_follow_camera)))
+					if(m_follow_camera)
 					{
-						if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+						if(spline_pos_trans)
 						{
 							m_follow_camera.SetAttackOffset(spline_pos_trans.localPosition + spline_pos_trans.TransformDirection(pos_shift * formation_ix));
 						}
@@ -498,7 +498,7 @@ using System.Collections;
 				anim.AddClip(anim_clip, "anim_1");
 				anim["anim_1"].speed = anim_speed;
 				// Follow-camera attackers loop their clip. Other attackers play it once.
-				anim.wrapMode = !((bool)(UnityEngine.Object)(m_follow_camera)) ? WrapMode.Once : WrapMode.Loop;
+				anim.wrapMode = !m_follow_camera ? WrapMode.Once : WrapMode.Loop;
 				// A pinned attacker gets its clip but does not play it here. The pinned flag is
 				// handed to WaitForAnimEnd instead.
 				if(!pinned)
@@ -513,7 +513,7 @@ using System.Collections;
 				{
 					if(m_enemy_info.IsAirplane())
 					{
-						if((bool)(m_follow_camera))
+						if(m_follow_camera)
 						{
 							anim_time = m_destroyed_anim_time;
 						}else
@@ -531,9 +531,9 @@ using System.Collections;
 				{
 					anim["anim_1"].time = anim_time;
 				}
-				if(((bool)(UnityEngine.Object)(anim_controller)))
+				if(anim_controller)
 				{
-					if(((bool)(UnityEngine.Object)(m_follow_camera)))
+					if(m_follow_camera)
 					{
 						if(anim_start_delay != 0)
 						{
@@ -566,11 +566,11 @@ using System.Collections;
 					}
 				}
 				
-				if((dynamic_attach) && (!((bool)(UnityEngine.Object)(m_follow_camera))))
+				if((dynamic_attach) && (!m_follow_camera))
 				{
 					spl_info.m_ai_controller_spline.StartDynamicAttach(anim_time);
 				}
-			}else if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+			}else if(spline_pos_trans)
 			{
 				root_transform.position = spline_pos_trans.position + m_anim_pos_offset;
 				att_main_obj.transform.localPosition = Vector3.zero;
@@ -588,7 +588,7 @@ using System.Collections;
 						root_transform.rotation = spline_pos_trans.rotation * Quaternion.Euler(m_rot_offset);
 					}
 				}
-				if(((bool)(UnityEngine.Object)(anim_controller)) && (dog_fight_type == eDogFightType.DFT_NONE))
+				if(anim_controller && (dog_fight_type == eDogFightType.DFT_NONE))
 				{
 					anim_controller.WaitForAnimEnd(0, 0, 0, 0, 0, 0, false);
 				}
@@ -599,7 +599,7 @@ using System.Collections;
 				att_main_obj.transform.localPosition = Vector3.zero;
 				att_main_obj.transform.localRotation = Quaternion.identity;
 			}
-			if(((bool)(UnityEngine.Object)(anim_controller)) && self.UseSpawnedList())
+			if(anim_controller && self.UseSpawnedList())
 			{
 				// Storing the controller both marks the slot as taken and lets SpawnedDestroyed
 				// and OnPathDestroy find it.
@@ -612,12 +612,12 @@ using System.Collections;
 				}
 			}
 			// move formation
-			if(((bool)(UnityEngine.Object)(spl_info.m_ai_controller_spline)) && ((bool)(UnityEngine.Object)(m_attack_formation)))
+			if(spl_info.m_ai_controller_spline && m_attack_formation)
 			{
 				// if we need to lerp to another formation, start control controller
 				// if this attacker is following the camera, and we need to lerp the camera to somewhere completely different, we need to lerp to another formation
-				if(((bool)(UnityEngine.Object)(m_attack_formation.GetNextFormation()))
-				    || ((bool)(UnityEngine.Object)(m_follow_camera)))
+				if(m_attack_formation.GetNextFormation()
+				    || m_follow_camera)
 				{
 					spl_info.m_ai_controller_spline.SetFormationTime(m_destroyed_formation_time);
 					StartCoroutine(spl_info.m_ai_controller_spline.HandleFormationLerpCR(m_attack_formation, anim_speed, formation_ix, m_follow_camera));
@@ -625,7 +625,7 @@ using System.Collections;
 			}
 			
 			// set destroyable params
-			if(((bool)(UnityEngine.Object)(spl_info.m_child_destroyable)))
+			if(spl_info.m_child_destroyable)
 			{
 				if(health != 0)
 				{
@@ -634,7 +634,7 @@ using System.Collections;
 				spl_info.m_child_destroyable.SetUndestroyableTimeFromAttack(undestroyable_time);
 			}
 			// play camera collider sound
-			if(((bool)(UnityEngine.Object)(spl_info)) && ((bool)(UnityEngine.Object)(spl_info.camera_collider_obj)))
+			if(spl_info && spl_info.camera_collider_obj)
 			{
 				spl_info.camera_collider_obj.SetActive(true);
 				spl_info.camera_collider_obj.SendMessage("OnSpawn", null, SendMessageOptions.DontRequireReceiver);
@@ -646,7 +646,7 @@ using System.Collections;
 				// and four attackers, the last two spawn without them.
 				m_shoots_cnt--;
 			}
-			if(!((bool)(UnityEngine.Object)m_attack_formation))
+			if(!m_attack_formation)
 			{
 				m_anim_pos_offset += m_pos_shift_tr;
 			}
@@ -655,7 +655,7 @@ using System.Collections;
 		}
 		
 		public virtual void  OnAnimatePlayer (){
-			if(m_spawned_attacker_list != null && ((((System.Array)(m_spawned_attacker_list))).Length > 0))
+			if(m_spawned_attacker_list != null && (m_spawned_attacker_list.Length > 0))
 			{
 				Respawn();
 				PlayerPlaneModel player_model  = player_controller.s_instance.GetActivePlaneModel();
@@ -667,7 +667,7 @@ using System.Collections;
 		}
 		
 		public virtual void  OnAnimateWingmanLeft (){
-			if(((m_spawned_attacker_list != null) && ((((System.Array)(m_spawned_attacker_list))).Length > 0)))
+			if(((m_spawned_attacker_list != null) && (m_spawned_attacker_list.Length > 0)))
 			{
 				Respawn();
 				player_controller.s_instance.GetActivePlaneModel().SetSidePlanesAnimatedTransform(m_spawned_attacker_list[0].transform, true);
@@ -676,7 +676,7 @@ using System.Collections;
 		
 		public virtual void  OnAnimateWingmanRight (){
 			
-			if(((m_spawned_attacker_list != null) && ((((System.Array)(m_spawned_attacker_list))).Length > 0)))
+			if(((m_spawned_attacker_list != null) && (m_spawned_attacker_list.Length > 0)))
 			{
 				Respawn();
 				player_controller.s_instance.GetActivePlaneModel().SetSidePlanesAnimatedTransform(m_spawned_attacker_list[0].transform, false);
@@ -704,7 +704,7 @@ using System.Collections;
 			if(s_level_part_spawning_hack) { 
 			yield return null;
 		}
-		if(childs_attacks != null && ((((System.Array)(childs_attacks))).Length > 0))
+		if(childs_attacks != null && (childs_attacks.Length > 0))
 		{
 			for(int i  = 0; i < (childs_attacks).Length; i++)
 			{
@@ -717,9 +717,9 @@ using System.Collections;
 		m_alive_cnt = m_attacker_cnt;
 		if(dynamic_attach)
 		{
-			if(m_attacker_cnt > 0 && ((bool)(UnityEngine.Object)(anim_clip)))
+			if(m_attacker_cnt > 0 && anim_clip)
 			{
-				if(((bool)(UnityEngine.Object)(m_follow_camera)))
+				if(m_follow_camera)
 				{
 					while(m_attacker_cnt > 0)
 					{
@@ -760,7 +760,7 @@ using System.Collections;
 				m_path_destroyed = true;
 				for(int i  = 0; i < (m_spawned_attacker_list).Length; i++)
 				{
-					if(((bool)(UnityEngine.Object)(m_spawned_attacker_list[i])))
+					if(m_spawned_attacker_list[i])
 					{
 						m_spawned_attacker_list[i].SetPathDestroyed();
 					}
@@ -781,7 +781,7 @@ using System.Collections;
 			{
 				for(int i  = 0; i < (m_spawned_attacker_list).Length; i++)
 				{
-					if(((bool)(UnityEngine.Object)(m_spawned_attacker_list[i])) && ((m_spawned_attacker_list[i].gameObject) == _sender))
+					if(m_spawned_attacker_list[i] && ((m_spawned_attacker_list[i].gameObject) == _sender))
 					{
 						m_destroyed_anim_time = m_spawned_attacker_list[i].animation["anim_1"].time;
 						m_destroyed_formation_time = (m_spawned_attacker_list[i].GetComponent("ai_controller_spline") as ai_controller_spline).GetFormationTime();
@@ -790,14 +790,14 @@ using System.Collections;
 					}
 				}
 			}
-			if(((bool)(UnityEngine.Object)m_enemy_info) && ( System.Convert.ToBoolean(m_enemy_info.IsFriend()) == false))
+			if(m_enemy_info && ( System.Convert.ToBoolean(m_enemy_info.IsFriend()) == false))
 			{
 				m_enemy_info.IncrementKilledCounter();
 			}
  
 			if(dynamic_attach)
 			{
-				if(((bool)(UnityEngine.Object)(m_follow_camera)))
+				if(m_follow_camera)
 				{
 					// HandleFollowCameraCR counts the stay time down to 1. Replacements are
 					// spawned only while more than 1.5 s of it remains.
@@ -816,7 +816,7 @@ using System.Collections;
 			// enemies drop nothing.
 			if(m_alive_cnt == 0)
 			{
-				if( !(((bool)(UnityEngine.Object)m_enemy_info) && ( System.Convert.ToBoolean(m_enemy_info.IsFriend())))) 
+				if( !(m_enemy_info && ( System.Convert.ToBoolean(m_enemy_info.IsFriend())))) 
 				{
 					bonus.SpawnBonus(bonus_type, _sender.transform.position);
 				}
@@ -824,14 +824,14 @@ using System.Collections;
 				// stats formation killed
 				if(attacker_count > 1)
 				{
-					if(((bool)(UnityEngine.Object)m_enemy_info) && m_enemy_info.IsAirplane())
+					if(m_enemy_info && m_enemy_info.IsAirplane())
 					{
 						Stats.StatsEnemyKilled(eEnemyType.FORMATION);
 					}
 				}
 				
 			}
-			if(globals.IsSurvival() && ((bool)(UnityEngine.Object)(GameplaySurvival.s_instance)))
+			if(globals.IsSurvival() && GameplaySurvival.s_instance)
 			{
 				// This runs on every kill that leaves two or fewer alive, so in a wave of three or
 				// more it can be called up to three times.
@@ -840,7 +840,7 @@ using System.Collections;
 					GameplaySurvival.s_instance.AllAttackersDestroyed(this);
 				}
 			}
-			if(((bool)(UnityEngine.Object)(m_on_spawned_detroyed_trigger)))
+			if(m_on_spawned_detroyed_trigger)
 			{
 				m_on_spawned_detroyed_trigger.OnSpawnedDestroyed();
 			}
@@ -853,13 +853,13 @@ using System.Collections;
 		// survival
 		public virtual float GetTotalAttackTime (){
 			float result  = 0;
-			if(((bool)(UnityEngine.Object)(m_follow_camera)))
+			if(m_follow_camera)
 			{
 				// This is an estimate used for survival timing. For example, a 6 s clip at speed
 				// 2, a 1 s start delay, three attackers 0.5 s apart and a 2 s next delay give 3 +
 				// 1 + 1 + 2 = 7 s.
 				result = m_follow_camera.follow_camera_stay_time + m_follow_camera.follow_lerp_time * 1.5f + spawn_delay * (m_attacker_cnt - 1);
-			}else if(((bool)(UnityEngine.Object)(anim_clip)) && (anim_speed != 0))
+			}else if(anim_clip && (anim_speed != 0))
 			{
 				result = anim_clip.length / anim_speed + anim_start_delay + spawn_delay * (m_attacker_cnt - 1);
 			}else if((dog_fight_type != eDogFightType.DFT_NONE) && (dog_fight_time != 0))
@@ -871,7 +871,7 @@ using System.Collections;
 		}
 		
 		public virtual void SetNextSurvivalWeapon (){
-			if((!(bool)(UnityEngine.Object)m_enemy_info) || (!(bool)(UnityEngine.Object)m_enemy_info.m_ai_controller_spline))
+			if((!m_enemy_info) || (!m_enemy_info.m_ai_controller_spline))
 			{
 				return ;
 			}
@@ -898,10 +898,10 @@ using System.Collections;
 			attack_spline self = this;
 
 			m_anim_pos_offset = Vector3.zero;
-			if(((bool)(UnityEngine.Object)(m_attack_formation)))
+			if(m_attack_formation)
 			{
 				Transform formation_pos_tr  = m_attack_formation.GetPosTransform(0);
-				if(((bool)(UnityEngine.Object)(formation_pos_tr)))
+				if(formation_pos_tr)
 				{
 					if(use_animation_scene_root)
 					{
@@ -916,7 +916,7 @@ using System.Collections;
 			else
 			{
 			foreach (Transform child2  in transform) {
-				if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+				if(spline_pos_trans)
 				{
 					if(use_animation_scene_root)
 					{
@@ -931,7 +931,7 @@ using System.Collections;
 				}
 				
 			}
-			if(((bool)(UnityEngine.Object)(spline_pos_trans)))
+			if(spline_pos_trans)
 			{
 				m_pos_shift_tr = spline_pos_trans.TransformDirection(pos_shift);
 			}
@@ -950,7 +950,7 @@ using System.Collections;
 					m_spawned_attacker_list[i] = null;
 				}
 			}
-			if(childs_attacks != null && ((((System.Array)(childs_attacks))).Length > 0))
+			if(childs_attacks != null && (childs_attacks.Length > 0))
 			{
 				for(int i  = 0; i < (childs_attacks).Length; i++)
 				{

@@ -86,7 +86,7 @@ public class bullet : MonoBehaviour {
 		// timer counts.
 		m_max_lifetime = System.Math.Abs(speed) < Mathf.Epsilon ? explosion_timer : Mathf.Max(200 / speed, explosion_timer);
 
-		if ((bool) particle_smoke) {
+		if (particle_smoke) {
 			if (!particle_smoke.transform.IsChildOf(m_transform)) {
 				particle_smoke = (GameObject) Object.Instantiate(particle_smoke);
 				particle_smoke.transform.parent = m_transform;
@@ -102,7 +102,7 @@ public class bullet : MonoBehaviour {
 			// returns to the pool.
 			deactivate_delay = Mathf.Max(deactivate_delay, m_particle_smoke_orig_energy);
 			m_trail_renderer = particle_smoke.GetComponentInChildren<TrailRenderer>();
-			if ((bool) m_trail_renderer) {
+			if (m_trail_renderer) {
 				m_trail_orig_time = m_trail_renderer.time;
 				deactivate_delay = Mathf.Max(deactivate_delay, m_trail_orig_time);
 			}
@@ -114,15 +114,15 @@ public class bullet : MonoBehaviour {
 	}
 
 	public virtual void EmitBullet(Transform sender_trans, Vector3 pos, Quaternion rot, int _bullet_ix) {
-		if (!(bool) sender_trans) return;
-		if ((bool) lighting_bolt) {
+		if (!sender_trans) return;
+		if (lighting_bolt) {
 			lighting_bolt.target = sender_trans;
 			lighting_bolt.PrepareBoltMovement();
 		}
 
-		if ((bool) on_explosion_activate) on_explosion_activate.SetActive(false);
-		if ((bool) on_destroy_activate) on_destroy_activate.SetActive(false);
-		if ((bool) on_hit_activate) on_hit_activate.SetActive(false);
+		if (on_explosion_activate) on_explosion_activate.SetActive(false);
+		if (on_destroy_activate) on_destroy_activate.SetActive(false);
+		if (on_hit_activate) on_hit_activate.SetActive(false);
 		gameObject.SetActive(true);
 		bool update_parent = false;
 		if (parent_cannon && m_transform.parent != sender_trans) {
@@ -136,8 +136,8 @@ public class bullet : MonoBehaviour {
 		m_transform.rotation = rot;
 		m_delayed_deactivation = false;
 		m_bullet_ix = _bullet_ix;
-		if ((bool) renderer_obj) renderer_obj.gameObject.SetActive(true);
-		if ((bool) lighting_bolt) StartCoroutine(lighting_bolt.StartBoltMovement());
+		if (renderer_obj) renderer_obj.gameObject.SetActive(true);
+		if (lighting_bolt) StartCoroutine(lighting_bolt.StartBoltMovement());
 		if (gravity != 0)
 			if (gameObject.layer == 10) {
 				Vector3 player_pos = player_controller.s_player_pos - camera_movement.s_camera_pos;
@@ -176,25 +176,25 @@ public class bullet : MonoBehaviour {
 		// A cannon-parented bullet waits for AfterEmit, which takes its direction from the
 		// cannon's forward at that time.
 		if (parent_cannon) {
-			if ((bool) particle_smoke) particle_smoke.SetActive(false);
+			if (particle_smoke) particle_smoke.SetActive(false);
 		} else AfterEmit();
 	}
 
 	public virtual void AfterEmit() {
 		if (parent_cannon) m_bullet_dir = m_transform.forward;
-		if ((bool) particle_smoke) {
+		if (particle_smoke) {
 			particle_smoke.SetActive(true);
-			if ((bool) particle_smoke.particleEmitter) {
+			if (particle_smoke.particleEmitter) {
 				particle_smoke.particleEmitter.ClearParticles();
 				particle_smoke.particleEmitter.emit = true;
 			}
 
-			if ((bool) m_trail_renderer) m_trail_renderer.time = m_trail_orig_time;
+			if (m_trail_renderer) m_trail_renderer.time = m_trail_orig_time;
 		}
 
 		if (.0 != follow_player) StartCoroutine(DelayedEnemyToFollowCR());
 		if (.0 != direction_noise) StartCoroutine(DirectionNoiseCR());
-		if ((bool) destroyable_obj) destroyable_obj.gameObject.SendMessage("OnSpawn", null, SendMessageOptions.DontRequireReceiver);
+		if (destroyable_obj) destroyable_obj.gameObject.SendMessage("OnSpawn", null, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void SetBulletIx(object _bullet_ix) {
@@ -217,7 +217,7 @@ public class bullet : MonoBehaviour {
 			yield return new WaitForSeconds(follow_stop_delay);
 			// Only layer-10 bullets registered via SetFollowingBullet, so only they send the
 			// matching clear.
-			if ((bool) m_enemy_to_follow && gameObject.layer == 10)
+			if (m_enemy_to_follow && gameObject.layer == 10)
 				m_enemy_to_follow.SendMessage("ClearFollowingBullet", this, SendMessageOptions.DontRequireReceiver);
 
 			m_enemy_to_follow = null;
@@ -236,16 +236,16 @@ public class bullet : MonoBehaviour {
 
 	public virtual void AssignEnemyToFollow() {
 		m_enemy_to_follow = globals.s_instance.GetRandomEnemyTransform(eActiveEnemyType.AET_ENEMY_AIR, null);
-		if ((bool) m_enemy_to_follow)
+		if (m_enemy_to_follow)
 			m_enemy_to_follow.SendMessage("SetFollowingBullet", this, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual IEnumerator BulletHit(GameObject receiver) {
-		if ((bool) receiver) {
-			if ((bool) on_hit_activate) on_hit_activate.SetActive(true);
-		} else if ((bool) on_explosion_activate) on_explosion_activate.SetActive(true);
+		if (receiver) {
+			if (on_hit_activate) on_hit_activate.SetActive(true);
+		} else if (on_explosion_activate) on_explosion_activate.SetActive(true);
 
-		if ((bool) particle_explosion) {
+		if (particle_explosion) {
 			s_explosion_pos = m_animated_transform.position;
 			// Effects of gravity bullets spawn 3 units higher.
 			if (gravity != 0) s_explosion_pos.y = s_explosion_pos.y + 3f;
@@ -254,7 +254,7 @@ public class bullet : MonoBehaviour {
 			s_clone_explosion.particleEmitter.emit = true;
 		}
 
-		if ((bool) particle_explosion_2) {
+		if (particle_explosion_2) {
 			s_explosion_pos = m_animated_transform.position;
 			if (gravity != 0) s_explosion_pos.y = s_explosion_pos.y + 3f;
 			s_clone_explosion = (GameObject) Object.Instantiate(particle_explosion_2, s_explosion_pos, Quaternion.identity);
@@ -262,19 +262,19 @@ public class bullet : MonoBehaviour {
 		}
 
 		// Layer 4 is Unity's built-in Water layer.
-		if ((bool) explosion_water && (bool) receiver && receiver.layer == 4)
+		if (explosion_water && receiver && receiver.layer == 4)
 			explosion_water.OnExplosion(m_animated_transform.position);
-		else if ((bool) explosion_ground)
+		else if (explosion_ground)
 			explosion_ground.OnExplosion(m_animated_transform.position);
 
 		// When a volumetric explosion component is present, the direct OnDamage is skipped here.
-		if ((bool) receiver && !(bool) m_explosion_volumetric)
+		if (receiver && !m_explosion_volumetric)
 			receiver.SendMessage("OnDamage", damage, SendMessageOptions.DontRequireReceiver);
 
-		if ((bool) m_enemy_to_follow)
+		if (m_enemy_to_follow)
 			m_enemy_to_follow.SendMessage("ClearFollowingBullet", this, SendMessageOptions.DontRequireReceiver);
 
-		if ((bool) sound_explosion) {
+		if (sound_explosion) {
 			sound_explosion.Stop();
 			sound_explosion.Play();
 		}
@@ -288,28 +288,28 @@ public class bullet : MonoBehaviour {
 					player_controller.s_player.SendMessage("OnDamage", damage * (1 - dist / explosion_radius));
 					if (camera_shake > 0 && !(dist >= explosion_radius * 0.5f)) camera_movement.StartShake(camera_shake);
 				}
-			} else if ((bool) m_explosion_volumetric) {
-				if ((bool) renderer_obj) renderer_obj.gameObject.SetActive(false);
+			} else if (m_explosion_volumetric) {
+				if (renderer_obj) renderer_obj.gameObject.SetActive(false);
 				m_delayed_deactivation = true;
 				yield return StartCoroutine(m_explosion_volumetric.DoExplosionVolumetric(s_raycast_hit.point, receiver));
 			}
 
 		// A bullet that does not stop on hit keeps flying after striking a receiver. A hit with no
 		// receiver, from the timer or the height check, always ends it.
-		if (stop_on_hit || !(bool) receiver) StartCoroutine(DeactivateBullet());
+		if (stop_on_hit || !receiver) StartCoroutine(DeactivateBullet());
 	}
 
 	public virtual IEnumerator DeactivateBullet() {
-		if ((bool) particle_smoke) {
-			if ((bool) particle_smoke.particleEmitter) particle_smoke.particleEmitter.emit = false;
+		if (particle_smoke) {
+			if (particle_smoke.particleEmitter) particle_smoke.particleEmitter.emit = false;
 			// A quarter-length trail fades within the deactivation delay.
-			if ((bool) m_trail_renderer) m_trail_renderer.time = m_trail_orig_time * 0.25f;
+			if (m_trail_renderer) m_trail_renderer.time = m_trail_orig_time * 0.25f;
 		}
 
 		if (deactivate_delay > 0) {
 			// This stops UpdateInternal from moving the bullet or hitting again while it waits.
 			m_delayed_deactivation = true;
-			if ((bool) renderer_obj) renderer_obj.gameObject.SetActive(false);
+			if (renderer_obj) renderer_obj.gameObject.SetActive(false);
 			yield return new WaitForSeconds(deactivate_delay);
 		}
 
@@ -331,8 +331,8 @@ public class bullet : MonoBehaviour {
 		// Once delayed deactivation starts, the bullet stays still until it is pooled.
 		if (m_delayed_deactivation) return;
 		// While still attached to its cannon, the bullet moves with the parent and not on its own.
-		if ((bool) m_transform.parent && parent_cannon) return;
-		if ((bool) m_enemy_to_follow) {
+		if (m_transform.parent && parent_cannon) return;
+		if (m_enemy_to_follow) {
 			Vector3 dir = m_enemy_to_follow.position - m_transform.position;
 			if (direction_noise != 0) dir = dir.normalized + m_dir_noise_vector;
 
@@ -440,11 +440,11 @@ public class bullet : MonoBehaviour {
 		}
 
 		if (billboard) m_transform.rotation = Quaternion.LookRotation(camera_movement.s_camera_transform.up);
-		if ((bool) rot_transform) rot_transform.Rotate(m_rot_axis * Time.deltaTime);
+		if (rot_transform) rot_transform.Rotate(m_rot_axis * Time.deltaTime);
 		m_lifetime -= Time.deltaTime;
 		// Running out of lifetime removes the bullet quietly, with no explosion or damage.
 		if (!(m_lifetime >= 0)) {
-			if ((bool) m_enemy_to_follow)
+			if (m_enemy_to_follow)
 				m_enemy_to_follow.SendMessage("ClearFollowingBullet", this, SendMessageOptions.DontRequireReceiver);
 
 			if (gameObject.activeSelf) StartCoroutine(DeactivateBullet());
@@ -454,8 +454,8 @@ public class bullet : MonoBehaviour {
 	public virtual IEnumerator OnDestroyMy() {
 		// Waiting one frame delays the destroy effects until the next update.
 		yield return null;
-		if ((bool) on_destroy_activate) on_destroy_activate.SetActive(true);
-		if ((bool) explosion_ground) explosion_ground.OnExplosion(m_animated_transform.position);
+		if (on_destroy_activate) on_destroy_activate.SetActive(true);
+		if (explosion_ground) explosion_ground.OnExplosion(m_animated_transform.position);
 		StartCoroutine(DeactivateBullet());
 	}
 

@@ -250,7 +250,7 @@ public class globals : MonoBehaviour
 		else
 		{
 			Stats.ResetLevelStats();
-			if (((bool)Achievements.s_event_playing))
+			if ((Achievements.s_event_playing))
 			{
 				if ((Missions.s_mission_id == MissionId.BERLIN_2 && Missions.s_mission_part == 1 && s_difficulty == (int)eDifficulty.EASY || Missions.s_mission_id == MissionId.SURVIVAL_JAPAN_1))
 				{
@@ -269,7 +269,7 @@ public class globals : MonoBehaviour
 		float target_fps = 60F;
 		if (s_use_achievements)
 		{
-			if (((bool)(Achievements.s_instance)))
+			if (Achievements.s_instance)
 			{
 				Achievements.s_instance.PrepareAchievementsForCurrentMission();
 				if ((!Missions.IsMainMenuLoaded() && !s_tutorial))
@@ -889,7 +889,7 @@ public class globals : MonoBehaviour
 			}
 			else
 			{
-				if (((bool)Achievements.s_event_playing))
+				if ((Achievements.s_event_playing))
 					GuiVictory.s_played_event = Achievements.s_event_playing;
 				Achievements.s_event_playing = null;
 				Analytics.OnMissionFailed(s_game_finished_reason.ToString());
@@ -915,10 +915,10 @@ public class globals : MonoBehaviour
 					Missions.SaveMissionPartScore(s_player_score);
 			}
 			Time.timeScale = 1F;
-			if ((_reason == GameFinishedReason.GFR_ARCADE_VICTORY && ((bool)Achievements.s_event_playing)))
+			if ((_reason == GameFinishedReason.GFR_ARCADE_VICTORY && (Achievements.s_event_playing)))
 			{
 				MissionPartData next_mission_part_data = Missions.GetNextMissionPart(new MissionPart(Missions.s_mission_id, Missions.s_mission_part, s_difficulty));
-				if (((bool)next_mission_part_data))
+				if ((next_mission_part_data))
 				{
 					next_mission_part_data.mission_part.PrepareForLoading();
 					Missions.LoadPreparedMission();

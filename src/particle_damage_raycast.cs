@@ -39,7 +39,7 @@ public class particle_damage_raycast : MonoBehaviour
 		m_collision_mask = collides_with.value;
 		m_particle_emitter = particleEmitter;
 		UnityEngine.Object.Destroy(gameObject.GetComponent("WorldParticleCollider"));
-		if ((bool)explosion_volumetric)
+		if (explosion_volumetric)
 		{
 			m_explosion_voluemtric_trans = explosion_volumetric.transform;
 			s_explosion_volumetric = explosion_volumetric;
@@ -68,14 +68,14 @@ public class particle_damage_raycast : MonoBehaviour
 						particles[i].energy = 0f;
 						particles_stopped = true;
 					}
-					if ((bool)explosion_hit)
+					if (explosion_hit)
 					{
 						// The explosion is raised 2 units above the hit point.
 						explosion_hit.OnExplosion(hitInfo.point + new Vector3(0f, 2f, 0f));
 					}
 					DecalSet.DecalCast(hitInfo, damage);
 					s_last_raycast_hit.point = hitInfo.point;
-					if ((bool)m_explosion_voluemtric_trans)
+					if (m_explosion_voluemtric_trans)
 					{
 						m_explosion_voluemtric_trans.position = hitInfo.point;
 					}

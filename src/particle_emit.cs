@@ -70,11 +70,11 @@ public class particle_emit : MonoBehaviour
 	public virtual IEnumerator OnEmitParticle()
 	{
 		m_emitted = true;
-		if ((bool)particle_camera)
+		if (particle_camera)
 		{
 			particle_camera.SetActive(true);
 		}
-		if ((bool)particle_emitter)
+		if (particle_emitter)
 		{
 			particle_emitter.ClearParticles();
 			particle_emitter.gameObject.SetActive(true);
@@ -84,7 +84,7 @@ public class particle_emit : MonoBehaviour
 			yield return new WaitForSeconds(2f);
 			particle_emitter.gameObject.SetActive(false);
 		}
-		else if ((bool)shuriken_particle)
+		else if (shuriken_particle)
 		{
 			shuriken_particle.Clear();
 			shuriken_particle.gameObject.SetActive(true);
@@ -94,7 +94,7 @@ public class particle_emit : MonoBehaviour
 			yield return new WaitForSeconds(2f);
 			shuriken_particle.gameObject.SetActive(false);
 		}
-		if ((bool)particle_camera)
+		if (particle_camera)
 		{
 			particle_camera.SetActive(false);
 		}
@@ -116,12 +116,12 @@ public class particle_emit : MonoBehaviour
 		{
 			StartCoroutine(OnEmitParticle());
 		}
-		else if ((bool)particle_emitter)
+		else if (particle_emitter)
 		{
 			particle_emitter.ClearParticles();
 			particle_emitter.emit = true;
 		}
-		else if ((bool)shuriken_particle)
+		else if (shuriken_particle)
 		{
 			shuriken_particle.Clear();
 			shuriken_particle.enableEmission = true;
@@ -146,11 +146,11 @@ public class particle_emit : MonoBehaviour
 				{
 					StartCoroutine(SmoothStop());
 				}
-				else if ((bool)particle_emitter)
+				else if (particle_emitter)
 				{
 					particle_emitter.emit = false;
 				}
-				else if ((bool)shuriken_particle)
+				else if (shuriken_particle)
 				{
 					shuriken_particle.enableEmission = false;
 				}
@@ -160,7 +160,7 @@ public class particle_emit : MonoBehaviour
 
 	public virtual IEnumerator SmoothStop()
 	{
-		if ((bool)particle_emitter)
+		if (particle_emitter)
 		{
 			float emit_stop_timer = on_destroy_stop_timer;
 			float start_emission = particle_emitter.maxEmission;
@@ -178,7 +178,7 @@ public class particle_emit : MonoBehaviour
 			particle_emitter.minEmission = start_min_emission;
 			particle_emitter.maxEmission = start_emission;
 		}
-		else if ((bool)shuriken_particle)
+		else if (shuriken_particle)
 		{
 			shuriken_particle.enableEmission = false;
 		}

@@ -22,7 +22,7 @@ public class particle_simulate : MonoBehaviour
 		{
 			m_emitter.emit = true;
 		}
-		if (simulation_time != 0 && (bool)m_emitter)
+		if (simulation_time != 0 && m_emitter)
 		{
 			for (int i = 0; i < simulation_time; i++)
 			{

@@ -182,7 +182,7 @@ public class turret_controller : MonoBehaviour
 
                 // The bool cast uses Unity's object check, so a destroyed target counts as no
                 // target.
-                if ((bool)m_enemy_plane_trans && turn_to_enemy)
+                if (m_enemy_plane_trans && turn_to_enemy)
 			    {
 				    // Aim from the point where the camera-to-turret ray meets the player's plane.
 				    // If the ray misses the plane, the turret does not turn this frame.
