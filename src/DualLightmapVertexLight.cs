@@ -54,10 +54,10 @@ public class DualLightmapVertexLight : MonoBehaviour
   public DualLightmapVertexLight()
   {
     this.color = Color.white;
-    this.radius = (float)10;
+    this.radius = 10f;
     this.@dynamic = true;
-    this.collect_radius = (float)20;
-    this.max_intensity = (float)1;
+    this.collect_radius = 20f;
+    this.max_intensity = 1f;
     this.m_cookie_uv = Vector2.zero;
   }
 

@@ -25,7 +25,7 @@ public class DynamicShadowsRenderer : MonoBehaviour
   public DynamicShadowsRenderer()
   {
     this.use_clouds = true;
-    this.clouds_shadow_color = new Color((float)0.5, (float)0.5, (float)0.5, (float)1);
+    this.clouds_shadow_color = new Color(0.5f, 0.5f, 0.5f, 1f);
     this.shadow_map_size = 1024;
     this.shadow_map_filter_mode = FilterMode.Bilinear;
     this.m_uv = Vector2.zero;
@@ -91,12 +91,12 @@ public class DynamicShadowsRenderer : MonoBehaviour
     // Bias matrix that maps clip-space -1..1 to texture 0..1 on each axis (x' = 0.5x + 0.5), so -1
     // becomes 0 and 1 becomes 1.
     this.texMatrix = Matrix4x4.identity;
-    this.texMatrix[0, 0] = (float)0.5;
-    this.texMatrix[1, 1] = (float)0.5;
-    this.texMatrix[2, 2] = (float)0.5;
-    this.texMatrix[0, 3] = (float)0.5;
-    this.texMatrix[1, 3] = (float)0.5;
-    this.texMatrix[2, 3] = (float)0.5;
+    this.texMatrix[0, 0] = 0.5f;
+    this.texMatrix[1, 1] = 0.5f;
+    this.texMatrix[2, 2] = 0.5f;
+    this.texMatrix[0, 3] = 0.5f;
+    this.texMatrix[1, 3] = 0.5f;
+    this.texMatrix[2, 3] = 0.5f;
     // Applied right to left: world to camera, then projection, then bias into shadow-map UVs.
     Matrix4x4 transpose = this.texMatrix * this.m_shadow_camera.projectionMatrix * this.m_shadow_camera.worldToCameraMatrix;
     Shader.SetGlobalColor("_ShadowColorGlobalLANVORA", this.clouds_shadow_color);

@@ -14,7 +14,7 @@ public class GuiPlayerInfo : MonoBehaviour
 	public virtual void UpdateGui()
 	{
 		var txt = "0";
-		var progress = (float)0;
+		var progress = 0f;
 		switch (info_type)
 		{
 		case GuiPlayerInfoType.GPI_COINS:

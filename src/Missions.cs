@@ -84,7 +84,7 @@ public class Missions : MonoBehaviour
                 val.Sort(MissionsOrderComparer);
                 s_mission_part_list = val.ToArray();
                 val = null;
-                for (int i = 0; i < Extensions.get_length((Array)s_mission_part_list); i++)
+                for (int i = 0; i < Extensions.get_length(s_mission_part_list); i++)
                 {
                     s_mission_part_list[i].LoadState();
                 }
@@ -115,7 +115,7 @@ public class Missions : MonoBehaviour
 
     public static MissionInfo GetMissionInfo(MissionId _mission_id)
     {
-        for (int i = 0; i < Extensions.get_length((Array)s_mission_info_list); i++)
+        for (int i = 0; i < Extensions.get_length(s_mission_info_list); i++)
         {
             if (s_mission_info_list[i].mission_id == _mission_id)
             {
@@ -152,7 +152,7 @@ public class Missions : MonoBehaviour
     /// </summary>
     public static void LoadMissionByID(MissionId _mission_id, bool _has_loading_screen)
     {
-        for (int i = 0; i < Extensions.get_length((Array)s_mission_info_list); i++)
+        for (int i = 0; i < Extensions.get_length(s_mission_info_list); i++)
         {
             if (s_mission_info_list[i].mission_id == _mission_id)
             {
@@ -169,7 +169,7 @@ public class Missions : MonoBehaviour
     /// </summary>
     public static int GetMissionOrder(MissionId _mission_id, int _mission_part)
     {
-        for (int i = 0; i < Extensions.get_length((Array)s_mission_info_list); i++)
+        for (int i = 0; i < Extensions.get_length(s_mission_info_list); i++)
         {
             if (s_mission_info_list[i].mission_id == _mission_id)
             {
@@ -269,7 +269,7 @@ public class Missions : MonoBehaviour
     {
         if (s_mission_part_list != null)
         {
-            for (int v = 0; v < Extensions.get_length((Array)s_mission_part_list); v++ )
+            for (int v = 0; v < Extensions.get_length(s_mission_part_list); v++ )
             {
                 if (s_mission_part_list[v].mission_part.IsEqualTo(_mission_id, _mission_part, _difficulty))
                 {
@@ -284,7 +284,7 @@ public class Missions : MonoBehaviour
     {
         if (s_mission_part_list != null)
         {
-            for (int v = 0; v < Extensions.get_length((Array)s_mission_part_list); v++)
+            for (int v = 0; v < Extensions.get_length(s_mission_part_list); v++)
             {
                 if (s_mission_part_list[v].mission_part.IsEqualTo(_mission_id, _mission_part, _difficulty))
                 {
@@ -304,7 +304,7 @@ public class Missions : MonoBehaviour
     {
         if (s_mission_part_list != null)
         {
-            for (int i = 0; i < Extensions.get_length((Array)s_mission_part_list) - 2; i++)
+            for (int i = 0; i < Extensions.get_length(s_mission_part_list) - 2; i++)
             {
                 if (s_mission_part_list[i].mission_part.IsEqualTo(_mission_part))
                 {
@@ -340,7 +340,7 @@ public class Missions : MonoBehaviour
         if (s_mission_part_list != null)
         {
             int score_sum = 0;
-            for (int v = 0; v < Extensions.get_length((Array)s_mission_part_list); v++)
+            for (int v = 0; v < Extensions.get_length(s_mission_part_list); v++)
             {
                 score_sum += s_mission_part_list[v].GetScore();
             }
@@ -366,11 +366,11 @@ public class Missions : MonoBehaviour
     {
         if (s_mission_part_list != null)
         {
-            if (Extensions.get_length((Array)s_mission_part_list) != 0)
+            if (Extensions.get_length(s_mission_part_list) != 0)
             {
                 // The last entry in the sorted list is the furthest stage, so every earlier one
                 // counts as unlocked.
-                MissionPartData missionPartData = s_mission_part_list[Extensions.get_length((Array)s_mission_part_list) - 1];
+                MissionPartData missionPartData = s_mission_part_list[Extensions.get_length(s_mission_part_list) - 1];
                 s_unlocked_arcade.SetMissionPart(missionPartData.mission_part);
                 s_unlocked_arcade.SaveState();
             }
@@ -393,7 +393,7 @@ public class Missions : MonoBehaviour
         if (UploadData)
         {
             ix = 0;
-            while (ix < Extensions.get_length((Array)s_mission_part_list))
+            while (ix < Extensions.get_length(s_mission_part_list))
             {
                 item = new GameDataItem();
                 item.Order = ix + 1;
@@ -413,7 +413,7 @@ public class Missions : MonoBehaviour
         else
         {
             ix = 0;
-            while (ix < Extensions.get_length((Array)s_mission_part_list))
+            while (ix < Extensions.get_length(s_mission_part_list))
             {
                 item = GameDataWrapper.GetItem(s_mission_part_list[ix].mission_part.GetIdentifier());
                 if (RuntimeServices.EqualityOperator((object)item, (object)null))

@@ -80,8 +80,8 @@ public class gui_victory_finished_game_level : MonoBehaviour
 			// Scales the current source volume rather than replacing it, unlike the
 			// mission-complete screen, which assigns the saved value directly.
 			music_source.volume = music_source.volume * music_volume;
-			music_source.minDistance = (float)20000;
-			music_source.maxDistance = (float)20000;
+			music_source.minDistance = 20000f;
+			music_source.maxDistance = 20000f;
 		}
 		// With one texture there is nothing to cycle. With credits in the main menu, index 0 is
 		// skipped when opened from the main menu.

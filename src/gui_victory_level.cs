@@ -103,8 +103,8 @@ public class gui_victory_level : MonoBehaviour
 		{
 			music_source.ignoreListenerVolume = true;
 			music_source.volume = music_volume;
-			music_source.minDistance = (float)20000;
-			music_source.maxDistance = (float)20000;
+			music_source.minDistance = 20000f;
+			music_source.maxDistance = 20000f;
 		}
 		if (s_stast_type_name == "siberia")
 		{
