@@ -2,7 +2,7 @@
 // a blank one, with no bytes (see README, stubs/UnityEngine).
 namespace UnityEngine
 {
-	public partial class TextAsset : Object
+	public class TextAsset : Object
 	{
 		public byte[] bytes { get; } = new byte[0];
 	}
