@@ -39,7 +39,7 @@ public class EventMissionVictory : EventBase
 			// Defaults 10 and 5 wait 5 more seconds, and it is clamped at zero.
 			yield return new WaitForSeconds(Mathf.Max(victory_delay - bonus_delay, 0));
 
-			Debug.Log((object)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Victory ", Missions.s_mission_id.ToString()), "-"), Missions.s_mission_part.ToString()), " "), globals.GetDifficultyModulo().ToString()));
+			Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Victory ", Missions.s_mission_id.ToString()), "-"), Missions.s_mission_part.ToString()), " "), globals.GetDifficultyModulo().ToString()));
 
 			if (gui_main_menu.s_initialized)
 			{

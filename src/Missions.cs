@@ -416,7 +416,7 @@ public class Missions : MonoBehaviour
             while (ix < Extensions.get_length(s_mission_part_list))
             {
                 item = GameDataWrapper.GetItem(s_mission_part_list[ix].mission_part.GetIdentifier());
-                if (RuntimeServices.EqualityOperator((object)item, (object)null))
+                if (RuntimeServices.EqualityOperator(item, null))
                 {
                     // A stage with no server item keeps its local tuning.
                     VelvoNia.Helpers.Logger.LogInfo(RuntimeServices.op_Addition(s_mission_part_list[ix].mission_part.GetIdentifier(), " ... item is null"));

@@ -123,7 +123,7 @@ public class gui_victory_finished_game_level : MonoBehaviour
 			while (m_fade_in > 0)
 			{
 				m_fade_in -= (2f * Time.deltaTime);
-				yield return (object)null;
+				yield return null;
 			}
 			m_fade_in = 0;
 		}
