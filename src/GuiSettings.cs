@@ -239,8 +239,9 @@ public class GuiSettings : MonoBehaviour
         player_controller.SetControllsZeroPos(m_controls_zero_pos);
         PlayerPrefs.SetFloat("controlls_zero_pos", m_controls_zero_pos);
 
-        // This saves the static tilt value, whereas the Back button in GUIPlayerSettings saves
-        // m_controls_sensitivity under the same key.
+        // This applies and saves the static tilt value, whereas the Back button in GUIPlayerSettings
+        // applies and saves m_controls_sensitivity under the same key.
+        player_controller.SetControllsSensitivity(s_tilt_sensitivity);
         PlayerPrefs.SetFloat("controlls_sensitivity", s_tilt_sensitivity);
         PlayerPrefs.SetFloat("relative_sensitivity", s_relative_sensitivity);
         PlayerPrefs.SetFloat("joypad_sensitivity", s_joypad_sensitivity);

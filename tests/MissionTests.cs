@@ -144,8 +144,8 @@ public class MissionTests
 	}
 
 	// The HUD's pause button opens the pause page and stops the world (camera, bullets,
-	// time); its settings page changes the controls and the level's music volume; Resume closes it,
-	// the world goes on and the level's music plays on.
+	// time); its settings page changes the controls, the tilt sensitivity the plane flies with and
+	// the level's music volume; Resume closes it, the world goes on and the level's music plays on.
 	[Fact]
 	public void PauseStopsTheWorldAndResumeGoesOn()
 	{
@@ -164,10 +164,13 @@ public class MissionTests
 
 		Game.Click("PauseOpenSettings");
 		Game.Frames(2);
+		Game.Click("ControlTilt");
+		Game.Get<UISlider>("Sensitivity").value = 1f;
 		Game.Click("ControlRelative");
 		Game.Get<UISlider>("MusicVolume").value = 0.25f;
 		Game.Click("PauseCloseSettings");
 		Assert.Equal(2, (int)player_controller.s_controlls_type);
+		Assert.Equal(0.6f, player_controller.s_controlls_sensitivity, 3);
 		Assert.Equal(0.25f, music.volume, 3);
 		Assert.True(UICamera.Click(Game.Find("PauseResume")));
 		Assert.False(Game.Find("PausePage"));
