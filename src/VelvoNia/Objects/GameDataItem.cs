@@ -118,6 +118,7 @@ namespace VelvoNia.Objects
 				try {
 					LoadItemsFromDB (list => {
 						itemsList = list;
+						errorOccured = list == null;
 						canContinue = true;
 					});
 				} catch (Exception e) {
@@ -251,70 +252,91 @@ namespace VelvoNia.Objects
 		{
 			var result = new List<GameDataItem>();
 			// Counts the four table queries below. The callback fires once, after the last one
-			// responds, whatever order they arrive in.
+			// responds, whatever order they arrive in; with null when a row could not be read.
 			var count = 4;
+			var failed = false;
 			var query = Parse.ParseObject.GetQuery ("Missions");
 			ParseDBAdapter.GetAllDBObjects (query, dbObjects => {
 				var missions = new List<GameDataItem> ();
-				foreach (var dbObject in dbObjects) {
-					var item = new GameDataItem ();
-					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
-					missions.Add (item);
+				try {
+					foreach (var dbObject in dbObjects) {
+						var item = new GameDataItem ();
+						item.Key = dbObject ["Key"].ToString ();
+						item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
+						missions.Add (item);
+					}
+				} catch (Exception e) {
+					Logger.LogException (e);
+					failed = true;
 				}
 				result.AddRange(missions);
 				
 				count--;
 				if(count == 0)
-					callback(result);
+					callback(failed ? null : result);
 			});
 			
 			query = Parse.ParseObject.GetQuery ("Shop_14_08_27");
 			ParseDBAdapter.GetAllDBObjects (query, dbObjects => {
 				var resList = new List<GameDataItem> ();
-				foreach (var dbObject in dbObjects) {
-					var item = new GameDataItem ();
-					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
-					resList.Add (item);
+				try {
+					foreach (var dbObject in dbObjects) {
+						var item = new GameDataItem ();
+						item.Key = dbObject ["Key"].ToString ();
+						item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
+						resList.Add (item);
+					}
+				} catch (Exception e) {
+					Logger.LogException (e);
+					failed = true;
 				}
 				result.AddRange(resList);
 				
 				count--;
 				if(count == 0)
-					callback(result);
+					callback(failed ? null : result);
 			});
 			
 			query = Parse.ParseObject.GetQuery ("Airplanes");
 			ParseDBAdapter.GetAllDBObjects (query, dbObjects => {
 				var resList = new List<GameDataItem> ();
-				foreach (var dbObject in dbObjects) {
-					var item = new GameDataItem ();
-					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
-					resList.Add (item);
+				try {
+					foreach (var dbObject in dbObjects) {
+						var item = new GameDataItem ();
+						item.Key = dbObject ["Key"].ToString ();
+						item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
+						resList.Add (item);
+					}
+				} catch (Exception e) {
+					Logger.LogException (e);
+					failed = true;
 				}
 				result.AddRange(resList);
 				
 				count--;
 				if(count == 0)
-					callback(result);
+					callback(failed ? null : result);
 			});
 			
 			query = Parse.ParseObject.GetQuery ("PlayerInventory");
 			ParseDBAdapter.GetAllDBObjects (query, dbObjects => {
 				var resList = new List<GameDataItem> ();
-				foreach (var dbObject in dbObjects) {
-					var item = new GameDataItem ();
-					item.Key = dbObject ["Key"].ToString ();
-					item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
-					resList.Add (item);
+				try {
+					foreach (var dbObject in dbObjects) {
+						var item = new GameDataItem ();
+						item.Key = dbObject ["Key"].ToString ();
+						item.Values = (Dictionary<string, object>)LanvoraJSON.jsonDecode (dbObject ["Value"].ToString ());
+						resList.Add (item);
+					}
+				} catch (Exception e) {
+					Logger.LogException (e);
+					failed = true;
 				}
 				result.AddRange(resList);
 				
 				count--;
 				if(count == 0)
-					callback(result);
+					callback(failed ? null : result);
 			});
 			
 			
