@@ -57,10 +57,9 @@ public class GuiMessageBox : MonoBehaviour
 	
 	public void OnClickOK()
 	{
-		// The callback runs before the box hides, so it can open a new modal. That modal then gets
-		// closed by the next line.
+		// The box hides before the callback runs, so a modal that the callback opens stays shown.
+		this.gameObject.SetActive(false);
 		if (OnClickOKDelegate!=null)
 			OnClickOKDelegate();
-		this.gameObject.SetActive(false);
 	}
 }
